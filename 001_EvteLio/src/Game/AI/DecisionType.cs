@@ -1,0 +1,11 @@
+namespace Game.AI
+{
+    public enum DecisionType
+    {
+        /// <summary>
+        /// Action is 0 and is the default decision.
+        /// </summary>
+        Action,
+        NextPlayer
+    }
+}

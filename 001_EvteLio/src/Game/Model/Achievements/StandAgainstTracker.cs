@@ -1,0 +1,60 @@
+using GarroTix.Achievements;
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.Model;
+using GarroTix.Core;
+using System.Collections.Generic;
+using System;
+using System.Collections;
+
+namespace Game.Model.Achievements
+{
+    /// <summary>
+    /// Counts marine victories that end with at least nine marines alive.
+    /// </summary>
+    public class StandAgainstTracker : AchievementTracker
+    {
+        public StandAgainstTracker(Dictionary<AchievementLevel, int> requirements, ITrackerData trackerData) : base(requirements, trackerData)
+        {
+        }
+
+        public override List<int> GetProcessableMessageTypes()
+        {
+            return (new List<int>() { AchievementActionMessages.MissionFinished });
+        }
+
+        public override string GetCurrentScore()
+        {
+            // The progress is capped at the next level's target.
+            int lastValue = Math.Abs(GetNextLevel());
+            return string.Format(Localizer.GetText(string.Empty), Math.Min(currentValue, lastValue), lastValue);
+        }
+
+        public override AchievementLevel ProcessMessage(Message msg)
+        {
+            // Both the end state and the marine win are required, so a finished message for a lost
+            // or running combat is not counted.
+            if (Combat.State != CombatState.End)
+            {//combat not finished
+                return AchievementLevel.None;
+            }
+
+            if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Marines)
+            {//won't win for bugs
+                return AchievementLevel.None;
+            }
+
+            // With eight or fewer alive marines, the win does not count.
+            if (SHModel.Instance.GetAliveGameUnits(UnitFaction.Marines).Count < 9)
+            {//not enough units left
+                return AchievementLevel.None;
+            }
+
+            // Each qualifying mission adds one, so the count grows across missions.
+            currentValue++;
+            AchievementsHelper.SetAchievementValue(this);
+            PersistTrackerData();
+            MessageBroker.Instance.SendMessage(AchievementQueues.Events, AchievementManager.Instance, AchievementActionMessages.SODAchievement, new Hashtable());
+            return CalculateCurrentLevel();
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using GarroTix.Achievements;
+using GarroTix.Core;
+using GarroTix.NetworkedCombatSystem;
+
+namespace Game.Model.Achievements
+{
+	public class WargearTracker : AchievementTracker
+	{
+		public WargearTracker(Dictionary<AchievementLevel, int> requirements, ITrackerData trackerData) : base(requirements, trackerData)
+		{
+		}
+
+		public override List<int> GetProcessableMessageTypes()
+		{
+			return new List<int>
+			{
+				1
+			};
+		}
+
+		public override string GetCurrentScore()
+		{
+			int num = Math.Abs(GetNextLevel());
+			return string.Format(Localizer.GetText(""), Math.Min(this.currentValue, num), num);
+		}
+
+		public override AchievementLevel ProcessMessage(Message msg)
+		{
+			Hashtable hashtable = (Hashtable)msg.MessageObject;
+			SHWeapon shweapon = (SHWeapon)hashtable["weapon"];
+			// Each use of a storm bolter adds one; all other weapons are ignored.
+			if (shweapon.Id != WeaponKitID.StormBolter.ToString())
+			{
+				return AchievementLevel.None;
+			}
+			this.currentValue++;
+			AchievementsHelper.SetAchievementValue(this);
+			PersistTrackerData();
+			return base.CalculateCurrentLevel();
+		}
+	}
+}

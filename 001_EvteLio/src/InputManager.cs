@@ -1,0 +1,173 @@
+using GarroTix.NetworkedCombatSystem;
+using UnityEngine;
+
+/// <summary>
+/// Singleton that runs the active input receiver each frame, only while combat is in progress.
+/// </summary>
+public class InputManager : MonoBehaviour
+{
+	public readonly bool standaloneModeIOSEditor = false;
+
+	private GamepadController pad;
+
+	private static InputManager instance;
+
+	private IInput inputReceiver;
+
+	private bool controlsEnabled;
+
+	private bool blockSelector;
+
+	private int discardFrameInput = -1;
+
+	private bool mobileMode;
+
+	private bool gamePadMode;
+
+	public static InputManager Instance
+	{
+		get
+		{
+			return instance;
+		}
+	}
+
+	/// <summary>
+	/// Setting true blocks at once. Setting false starts a 10-frame countdown, and the block clears
+	/// when it ends.
+	/// </summary>
+	public bool BlockSelector
+	{
+		get
+		{
+			return blockSelector;
+		}
+		set
+		{
+			if (!value)
+			{
+				discardFrameInput = 10;
+			}
+			else
+			{
+				blockSelector = value;
+			}
+		}
+	}
+
+	public IOSInput IOSInputReference { get; private set; }
+
+	public bool MobileMode
+	{
+		get
+		{
+			return mobileMode;
+		}
+	}
+
+	public bool GamePadMode
+	{
+		get
+		{
+			return gamePadMode;
+		}
+		set
+		{
+			gamePadMode = value;
+		}
+	}
+
+	public bool ControlsEnabled
+	{
+		get
+		{
+			return controlsEnabled;
+		}
+	}
+
+	private void Awake()
+	{
+		instance = this;
+		controlsEnabled = true;
+		mobileMode = false;
+		Debug.Log("<color=green>Activating Gamepad input.</color>");
+		base.gameObject.AddComponent<GamepadController>();
+		inputReceiver = new GamepadInput();
+		pad = GamepadController.Instance;
+	}
+
+	protected void OnDestroy()
+	{
+		instance = null;
+	}
+
+	private void Update()
+	{
+		if (Combat.State == CombatState.IN_PROGRESS)
+		{
+			if (inputReceiver == null)
+			{
+				Debug.LogError("Input receiver is null !");
+				return;
+			}
+			if (blockSelector)
+			{
+				// The countdown advances only during combat frames.
+				if (discardFrameInput > 0)
+				{
+					discardFrameInput--;
+				}
+				if (discardFrameInput == 0)
+				{
+					blockSelector = false;
+					if (pad != null)
+					{
+						pad.ClearPad(ControllerDirector.Instance.CurrentController);
+					}
+				}
+			}
+			else
+			{
+				// A count of -1 never reaches 0, so setting true again blocks until false is set.
+				discardFrameInput = -1;
+			}
+			inputReceiver.UpdateInput();
+		}
+	}
+
+	private void LateUpdate()
+	{
+		if (Combat.State == CombatState.IN_PROGRESS)
+		{
+			if (inputReceiver == null)
+			{
+				Debug.LogError("Input receiver is null !");
+				return;
+			}
+			inputReceiver.LateUpdateInput();
+		}
+	}
+
+	public void EnableControls()
+	{
+		if (pad != null)
+		{
+			pad.ClearPad(ControllerDirector.Instance.CurrentController);
+		}
+		controlsEnabled = true;
+		BlockSelector = false;
+	}
+
+	/// <summary>
+	/// Blocks the selector immediately. Re-enabling unblocks it only after 10 frames.
+	/// </summary>
+	public void DisableControls()
+	{
+		if (pad != null)
+		{
+			pad.ClearPad(ControllerDirector.Instance.CurrentController);
+		}
+		controlsEnabled = false;
+		BlockSelector = true;
+	}
+}

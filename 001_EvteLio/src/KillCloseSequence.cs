@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Single animation played at the source position.
+/// </summary>
+public class KillCloseSequence : ActionSequence
+{
+    public KillCloseSequence(Transform cameraContainer, Camera camera) : base(cameraContainer, camera)
+    {
+        CreateSeqences();
+    }
+
+    /// <summary>
+    /// Both sides are built so either result of the side test has a clip.
+    /// </summary>
+    protected override void CreateSeqences()
+    {
+        CreateLeft();
+        CreateRight();
+    }
+
+    private void CreateRight()
+    {
+        RightSequences = new SequenceClip[1];
+        RightSequences[0] = new SequenceClip(
+            new[] {true},
+            new[] { "Right_00_KillCSource" },
+            SequenceClip.LineOfActionDirection.RIGHT);
+    }
+
+    private void CreateLeft()
+    {
+        LeftSequences = new SequenceClip[1];
+        LeftSequences[0] = new SequenceClip(
+            new[] {true},
+            new[] { "Left_00_KillCSource" },
+            SequenceClip.LineOfActionDirection.LEFT);
+    }
+}

@@ -1,0 +1,7 @@
+namespace GarroTix.Core
+{
+	public class GAQueues
+	{
+		public static readonly string Trackers = "TrackersMessages";
+	}
+}

@@ -1,0 +1,7 @@
+public class SaveSystemFactory
+{
+	public static SaveSystem GetSaveSystem()
+	{
+		return AndroidSaveSystem.Instance;
+	}
+}
