@@ -239,7 +239,7 @@ namespace GarroTix.Achievements
 				data["code"] = code;
 				
 				MessageBroker.Instance.SendMessage(AchievementQueues.Results, 
-				                                   new Message(this,AchievementMsgType.AchievementLevelReached, data));
+				                                   new Message(this,AchievementMessages.AchievementReached, data));
 			}
 		}
 		

@@ -125,8 +125,8 @@ namespace GarroTix.NetworkedCombatSystem
 			set 
 			{ 
 				controller = value;
-				// NoAI marks the unit skipped; any other controller clears it.
-				if (value == UnitControllerType.NoAI)
+				// No controller (object units) marks the unit skipped; any other controller clears it.
+				if (value == UnitControllerType.None)
 				{
 					skipped = true;
 				}

@@ -29,7 +29,7 @@ namespace GarroTix.NetworkedCombatSystem
 				// Returning here skips this country and all the countries after it.
 				if (doc == null)
 				{
-					Debug.LogError("NameGenerator: Cannot load name data xml");
+					Debugger.LogError("NameGenerator: Cannot load name data xml");
 					return;
 				}
 

@@ -144,7 +144,7 @@ namespace GarroTix.NetworkedCombatSystem
 	/// </summary>
 	public PlayerRelation GetRelation()
 	{
-	    if (Combat.CombatType == CombatTypes.hotseat)
+	    if (Combat.CombatType == CombatTypes.Single)
 	    {
 		if (faction == UnitFaction.Faction1)
 		{
@@ -173,7 +173,7 @@ namespace GarroTix.NetworkedCombatSystem
 	/// </summary>
 	public bool BelongsToMe()
 	{
-	    if (Combat.CombatType == CombatTypes.hotseat)
+	    if (Combat.CombatType == CombatTypes.Single)
 	    {
 		return Faction == UnitFaction.Faction1;
 	    }
@@ -187,7 +187,7 @@ namespace GarroTix.NetworkedCombatSystem
 	/// </summary>
 	public bool BelongsToMyNetworkClient()
 	{
-	    if (Combat.CombatType == CombatTypes.hotseat)
+	    if (Combat.CombatType == CombatTypes.Single)
 	    {
 		return true;
 	    }

@@ -80,7 +80,7 @@ namespace GarroTix.NetworkedCombatSystem
 	/// </summary>
 	public Player GetMyNetworkPlayer()
 	{
-	    if (Combat.CombatType == CombatTypes.hotseat)
+	    if (Combat.CombatType == CombatTypes.Single)
 	    {
 		return null;
 	    }
@@ -100,7 +100,7 @@ namespace GarroTix.NetworkedCombatSystem
 	/// </summary>
 	public Player GetCoopNetworkPlayer()
 	{
-	    if (Combat.CombatType == CombatTypes.hotseat)
+	    if (Combat.CombatType == CombatTypes.Single)
 	    {
 		return null;
 	    }

@@ -233,9 +233,9 @@ namespace GarroTix.NetworkedCombatSystem
 					continue;
 				}
 
-				// NoAI units never count as a living side, so a faction left with only NoAI units
-				// loses.
-				if (unit.Controller == UnitControllerType.NoAI)
+				// Units without a controller never count as a living side, so a faction left with only
+				// such units loses.
+				if (unit.Controller == UnitControllerType.None)
 				{
 					continue;
 				}

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Model.UnitProperty.Action;
 
 namespace GarroTix.NetworkedCombatSystem.GameActions
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 using GarroTix.Core;
-using GarroTix.Data;
 using GarroTix.NetworkedCombatSystem.Stats;
 
 namespace GarroTix.NetworkedCombatSystem.Model
@@ -352,7 +351,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 	    foreach (GameUnit unit in units)
 	    {
 		// Units controlled as objects are left out even though they sit in units.
-		if (unit.Controller == UnitControllerType.Object)
+		if (unit.Controller == UnitControllerType.None)
 		{
 		    continue;
 		}
@@ -370,7 +369,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 	    ArrayList res = new ArrayList();
 	    foreach (GameUnit unit in units)
 	    {
-		if (unit.Controller == UnitControllerType.Object)
+		if (unit.Controller == UnitControllerType.None)
 		{
 		    continue;
 		}

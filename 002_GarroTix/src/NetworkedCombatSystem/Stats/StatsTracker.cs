@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem.Model;
-using Combat;
 using UnityEngine;
 
 namespace GarroTix.NetworkedCombatSystem.Stats
@@ -137,7 +136,7 @@ namespace GarroTix.NetworkedCombatSystem.Stats
 
         private void SaveHistory()
         {
-            List<StatsMessage> currentMessages = GameModel.Instance.GetStatMessages(PlayerManager.GetMyPlayer());
+            List<StatsMessage> currentMessages = GameModel.Instance.GetStatMessages(Combat.PlayerManager.GetMyPlayer());
             foreach (StatsMessage msg in currentMessages)
             {
                 this.messageHistory.Add(msg);
@@ -235,7 +234,7 @@ namespace GarroTix.NetworkedCombatSystem.Stats
 
         private void CalculateData()
         {
-            List<StatsMessage> messages = GameModel.Instance.GetStatMessages(PlayerManager.GetMyPlayer());
+            List<StatsMessage> messages = GameModel.Instance.GetStatMessages(Combat.PlayerManager.GetMyPlayer());
             this.CalculateData(messages, this.agregatedData);
         }
         private void CalculateData(List<StatsMessage> dataList, List<StatsMessage> aggregatedList)
@@ -254,7 +253,7 @@ namespace GarroTix.NetworkedCombatSystem.Stats
             // Reset on every call, so it holds only the session just applied.
             this.missionAgregatedData.Clear();
 			
-            List<StatsMessage> messages = GameModel.Instance.GetStatMessages(PlayerManager.GetMyPlayer());
+            List<StatsMessage> messages = GameModel.Instance.GetStatMessages(Combat.PlayerManager.GetMyPlayer());
             this.CalculateData(messages, this.missionAgregatedData);
         }
 		

@@ -1,0 +1,6 @@
+/// <summary>
+/// A platform's save service, handed out by SaveSystemFactory.
+/// </summary>
+public class SaveSystem
+{
+}

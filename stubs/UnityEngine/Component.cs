@@ -1,0 +1,71 @@
+// Stand-in for the Unity engine's Component and Behaviour (UnityEngine): link to the owning GameObject, shortcuts to its lookups and messages, enabled flag.
+using System;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject go;
+
+        internal static Component Create(Type t)
+        {
+            if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract) throw new ArgumentException("Cannot add component of type " + t);
+            return (Component)Activator.CreateInstance(t, true);
+        }
+
+        // Called when the component becomes active with its GameObject (non-script components).
+        internal virtual void EngineEnable() { }
+
+        public GameObject gameObject { get { return go; } }
+        public Transform transform { get { return go?.transform; } }
+        public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
+        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public bool CompareTag(string t) { return go.CompareTag(t); }
+
+        public Component GetComponent(Type t) { return go.GetComponent(t); }
+        public T GetComponent<T>() { return go.GetComponent<T>(); }
+        public Component GetComponent(string typeName) { return go.GetComponent(typeName); }
+        public Component[] GetComponents(Type t) { return go.GetComponents(t); }
+        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+        public Component GetComponentInChildren(Type t) { return go.GetComponentInChildren(t); }
+        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
+        public Component[] GetComponentsInChildren(Type t) { return go.GetComponentsInChildren(t); }
+        public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return go.GetComponentsInChildren(t, includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public Component GetComponentInParent(Type t) { return go.GetComponentInParent(t); }
+        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
+
+        public void SendMessage(string methodName) { go.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
+        public void SendMessageUpwards(string methodName) { go.SendMessageUpwards(methodName); }
+        public void SendMessageUpwards(string methodName, object value) { go.SendMessageUpwards(methodName, value); }
+        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { go.SendMessageUpwards(methodName, value, options); }
+        public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
+        public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
+        public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        bool enabled_ = true;
+        public bool enabled
+        {
+            get { return enabled_; }
+            set
+            {
+                if (enabled_ == value) return;
+                enabled_ = value;
+                if (this is MonoBehaviour mb && go != null && go.activeInHierarchy && !isDestroyed && EngineLoop.suspendLifecycle == 0)
+                {
+                    if (value) EngineLoop.Awaken(mb); else EngineLoop.Disable(mb);
+                }
+            }
+        }
+        public bool isActiveAndEnabled { get { return enabled_ && go != null && go.activeInHierarchy; } }
+    }
+}

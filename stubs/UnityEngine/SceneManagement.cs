@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine's scene management (UnityEngine.SceneManagement): load requests are queued and carried out by EngineLoop at the end of a frame through the host's EngineLoop.SceneLoader.
+using UnityEngine;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    public struct Scene
+    {
+        internal string sceneName;
+        public string name { get { return sceneName ?? ""; } }
+        public bool isLoaded { get { return sceneName != null; } }
+        public bool IsValid() { return sceneName != null; }
+        public int buildIndex { get { return -1; } }
+    }
+
+    public static class SceneManager
+    {
+        internal static string activeName = "";
+        internal static int loadedCount;
+        public static int sceneCount { get { return loadedCount == 0 ? 1 : loadedCount; } }
+        public static Scene GetActiveScene() { return new Scene { sceneName = activeName }; }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.RequestSceneLoad(sceneName, mode, null); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            var op = new AsyncOperation();
+            EngineLoop.RequestSceneLoad(sceneName, mode, op);
+            return op;
+        }
+    }
+}
