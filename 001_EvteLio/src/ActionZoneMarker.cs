@@ -99,7 +99,7 @@ public class ActionZoneMarker : SceneComponent, GarroTix.IIDObject, IEditableCom
         Unlink();
     }
 
-    Events.NoParams IEditableComponent.OnChanged {
+    EvteLio.TXEditor.Events.NoParams IEditableComponent.OnChanged {
         get { return OnChanged; }
         set { OnChanged = value; }
     }

@@ -11,6 +11,6 @@ public static class CombatViewQueues
     ///     Combat View Queue used for all Networked operations that require to be sequential even if there are multiple operations on same units
     /// </summary>
     public static readonly string NetworkViewQueue = "NetworkViewQueue";
-    public static readonly string PurchaseQueue = "PurchaseQueue";
+    public const string PurchaseQueue = "PurchaseQueue";
     public static readonly string MultiplayerQueue = "MultiplayerQueue";
 }

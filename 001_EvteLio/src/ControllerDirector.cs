@@ -29,7 +29,7 @@ public class ControllerDirector
             {
                 // Chaos turns use the Genestealer slot; any other faction uses the Terminator
                 // slot.
-                if (SHModel.TurnController.GetCurrentPlayer().Faction == UnitFaction.Chaos)
+                if (SHModel.TurnController.GetCurrentPlayer().Faction == UnitFaction.Faction2)
                     return PlayersController[1];
                 else
                     return PlayersController[0];

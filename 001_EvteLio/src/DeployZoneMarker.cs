@@ -115,7 +115,7 @@ public class DeployZoneMarker : SceneComponent, GarroTix.IIDObject, IEditableCom
         Unlink();
     }
 
-    Events.NoParams IEditableComponent.OnChanged {
+    EvteLio.TXEditor.Events.NoParams IEditableComponent.OnChanged {
         get { return OnChanged; }
         set { OnChanged = value; }
     }

@@ -44,7 +44,7 @@ public class GamepadState
 
         m_buttonState = new bool[ (int)Controls.Button.SIZE ];
         m_buttonPressedTime = new float[ (int)Controls.Button.SIZE ];
-        m_axisState = new float[ (int)Controls.Axis.SIZE ];
+        m_axisState = new float[ (int)Controls.Axis.Count ];
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ public class GamepadState
 
         // Slots are remapped: the input axis read often differs from the slot name, and Vertical
         // is negated.
-        for( int i = 0; i < ((int)Controls.Axis.SIZE); ++i )
+        for( int i = 0; i < ((int)Controls.Axis.Count); ++i )
         {
             switch (s_axisNames[i])
             {

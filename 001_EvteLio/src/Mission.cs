@@ -245,7 +245,7 @@ public class MissionController
                 state = 15;
                 break;
             default:
-                Debug.LW( 
+                Debugger.LW( 
                     "Campaign banner - unknown mission " + mission.MissionKey);
                 return false;
         }

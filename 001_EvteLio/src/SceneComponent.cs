@@ -4,10 +4,8 @@ using EvteLio.Helpers;
 using EvteLio.MissionControlSystem;
 using EvteLio.TXEditor;
 using EvteLio.TXEditor.Events;
-using EvteLio.TXEditor.Texts;
 using GarroTix;
 using GarroTix.Core;
-using GarroTix.ResourceSystem;
 using UnityEngine;
 
 /// <summary>

@@ -10,10 +10,8 @@ using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.GameActions;
-using GarroTix.Gui;
 using EvteLio.TXEditor;
 using EvteLio.TXEditor.Units;
-using EvteLio.SpaceHulk.View;
 using EvteLio.MissionControlSystem;
 
 /// <summary>

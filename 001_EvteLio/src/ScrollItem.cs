@@ -23,7 +23,7 @@ public class ScrollItem : MonoBehaviour, IScrollListItem {
 	}
 
 	private void LateUpdate() {
-		if (GUIControllerObsolete.Instance.State != State.Ready || GUIControllerObsolete.Instance.CurrentScreen != currentScreen) return;
+		if (GUIControllerObsolete.Instance.State != GUIStatesObsolete.Ready || GUIControllerObsolete.Instance.CurrentScreen != currentScreen) return;
 
 		// Easing stops within 0.05 of the target. Each frame closes deltaTime * 6 of the remaining
 		// gap, so at 60 fps that is 10% per frame.

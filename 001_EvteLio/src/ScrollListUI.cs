@@ -129,7 +129,7 @@ public class ScrollListUI : MonoBehaviour {
 
 	private void Update() {
 		if (!inputEnabled) return;
-		if (GUIControllerObsolete.Instance.State != global::State.Ready || GUIControllerObsolete.Instance.CurrentScreen != currentScreen) return;
+		if (GUIControllerObsolete.Instance.State != GUIStatesObsolete.Ready || GUIControllerObsolete.Instance.CurrentScreen != currentScreen) return;
 		
 		// Anything other than exactly one touch counts as a release with zero travel.
 		if (Input.touchCount == 1) {

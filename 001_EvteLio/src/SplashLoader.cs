@@ -28,7 +28,7 @@ public class SplashLoader : MonoBehaviour
 		// 791 px wide.
 		m_ratio =  ( ScreenUtils.GetScreenHeight( ScreenType.TV) / 642f );
 
-		m_async = SceneManager.LoadSceneAsync ("MainMenu");
+		m_async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync ("MainMenu");
         mySaveSystem = GameObject.Find("SaveSystem").GetComponent<RunFileSaveSystem>();
 	}
 

@@ -15,7 +15,7 @@ public class Switch : MonoBehaviour {
 	}
 
 	private void OnMouseDownEvent() {
-		if (GUIControllerObsolete.Instance.State != State.Ready) return;
+		if (GUIControllerObsolete.Instance.State != GUIStatesObsolete.Ready) return;
 		
 		
 		// propName must name a boolean property, or this cast throws.
@@ -29,7 +29,7 @@ public class Switch : MonoBehaviour {
 	
 	private void Update() {
 		// Clicks are handled only while the options menu is showing.
-		if (GUIControllerObsolete.Instance.State != State.Ready || GUIControllerObsolete.Instance.CurrentScreen != GUIScreens.OptionsMenu) return;
+		if (GUIControllerObsolete.Instance.State != GUIStatesObsolete.Ready || GUIControllerObsolete.Instance.CurrentScreen != GUIScreens.OptionsMenu) return;
 		
 		if (Input.GetMouseButtonDown(0)) {
 			Ray ray = GUIControllerObsolete.Instance.GUICamera.ScreenPointToRay(Input.mousePosition);

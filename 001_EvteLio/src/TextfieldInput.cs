@@ -52,7 +52,7 @@ public class TextfieldInput : MonoBehaviour {
 	public void OnMouseDownEvent() {
 		if (!controlEnabled) return;
 		
-		if (GUIControllerObsolete.Instance.State != State.Ready || GUIControllerObsolete.Instance.CurrentScreen != ownerScreen) return;
+		if (GUIControllerObsolete.Instance.State != GUIStatesObsolete.Ready || GUIControllerObsolete.Instance.CurrentScreen != ownerScreen) return;
 		
 		firstTime = true;
 		
@@ -125,7 +125,7 @@ public class TextfieldInput : MonoBehaviour {
 	private void Update() {
 		if (!controlEnabled) return;
 		
-		if (GUIControllerObsolete.Instance.State != State.Ready || GUIControllerObsolete.Instance.CurrentScreen != ownerScreen) return;
+		if (GUIControllerObsolete.Instance.State != GUIStatesObsolete.Ready || GUIControllerObsolete.Instance.CurrentScreen != ownerScreen) return;
 		
 		if (keyboard != null && keyboard.done) {
 			InputFinished();

@@ -22,7 +22,7 @@ public class TextfieldInputCollider : MonoBehaviour {
 	}
 	
 	private void Update() {
-		if (GUIControllerObsolete.Instance.State != State.Ready || GUIControllerObsolete.Instance.CurrentScreen != ownerScreen) return;
+		if (GUIControllerObsolete.Instance.State != GUIStatesObsolete.Ready || GUIControllerObsolete.Instance.CurrentScreen != ownerScreen) return;
 		
 		if (GetComponent<Collider>() != null) {
 			if (Input.GetMouseButtonDown(0)) {

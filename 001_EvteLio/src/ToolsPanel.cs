@@ -3,7 +3,6 @@ using EvteLio.SpaceHulk.GamePad;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
-using GarroTix.NetworkedCombatSystem.Model.Units;
 using UnityEngine;
 
 /// <summary>
@@ -303,7 +302,7 @@ public class ToolsPanel : Panel, IGamePadPanel
                 {
                     return;
                 }
-                Debug.Log(Debug.Channel.Gameplay, "Times up");
+                Debugger.Log(Debugger.Channel.Gameplay, "Times up");
                 timerLabel.text = Localizer.GetText("GAME_TEXT_TOOLSPANEL_TIMER") + "\n" + EvteLio.Helpers.StringUtil.TimeToString(0f);
                 timerRunning = false;
                 if (CameraManager.Instance.GetActiveCameraType() == CameraType.STRATEGIC)
@@ -372,7 +371,7 @@ public class ToolsPanel : Panel, IGamePadPanel
 
     public bool OnHandle(GUIMessages message)
     {
-        Debug.LW("ToolsPanel OnHandle");
+        Debugger.LW("ToolsPanel OnHandle");
         return false;
     }
 }

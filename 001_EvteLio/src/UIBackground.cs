@@ -39,7 +39,7 @@ public class UIBackground : MonoBehaviour
     private BoxCollider viewportColliderCollider;
     private ViewportCollider viewportCollider;
 
-    public Events.NoParams OnRearrange = delegate { };
+    public EvteLio.TXEditor.Events.NoParams OnRearrange = delegate { };
 
 
     /// <summary>

@@ -50,7 +50,7 @@ namespace GarroTix
 			{
 				UnityEngine.Debug.LogWarning("Trying to register an object with ID " 
 					+ obj.ID + ". ID is already registered by other object.");
-				Debug.LogWarning (0, "Trying to register an object with ID " + obj.ID + " but that ID is already registered.");
+				Debugger.LogWarning (0, "Trying to register an object with ID " + obj.ID + " but that ID is already registered.");
 				return false;
 			}
 			

@@ -41,7 +41,7 @@ namespace PS3
             // two counts below.
             foreach (SHUnit u in SHModel.Instance.Units)
             {
-                if (u.Faction == UnitFaction.AI && u.ClassID == UnitClassID.Genestealer)
+                if (u.Faction == UnitFaction.Faction2 && u.ClassID == UnitClassID.Genestealer)
                 {
                     result++;
                 }
@@ -55,7 +55,7 @@ namespace PS3
             int result = 0;
             foreach (SHUnit u in SHModel.Instance.Units)
             {
-                if (u.Faction == UnitFaction.AI && u.ClassID == UnitClassID.Genestealer && u.IsOutOfPlay() && !u.IsDead())
+                if (u.Faction == UnitFaction.Faction2 && u.ClassID == UnitClassID.Genestealer && u.IsOutOfPlay() && !u.IsDead())
                 {
                     result++;
                 }
@@ -109,7 +109,7 @@ namespace PS3
             // before this unit is dropped.
             FlagAsOutdatedLoSAll();
 
-            if (unit.Faction == UnitFaction.Player)
+            if (unit.Faction == UnitFaction.Faction1)
             {
                 m_playerUnits.Remove(unit);
                 m_playerUnitsLoS.Remove(unit);
@@ -119,7 +119,7 @@ namespace PS3
                     OnPlayerUnitsListChanged(m_playerUnits);
                 }
             }
-            else if (unit.Faction == UnitFaction.AI)
+            else if (unit.Faction == UnitFaction.Faction2)
             {
                 m_aiUnits.Remove(unit);
                 m_aiUnitsLoS.Remove(unit);
@@ -147,7 +147,7 @@ namespace PS3
 
             // The Contains checks keep the lists free of duplicates, since several event sources
             // route here.
-            if (unit.Faction == UnitFaction.Player && !m_playerUnits.Contains(unit))
+            if (unit.Faction == UnitFaction.Faction1 && !m_playerUnits.Contains(unit))
             {
                 m_playerUnits.Add(unit);
                 if (OnPlayerUnitsListChanged != null)
@@ -155,7 +155,7 @@ namespace PS3
                     OnPlayerUnitsListChanged(m_playerUnits);
                 }
             }
-            else if (unit.Faction == UnitFaction.AI && !m_aiUnits.Contains(unit))
+            else if (unit.Faction == UnitFaction.Faction2 && !m_aiUnits.Contains(unit))
             {
                 m_aiUnits.Add(unit);
                 if (OnAIPlayerUnitsListChanged != null)
@@ -171,7 +171,7 @@ namespace PS3
             m_aiUnits.Clear(); // Reset lists leaving them empty.
             foreach (SHUnit unit in SHModel.Instance.Units)
             {
-                if (unit.Faction == UnitFaction.AI)
+                if (unit.Faction == UnitFaction.Faction2)
                 {
                     // OnUnitBecomesAlive adds the unit and raises the list-changed event, so a
                     // rebuild raises one event per unit.
@@ -186,7 +186,7 @@ namespace PS3
             m_playerUnits.Clear(); // Reset lists leaving them empty.
             foreach (SHUnit unit in SHModel.Instance.Units)
             {
-                if (unit.Faction == UnitFaction.Player)
+                if (unit.Faction == UnitFaction.Faction1)
                 {
                     if (PlayableUnit(unit))
                     {
@@ -199,12 +199,12 @@ namespace PS3
         private bool PlayableUnit(SHUnit unit)
         {
             // Units with a Free controller, or that are dead, are never playable.
-            bool notDeadAndOwnedByPlayer = unit.Controller != UnitControllerType.Free && !unit.IsDead();
-            if (unit.Faction == UnitFaction.Player)
+            bool notDeadAndOwnedByPlayer = unit.Controller != UnitControllerType.None && !unit.IsDead();
+            if (unit.Faction == UnitFaction.Faction1)
             {
                 return notDeadAndOwnedByPlayer && !unit.ObjectUnit;
             }
-            else if (unit.Faction == UnitFaction.AI)
+            else if (unit.Faction == UnitFaction.Faction2)
             {
                 // An AI unit also has to be conscious, and a free unit counts only while it has a
                 // lurk place.
@@ -274,7 +274,7 @@ namespace PS3
         public List<SHTileModel> GetLineOfSight(SHUnit unit)
         {
             Dictionary<SHUnit, LineOfSight> map;
-            if (unit.Faction == UnitFaction.Player)
+            if (unit.Faction == UnitFaction.Faction1)
             {
                 map = m_playerUnitsLoS;
             }
@@ -299,7 +299,7 @@ namespace PS3
         public List<SHTileModel> UpdateLoS(SHUnit unit, bool forceUpdate)
         {
             Dictionary<SHUnit, LineOfSight> map;
-            if (unit.Faction == UnitFaction.Player)
+            if (unit.Faction == UnitFaction.Faction1)
             {
                 map = m_playerUnitsLoS;
             }
@@ -339,7 +339,7 @@ namespace PS3
         public void FlagAsOutdatedLoS(SHUnit unit)
         {
             Dictionary<SHUnit, LineOfSight> map;
-            if (unit.Faction == UnitFaction.Player)
+            if (unit.Faction == UnitFaction.Faction1)
             {
                 map = m_playerUnitsLoS;
             }

@@ -240,10 +240,10 @@ namespace PS3
         private static Neighbours GetNeighboursStruct(GridModel grid, Vector2 position, bool onlySquareNeighbours)
         {
             Neighbours result = default(Neighbours);
-            result.top = grid.GetTile(position + Tools.DirectionToForwardVector(UnitDirections.N)) as SHTileModel;
-            result.bottom = grid.GetTile(position + Tools.DirectionToForwardVector(UnitDirections.S)) as SHTileModel;
-            result.left = grid.GetTile(position + Tools.DirectionToForwardVector(UnitDirections.W)) as SHTileModel;
-            result.right = grid.GetTile(position + Tools.DirectionToForwardVector(UnitDirections.E)) as SHTileModel;
+            result.top = grid.GetTile(position + Tools.DirectionToForwardVector(UnitDirections.North)) as SHTileModel;
+            result.bottom = grid.GetTile(position + Tools.DirectionToForwardVector(UnitDirections.South)) as SHTileModel;
+            result.left = grid.GetTile(position + Tools.DirectionToForwardVector(UnitDirections.West)) as SHTileModel;
+            result.right = grid.GetTile(position + Tools.DirectionToForwardVector(UnitDirections.East)) as SHTileModel;
             if (onlySquareNeighbours)
             {
                 result.topLeft = null;
@@ -608,22 +608,22 @@ namespace PS3
             Vector2 side;
             switch (facingDirection)
             {
-                case UnitDirections.N:
+                case UnitDirections.North:
                     side = ((currentPosition.x > initialPosition.x)
                         ? Tools.DirectionToRightVector(facingDirection)
                         : Tools.DirectionToLeftVector(facingDirection));
                     break;
-                case UnitDirections.E:
+                case UnitDirections.East:
                     side = ((currentPosition.y > initialPosition.y)
                         ? Tools.DirectionToRightVector(facingDirection)
                         : Tools.DirectionToLeftVector(facingDirection));
                     break;
-                case UnitDirections.S:
+                case UnitDirections.South:
                     side = ((currentPosition.x < initialPosition.x)
                         ? Tools.DirectionToRightVector(facingDirection)
                         : Tools.DirectionToLeftVector(facingDirection));
                     break;
-                case UnitDirections.W:
+                case UnitDirections.West:
                     side = ((currentPosition.y < initialPosition.y)
                         ? Tools.DirectionToRightVector(facingDirection)
                         : Tools.DirectionToLeftVector(facingDirection));

@@ -48,13 +48,13 @@ namespace PS3
         {
             switch(direction)
             {
-                case UnitDirections.left :
+                case UnitDirections.West :
                     return new Vector2 (-1, 0);
-                case UnitDirections.forward:
+                case UnitDirections.North:
                     return new Vector2(0, 1);
-                case UnitDirections.right:
+                case UnitDirections.East:
                     return new Vector2(1, 0);
-                case UnitDirections.backward :
+                case UnitDirections.South :
                     return new Vector2(0, -1);
                 default :
                     return new Vector2(0, 0);
@@ -68,13 +68,13 @@ namespace PS3
         {
             switch(direction)
             {
-                case UnitDirections.left :
+                case UnitDirections.West :
                     return new Vector2(0, -1);
-                case UnitDirections.forward:
+                case UnitDirections.North:
                     return new Vector2(-1, 0);
-                case UnitDirections.right:
+                case UnitDirections.East:
                     return new Vector2(0, 1);
-                case UnitDirections.backward :
+                case UnitDirections.South :
                     return new Vector2(1, 0);
                 default :
                     return new Vector2(0, 0);
@@ -88,13 +88,13 @@ namespace PS3
         {
             switch(direction)
             {
-                case UnitDirections.left :
+                case UnitDirections.West :
                     return new Vector2(0, 1);
-                case UnitDirections.forward:
+                case UnitDirections.North:
                     return new Vector2(1, 0);
-                case UnitDirections.right:
+                case UnitDirections.East:
                     return new Vector2(0, -1);
-                case UnitDirections.backward :
+                case UnitDirections.South :
                     return new Vector2(-1, 0);
                 default :
                     return new Vector2(0, 0);
@@ -107,13 +107,13 @@ namespace PS3
         {
             switch(direction)
             {
-                case UnitDirections.left :
+                case UnitDirections.West :
                     return new Vector2(1, 0);
-                case UnitDirections.forward:
+                case UnitDirections.North:
                     return new Vector2(0, -1);
-                case UnitDirections.right:
+                case UnitDirections.East:
                     return new Vector2(-1, 0);
-                case UnitDirections.backward :
+                case UnitDirections.South :
                     return new Vector2(0, 1);
                 default :
                     return new Vector2(0, 0);

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-using EvteLio.GlobalType;
-using EvteLio.GlobalType.DataBase;
-
 namespace EvteLio.MissionControlSystem
 {
     /// <summary>
@@ -47,7 +44,7 @@ namespace EvteLio.MissionControlSystem
                 // The level object is fetched by id on every access rather than cached, so each
                 // getter and setter sees the current object; the cast yields null if the id is not
                 // a door.
-                GarroTix.NetworkedCombatSystem.SHLevelObject o = GarroTix.NetworkedCombatSystem.Model.SHModel.Instance.GetLevelObject(doorId);
+                GarroTix.NetworkedCombatSystem.LevelObject o = GarroTix.NetworkedCombatSystem.Model.SHModel.Instance.GetLevelObject(doorId);
                 return o as GarroTix.NetworkedCombatSystem.SHDoor;
             }
         }

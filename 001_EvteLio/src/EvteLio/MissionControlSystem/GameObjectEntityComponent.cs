@@ -1,6 +1,5 @@
 using UnityEngine;
 using EvteLio.SpaceHulk.GUI;
-using EvteLio.GlobalType;
 namespace EvteLio.MissionControlSystem
 {
     /// <summary>
@@ -44,7 +43,7 @@ namespace EvteLio.MissionControlSystem
                 MissionControlManager.Instance.Level.AddChild(rootEntity);
                 rootEntity.AddChild(en);
 
-                Debug.LogInfo(6, "GameObjectEntityComponent could not find entity named Level." + entityName + ". One has been created but will not serialize properly!");
+                Debugger.LogInfo(6, "GameObjectEntityComponent could not find entity named Level." + entityName + ". One has been created but will not serialize properly!");
             }
             else
             {

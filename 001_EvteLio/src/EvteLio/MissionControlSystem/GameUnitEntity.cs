@@ -3,12 +3,6 @@ using System;
 using UnityEngine;
 
 using EvteLio.TXEditor.Units;
-using EvteLio.GlobalType.DataType;
-
-using EvteLio.TXEditor.Common;
-using EvteLio.MissionControlSystem.Editor.Units;
-
-using EvteLio.SpaceHulk.DataType;
 
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem;

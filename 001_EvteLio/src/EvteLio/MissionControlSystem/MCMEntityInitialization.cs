@@ -5,7 +5,6 @@ using Game;
 using UnityEngine;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Model.Serialization;
 
 namespace EvteLio.MissionControlSystem {
 	/// <summary>
@@ -170,7 +169,7 @@ namespace EvteLio.MissionControlSystem {
 			if (SHModel.Instance != null) {
 				// MapData is possibly not initialized
 				tempEv.CustomValueGet = delegate(EntityValue sender) {
-						return SHModel.Instance.GetDeadGameUnits(UnitFaction.SpaceMarine).Count;
+						return SHModel.Instance.GetDeadGameUnits(UnitFaction.Faction1).Count;
 					};
 			}
 			mcm.SpaceMarines.AddChild(tempEv);
@@ -260,7 +259,7 @@ namespace EvteLio.MissionControlSystem {
 					if (SHModel.Instance != null) {
 						foreach (SHUnit unit in SHModel.Instance.Units) {
 							// Blips are left out, so only revealed genestealers count as kills.
-							if (unit.IsDead() && unit.Faction == UnitFaction.Genestealer && unit.ClassID != UnitClassID.Blip) {
+							if (unit.IsDead() && unit.Faction == UnitFaction.Faction2 && unit.ClassID != UnitClassID.Blip) {
 								deaths = deaths + 1;
 							}
 						}
@@ -477,7 +476,7 @@ namespace EvteLio.MissionControlSystem {
 						// Returns 1 as soon as any living, non-object marine is carrying a vital
 						// component.
 						foreach (SHUnit unit in SHModel.Instance.Units) {
-							if (unit.Faction != UnitFaction.SpaceMarine || unit.IsDead() || unit.ObjectUnit) {
+							if (unit.Faction != UnitFaction.Faction1 || unit.IsDead() || unit.ObjectUnit) {
 							} else {
 								if (unit.GetItem(WeaponKitID.VitalComponent.ToString()) != null) {
 									return 1;
@@ -505,7 +504,7 @@ namespace EvteLio.MissionControlSystem {
 						foreach (SHUnit unit in SHModel.Instance.Units) {
 							// This counts dead marines that still hold a vital component, leaving
 							// out those that exited the map and object units.
-							if (unit.Faction != UnitFaction.SpaceMarine || unit.IsDead() == false || unit.ExitedMap || unit.ObjectUnit) {
+							if (unit.Faction != UnitFaction.Faction1 || unit.IsDead() == false || unit.ExitedMap || unit.ObjectUnit) {
 							} else {
 								if (unit.GetItem(WeaponKitID.VitalComponent.ToString()) != null) {
 									++count;
@@ -679,7 +678,7 @@ namespace EvteLio.MissionControlSystem {
 		private static float InPlayCountGetter(EntityValue sender)
 		{
 			// the 'in play count' is the number of alive sm-units, which have not exited.
-			ArrayList SM = SHModel.Instance.GetAliveGameUnits(UnitFaction.SpaceMarine);
+			ArrayList SM = SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction1);
 			float count = 0.0f;
 			foreach (SHUnit unit in SM) {
 				// Unconscious marines and those that left the map are alive but not counted. This
@@ -729,7 +728,7 @@ namespace EvteLio.MissionControlSystem {
 				// evaluation.
 				if (zoneDark.Enabled) {
 					zoneDark.Enabled = false;
-					Debug.Log(DebugLevel.INFO, "NorthRoom");
+					Debugger.LogInfo(DebugCategory.TRIGGERS, "NorthRoom");
 					SHModel.Instance.GameLogMessage(Localizer.GetText("GAME_TEXT_MCMENTITY_CANNAVAROROOMCLEANSED"));
 
 					Game.Model.Achievements.AchievementsHelper.SendRoomCleansedMessage("north");
@@ -739,7 +738,7 @@ namespace EvteLio.MissionControlSystem {
 			if (minefd > 0 || mineaa > 1) {
 				if (zoneCognMine.Enabled) {
 					zoneCognMine.Enabled = false;
-					Debug.Log(DebugLevel.INFO, "SouthRoom");
+					Debugger.LogInfo(DebugCategory.TRIGGERS, "SouthRoom");
 					SHModel.Instance.GameLogMessage(Localizer.GetText("GAME_TEXT_MCMENTITY_AULETIOROOMCLEANSED"));
 					Game.Model.Achievements.AchievementsHelper.SendRoomCleansedMessage("south");
 				}
@@ -796,7 +795,7 @@ namespace EvteLio.MissionControlSystem {
 				return 0; // safety return
 			}
 
-			ArrayList Units = SHModel.Instance.GetAliveGameUnits(UnitFaction.SpaceMarine);
+			ArrayList Units = SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction1);
 			
 			float currentValue = 0.0f;
 			foreach (SHUnit unit in Units) {

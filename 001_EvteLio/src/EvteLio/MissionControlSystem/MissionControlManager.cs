@@ -62,7 +62,7 @@ namespace EvteLio.MissionControlSystem
 				{
 					// Callers that use Instance before Initialize, or after CleanUp, get null and
 					// must check for it.
-					Debug.LogError(LogCategory.Mission, "ControlManager not initialized yet!");
+					Debugger.LogError(DebugCategory.MissionLoading, "ControlManager not initialized yet!");
 					return null;
 				}
 				return instance;
@@ -120,7 +120,7 @@ namespace EvteLio.MissionControlSystem
 					catch (Exception ex)
 					{
 						// One failing trigger is logged and the rest still run.
-						Debug.LogError("ExecuteTrigger => " + ex);
+						Debugger.LogError("ExecuteTrigger => " + ex);
 					}
 				}
 			}
@@ -158,7 +158,7 @@ namespace EvteLio.MissionControlSystem
 		/// </summary>
 		public void CleanUp()
 		{
-			Debug.LogInfo(LogCategory.Level, "MissionControlManager cleaned up.");
+			Debugger.LogInfo(DebugCategory.MissionLoading, "MissionControlManager cleaned up.");
 			specialEntityValues = null;
 			// After this, Instance returns null and logs an error until Initialize runs again.
 			instance = null;
@@ -191,10 +191,10 @@ namespace EvteLio.MissionControlSystem
 				if (firstDotIndex < 0)
 				{
 					// No subentities, just root
-					if (Debug.GetCategoryLogLevel(LogCategory.Controll) == LogLevel.Debug
+					if (Debugger.GetCategoryLogLevel(DebugCategory.TRIGGERS) == LogLevel.DEBUG
 						&& !entityRoot.ContainsKey(path))
 					{
-						Debug.LogError(LogCategory.Controll, "Entity does not exists at path: " + path);
+						Debugger.LogError(DebugCategory.TRIGGERS, "Entity does not exists at path: " + path);
 						return null;
 					}
 					root = entityRoot[path];
@@ -203,10 +203,10 @@ namespace EvteLio.MissionControlSystem
 				{
 					// There are subentities
 					string rootName = path.Substring(0, firstDotIndex);
-					if (Debug.GetCategoryLogLevel(LogCategory.Controll) == LogLevel.Debug
+					if (Debugger.GetCategoryLogLevel(DebugCategory.TRIGGERS) == LogLevel.DEBUG
 						&& !entityRoot.ContainsKey(rootName))
 					{
-						Debug.LogError(LogCategory.Controll, "Entity does not exists at path: " + rootName);
+						Debugger.LogError(DebugCategory.TRIGGERS, "Entity does not exists at path: " + rootName);
 						return null;
 					}
 					root = entityRoot[path.Substring(0, firstDotIndex)];
@@ -223,12 +223,12 @@ namespace EvteLio.MissionControlSystem
 				else
 				{
 					// this should probably not happen. Just to be safe.
-					Debug.LogError("Trying to get unknown Entity : " + path + ". Root does not exist!");
+					Debugger.LogError("Trying to get unknown Entity : " + path + ". Root does not exist!");
 				}
 			}
 			catch (Exception ex)
 			{
-				Debug.LogError("MissionControlManager:GetEntity => " + path + " - " + firstDotIndex + "\n" + ex);
+				Debugger.LogError("MissionControlManager:GetEntity => " + path + " - " + firstDotIndex + "\n" + ex);
 			}
 
 			return null;
@@ -417,7 +417,7 @@ namespace EvteLio.MissionControlSystem
 			}
 			catch (Exception ex)
 			{
-				Debug.LogError("Mission controll data deserialization error: " + ex.Message + " " + ex.StackTrace);
+				Debugger.LogError("Mission controll data deserialization error: " + ex.Message + " " + ex.StackTrace);
 			}
 		}
 

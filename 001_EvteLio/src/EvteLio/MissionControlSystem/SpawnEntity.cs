@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EvteLio.MissionControlSystem.Editor;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
@@ -106,7 +105,7 @@ namespace EvteLio.MissionControlSystem
         /// </summary>
         private void Spawn(UnitSHID unitClass, int numUnits)
         {
-            Debug.LogInfo(1, $"Spawning units by trigger: {unitClass} x {numUnits}");
+            Debugger.LogInfo(1, $"Spawning units by trigger: {unitClass} x {numUnits}");
             ZoneEntity triggerEntity = Parent as ZoneEntity;
 
             if (triggerEntity == null)

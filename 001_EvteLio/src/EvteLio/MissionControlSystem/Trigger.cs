@@ -42,7 +42,7 @@ namespace EvteLio.MissionControlSystem
                     break;
                 }
 
-            Debug.LogInfo(StateReport.MissionControlSystemMessages, triggerDescription);
+            Debugger.LogInfo(DebugCategory.TRIGGERS, triggerDescription);
 
             return checkPassed;
         }
@@ -56,7 +56,7 @@ namespace EvteLio.MissionControlSystem
                 Effect[i].Execute();
             }
 
-            Debug.LogInfo(StateReport.MissionControlSystemMessages, triggerDescription);
+            Debugger.LogInfo(DebugCategory.TRIGGERS, triggerDescription);
         }
 
         public XmlNode toXml(XmlNode node)

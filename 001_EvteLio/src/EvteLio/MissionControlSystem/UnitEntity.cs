@@ -1,10 +1,8 @@
-using EvteLio.TXEditor.Missions;
 using EvteLio.TXEditor.Units;
 using System;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
-using Weapon = EvteLio.TXEditor.Units.Weapon;
 
 namespace EvteLio.MissionControlSystem
 {
@@ -66,7 +64,7 @@ namespace EvteLio.MissionControlSystem
                 {
                     if (PlayerUnit.SHID == UnitSHID.Broodlord)
                     {
-                        Debug.LW("DANGEROUS: using UnitEntity passing Broodlors SHID. Ambiguity may occur. If you have more than 1 broodlord in the mission - consider using something else.");
+                        Debugger.LW("DANGEROUS: using UnitEntity passing Broodlors SHID. Ambiguity may occur. If you have more than 1 broodlord in the mission - consider using something else.");
                     }
                     else if (PlayerUnit.SHID == UnitSHID.Blip ||
                         PlayerUnit.SHID == UnitSHID.Genestealer)

@@ -189,14 +189,14 @@ namespace EvteLio.MissionControlSystem
             AddChild(effect);
             effect.CustomValueGet += delegate(EntityValue sender)
             {
-                return UnitsInZoneGetter(UnitFaction.Space_Marines);
+                return UnitsInZoneGetter(UnitFaction.Faction1);
             };
 
             effect = new EntityValue("GenestealerCount");
             AddChild(effect);
             effect.CustomValueGet += delegate(EntityValue sender)
             {
-                return UnitsInZoneGetter(UnitFaction.Genestealers);                
+                return UnitsInZoneGetter(UnitFaction.Faction2);                
             }; 
 
             effect = new EntityValue("Flamed");
@@ -334,7 +334,7 @@ namespace EvteLio.MissionControlSystem
                 }
                 SHUnit unit = tile.Unit;
                 // Only Space Marine units count as carrying an object.
-                if (unit.Faction == UnitFaction.Space_Marines)
+                if (unit.Faction == UnitFaction.Faction1)
                 {
                     if (unit.HasObject())
                     {
@@ -605,7 +605,7 @@ namespace EvteLio.MissionControlSystem
         public void FromXml(XmlNode data)
         {
             Offset = XmlHelper.XmlToVector2(data);
-            Direction = XmlHelper.GetAttribute<UnitDirections>(data, "direction", UnitDirections.Undefined);
+            Direction = XmlHelper.GetAttribute<UnitDirections>(data, "direction", UnitDirections.None);
             Order = XmlHelper.GetAttribute<int>(data, "order", -1);
         }
         

@@ -46,7 +46,7 @@ namespace Game.AI
             {
                 if(Group == null)
                 {
-                    Debug.LogError("Trying to read Order of ungrupped unit: " + unit.Dump());
+                    Debugger.LogError("Trying to read Order of ungrupped unit: " + unit.Dump());
                     return 0;
                 }
                 return Group.Order;

@@ -529,9 +529,9 @@ namespace Game.AI
         private void PerformBlipsPlacement()
         {
 
-            if (SHModel.Instance.IsPhase<Model.Phases.PlaceBlipsFromStackPhase>())
+            if (SHModel.Instance.IsPhase<GarroTix.NetworkedCombatSystem.Model.Phases.PlaceBlipsFromStackPhase>())
             {
-                var phase = SHModel.Instance.GetPhase<Model.Phases.PlaceBlipsFromStackPhase>();
+                var phase = SHModel.Instance.GetPhase<GarroTix.NetworkedCombatSystem.Model.Phases.PlaceBlipsFromStackPhase>();
 
                 // No markers left in the stack means no tasks, so the phase stays at PlaceBlips.
                 if (phase.BlipsCount == 0)
@@ -545,7 +545,7 @@ namespace Game.AI
                     tasks.Add(new PlaceBlipTask(this, lurk));
                 }
             }
-            else if (SHModel.Instance.IsPhase<Model.Phases.GamePhase>())
+            else if (SHModel.Instance.IsPhase<GarroTix.NetworkedCombatSystem.Model.Phases.GamePhase>())
             {
                 tasks.Add(new EmptyTask(this));
 
@@ -592,7 +592,7 @@ namespace Game.AI
         {
             if (unit.AIData.Group == null)
             {
-                Debug.LogError("AI unit with no group wanted to perform a task. Check the code. Unit: " + unit.Dump());
+                Debugger.LogError("AI unit with no group wanted to perform a task. Check the code. Unit: " + unit.Dump());
                 return false;
             }
 
@@ -742,7 +742,7 @@ namespace Game.AI
             }
             else
             {
-                Debug.LW("Unhandled or disabled AI unit state: " + unit.AIData.State + " for unit: " + unit.Dump());
+                Debugger.LW("Unhandled or disabled AI unit state: " + unit.AIData.State + " for unit: " + unit.Dump());
             }
         }
 
@@ -780,7 +780,7 @@ namespace Game.AI
         {
             int distanceToClosestMarine = int.MaxValue;
 
-            var marines = SHModel.Instance.GetAliveGameUnits(UnitFaction.Marine);
+            var marines = SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction1);
             foreach (SHUnit marine in marines)
             {
                 if (marine.Unconscious)

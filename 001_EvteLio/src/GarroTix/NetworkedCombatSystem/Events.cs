@@ -158,7 +158,7 @@ namespace GarroTix.NetworkedCombatSystem
 
                 if (this.MainTarget.Killed)
                 {
-                    if (this.MainTarget.Unit.Faction == UnitFaction.Alien)
+                    if (this.MainTarget.Unit.Faction == UnitFaction.Faction2)
                     {
                         return this.MainTarget.Unit.ClassID == UnitClassID.Blip ? this.MainTarget.Unit.BlipCapacity : 1;
                     }
@@ -169,7 +169,7 @@ namespace GarroTix.NetworkedCombatSystem
                 }
                 else if (this.MainTarget.Defended)
                 {
-                    if (this.Attacker.Faction == UnitFaction.Alien)
+                    if (this.Attacker.Faction == UnitFaction.Faction2)
                     {
                         return this.Attacker.ClassID == UnitClassID.Blip ? this.Attacker.BlipCapacity : 1;
                     }
@@ -187,7 +187,7 @@ namespace GarroTix.NetworkedCombatSystem
             {
                 if (target.IsUnit() == false)
                     continue;
-                if (target.Unit.Faction != UnitFaction.Alien)
+                if (target.Unit.Faction != UnitFaction.Faction2)
                     continue;
                 if (target.Killed == false)
                     continue;
@@ -298,7 +298,7 @@ namespace GarroTix.NetworkedCombatSystem
 		/// </summary>
 		public bool CheckTerminatorSurvivesCloseCombat()
 		{
-            if (this.Attacker.Faction == UnitFaction.Marine)
+            if (this.Attacker.Faction == UnitFaction.Faction1)
                 return !this.MainTarget.Defended;
 			return !this.MainTarget.Killed;
 		}
@@ -309,9 +309,9 @@ namespace GarroTix.NetworkedCombatSystem
 		/// </summary>
 		public SHUnit GetCloseAttackTerminator()
 		{
-			if (this.Attacker.Faction == UnitFaction.Marine)
+			if (this.Attacker.Faction == UnitFaction.Faction1)
 			    return this.Attacker;
-			if (this.MainTarget.IsUnit() && this.MainTarget.Unit.Faction == UnitFaction.Marine)
+			if (this.MainTarget.IsUnit() && this.MainTarget.Unit.Faction == UnitFaction.Faction1)
 			    return this.MainTarget.Unit;
 			return null;
 		}

@@ -139,7 +139,7 @@ namespace GarroTix.NetworkedCombatSystem
 
 		private void LoadGrid(SHModel model, XmlNode tilesNode)
 		{
-			Debug.Log (Debug.Layers.NCSDebugLayer, "LoadGrid");
+			Debugger.Log (DebugCategory.GameCore, "LoadGrid");
 			// m is the width and n the height. Tile "id" values index into the grid built from
 			// them.
 			int LEVEL_WIDTH = DataHelper.ParseInt(tilesNode.Attributes["m"].Value);

@@ -221,7 +221,7 @@ namespace GarroTix.NetworkedCombatSystem
 				}
 
 				// Only units of the INQUISITOR faction count as targets.
-				if (actionTile.Unit.Faction != UnitFaction.INQUISITOR)
+				if (actionTile.Unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}

@@ -692,7 +692,7 @@ namespace GarroTix.NetworkedCombatSystem
                 return false;
             }
 
-            if (IsAdjacentToUnit(UnitFaction.Marine))
+            if (IsAdjacentToUnit(UnitFaction.Faction1))
             {
                 return false;
             }
@@ -722,7 +722,7 @@ namespace GarroTix.NetworkedCombatSystem
                 return false;
             }
 
-            if (IsAdjacentToUnit(UnitFaction.Marine))
+            if (IsAdjacentToUnit(UnitFaction.Faction1))
             {
                 return false;
             }

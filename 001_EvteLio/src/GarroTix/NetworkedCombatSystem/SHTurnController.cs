@@ -70,7 +70,7 @@ namespace GarroTix.NetworkedCombatSystem
 		
 		private int startTurn = 0;
 		private int currentTurn = 0;
-		private UnitFaction startFaction = UnitFaction.Marines;
+		private UnitFaction startFaction = UnitFaction.Faction1;
 		private int missionTurn = int.MaxValue;
 		
 		/// <summary>
@@ -197,7 +197,7 @@ namespace GarroTix.NetworkedCombatSystem
 			
 			// In single-player the Genestealer side ends its turn automatically and keeps its last
 			// unit index; otherwise -1 marks "no unit selected" for the human player.
-			if (SHModel.Instance.CurrentGameType == GameType.Single && player != null && player.Faction == UnitFaction.Genestealers)
+			if (SHModel.Instance.CurrentGameType == GameType.Single && player != null && player.Faction == UnitFaction.Faction2)
 			{
 				currentUnitNum = prevUnitNum;
 				SHModel.Instance.ResetSelectedUnits();
@@ -221,7 +221,7 @@ namespace GarroTix.NetworkedCombatSystem
 			AdvancePlayerNum();
 			Player player = GetCurrentPlayer();
 			
-			while (player.Faction == UnitFaction.Marines && SHModel.Instance.GetAliveUnitsByPlayer(player).Count == 0)
+			while (player.Faction == UnitFaction.Faction1 && SHModel.Instance.GetAliveUnitsByPlayer(player).Count == 0)
 			{
 				AdvancePlayerNum();
 				player = GetCurrentPlayer();
@@ -294,7 +294,7 @@ namespace GarroTix.NetworkedCombatSystem
 			SHUnit currentUnit = GetCurrentUnit();
 			SHUnit nextUnit = null;
 			
-			if (player.Faction == UnitFaction.Marines)
+			if (player.Faction == UnitFaction.Faction1)
 			{
 				ArrayList playerUnits = SHModel.Instance.GetGameUnitsByPlayer(player);
 				
@@ -425,7 +425,7 @@ namespace GarroTix.NetworkedCombatSystem
 						continue;
 					}
 					
-					if (nextUnit.Faction == UnitFaction.Genestealers && nextUnit.ClassID != UnitClassID.Blip && nextUnit.IsOutOfPlay())
+					if (nextUnit.Faction == UnitFaction.Faction2 && nextUnit.ClassID != UnitClassID.Blip && nextUnit.IsOutOfPlay())
 					{
 						currentUnitNum++;
 						continue;
@@ -473,7 +473,7 @@ namespace GarroTix.NetworkedCombatSystem
 					continue;
 				}
 				
-				if (unit.Faction == UnitFaction.Genestealers && unit.ClassID != UnitClassID.Blip && unit.IsOutOfPlay())
+				if (unit.Faction == UnitFaction.Faction2 && unit.ClassID != UnitClassID.Blip && unit.IsOutOfPlay())
 				{
 					currentUnitNum++;
 					continue;
@@ -507,7 +507,7 @@ namespace GarroTix.NetworkedCombatSystem
 					continue;
 				}
 				
-				if (unit.Faction == UnitFaction.Genestealers && unit.ClassID != UnitClassID.Blip && unit.IsOutOfPlay())
+				if (unit.Faction == UnitFaction.Faction2 && unit.ClassID != UnitClassID.Blip && unit.IsOutOfPlay())
 				{
 					currentUnitNum++;
 					continue;

@@ -472,9 +472,9 @@ namespace GarroTix.NetworkedCombatSystem
 			else
 				DoCloseAttack(evt, unit, targetUnit, targetDoor);
 
-			if (unit.Faction == UnitFaction.Squad
+			if (unit.Faction == UnitFaction.Faction2
 			    && targetUnit != null
-			    && targetUnit.Faction == UnitFaction.Space)
+			    && targetUnit.Faction == UnitFaction.Faction1)
 				targetUnit.StopExtraction();
 
 			// Keeps the target for the next shot's sustained bonus while it survives, and drops it
@@ -647,7 +647,7 @@ namespace GarroTix.NetworkedCombatSystem
                 }
                 else
                 {
-                    if (targetUnit.Faction == UnitFaction.Squad)
+                    if (targetUnit.Faction == UnitFaction.Faction2)
                     {
                         if (autoFire)
                             targetUnit.Killer = thisUnit;
@@ -655,7 +655,7 @@ namespace GarroTix.NetworkedCombatSystem
                         if (thisUnit.Squad != null)
                             thisUnit.Squad.Kills += 1;
                     }
-                    else if (targetUnit.Faction == UnitFaction.Space && !targetUnit.ObjectUnit)
+                    else if (targetUnit.Faction == UnitFaction.Faction1 && !targetUnit.ObjectUnit)
                         SHModel.Instance.KilledSMCount += 1;
                 }
 
@@ -778,7 +778,7 @@ namespace GarroTix.NetworkedCombatSystem
 					SHModel.Instance.GameLogMessage("[ffffff]" + Localizer.GetText("GAME_TEXT_SHWEAPON_CLOSEATTACK_ASSAULT_DOOR") + "[-]\n  " + 
 						Localizer.GetText("GAME_TEXT_SHWEAPON_CLOSEATTACK_ASSAULT_DOOR_SIXTODESTROY"));
 
-			if (thisUnit.Faction == UnitFaction.Squad && targetUnit != null && targetUnit.OverwatchMode)
+			if (thisUnit.Faction == UnitFaction.Faction2 && targetUnit != null && targetUnit.OverwatchMode)
 				targetUnit.ResetOverwatch();
 
             bool attackerWins;
@@ -807,7 +807,7 @@ namespace GarroTix.NetworkedCombatSystem
                     // When an attacker from the Space faction is parried, the squad defender's
                     // highest die is rerolled. Otherwise the squad attacker's highest die is
                     // rerolled.
-                    if (thisUnit.Faction == UnitFaction.Space)
+                    if (thisUnit.Faction == UnitFaction.Faction1)
                         defenderResult = RerollDefenderHighestCloseResult(thisUnit, targetUnit, attackerResult, defenderResult, out attackerWins, out draw);
                     else
                         attackerResult = RerollAttackerHighestCloseResult(thisUnit, targetUnit, attackerResult, defenderResult, out attackerWins, out draw);
@@ -843,7 +843,7 @@ namespace GarroTix.NetworkedCombatSystem
 
             // When the Space faction attacks, this weapon is the squad's parrying one. The parry
             // is only used on a draw and only when the attacker faces the target.
-            if (thisUnit.Faction == UnitFaction.Space && targetUnit.Faction == UnitFaction.Squad)
+            if (thisUnit.Faction == UnitFaction.Faction1 && targetUnit.Faction == UnitFaction.Faction2)
             {
                 if (attackerWins)
                     return false;
@@ -853,7 +853,7 @@ namespace GarroTix.NetworkedCombatSystem
 
                 return Parry;
             }
-            else if (thisUnit.Faction == UnitFaction.Squad && targetUnit.Faction == UnitFaction.Space)
+            else if (thisUnit.Faction == UnitFaction.Faction2 && targetUnit.Faction == UnitFaction.Faction1)
             {
                 if (draw)
                     return false;
@@ -914,7 +914,7 @@ namespace GarroTix.NetworkedCombatSystem
             if (targetUnit.Dormant)
                 return false;
 
-            if (targetUnit.Faction != UnitFaction.Space)
+            if (targetUnit.Faction != UnitFaction.Faction1)
                 return false;
 
             if (defenderWeapon == null)
@@ -1335,7 +1335,7 @@ namespace GarroTix.NetworkedCombatSystem
             {
                 penalty = 1;
             }
-            if (thisUnit.Faction == UnitFaction.Squad)
+            if (thisUnit.Faction == UnitFaction.Faction2)
             {
                 if (SHModel.Instance.CurrentGameType == GameType.Single &&
                     SHModel.Instance.CurrentGameDifficulty == GameDifficulty.Easy)
@@ -1354,7 +1354,7 @@ namespace GarroTix.NetworkedCombatSystem
 
                     // When cheats or the intro decide the roll, squad dice are forced to 1, so the
                     // other side wins.
-                    if (thisUnit.Faction == UnitFaction.Squad)
+                    if (thisUnit.Faction == UnitFaction.Faction2)
                     {
                         rnd = 1;
                     }
@@ -1393,7 +1393,7 @@ namespace GarroTix.NetworkedCombatSystem
 				if (thisUnit != null && thisUnit.HasShield() && IsFrontAssault(thisUnit, targetUnit)) {
 					penalty = 1;
 				}
-                if (targetUnit.Faction == UnitFaction.Squad)
+                if (targetUnit.Faction == UnitFaction.Faction2)
                 {
                     if (SHModel.Instance.CurrentGameType == GameType.Single &&
                         SHModel.Instance.CurrentGameDifficulty == GameDifficulty.Easy)
@@ -1412,7 +1412,7 @@ namespace GarroTix.NetworkedCombatSystem
                     {
                         rnd = 6;
 
-                        if (targetUnit.Faction == UnitFaction.Squad)
+                        if (targetUnit.Faction == UnitFaction.Faction2)
                         {
                             rnd = 1;
                         }

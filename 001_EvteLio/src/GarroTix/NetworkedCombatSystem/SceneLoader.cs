@@ -149,7 +149,7 @@ namespace GarroTix.NetworkedCombatSystem
 					Ladder(model, node);
 					break;
 					default:
-					Debug.LogWarning (Debug.Layers.DataError, "There is no constructor code for SceneModelData of type " + type);
+					Debugger.LogWarning (DebugCategory.MissionLoading, "There is no constructor code for SceneModelData of type " + type);
 					break;
 				}
 			}

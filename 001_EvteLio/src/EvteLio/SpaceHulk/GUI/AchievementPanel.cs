@@ -1,8 +1,5 @@
-using EvteLio.SpaceHulk.API.Achievements;
 using System.Collections.Generic;
-using GarroTix.API;
 using GarroTix.Achievements;
-using GarroTix.Players;
 using UnityEngine;
 
 namespace EvteLio.SpaceHulk.GUI

@@ -18,7 +18,7 @@ namespace EvteLio.SpaceHulk.GUI
 		/// NONE is the value before any category button is pressed, and no switch in this class
 		/// handles it.
 		/// </summary>
-		private enum SelectedCategory
+		public enum SelectedCategory
 		{
 			NONE,
 			POLE,
@@ -29,7 +29,8 @@ namespace EvteLio.SpaceHulk.GUI
 			BORDER,
 			LOWER_LEFT,
 			LOWER_CENTER,
-			LOWER_RIGHT
+			LOWER_RIGHT,
+			COLOR
 		}
 
 		[SerializeField]
@@ -184,15 +185,15 @@ namespace EvteLio.SpaceHulk.GUI
 
 		private void UpdateMenuButtonStates()
 		{
-			this.backgroundButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.BACKGROUND) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Disabled;
-			this.bordersButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.BORDER) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Disabled;
-			this.poleButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.POLE) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Disabled;
-			this.lowerLeftButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_LEFT) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Disabled;
-			this.lowerCenterButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_CENTER) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Disabled;
-			this.lowerRightButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_RIGHT) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Disabled;
-			this.mainButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.MAIN) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Disabled;
-			this.mainPatternButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.MAIN_PATTERN) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Disabled;
-			this.topImageButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.TOP) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Disabled;
+			this.backgroundButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.BACKGROUND) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Inactive;
+			this.bordersButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.BORDER) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Inactive;
+			this.poleButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.POLE) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Inactive;
+			this.lowerLeftButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.LOWER_LEFT) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Inactive;
+			this.lowerCenterButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.LOWER_CENTER) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Inactive;
+			this.lowerRightButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.LOWER_RIGHT) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Inactive;
+			this.mainButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.MAIN) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Inactive;
+			this.mainPatternButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.MAIN_PATTERN) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Inactive;
+			this.topImageButton.State = PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.TOP) ? MenuButton.ButtonState.Active : MenuButton.ButtonState.Inactive;
 		}
 
 		private void ApplyConfigurationToBanners()

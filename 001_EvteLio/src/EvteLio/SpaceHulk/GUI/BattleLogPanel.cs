@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using EvteLio.SpaceHulk.Unit;
 using EvteLio.SpaceHulk.CameraSystem;
 
 using UnityEngine;

@@ -7,9 +7,7 @@ using UnityEngine;
 using GarroTix;
 using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem;
-using GarroTix.NetworkedCombatSystem.Commands;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.Core.Deserializer;
 using EvteLio.SpaceHulk.GUI;
 
 namespace EvteLio.SpaceHulk.GUI

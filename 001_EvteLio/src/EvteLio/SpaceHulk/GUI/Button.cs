@@ -1,7 +1,5 @@
 using Controls;
 using EvteLio.SpaceHulk.GUI;
-using EvteLio.Ultimate.GUI;
-using Model;
 using System.Xml.Serialization;
 using UnityEngine;
 

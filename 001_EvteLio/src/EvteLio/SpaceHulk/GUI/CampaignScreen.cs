@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using EvteLio.Helpers;
 using GarroTix;
-using GarroTix.Math;
 using GarroTix.Core;
 using EvteLio.SpaceHulk.GUI;
-using GarroTix.NetworkedCombatSystem.Commands;
 
 namespace EvteLio.SpaceHulk.GUI
 {

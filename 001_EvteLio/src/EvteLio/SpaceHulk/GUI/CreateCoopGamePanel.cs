@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using EvteLio.SpaceHulk.GUI;
-using GarroTix.Authorization;
 using UnityEngine;
 
 namespace EvteLio.SpaceHulk.GUI

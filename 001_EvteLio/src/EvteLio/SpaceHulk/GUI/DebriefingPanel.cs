@@ -9,9 +9,7 @@ using GarroTix.SaveGameSystem;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using EvteLio.Helpers;
-using GarroTix.NetworkedCombatSystem.Model.Exceptions;
 using EvteLio.SpaceHulk.GUI;
-using CompleteUnit = GarroTix.Model.CompleteUnit;
 
 namespace EvteLio.SpaceHulk.GUI
 {
@@ -215,21 +213,21 @@ namespace EvteLio.SpaceHulk.GUI
 		}
         
         //-----------------------------------------------------------------------
-        private PersonalBannerUnlocks.BannerUnlockCategory GetUnlockCategory()
+        private BannerConfiguratorScreen.SelectedCategory GetUnlockCategory()
         {
             // Builds the list of categories that still have unlocks left, then picks one of them
             // uniformly at random.
-            List<PersonalBannerUnlocks.BannerUnlockCategory> available = new List<PersonalBannerUnlocks.BannerUnlockCategory>();
-            Array cats = Enum.GetValues(typeof(PersonalBannerUnlocks.BannerUnlockCategory));
-            foreach (PersonalBannerUnlocks.BannerUnlockCategory c in cats)
+            List<BannerConfiguratorScreen.SelectedCategory> available = new List<BannerConfiguratorScreen.SelectedCategory>();
+            Array cats = Enum.GetValues(typeof(BannerConfiguratorScreen.SelectedCategory));
+            foreach (BannerConfiguratorScreen.SelectedCategory c in cats)
             {
-                if (c != PersonalBannerUnlocks.BannerUnlockCategory.NONE && PersonalBannerUnlocks.Instance.HasUnlocksLeft(c))
+                if (c != BannerConfiguratorScreen.SelectedCategory.NONE && PersonalBannerUnlocks.Instance.HasUnlocksLeft(c))
                 {
                     // Background categories are offered only on Hard. On Easy and Normal they are
                     // skipped even when unlocks remain.
-                    if ((c == PersonalBannerUnlocks.BannerUnlockCategory.BACKGROUND ||
-                        c == PersonalBannerUnlocks.BannerUnlockCategory.BACKGROUND||
-                        c == PersonalBannerUnlocks.BannerUnlockCategory.BACKGROUND) && SHModel.Instance.CurrentGameDifficulty != GameDifficulty.Hard)
+                    if ((c == BannerConfiguratorScreen.SelectedCategory.BACKGROUND ||
+                        c == BannerConfiguratorScreen.SelectedCategory.BACKGROUND||
+                        c == BannerConfiguratorScreen.SelectedCategory.BACKGROUND) && SHModel.Instance.CurrentGameDifficulty != GameDifficulty.Hard)
                     { 
                         continue;
                     }
@@ -240,7 +238,7 @@ namespace EvteLio.SpaceHulk.GUI
             {
                 // NONE means nothing is left to unlock, and callers must check for it before
                 // unlocking.
-                return PersonalBannerUnlocks.BannerUnlockCategory.NONE;
+                return BannerConfiguratorScreen.SelectedCategory.NONE;
             }
             // The int overload of Random.Range excludes the upper bound, so the index runs from 0
             // to Count-1. With 3 categories, each has a one-in-three chance.
@@ -255,9 +253,9 @@ namespace EvteLio.SpaceHulk.GUI
             switch (currentMission.MissionKey)
             {
                 case "SinOfDamnation/Intro 1":
-                    if(!PersonalBannerUnlocks.Instance.IsUnlocked(PersonalBannerUnlocks.BannerUnlockCategory.BORDER))
+                    if(!PersonalBannerUnlocks.Instance.IsUnlocked(BannerConfiguratorScreen.SelectedCategory.BORDER))
                     {
-                        PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.BORDER);
+                        PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.BORDER);
                         GlobalNotification.Queue(Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER"), Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_PERSONALUNLOCK"), Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_BORDERUNLOCKED"), null, GlobalNotification.NotificationType.Unlock);
                     }
                 break;
@@ -281,10 +279,10 @@ namespace EvteLio.SpaceHulk.GUI
             }
             if (doUnlock)
             {
-                PersonalBannerUnlocks.BannerUnlockCategory category = GetUnlockCategory();
+                BannerConfiguratorScreen.SelectedCategory category = GetUnlockCategory();
                 // Returning here means no notification is queued and no save is made when every
                 // category is exhausted.
-                if (category == PersonalBannerUnlocks.BannerUnlockCategory.NONE)
+                if (category == BannerConfiguratorScreen.SelectedCategory.NONE)
                 {
                     //we got no new unlocks!
                     return;
@@ -293,73 +291,73 @@ namespace EvteLio.SpaceHulk.GUI
                 string cat = string.Empty;
                 switch (category)
                 {
-                    case PersonalBannerUnlocks.BannerUnlockCategory.COLOR:
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.COLOR))
+                    case BannerConfiguratorScreen.SelectedCategory.COLOR:
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.COLOR))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.COLOR);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.COLOR);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWCOLOR");
                         }
                         break;
-                    case PersonalBannerUnlocks.BannerUnlockCategory.POLE:
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.POLE))
+                    case BannerConfiguratorScreen.SelectedCategory.POLE:
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.POLE))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.POLE);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.POLE);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWPOLE");
                         }
                         break;
-                    case PersonalBannerUnlocks.BannerUnlockCategory.BACKGROUND:                        
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.BACKGROUND))
+                    case BannerConfiguratorScreen.SelectedCategory.BACKGROUND:                        
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.BACKGROUND))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.BACKGROUND);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.BACKGROUND);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWSHAPE");
                         }
                         break;
-                    case PersonalBannerUnlocks.BannerUnlockCategory.TOP:                        
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.TOP))
+                    case BannerConfiguratorScreen.SelectedCategory.TOP:                        
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.TOP))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.TOP);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.TOP);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWIMAGES");
                         }
                         break;
-                    case PersonalBannerUnlocks.BannerUnlockCategory.MAIN_PATTERN:
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.MAIN_PATTERN))
+                    case BannerConfiguratorScreen.SelectedCategory.MAIN_PATTERN:
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.MAIN_PATTERN))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.MAIN_PATTERN);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.MAIN_PATTERN);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWMAINIMAGEPATTERNS");
                         }
                         break;
-                    case PersonalBannerUnlocks.BannerUnlockCategory.MAIN:                        
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.MAIN))
+                    case BannerConfiguratorScreen.SelectedCategory.MAIN:                        
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.MAIN))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.MAIN);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.MAIN);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWMAINIMAGES");
                         }
                         break;
-                    case PersonalBannerUnlocks.BannerUnlockCategory.BORDER:                        
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.BORDER))
+                    case BannerConfiguratorScreen.SelectedCategory.BORDER:                        
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.BORDER))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.BORDER);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.BORDER);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWBORDERS");
                         }
                         break;
-                    case PersonalBannerUnlocks.BannerUnlockCategory.LOWER_LEFT:
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_LEFT))
+                    case BannerConfiguratorScreen.SelectedCategory.LOWER_LEFT:
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.LOWER_LEFT))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_LEFT);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.LOWER_LEFT);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWLLIMAGES");
                         }
                         break;
-                    case PersonalBannerUnlocks.BannerUnlockCategory.LOWER_CENTER:                        
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_CENTER))
+                    case BannerConfiguratorScreen.SelectedCategory.LOWER_CENTER:                        
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.LOWER_CENTER))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_CENTER);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.LOWER_CENTER);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWLCIMAGES");
                         }
                         break;
-                    case PersonalBannerUnlocks.BannerUnlockCategory.LOWER_RIGHT:                        
-                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_RIGHT))
+                    case BannerConfiguratorScreen.SelectedCategory.LOWER_RIGHT:                        
+                        if (PersonalBannerUnlocks.Instance.HasUnlocksLeft(BannerConfiguratorScreen.SelectedCategory.LOWER_RIGHT))
                         {
-                            PersonalBannerUnlocks.Instance.Unlock(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_RIGHT);
+                            PersonalBannerUnlocks.Instance.Unlock(BannerConfiguratorScreen.SelectedCategory.LOWER_RIGHT);
                             cat = Localizer.GetText("GAME_TEXT_GAMENOTIFICATION_BANNER_NEWLRIMAGES");
                         }
                         break;

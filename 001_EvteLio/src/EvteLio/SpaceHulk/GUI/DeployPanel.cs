@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EvteLio.SpaceHulk.CameraSystem;
 using Game.Model.Actions;
-using Game.Model.Util;
 using GarroTix;
 using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem;
@@ -12,7 +11,6 @@ using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
 using UnityEngine;
 using EvteLio.SpaceHulk.GamePad;
-using EvteLio.Core.Platform;
 
 namespace EvteLio.SpaceHulk.GUI
 {

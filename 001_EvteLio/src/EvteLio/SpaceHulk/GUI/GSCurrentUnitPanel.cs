@@ -12,8 +12,6 @@ using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
-using EvteLio.Core.Platform;
-using EvteLio.Core.Audio;
 
 namespace EvteLio.SpaceHulk.GUI
 {

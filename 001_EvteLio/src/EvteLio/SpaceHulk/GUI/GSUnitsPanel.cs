@@ -207,12 +207,12 @@ namespace EvteLio.SpaceHulk.GUI {
 		/// or units in a specified lurk zone (without switching very turn)
 		/// </summary>
 		private void UpdateLurkZone() {
-			Debug.Log(LogEntryType.Debug, "UpdateLurkZone - UpdateLurkZone");
+			Debugger.Log(LogLevel.DEBUG, "UpdateLurkZone - UpdateLurkZone");
 			if (currentLurkPlaceTileId == -1) {
 				headingLabel.text = Localizer.GetText("GAME_TEXT_UNITPANEL_GS_ACTIVE");
 				IngameGUIManager.SetActive(lurkZoneSelector, false);
 			} else {
-				Debug.Log(LogEntryType.Debug, "UpdateLurkZone - start");
+				Debugger.Log(LogLevel.DEBUG, "UpdateLurkZone - start");
 				IngameGUIManager.SetActive(this.lurkZoneSelector, true);
 				LurkPlace[] lurkPlaces = new LurkPlace[SHModel.Instance.GenestealerData.LurkPlaces.Count];
 				SHModel.Instance.GenestealerData.LurkPlaces.Values.CopyTo(lurkPlaces, 0);

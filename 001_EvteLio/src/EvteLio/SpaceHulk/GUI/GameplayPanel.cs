@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using EvteLio.Game.Controller;
 using GarroTix.Core;
 using GarroTix;
 using Game.Model.DLC;
@@ -93,7 +92,7 @@ namespace EvteLio.SpaceHulk.GUI
                 case "":
                     return Game.Model.Localizer.GetText(genestealerSkinLocalizationPrefix + "SPACEHULK");
                 default:
-                    Debug.LW("Invalid skin text : " + key);
+                    Debugger.LW("Invalid skin text : " + key);
                     return string.Empty;
             }
         }
@@ -145,7 +144,7 @@ namespace EvteLio.SpaceHulk.GUI
             {
                 return "valafar";
             }
-            Debug.LW("Invalid skin text : " + genestealerSkinBar.GetText());
+            Debugger.LW("Invalid skin text : " + genestealerSkinBar.GetText());
             return string.Empty;
         }
 

@@ -420,7 +420,7 @@ namespace EvteLio.SpaceHulk.GUI
         public void ShowDebriefing()
         {
             if(debriefingPanel.gameObject.activeSelf) return;
-            Debug.Log(4, "ShowDebriefing");
+            Debugger.Log(4, "ShowDebriefing");
             ObjectivesList.Instance.UpdateGUI();
             CameraManager.Instance.SetActiveCamera(CameraType.OVERVIEW);
             SetActive(faction1Elements.Root, false);

@@ -2,20 +2,11 @@ using System;
 using System.Collections.Generic;
 using Game;
 using Game.Model;
-using EvteLio.Game.Controller;
 using EvteLio.Helpers;
-using EvteLio.SpaceHulk.Combat;
-using EvteLio.SpaceHulk.GUI.IngameElements;
 using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem;
-using GarroTix.NetworkedCombatSystem.Controller;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.Networking.Lidgren.Game.Combat;
 using UnityEngine;
-using GarroTix.Networking.Lidgren.Game;
-using Game.Accounts.Model;
-using Game.Persistence;
-using Game.Accounts.Controller;
 
 namespace EvteLio.SpaceHulk.GUI {
     /// <summary>
@@ -374,7 +365,7 @@ namespace EvteLio.SpaceHulk.GUI {
         /// </summary>
         void OnSaveGameSlotClicked(ForwardEvent.SenderParameters parameters)
         {
-            Debug.Log(Debug.ELogMode.SERVER, "OnSaveGameSlotClicked");
+            Debugger.Log(Debugger.ELogMode.SERVER, "OnSaveGameSlotClicked");
             if (saveCurrentSelectedSlot != null)
             {
                 saveCurrentSelectedSlot.State = MenuButton.ButtonState.Active;

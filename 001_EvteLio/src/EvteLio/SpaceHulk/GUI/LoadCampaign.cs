@@ -1,12 +1,10 @@
 using System;
-using Holoville.HOTween;
 using UnityEngine;
 using EvteLio.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using GarroTix.Core;
 using EvteLio.SpaceHulk.GUI;
-using GarroTix.Math;
 
 namespace EvteLio.SpaceHulk.GUI
 {

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-using EvteLio.SpaceHulk.Game;
-using EvteLio.SpaceHulk.Game.Visuals;
-using EvteLio.SpaceHulk.Game.View;
-using EvteLio.SpaceHulk.API.Visuals;
-using EvteLio.SpaceHulk.GUI.Messages;
 
 namespace EvteLio.SpaceHulk.GUI
 {

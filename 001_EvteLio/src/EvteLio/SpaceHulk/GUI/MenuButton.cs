@@ -1,6 +1,5 @@
 using UnityEngine;
 using EvteLio.SpaceHulk;
-using EvteLio.SpaceHulk.Network;
 
 namespace EvteLio.SpaceHulk.GUI
 {

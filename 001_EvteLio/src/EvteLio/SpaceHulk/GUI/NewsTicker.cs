@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using EvteLio.SpaceHulk.GUI.Messages;
-using EvteLio.SpaceHulk.Game.View;
 using GarroTix.Core;
 using UnityEngine;
 

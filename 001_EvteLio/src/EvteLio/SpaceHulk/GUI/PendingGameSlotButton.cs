@@ -1,4 +1,3 @@
-using EvteLio.SpaceHulk.API.Players;
 using UnityEngine;
 
 namespace EvteLio.SpaceHulk.GUI

@@ -217,22 +217,22 @@ namespace EvteLio.SpaceHulk.GUI
 
 		public int GetPoleCount()
 		{
-			return Mathf.Min(poles.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(PersonalBannerUnlocks.BannerUnlockCategory.POLE));
+			return Mathf.Min(poles.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(BannerConfiguratorScreen.SelectedCategory.POLE));
 		}
 		
 		public int GetColorCount()
 		{	
-			return Mathf.Min(colors.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(PersonalBannerUnlocks.BannerUnlockCategory.COLOR));
+			return Mathf.Min(colors.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(BannerConfiguratorScreen.SelectedCategory.COLOR));
 		}
 		
 		public int GetMainPatternTexturesCount()
 		{
-			return Mathf.Min(mainPatternTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(PersonalBannerUnlocks.BannerUnlockCategory.MAIN_PATTERN));
+			return Mathf.Min(mainPatternTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(BannerConfiguratorScreen.SelectedCategory.MAIN_PATTERN));
 		}
 		
 		public int GetMainTexturesCount()
 		{
-			return Mathf.Min(mainTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(PersonalBannerUnlocks.BannerUnlockCategory.MAIN));
+			return Mathf.Min(mainTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(BannerConfiguratorScreen.SelectedCategory.MAIN));
 		}
 		
 		/// <summary>
@@ -240,22 +240,22 @@ namespace EvteLio.SpaceHulk.GUI
 		/// </summary>
 		public int GetLowerLeftTexturesCount()
 		{
-			return Mathf.Min(lowerTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_LEFT));
+			return Mathf.Min(lowerTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(BannerConfiguratorScreen.SelectedCategory.LOWER_LEFT));
 		}
 		
 		public int GetLowerCenterTexturesCount()
 		{
-			return Mathf.Min(lowerTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_CENTER));
+			return Mathf.Min(lowerTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(BannerConfiguratorScreen.SelectedCategory.LOWER_CENTER));
 		}
 		
 		public int GetLowerRightTexturesCount()
 		{
-			return Mathf.Min(lowerTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(PersonalBannerUnlocks.BannerUnlockCategory.LOWER_RIGHT));
+			return Mathf.Min(lowerTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(BannerConfiguratorScreen.SelectedCategory.LOWER_RIGHT));
 		}
 		
 		public int GetBackgroundTexturesCount()
 		{
-			return Mathf.Min(backgroundTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(PersonalBannerUnlocks.BannerUnlockCategory.BACKGROUND));
+			return Mathf.Min(backgroundTextures.Count, PersonalBannerUnlocks.Instance.UnlockItemCount(BannerConfiguratorScreen.SelectedCategory.BACKGROUND));
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using EvteLio.SpaceHulk.Generic;
 using UnityEngine;
 
 namespace EvteLio.SpaceHulk.GUI

@@ -40,7 +40,7 @@ namespace EvteLio.SpaceHulk.GUI {
         void OnEnable() {
             // Subscribing only while enabled and removing on disable keeps repeated enable cycles
             // from stacking subscriptions.
-            MessageBroker.Instance.AddSubscriber(CombatViewQueues.PurchaseQueue, this, new List<int> { PurchaseMessages.DLCInstalled });
+            MessageBroker.Instance.AddSubscriber(CombatViewQueues.PurchaseQueue, this, new List<int> { (int)PurchaseMessages.DLCInstalled });
         }
 
         void OnDisable() {

@@ -1,10 +1,8 @@
+using GarroTix.Core;
 using System.Collections.Generic;
 
 using UnityEngine;
 
-using EvteLio.SpaceHulk.Game;
-using EvteLio.SpaceHulk.API.Players;
-using EvteLio.SpaceHulk.Game.Missions;
 
 namespace EvteLio.SpaceHulk.GUI
 {
@@ -91,7 +89,7 @@ namespace EvteLio.SpaceHulk.GUI
 			}
 
 			//then populate the running ones
-			var runningSave = SaveGameController.Instance.GetSlots(GarroTix.Players.GameType.P2P);
+			var runningSave = SaveGameController.Instance.GetSlots(GameType.P2P);
 			foreach (var save in runningSave)
 			{
 				// SlotId counts from 1 and is used as an index into slots; a save whose SlotId is

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using EvteLio.Extensions;
 using EvteLio.Helpers;
 
 namespace EvteLio.SpaceHulk.GUI

@@ -5,10 +5,8 @@ using EvteLio.SpaceHulk.CameraSystem;
 using EvteLio.SpaceHulk.GamePad;
 using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.GameActions;
-using GarroTix.NetworkedCombatSystem.Messages;
 using UnityEngine;
 
 namespace EvteLio.SpaceHulk.GUI
@@ -926,7 +924,7 @@ namespace EvteLio.SpaceHulk.GUI
 
         public bool OnHandle(GUIMessages message)
         {
-            Debug.LW("UnitPanel OnHandle");
+            Debugger.LW("UnitPanel OnHandle");
             return false;
         }
 

@@ -65,7 +65,7 @@ namespace EvteLio.SpaceHulk.Multiplayer
         {
             if(running)
             {
-                Debug.LogError("Web request to uri: " + uri + " is already running");
+                Debugger.LogError("Web request to uri: " + uri + " is already running");
                 return;
             }
 

@@ -20,7 +20,7 @@ namespace EvteLio.SpaceHulk.Serialization
         {
             GarroTix.NetworkedCombatSystem.Model.SHModel model = ObjectFromCompressedByteArray(data) as GarroTix.NetworkedCombatSystem.Model.SHModel;
             if(model == null)
-                Debug.LogError("Model deserialization failed ! SHModel is null.");
+                Debugger.LogError("Model deserialization failed ! SHModel is null.");
             return model;
         }
         public static void SaveModelToFile(MemoryStream TemporalSaveMission)

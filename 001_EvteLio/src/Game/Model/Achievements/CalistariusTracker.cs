@@ -38,7 +38,7 @@ namespace Game.Model.Achievements
 			{
 				return AchievementLevel.None;
 			}
-			if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Imperials)
+			if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
 			{
 				return AchievementLevel.None;
 			}

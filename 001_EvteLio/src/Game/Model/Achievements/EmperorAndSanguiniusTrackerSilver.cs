@@ -44,12 +44,12 @@ namespace Game.Model.Achievements
                 return AchievementLevel.None;
             }
 
-            if (Combat.State != CombatState.End)
+            if (Combat.State != CombatState.Finished)
             {//combat not finished
                 return AchievementLevel.None;
             }
 
-            if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Marines)
+            if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
             {//won't win for bugs
                 return AchievementLevel.None;
             }

@@ -61,12 +61,12 @@ namespace Game.Model.Achievements
             }
             else if (msg.Is(AchievementActionMessages.MissionFinished))
             {
-                if (Combat.State != CombatState.End)
+                if (Combat.State != CombatState.Finished)
                 {//combat not finished
                     return AchievementLevel.None;
                 }
 
-                if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Marines)
+                if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
                 {//won't win for bugs
                     return AchievementLevel.None;
                 }

@@ -33,18 +33,18 @@ namespace Game.Model.Achievements
         {
             // Both the end state and the marine win are required, so a finished message for a lost
             // or running combat is not counted.
-            if (Combat.State != CombatState.End)
+            if (Combat.State != CombatState.Finished)
             {//combat not finished
                 return AchievementLevel.None;
             }
 
-            if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Marines)
+            if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
             {//won't win for bugs
                 return AchievementLevel.None;
             }
 
             // With eight or fewer alive marines, the win does not count.
-            if (SHModel.Instance.GetAliveGameUnits(UnitFaction.Marines).Count < 9)
+            if (SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction1).Count < 9)
             {//not enough units left
                 return AchievementLevel.None;
             }

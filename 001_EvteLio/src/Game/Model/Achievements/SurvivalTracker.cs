@@ -32,18 +32,18 @@ namespace Game.Model.Achievements
         public override AchievementLevel ProcessMessage(Message msg)
         {
             // A finished message only counts for a combat in its end state that the marines won.
-            if (Combat.State != CombatState.End)
+            if (Combat.State != CombatState.Finished)
             {//combat not finished
                 return AchievementLevel.None;
             }
 
-            if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Marines)
+            if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
             {//won't win for bugs
                 return AchievementLevel.None;
             }
 
             // With four or fewer alive marines, the win does not count.
-            if (SHModel.Instance.GetAliveGameUnits(UnitFaction.Marines).Count < 5)
+            if (SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction1).Count < 5)
             {//not enough units left
                 return AchievementLevel.None;
             }

@@ -31,7 +31,7 @@ namespace Game.Model.Achievements
 
         public override AchievementLevel ProcessMessage(Message msg)
         {
-            int aliveGameUnitsCount = SHModel.Instance.GetAliveConsciousGameUnits(UnitFaction.Marines).Count;
+            int aliveGameUnitsCount = SHModel.Instance.GetAliveConsciousGameUnits(UnitFaction.Faction1).Count;
             // This is an exact match: six or eight conscious marines do not count.
             if (aliveGameUnitsCount == 7)
             {

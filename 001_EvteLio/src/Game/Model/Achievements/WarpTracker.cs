@@ -39,7 +39,7 @@ namespace Game.Model.Achievements
 			{
 				return AchievementLevel.None;
 			}
-			if (attackEvent.Attacker == null || attackEvent.Attacker.Faction != UnitFaction.Imperials)
+			if (attackEvent.Attacker == null || attackEvent.Attacker.Faction != UnitFaction.Faction1)
 			{
 				return AchievementLevel.None;
 			}

@@ -8,7 +8,6 @@ using GarroTix.Graphic;
 using GarroTix.Network;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
 
 namespace Game.Model.Actions
 {
@@ -172,7 +171,7 @@ namespace Game.Model.Actions
 			// unit item must exist
 			if (unitItem == null)
 			{
-                Debug.LogError("ActivateItemAction: unit item is null for unit: " + unit.Dump());
+                Debugger.LogError("ActivateItemAction: unit item is null for unit: " + unit.Dump());
                 Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
@@ -207,7 +206,7 @@ namespace Game.Model.Actions
 				unit.ResetFreeShot();
 
 			// only living non-blip enemy units trigger overwatch attacks
-			if((unit.IsDead() == false)&&(unit.Faction == UnitFaction.ENEMY) && (unit.ClassID != UnitClassID.Blip))
+			if((unit.IsDead() == false)&&(unit.Faction == UnitFaction.Faction2) && (unit.ClassID != UnitClassID.Blip))
 			{
 				List<AttackEvent> overwatchEvents;
 				unit.CheckOverwatchAttacksOnMe(true, out overwatchEvents);

@@ -7,7 +7,6 @@ using Game.Model.Actions;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.Statistics;
 using GarroTix.NetworkedCombatSystem.GameActions;
 
@@ -189,14 +188,14 @@ namespace Game.Model.Actions
             SHUnit unit = SHUnit;
             if (!unit.CanGo())
             {
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
             if (unit.AP < unit.GetMoveAP())
             {
                 Debug.LogError("Blip cannot reveal voluntary when it has not the full AP !");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
@@ -232,12 +231,12 @@ namespace Game.Model.Actions
             unit.SetAP(0);
 
             // kill the unit and locate new ones
-            TurnController.UnitRemoveAPQueued(unit);
+            Combat.TurnController.UnitRemoveAPQueued(unit);
             unit.KillUnit();
 
             SHModel.Instance.SetPhase(new BlipRevealPhase(unit, blipTile, broodlord));
 
-            ActionResolver.RegisterResultEvent(new ActionOKEvent());
+            Combat.ActionResolver.RegisterResultEvent(new ActionOKEvent());
         }
 
         private void ExecuteVoluntaryAI()
@@ -265,7 +264,7 @@ namespace Game.Model.Actions
             if (!AreVoluntaryTilesValid(unit.SafeTile, placingUnits.Count))
             {
                 Debug.LogError("Invalid tiles for voluntary blip reveal !");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
@@ -273,12 +272,12 @@ namespace Game.Model.Actions
             unit.SetAP(0);
 
             // kill the unit and locate new ones
-            TurnController.UnitRemoveAPQueued(unit);
+            Combat.TurnController.UnitRemoveAPQueued(unit);
             unit.KillUnit();
 
             // blips has to be revealed because it does not have FoV (cannot be revealed at FoV:OnTurnStart as in regular units)
-            ActionResolver.RegisterResultEvent(new PoseUnitEvent(unit));
-            ActionResolver.RegisterResultEvent(new BlipRevealedEvent(unit, unit.SafeTile, broodlord));
+            Combat.ActionResolver.RegisterResultEvent(new PoseUnitEvent(unit));
+            Combat.ActionResolver.RegisterResultEvent(new BlipRevealedEvent(unit, unit.SafeTile, broodlord));
 
             foreach (int toPlaceId in tileIds)
             {
@@ -291,7 +290,7 @@ namespace Game.Model.Actions
                 genUnit.AIData.State = Game.AI.AIUnitState.Enraged;
                 genUnit.AIData.Group = unit.AIData.Group;
                 placedUnits.Add(genUnit);
-                ActionResolver.RegisterResultEvent(new PoseUnitEvent(genUnit, tile));
+                Combat.ActionResolver.RegisterResultEvent(new PoseUnitEvent(genUnit, tile));
 
                 if (OnGenestealerReveled != null) OnGenestealerReveled(genUnit);
             }
@@ -303,11 +302,11 @@ namespace Game.Model.Actions
             SHTileModel blipTile = unit.SafeTile;
 
             bool allAP = unit.AP == unit.GetMoveAP();
-            bool isHuman = TurnController.GetCurrentPlayer().Faction == UnitFaction.Xenos;
+            bool isHuman = Combat.TurnController.GetCurrentPlayer().Faction == UnitFaction.Faction2;
 
             blipTile.RemoveUnit(unit);
-            ActionResolver.RegisterResultEvent(new PoseUnitEvent(unit));
-            ActionResolver.RegisterResultEvent(new BlipRevealedEvent(unit, blipTile));
+            Combat.ActionResolver.RegisterResultEvent(new PoseUnitEvent(unit));
+            Combat.ActionResolver.RegisterResultEvent(new BlipRevealedEvent(unit, blipTile));
 
             ArrayList tilesToPlace = GetTilesToPlaceInvoluntary(blipTile, unit.BlipCapacity);
             ArrayList tilesToPlace2 = null;
@@ -343,7 +342,7 @@ namespace Game.Model.Actions
                     genUnit.AIData.Group = unit.AIData.Group;
                 }
                 placedUnits.Add(genUnit);
-                ActionResolver.RegisterResultEvent(new PoseUnitEvent(genUnit, tile));
+                Combat.ActionResolver.RegisterResultEvent(new PoseUnitEvent(genUnit, tile));
 
                 if (OnGenestealerReveled != null) OnGenestealerReveled(genUnit);
             }
@@ -351,10 +350,10 @@ namespace Game.Model.Actions
             // blips has no AP more
             if (isHuman)
             {
-                if (TurnController.GetCurrentUnit() == unit)
+                if (Combat.TurnController.GetCurrentUnit() == unit)
                 {
                     unit.SetAP(0);
-                    TurnController.UnitRemoveAPQueued(unit);
+                    Combat.TurnController.UnitRemoveAPQueued(unit);
                 }
             }
 
@@ -366,7 +365,7 @@ namespace Game.Model.Actions
                 sh_unit.CheckOverwatchAttacksOnMe(true, out attackEvents);
             }
 
-            ActionResolver.RegisterResultEvent(new ActionOKEvent());
+            Combat.ActionResolver.RegisterResultEvent(new ActionOKEvent());
         }
 
         private bool AreVoluntaryTilesValid(SHTileModel blipTile, int unitCount)
@@ -395,12 +394,12 @@ namespace Game.Model.Actions
         private UnitDirections CalculateVoluntaryRevealDirection(SHUnit unit)
         {
             SHTileModel currentTile = unit.SafeTile;
-            UnitDirections retDir = UnitDirections.SELF;
+            UnitDirections retDir = UnitDirections.None;
             double minimalDistance = int.MaxValue;
 
             foreach (UnitDirections dir in Enum.GetValues(typeof(UnitDirections)))
             {
-                if (dir == UnitDirections.SELF) continue;
+                if (dir == UnitDirections.None) continue;
 
                 SHTileModel candidateTile = currentTile.GetTileInDirection(dir);
                 if (candidateTile == null || !candidateTile.IsAccessible(currentTile, TileAccessFlags.None)) continue;
@@ -413,7 +412,7 @@ namespace Game.Model.Actions
                 }
             }
 
-            if (retDir == UnitDirections.SELF) retDir = GameUnit.RandomDirection;
+            if (retDir == UnitDirections.None) retDir = GameUnit.RandomDirection;
             return retDir;
         }
 
@@ -461,7 +460,7 @@ namespace Game.Model.Actions
             // select first one
             SHTurnController.Instance.SelectUnitQueued(placingUnits[0]);
 
-            ActionResolver.RegisterResultEvent(new ActionOKEvent());
+            Combat.ActionResolver.RegisterResultEvent(new ActionOKEvent());
         }
 
         public override bool IsUndoable()

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.GameActions;
 
 namespace Game.Model.Actions
@@ -18,7 +17,7 @@ namespace Game.Model.Actions
 		/// model.
 		/// </summary>
 		public CheatPlaceUnitAction(UnitSHID shid, UnitDirections dir, int capacity, SHTileModel tile)
-			: base(TurnController.GetCurrentPlayer().Id)
+			: base(Combat.TurnController.GetCurrentPlayer().Id)
 		{
 			this.tileId = tile.Id;
 			this.SHID = shid;
@@ -51,7 +50,7 @@ namespace Game.Model.Actions
 			else
 			{
 				// Non-blip units are always given to the ENEMY faction player.
-				Player player = PlayerManager.GetPlayerByFaction(UnitFaction.ENEMY);
+				Player player = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2);
 				unit = SHModel.Instance.AddGameUnit(player, SHID, null);
 			}
 

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using Game.Model.Actions;
 
@@ -15,7 +14,7 @@ namespace Game.Model.Actions
 	public class CheatTestDistanceAction : BaseAction, IAction
 	{
 		public CheatTestDistanceAction(SHTileModel tile)
-			: base(TurnController.GetCurrentPlayer().Id)
+			: base(Combat.TurnController.GetCurrentPlayer().Id)
 		{
 			// Stored as an id so the action serializes. Tile is looked up again when it executes.
 			this.tileId = tile.Id;

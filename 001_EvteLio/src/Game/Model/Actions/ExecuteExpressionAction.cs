@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.GameActions;
 
 using EvteLio.MissionControlSystem;
@@ -31,14 +30,14 @@ namespace Game.Model.Actions
 
             try
             {
-                Debug.L("Executing: " + this.ExpressionText + "\n");
+                Debugger.L("Executing: " + this.ExpressionText + "\n");
                 // The expression runs inside the try, so an unknown command is logged instead of
                 // thrown.
-                Debug.L("Executed with result: " + expr.Execute());
+                Debugger.L("Executed with result: " + expr.Execute());
             }
             catch (Exception ex)
             {
-                Debug.LogError("Execute: " + this.ExpressionText + "\nExecution error! No such command or expression.\n\n" + ex.Message + "\n\n" + ex.StackTrace);
+                Debugger.LogError("Execute: " + this.ExpressionText + "\nExecution error! No such command or expression.\n\n" + ex.Message + "\n\n" + ex.StackTrace);
             }
 
             // Registered even after an execution error, so the resolver still gets a result.

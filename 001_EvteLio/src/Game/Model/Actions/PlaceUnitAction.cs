@@ -6,11 +6,10 @@ using System.Runtime.Serialization;
 using EvteLio.MissionControlSystem;
 using Game.Model.GameActions;
 using GarroTix.NetworkedCombatSystem;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
-using UnitControllerType = GarroTix.NetworkedCombatSystem.Model.UnitControllerType;
+using UnitControllerType = GarroTix.NetworkedCombatSystem.UnitControllerType;
 
 namespace Game.Model.Actions {
     [Serializable]
@@ -36,7 +35,7 @@ namespace Game.Model.Actions {
         /// Confirm form: carries no unit or tile and ends the current deploy step instead of
         /// choosing a position.
         /// </summary>
-        public PlaceUnitAction(bool confirm) : base(TurnController.GetCurrentPlayer().Id) {
+        public PlaceUnitAction(bool confirm) : base(Combat.TurnController.GetCurrentPlayer().Id) {
             this.confirm = confirm;
 
             // Tile choices made while units are being placed are marked as service actions through
@@ -52,7 +51,7 @@ namespace Game.Model.Actions {
         /// Places a given unit on a given tile; unit may be null, in which case unitId stays -1 and
         /// Unit resolves by that id. The tile must not be null.
         /// </summary>
-        public PlaceUnitAction(GameUnit unit, SHTileModel tile, bool placeImmediately) : base(TurnController.GetCurrentPlayer().Id) {
+        public PlaceUnitAction(GameUnit unit, SHTileModel tile, bool placeImmediately) : base(Combat.TurnController.GetCurrentPlayer().Id) {
             confirm = false;
             // When true, a blip set into an entry zone enters the board at once unless it must
             // lurk.
@@ -83,7 +82,7 @@ namespace Game.Model.Actions {
         /// Entering the board from the unit's lurk place: the target tile is that place's entry
         /// point. With a null unit both ids stay -1.
         /// </summary>
-        public PlaceUnitAction(SHUnit unit) : base(TurnController.GetCurrentPlayer().Id) {
+        public PlaceUnitAction(SHUnit unit) : base(Combat.TurnController.GetCurrentPlayer().Id) {
             if (unit != null) {
                 unitId = unit.Id;
                 tileId = unit.LurkPlace.EntryPoint.Id;
@@ -133,7 +132,7 @@ namespace Game.Model.Actions {
                 EndDeployFromLurkZone();
             }
             else {
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
             }
         }
 
@@ -142,7 +141,7 @@ namespace Game.Model.Actions {
         /// tile straight away. Does nothing if no such unit remains, and logs if no tile is free.
         /// </summary>
         private void TeleportRandomUnit(Squad squad) {
-            ArrayList unitsWithoutTile = SHModel.Instance.GetAliveGameUnits(UnitFaction.Terminators);
+            ArrayList unitsWithoutTile = SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction1);
 
             var list = new List<SHUnit>();
             foreach (SHUnit unit in unitsWithoutTile) {
@@ -163,7 +162,7 @@ namespace Game.Model.Actions {
             SHUnit randomUnit = list[Combat.Random.Next(list.Count)];
             SHTileModel freeTile = GetFreeDeployTile();
             if (freeTile == null) {
-                Debug.LogError("Cannot find deploy tile to teleport random unit ! Check the level has enough deploy zones !");
+                Debugger.LogError("Cannot find deploy tile to teleport random unit ! Check the level has enough deploy zones !");
                 return;
             }
 
@@ -172,14 +171,14 @@ namespace Game.Model.Actions {
             DeployZoneEntity zone = freeTile.GetZone<DeployZoneEntity>();
             // A zone without a set direction gives the unit a random facing.
             UnitDirections direction = zone.GetDirection();
-            if (direction != UnitDirections.Undefined) {
+            if (direction != UnitDirections.None) {
                 randomUnit.Direction = direction;
             }
             else {
                 randomUnit.Direction = GameUnit.RandomDirection;
             }
 
-            ActionResolver.RegisterResultEvent(new TerminatorsSpawnEvent(new List<SHUnit> {randomUnit}, true, false));
+            Combat.ActionResolver.RegisterResultEvent(new TerminatorsSpawnEvent(new List<SHUnit> {randomUnit}, true, false));
         }
 
         /// <summary>
@@ -210,7 +209,7 @@ namespace Game.Model.Actions {
         /// and skipped.
         /// </summary>
         private void EndTerminatorsDeploy() {
-            ArrayList unitsWithTile = SHModel.Instance.GetAliveGameUnits(UnitFaction.Terminators);
+            ArrayList unitsWithTile = SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction1);
             var deployedUnits = new List<SHUnit>();
             var squadsWithAdditionalWeapon = new List<Squad>();
             foreach (SHUnit unit in unitsWithTile) {
@@ -223,7 +222,7 @@ namespace Game.Model.Actions {
                 
 
                 if (unit.TileToDeploy == null) {
-                    Debug.LogError("Clicked End deploy but the unit.TileToDeploy is NULL !! " + unit.Dump());
+                    Debugger.LogError("Clicked End deploy but the unit.TileToDeploy is NULL !! " + unit.Dump());
                     continue;
                 }
 
@@ -232,7 +231,7 @@ namespace Game.Model.Actions {
                 deployedUnits.Add(unit);
                 DeployZoneEntity zone = unit.TileToDeploy.GetZone<DeployZoneEntity>();
                 UnitDirections direction = zone.GetDirection();
-                if (direction == UnitDirections.Undefined) {
+                if (direction == UnitDirections.None) {
                     direction = GameUnit.RandomDirection;
                 }
 
@@ -269,17 +268,17 @@ namespace Game.Model.Actions {
                 // Next squad is looked up by the current player's id plus one; with no such squad
                 // this logs and yields null, and nextSquad.Id then throws.
                 Squad nextSquad = GetNextPlayerSquad(Combat.TurnController.GetCurrentPlayer());
-                ActionResolver.RegisterResultEvent(new SquadChangedEvent(nextSquad.Id));
+                Combat.ActionResolver.RegisterResultEvent(new SquadChangedEvent(nextSquad.Id));
 
                 SHModel.Instance.SetPhase(new PlaceUnitsPhase(nextSquad));
                 SHTurnController.Instance.EndTurn();
             }
-            else if (Combat.TurnController.GetCurrentPlayer().Faction == UnitFaction.Terminators) {
+            else if (Combat.TurnController.GetCurrentPlayer().Faction == UnitFaction.Faction1) {
                 TerminatorsDeployFinished(false);
             }
 
             // Registered after the phase change, and always, even when no unit was deployed.
-            ActionResolver.RegisterResultEvent(new TerminatorsSpawnEvent(deployedUnits, false, false));
+            Combat.ActionResolver.RegisterResultEvent(new TerminatorsSpawnEvent(deployedUnits, false, false));
         }
 
         private Squad GetNextPlayerSquad(Player currentPlayer) {
@@ -288,7 +287,7 @@ namespace Game.Model.Actions {
                 squad = SHModel.Instance.Squads[currentPlayer.Id + 1];
             }
             catch (Exception e) {
-                Debug.LogError("GetNextPlayerSquad => Could not find next squad: " + (currentPlayer.Id + 1) + " Exception: " + e);
+                Debugger.LogError("GetNextPlayerSquad => Could not find next squad: " + (currentPlayer.Id + 1) + " Exception: " + e);
             }
 
             return squad;
@@ -305,7 +304,7 @@ namespace Game.Model.Actions {
                     SHTurnController.Instance.EndTurn();
                 }
                 else {
-                    SHTurnController.Instance.StartFaction = UnitFaction.Genestealers;
+                    SHTurnController.Instance.StartFaction = UnitFaction.Faction2;
                     SHTurnController.Instance.StartTurn = 1;
                     SHModel.Instance.GSTurnStarts();
                 }
@@ -382,7 +381,7 @@ namespace Game.Model.Actions {
                     }
                 }
                 catch {
-                    Debug.LogError("Cannot find unit with id: " + unittUniqueId + "! Make sure you added it to Squads");
+                    Debugger.LogError("Cannot find unit with id: " + unittUniqueId + "! Make sure you added it to Squads");
                     continue;
                 }
 
@@ -391,7 +390,7 @@ namespace Game.Model.Actions {
                     .Where(tile => tile.IsEmpty() && !tile.GetZone<DeployZoneEntity>().IsOneUnitOnlyOccupied()).ToList());
 
                 UnitDirections direction = chosedTile.ZoneTile.Direction;
-                if (direction == UnitDirections.Undefined) {
+                if (direction == UnitDirections.None) {
                     direction = GameUnit.RandomDirection;
                 }
                 
@@ -427,7 +426,7 @@ namespace Game.Model.Actions {
                 chosenTile.UnitToDeploy.TileToDeploy = null;
                 chosenTile.UnitToDeploy = null;
 
-                ActionResolver.RegisterResultEvent(new DeployPositionPlacedEvent(chosenTile, false, true));
+                Combat.ActionResolver.RegisterResultEvent(new DeployPositionPlacedEvent(chosenTile, false, true));
 
                 return;
             }
@@ -435,7 +434,7 @@ namespace Game.Model.Actions {
             DeployZoneEntity zoneEntity = chosenTile.GetZone<DeployZoneEntity>();
 
             if (zoneEntity == null) {
-                Debug.LogError("Deploy zone is null for tile: " + chosenTile.Dump());
+                Debugger.LogError("Deploy zone is null for tile: " + chosenTile.Dump());
                 return;
             }
 
@@ -470,7 +469,7 @@ namespace Game.Model.Actions {
 
             bool deployFinished = SHModel.Instance.AllTerminatorsDeployed();
 
-            ActionResolver.RegisterResultEvent(new DeployPositionPlacedEvent(chosenTile, deployFinished, false));
+            Combat.ActionResolver.RegisterResultEvent(new DeployPositionPlacedEvent(chosenTile, deployFinished, false));
         }
 
         private void InitialPlace() {
@@ -490,7 +489,7 @@ namespace Game.Model.Actions {
         private void BlipRevealPlace(BlipRevealPhase phase) {
             if (confirm) {
                 SHModel.Instance.SetPhase(new GamePhase());
-                ActionResolver.RegisterResultEvent(new PlaceUnitOkEvent(TurnController.GetCurrentPlayer(), true));
+                Combat.ActionResolver.RegisterResultEvent(new PlaceUnitOkEvent(Combat.TurnController.GetCurrentPlayer(), true));
                 return;
             }
 
@@ -527,10 +526,10 @@ namespace Game.Model.Actions {
                     }
                 }
 
-                ActionResolver.RegisterResultEvent(new PlaceUnitOkEvent(unit.OwnerPlayer, unit, finished, genestealerApToController));
+                Combat.ActionResolver.RegisterResultEvent(new PlaceUnitOkEvent(unit.OwnerPlayer, unit, finished, genestealerApToController));
             }
             catch (Exception e) {
-                Debug.LW("BlipRevealPlace: " + e);
+                Debugger.LW("BlipRevealPlace: " + e);
             }
         }
 
@@ -547,7 +546,7 @@ namespace Game.Model.Actions {
             PlaceBlipsFromStackPhase phase = SHModel.Instance.Phase as PlaceBlipsFromStackPhase;
 
             if (phase.BlipsCount <= 0) {
-                Debug.LogError("Called blips to zones placement but phase blips count is: " + phase.BlipsCount);
+                Debugger.LogError("Called blips to zones placement but phase blips count is: " + phase.BlipsCount);
                 return;
             }
 
@@ -559,7 +558,7 @@ namespace Game.Model.Actions {
             else {
                 int blipClassId = SHModel.Instance.GenestealerData.GetBlipFromStack();
                 if (blipClassId == -1) {
-                    Debug.LogError("Blip stack was empty ! Check the code !");
+                    Debugger.LogError("Blip stack was empty ! Check the code !");
                     return;
                 }
 
@@ -607,7 +606,7 @@ namespace Game.Model.Actions {
             }
 
             PlaceUnitOkEvent evt = new PlaceUnitOkEvent(unit.OwnerPlayer, unit, finished, false);
-            ActionResolver.RegisterResultEvent(evt);
+            Combat.ActionResolver.RegisterResultEvent(evt);
         }
 
         /// <summary>
@@ -620,7 +619,7 @@ namespace Game.Model.Actions {
             LurkPlace place = SHModel.Instance.GenestealerData.GetLurkPlace(tile);
 
             if (unit.MustLurk) {
-                ActionResolver.RegisterResultEvent(new UnitMustLurkEvent());
+                Combat.ActionResolver.RegisterResultEvent(new UnitMustLurkEvent());
                 return;
             }
 
@@ -638,8 +637,8 @@ namespace Game.Model.Actions {
             unit.Direction = GameUnit.RandomDirection;
             tile.PoseUnit(unit);
 
-            ActionResolver.RegisterResultEvent(new PlaceUnitOkEvent(unit.OwnerPlayer, unit, true, false));
-            ActionResolver.RegisterResultEvent(new PoseUnitEvent(unit, tile));
+            Combat.ActionResolver.RegisterResultEvent(new PlaceUnitOkEvent(unit.OwnerPlayer, unit, true, false));
+            Combat.ActionResolver.RegisterResultEvent(new PoseUnitEvent(unit, tile));
 
             // Revealing and overwatch checks run only after the unit is posed, since they depend
             // on its position.
@@ -652,14 +651,14 @@ namespace Game.Model.Actions {
 
             // A manual entry by a local, living, revealed unit opens a phase that waits for a
             // confirm, handled by EndDeployFromLurkZone.
-            if (manual && !unit.IsDead() && unit.Controller == UnitControllerType.LocalPlayer && unit.ClassID != UnitClassID.Blip) {
+            if (manual && !unit.IsDead() && unit.Controller == UnitControllerType.Player && unit.ClassID != UnitClassID.Blip) {
                 SHModel.Instance.SetPhase(new EnterFromLurkZonePhase(unit));
             }
         }
 
         private void EndDeployFromLurkZone() {
             SHModel.Instance.SetPhase(new GamePhase());
-            ActionResolver.RegisterResultEvent(new ActionOKEvent());
+            Combat.ActionResolver.RegisterResultEvent(new ActionOKEvent());
         }
     }
 }

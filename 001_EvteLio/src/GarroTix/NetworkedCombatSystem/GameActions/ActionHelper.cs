@@ -6,7 +6,6 @@ using GarroTix.Graphic;
 using GarroTix.Network;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
 using Game.AI;
 
 namespace GarroTix.NetworkedCombatSystem.GameActions
@@ -35,7 +34,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 		public double EstimateDistanceToClosestMarine(SHTileModel tile, bool aiMode)
 		{
 			// no player units yet
-			if ((SHModel.Instance.GetAliveConsciousGameUnits(UnitFaction.FRIEND).Count == 0))
+			if ((SHModel.Instance.GetAliveConsciousGameUnits(UnitFaction.Faction1).Count == 0))
 				return Int32.MaxValue;
 
 			// Starts at 32767, the same value GetDistance returns for unreachable pairs. Such
@@ -44,10 +43,10 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 
 			if ((aiMode == true) && (SHPlan.Instance.EnemyUnits.Count == 0))
 			{
-				Debug.LogError("No player units pre-calculated !");
+				Debugger.LogError("No player units pre-calculated !");
 				return 0;
 			}
-			List<SHUnit> units = (aiMode) ? SHPlan.Instance.EnemyUnits : new List<SHUnit>(SHModel.Instance.GetAliveUnitsForFaction(UnitFaction.FRIEND));
+			List<SHUnit> units = (aiMode) ? SHPlan.Instance.EnemyUnits : new List<SHUnit>(SHModel.Instance.GetAliveUnitsForFaction(UnitFaction.Faction1));
 
 			foreach (SHUnit unit in units)
 			{

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using UnityEngine;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.GameActions;
 
 namespace GarroTix.NetworkedCombatSystem.GameActions
@@ -35,14 +34,14 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 			if (unit.ClassID == UnitClassID.Blip)
 			{ // No, he can't
 				Debug.LogError("Blip cannot attack object");
-				ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+				Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
 				return;
 			}
 
 			if (objUnit.ServoSkullLogic == null)
 			{ // Object attacks are only supported for servo skulls.
 				Debug.LogError("Only active servo skull can be attacked for now !");
-				ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+				Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
 				return;
 			}
 
@@ -50,7 +49,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 			unit.RemoveAP(GetAP(unit));
 
 			var solution = objUnit.ServoSkullLogic.Attack(unit);
-			ActionResolver.RegisterResultEvent(solution);
+			Combat.ActionResolver.RegisterResultEvent(solution);
 
 			if (objUnit.ServoSkullLogic.Field == 0)
 			{
@@ -60,7 +59,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 
 		public static int GetAP(SHUnit unit)
 		{
-			return unit.Faction == UnitFaction.Marine ? 4 : 6;
+			return unit.Faction == UnitFaction.Faction1 ? 4 : 6;
 		}
 
 		public override bool IsUndoable()

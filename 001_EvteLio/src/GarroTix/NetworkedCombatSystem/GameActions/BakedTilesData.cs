@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using GarroTix.NetworkedCombatSystem;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.Model;
 using System.IO;
 
@@ -49,7 +48,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             }
 
             // Two bytes per short entry, for count * count entries.
-            Debug.LW("Tiles data baked ! The size is: " + (tileIndexes.Count * tileIndexes.Count * 2));
+            Debugger.LW("Tiles data baked ! The size is: " + (tileIndexes.Count * tileIndexes.Count * 2));
         }
 
 		public short GetDistance(SHTileModel tile1, SHTileModel tile2)

@@ -4,7 +4,6 @@ using EvteLio.MissionControlSystem;
 using UnityEngine;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.GameActions;
 
 namespace GarroTix.NetworkedCombatSystem.GameActions
@@ -36,14 +35,14 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 			if (action == null)
 			{
 				Debug.LogError("Unit is not in action zone: " + unit.Dump());
-				ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+				Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
 				return;
 			}
 
 			if (unit.AP < action.APRequired)
 			{
 				Debug.LogError("Not enough AP: " + unit.Dump() + "; Needed: " + action.APRequired + "; Unit has: " + unit.AP);
-				ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+				Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
 				return;
 			}
 
@@ -51,7 +50,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 
 			action.ExecuteAction();
 
-			ActionResolver.RegisterResultEvent(new ActionOKEvent());
+			Combat.ActionResolver.RegisterResultEvent(new ActionOKEvent());
 		}
 
 		public override bool IsUndoable()

@@ -4,7 +4,6 @@ using UnityEngine;
 using Game.Model.Actions;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
 
 namespace GarroTix.NetworkedCombatSystem.GameActions
 {
@@ -38,7 +37,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 			if (unit.ClassID != UnitClassID.Librarian)
 			{
 				Debug.LogError("Only librarian can use psi-powers !");
-				ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+				Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
 				return;
 			}
 
@@ -46,14 +45,14 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 			if (unit.PsiPoints < PsiCost)
 			{
 				Debug.LogError("Not enough psi points !");
-				ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+				Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
 				return;
 			}
 
 			if (unit.PsiPowerUsed)
 			{
 				Debug.LogError("Psi power was already used in this turn !");
-				ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+				Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
 				return;
 			}
 
@@ -71,7 +70,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 			// add to the log
 			SHModel.Instance.GameLogMessage("[ffffff]" + Localizer.GetText("GAME_TEXT_FORCEBARRIER") + "[-]\n  " + Localizer.GetText("GAME_TEXT_FORCEBARRIER_DESC"));
 
-			ActionResolver.RegisterResultEvent(new ForceBarrierEvent(unit, fb));
+			Combat.ActionResolver.RegisterResultEvent(new ForceBarrierEvent(unit, fb));
 		}
 
 		public override bool IsUndoable()

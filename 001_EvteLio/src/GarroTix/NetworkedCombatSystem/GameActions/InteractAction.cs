@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using PS3;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.Model;
 
 namespace GarroTix.NetworkedCombatSystem.GameActions
@@ -58,8 +57,8 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             // unit pays exactly what was checked; no AP is removed when the check fails.
             if (unit.AP < objectUnit.InteractiveLogic.GetCost())
             {
-                Debug.LogError("Not enough AP: " + unit.Dump() + "; Needed: " + objectUnit.InteractiveLogic.GetCost() + "; Unit has: " + unit.AP);
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Debugger.LogError("Not enough AP: " + unit.Dump() + "; Needed: " + objectUnit.InteractiveLogic.GetCost() + "; Unit has: " + unit.AP);
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
             objectUnit.InteractiveLogic.Interact(objectUnit);
@@ -67,7 +66,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             // Interacting can change what units see, so all cached line-of-sight data is marked
             // stale before the result is reported.
             Singleton<AISharedData>.Instance.FlagAsOutdatedLoSAll();
-            ActionResolver.RegisterResultEvent(new ActionOKEvent());
+            Combat.ActionResolver.RegisterResultEvent(new ActionOKEvent());
         }
 
         public override bool IsUndoable()

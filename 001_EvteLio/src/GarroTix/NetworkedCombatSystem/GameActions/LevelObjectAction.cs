@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 
@@ -63,7 +62,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             {
                 door.CheckOverwatchAttacksOnMe();
             }
-            if (shunit != null && shunit.Faction == UnitFaction.Genestealer && shunit.ClassID != UnitClassID.Blip)
+            if (shunit != null && shunit.Faction == UnitFaction.Faction2 && shunit.ClassID != UnitClassID.Blip)
             {
                 System.Collections.Generic.List<AttackEvent> attacksList;
                 shunit.CheckOverwatchAttacksOnMe(true, out attacksList);
@@ -76,7 +75,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             if (!unit.CanGo())
             {
                 Debug.LogError("LevelObjectAction: unit cannot go !");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
@@ -86,7 +85,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             if (cost > unit.AP)
             {
                 Debug.LogError("No enough AP");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
@@ -94,7 +93,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             if (obj == null)
             {
                 Debug.LogError("Object parameter is null");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
@@ -115,11 +114,11 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             if (!success)
             {
                 Debug.LogError("Object usage was impossible: " + obj.Id + " " + obj);
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
             unit.RemoveAP(APCost);
-            ActionResolver.RegisterResultEvent(new ObjectUsedEvent(unit, obj, duringMovement));
+            Combat.ActionResolver.RegisterResultEvent(new ObjectUsedEvent(unit, obj, duringMovement));
 
             // Revealing is only checked when the door is open after use, since only then can new
             // sight lines appear; otherwise the out value stays false.

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 using Game.Model.Achievements;
@@ -41,7 +40,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
         /// </summary>
         private SHUnit FindNextTarget(SHUnit target, List<SHUnit> hitTargets)
         {
-            ArrayList allies = SHModel.Instance.GetAliveGameUnits(UnitFaction.Genestealer);
+            ArrayList allies = SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction2);
             SHUnit nextTarget = null;
             int distance = int.MaxValue;
             SHTileModel source = target.SafeTile;
@@ -88,20 +87,20 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             if (unit.ClassID != UnitClassID.Librarian)
             {
                 Debug.LogError("Only librarian can use psi-powers !");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
             if (unit.PsiPoints < PsiCost)
             {
                 Debug.LogError("Not enough psi points !");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
             if (unit.PsiPowerUsed)
             {
                 Debug.LogError("Psi power was already used in this turn !");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
@@ -153,7 +152,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             unit.PsiPoints -= PsiCost;
             unit.PsiPowerUsed = true;
 
-            ActionResolver.RegisterResultEvent(attackEvent);
+            Combat.ActionResolver.RegisterResultEvent(attackEvent);
         }
 
         public override bool IsUndoable()

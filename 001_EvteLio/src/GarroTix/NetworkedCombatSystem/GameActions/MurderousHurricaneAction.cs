@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Runtime.Serialization;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 using Game.Model.Achievements;
@@ -131,20 +130,20 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             if (unit.ClassID != UnitClassID.Librarian)
             {
                 Debug.LogError("Only librarian can use psi-powers !");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
             if (unit.PsiPoints < PsiCost)
             {
                 Debug.LogError("Not enough psi points !");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
             if (unit.PsiPowerUsed)
             {
                 Debug.LogError("Psi power was already used in this turn !");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
 
@@ -169,7 +168,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             {
                 unit.PsiPoints -= PsiCost;
                 unit.PsiPowerUsed = true;
-                ActionResolver.RegisterResultEvent(attackEvent);
+                Combat.ActionResolver.RegisterResultEvent(attackEvent);
                 Game.Model.Achievements.AchievementsHelper.SendAttackMessage(attackEvent);
             }
         }

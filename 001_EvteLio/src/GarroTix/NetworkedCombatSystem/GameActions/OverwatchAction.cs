@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.Model;
 
 namespace GarroTix.NetworkedCombatSystem.GameActions
@@ -43,7 +42,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             SHUnit unit = Unit as SHUnit;
             unit.SetOverwatch(guard);
             unit.RemoveAP(APCost);
-            ActionResolver.RegisterResultEvent(new ActionOKEvent());
+            Combat.ActionResolver.RegisterResultEvent(new ActionOKEvent());
         }
 
         public override bool IsUndoable()

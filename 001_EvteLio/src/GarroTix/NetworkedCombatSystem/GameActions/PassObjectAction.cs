@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 
@@ -43,7 +42,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             if (Recepient.HasObject())
             {
                 Debug.LogError("Recipient already has an object ! Cannot have multiple objects.");
-                ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
+                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
                 return;
             }
             
@@ -54,7 +53,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
             Unit.RemoveAP(1);
 			
 			Game.Model.Achievements.AchievementsHelper.SendPassObjectMessage(Item, Unit as SHUnit, Recepient);
-            ActionResolver.RegisterResultEvent(new ActionOKEvent());
+            Combat.ActionResolver.RegisterResultEvent(new ActionOKEvent());
         }
 
         public override bool IsUndoable()

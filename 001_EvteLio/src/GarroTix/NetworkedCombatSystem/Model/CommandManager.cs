@@ -41,12 +41,12 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			commands["closewin_enable"] = delegate(string[] arguments)
 			{
 			    SHModel.Instance.Cheats.CloseWin = true;
-				Debug.LW("Marines will always win close attacks !");
+				Debugger.LW("Marines will always win close attacks !");
 			};
 			commands["closewin_disable"] = delegate(string[] arguments)
 			{
 			    SHModel.Instance.Cheats.CloseWin = false;
-				Debug.LW("Close attacks are now normal");
+				Debugger.LW("Close attacks are now normal");
 			};
 			// Refills the current unit's ranged weapon through a reload action flagged as a cheat.
 			// It does nothing when there is no current unit, no ranged weapon, or the weapon's
@@ -57,7 +57,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
                 // log an error otherwise.
                 if (StateManager.State != GameStates.UserInput)
                 {
-                    Debug.LogError("Can only perform this in UserInput state");
+                    Debugger.LogError("Can only perform this in UserInput state");
                     return;
                 }
 			    var unit = SHTurnController.Instance.GetCurrentUnit();
@@ -74,7 +74,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			{
                 if (StateManager.State != GameStates.UserInput)
                 {
-                    Debug.LogError("Can only perform this in UserInput state");
+                    Debugger.LogError("Can only perform this in UserInput state");
                     return;
                 }
 			    // The facing argument is optional and matched case-insensitively. A missing
@@ -95,7 +95,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			{
                 if (StateManager.State != GameStates.UserInput)
                 {
-                    Debug.LogError("Can only perform this in UserInput state");
+                    Debugger.LogError("Can only perform this in UserInput state");
                     return;
                 }
 			    var direction = UnitDirections.North;
@@ -113,7 +113,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			{
                 if (StateManager.State != GameStates.UserInput)
                 {
-                    Debug.LogError("Can only perform this in UserInput state");
+                    Debugger.LogError("Can only perform this in UserInput state");
                     return;
                 }
 			    // The blip size comes from the first argument. If it is missing or does not parse,
@@ -135,7 +135,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			{
                 if (StateManager.State != GameStates.UserInput)
                 {
-                    Debug.LogError("Can only perform this in UserInput state");
+                    Debugger.LogError("Can only perform this in UserInput state");
                     return;
                 }
 			    ActionManager.Instance.SafeSelectActionView(typeof(CheatTestDistanceActionView));
@@ -144,54 +144,54 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			commands["jam_enable"] = delegate(string[] arguments)
 			{
 			    SHModel.Instance.Cheats.NoJam = false;
-				Debug.LW("Jams are now enabled");
+				Debugger.LW("Jams are now enabled");
 			};
 			commands["jam_disable"] = delegate(string[] arguments)
 			{
 		        SHModel.Instance.Cheats.NoJam = true;
-				Debug.LW("Jams are now disabled");
+				Debugger.LW("Jams are now disabled");
 			};
 			commands["mal_enable"] = delegate(string[] arguments)
 			{
                 SHModel.Instance.Cheats.Malfunction = true;
-				Debug.LW("Assault cannon will explode now !");
+				Debugger.LW("Assault cannon will explode now !");
 			};
 			commands["mal_disable"] = delegate(string[] arguments)
 			{
                 SHModel.Instance.Cheats.Malfunction = false;
-				Debug.LW("Malfunction cheat disabled");
+				Debugger.LW("Malfunction cheat disabled");
 			};
 			commands["alwayshit_enable"] = delegate(string[] arguments)
 			{
                 SHModel.Instance.Cheats.AlwaysHit = true;
-				Debug.LW("Terminators will always hit enemies now !");
+				Debugger.LW("Terminators will always hit enemies now !");
 			};
 			commands["alwayshit_disable"] = delegate(string[] arguments)
 			{
                 SHModel.Instance.Cheats.AlwaysHit = false;
-				Debug.LW("Normal hit mode restored");
+				Debugger.LW("Normal hit mode restored");
 			};
 			
 			commands["gui_enable"] = delegate(string[] arguments)
 			{
 			    UICamera.current.gameObject.SetActive(true);
-				Debug.LW("GUI shown");
+				Debugger.LW("GUI shown");
 			};
 			commands["gui_disable"] = delegate(string[] arguments)
 			{
 			    UICamera.current.gameObject.SetActive(false);
-				Debug.LW("GUI hidden");
+				Debugger.LW("GUI hidden");
 			};
 			
 			commands["ac_disable"] = delegate(string[] arguments)
 			{
 			    CameraManager.Instance.DEBUG_DeactivateActionCam = true;
-				Debug.LW("Action camera disabled !");
+				Debugger.LW("Action camera disabled !");
 			};
 			commands["ac_enable"] = delegate(string[] arguments)
 			{
 			    CameraManager.Instance.DEBUG_DeactivateActionCam = false;
-				Debug.LW("Action camera enabled !");
+				Debugger.LW("Action camera enabled !");
 			};
 			
 			commands["devilcommander"] = delegate(string[] arguments)
@@ -199,13 +199,13 @@ namespace GarroTix.NetworkedCombatSystem.Model
                 // Toggles the flag rather than setting it, so each call flips the mode and logs
                 // the new value.
                 SHModel.Instance.Cheats.DevilCommander = !SHModel.Instance.Cheats.DevilCommander;
-				Debug.LW("Devil commander mode: " + SHModel.Instance.Cheats.DevilCommander);
+				Debugger.LW("Devil commander mode: " + SHModel.Instance.Cheats.DevilCommander);
 			};
 			
 			commands["debug"] = delegate(string[] arguments)
 			{
                 SHModel.Instance.DebugMode = !SHModel.Instance.DebugMode;
-				Debug.LW("Debug mode: " + SHModel.Instance.DebugMode);
+				Debugger.LW("Debug mode: " + SHModel.Instance.DebugMode);
 			};
 			
 			commands["wallhiding"] = delegate(string[] arguments)
@@ -230,8 +230,8 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			// its command.
 			commands["help"] = delegate(string[] arguments)
 			{
-                Debug.L(MissionControlManager.Instance.PrintTree(true));
-                Debug.L(MissionControlManager.Instance.PrintTree(false));
+                Debugger.L(MissionControlManager.Instance.PrintTree(true));
+                Debugger.L(MissionControlManager.Instance.PrintTree(false));
 
 			    string helpText = "Commands:";
 				foreach(var key in commands.Keys)
@@ -244,7 +244,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				    }
 				}
 				
-				Debug.L(helpText);
+				Debugger.L(helpText);
 			};
 			documentation["help"] = "Displays a list all entities and a list of all the commands.";
 			
@@ -266,7 +266,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
                     description = arguments[2];
                 }
 
-                Debug.L("GameNotify: " + header + " - " + description);
+                Debugger.L("GameNotify: " + header + " - " + description);
 
                 EvteLio.SpaceHulk.GUI.IngameGUIManager.Instance.ShowNotification(header, description, false);
 		    };
@@ -293,14 +293,14 @@ namespace GarroTix.NetworkedCombatSystem.Model
                     description2 = arguments[3];
                 }
 
-                Debug.L("GlobalNotify: " + header + " - " + description + " - " + description2);
+                Debugger.L("GlobalNotify: " + header + " - " + description + " - " + description2);
 
                 EvteLio.SpaceHulk.GUI.GlobalNotification.Queue(header, description, description2, "Achievements/SH_Achievements/CLAWS", EvteLio.SpaceHulk.GUI.GlobalNotification.NotificationType.MultiplayerMessage);
 		    };
 
 		    commands["serialize"] = delegate(string[] arguments)
 		    {
-		        Debug.L("Serializing entities...");
+		        Debugger.L("Serializing entities...");
 		        MissionControlManager.Instance.Serialize();
 		    };
 
@@ -314,7 +314,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		            timescale = DataHelper.ParseFloat(arguments[1]);
 		        }
 
-		        Debug.L("Setting timescale to " + timescale);
+		        Debugger.L("Setting timescale to " + timescale);
 		        UnityEngine.Time.timeScale = timescale;
 		    };
 

@@ -96,7 +96,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				// missing entity.
 				if (entity == null)
 				{
-					Debug.LogError("Cannot find SpawnEntity for LurkPlace ! Path: " + entityPath);
+					Debugger.LogError("Cannot find SpawnEntity for LurkPlace ! Path: " + entityPath);
 				}
 				
 				return entity;
@@ -170,7 +170,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			// A full place rejects only blips; non-blip units can still be added.
 			if (unit.ClassID == UnitClassID.Blip && HasMaxBlips())
 			{
-				Debug.LogError("Trying to add more blips than available count !");
+				Debugger.LogError("Trying to add more blips than available count !");
 				return;
 			}
 			
@@ -219,7 +219,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			
 			foreach (SHTileModel tile in tiles)
 			{
-				if (!tile.IsEmpty() && !tile.Unit.IsDead() && tile.Unit.Faction == UnitFaction.Marines)
+				if (!tile.IsEmpty() && !tile.Unit.IsDead() && tile.Unit.Faction == UnitFaction.Faction1)
 				{
 					return true;
 				}

@@ -12,7 +12,6 @@ using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
 using GarroTix.NetworkedCombatSystem.Stats;
-using MissionControlManager = Manager.MissionControlManager;
 
 namespace GarroTix.NetworkedCombatSystem.Model
 {
@@ -399,7 +398,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		public void Init(string levelFilename, GameType gameType, GameDifficulty gameDifficulty, int slotNum)
 		{
-			Debug.Log(DebugMessageType.Combat, "Called model Init for level: " + levelFilename + "; Game type: " + gameType + "; Game difficulty: " + gameDifficulty);
+			Debugger.Log(DebugCategory.GameCore, "Called model Init for level: " + levelFilename + "; Game type: " + gameType + "; Game difficulty: " + gameDifficulty);
 			CurrentGameType = gameType;
 			CurrentGameDifficulty = gameDifficulty;
 			levelName = levelFilename;
@@ -409,7 +408,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			// timer and CP rules.
 			if (CurrentGameType == GameType.Single || CurrentGameType == GameType.P2P)
 			{
-				combatType = CombatTypes.Singleplayer;
+				combatType = CombatTypes.Single;
 			}
 			else
 			{
@@ -426,7 +425,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			CreateNonSerializedInstances();
 			LoadLevel(levelFilename);
 			
-			Debug.Log(DebugMessageType.Combat, "Level loaded.");
+			Debugger.Log(DebugCategory.GameCore, "Level loaded.");
 
 			if (firstInit)
 			{
@@ -446,12 +445,12 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			if (playerUnit.ClassID == UnitClassID.Object)
 			{
-				Player specialPlayer = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Terminators);
+				Player specialPlayer = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction1);
 				result = AddObjectUnit(specialPlayer, shid);
 			}
 			else if (playerUnit.ClassID == UnitClassID.Blip || playerUnit.ClassID == UnitClassID.Genestealer || playerUnit.ClassID == UnitClassID.Broodlord)
 			{
-				Player tyranidsPlayer = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Tyranids);
+				Player tyranidsPlayer = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2);
 				result = AddGameUnit(tyranidsPlayer, shid, null);
 				if (playerUnit.ClassID == UnitClassID.Blip)
 				{
@@ -464,7 +463,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			}
 			else
 			{
-				Player smPlayer = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Terminators);
+				Player smPlayer = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction1);
 				result = AddGameUnit(smPlayer, shid, null);
 			}
 
@@ -495,13 +494,13 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			unit.UniqueId = uniqueId;
 			// Only Terminator units must carry a unique id. An empty one is logged but still
 			// added.
-			if (unit.UniqueId == string.Empty && pl.Faction == UnitFaction.Terminators)
+			if (unit.UniqueId == string.Empty && pl.Faction == UnitFaction.Faction1)
 			{
-				Debug.LW("Adding unit with empty unique id: " + shid);
+				Debugger.LW("Adding unit with empty unique id: " + shid);
 			}
 
 			// name for enemies is generated every time
-			if (pl.Faction == UnitFaction.Tyranids)
+			if (pl.Faction == UnitFaction.Faction2)
 			{
 				unit.Name = GenerateTyranidNameKey(unit.GetPlayerUnit());
 			}
@@ -584,19 +583,19 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				return UnitFaction.None;
 			}
 
-			return faction == UnitFaction.Terminators ? UnitFaction.Tyranids : UnitFaction.Terminators;
+			return faction == UnitFaction.Faction1 ? UnitFaction.Faction2 : UnitFaction.Faction1;
 		}
 
 		public SHUnit AddBroodlord(SHUnit blip)
 		{
-			Player tyranids = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Tyranids);
+			Player tyranids = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2);
 			SHUnit result = AddGameUnit(tyranids, UnitSHID.Broodlord, blip);
 			return result;
 		}
 
 		public SHUnit AddBlipUnit(int capacity)
 		{
-			Player tyranids = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Tyranids);
+			Player tyranids = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2);
 			SHUnit result = AddGameUnit(tyranids, UnitSHID.Blip, null);
 			result.BlipCapacity = capacity;
 			AddGSForBlip(result);
@@ -626,7 +625,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				ForceInnocent();
 			}
 
-			missionControlData = MissionControlManager.Serialize();
+			missionControlData = MissionControlManager.Instance.Serialize();
 		}
 
 		public void ForceInnocent()
@@ -667,13 +666,13 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		private void LoadInitialData()
 		{
-			Debug.Log(DebugMessageType.Combat, "Loading initial data.");
+			Debugger.Log(DebugCategory.GameCore, "Loading initial data.");
 			InitTimer();
 			LoadTeams();
 			Player firstSMPlayer = null;
 			foreach (Player player in Combat.PlayerManager.Players)
 			{
-				if (player.Faction != UnitFaction.Terminators)
+				if (player.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -719,7 +718,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		private void InitAI()
 		{
 			// if tyranids are controlled by AI player
-			if (Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Tyranids).Controller == UnitControllerType.AI)
+			if (Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2).Controller == UnitControllerType.AI)
 			{
 				GameAIManager.Instance.Init();
 			}
@@ -727,17 +726,17 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		private void InitState()
 		{
-			State = CombatState.InProgress;
+			State = CombatState.Game;
 			InitTerminatorsDeploy();
 
-			Debug.Log(DebugMessageType.Combat, "Initializing turn controller.");
+			Debugger.Log(DebugCategory.GameCore, "Initializing turn controller.");
 
 			// The first player is always the marines, who were added first in LoadTeams.
 			turnController.Start(Combat.PlayerManager.Players[0]);
 
-			Debug.Log(DebugMessageType.Combat, "Executing OnMissionStart triggers.");
+			Debugger.Log(DebugCategory.GameCore, "Executing OnMissionStart triggers.");
 			
-			MissionControlManager.ExecuteTrigger(TriggerType.OnMissionStart);
+			MissionControlManager.Instance.ExecuteTrigger(TriggerType.OnMissionStart);
 
 			// Genestealer deploy runs after the start triggers so that they can alter the stack
 			// first.
@@ -746,18 +745,18 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		private void LoadTeams()
 		{
-			Debug.Log(DebugMessageType.Combat, "Loading teams.");
+			Debugger.Log(DebugCategory.GameCore, "Loading teams.");
 			List<Player> players = new List<Player>();
-			Player playerSM = new Player(0, "Space Marines", UnitFaction.Terminators, UnitControllerType.Human, "marine", string.Empty);
+			Player playerSM = new Player(0, "Space Marines", UnitFaction.Faction1, UnitControllerType.Player, "marine", string.Empty);
 			players.Add(playerSM);
-			Player playerGS = new Player(1, "Tyranids", UnitFaction.Tyranids, CurrentGameType == GameType.Single ? UnitControllerType.AI : UnitControllerType.Human, "genestealer", string.Empty);
+			Player playerGS = new Player(1, "Tyranids", UnitFaction.Faction2, CurrentGameType == GameType.Single ? UnitControllerType.AI : UnitControllerType.Player, "genestealer", string.Empty);
 			players.Add(playerGS);
 			playerManager.SetPlayers(players);
 		}
 		
 		private void LoadSMUnits(Player player, int playerSquad)
 		{
-			Debug.Log(DebugMessageType.Combat, "Loading space marine units");
+			Debugger.Log(DebugCategory.GameCore, "Loading space marine units");
 			XmlNodeList squadsNodes = LevelStorage.Instance.GetSquads(chapter);
 			int currentSquadId = -1;
 			foreach (XmlNode squadNode in squadsNodes)
@@ -797,7 +796,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 					// carried object.
 					if (uniqueId == string.Empty)
 					{
-						Debug.LogError("FATAL: unique id cannot be empty for space marine unit: " + unitId);
+						Debugger.LogError("FATAL: unique id cannot be empty for space marine unit: " + unitId);
 						continue;
 					}
 
@@ -878,7 +877,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		private SHUnit AddGSUnit(SHUnit blip)
 		{
-			Player p = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Tyranids);
+			Player p = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2);
 			return AddGameUnit(p, UnitSHID.Genestealer, blip);
 		}
 
@@ -899,13 +898,13 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				return "GAME_TEXT_SHMODEL_BLIP";
 			}
 
-			Debug.LogError("GenerateTyranidName: Unknown unit class: " + unit.ClassID);
+			Debugger.LogError("GenerateTyranidName: Unknown unit class: " + unit.ClassID);
 			return "Unknown lifeform";
 		}
 
 		private void InitGSDeploy()
 		{
-			Debug.Log(DebugMessageType.Combat, "Initializing genestealers deploy data.");
+			Debugger.Log(DebugCategory.GameCore, "Initializing genestealers deploy data.");
 			genestealerData.Init();
 
 			if (genestealerData.BlipStack.Count > 0)
@@ -919,14 +918,14 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		private void LoadLevel(string levelFileName)
 		{
-			Debug.Log(DebugMessageType.Combat, "Loading level and mission control data.");
+			Debugger.Log(DebugCategory.GameCore, "Loading level and mission control data.");
 			EvteLio.MissionControlSystem.MissionControlManager.Initialize();
 			bool ok = LevelStorage.Instance.LoadData(LevelName);
 			// On a load failure the model is left without grid updates or entities, and Init still
 			// continues.
 			if (!ok)
 			{
-				Debug.LogError("Error loading data for level: " + levelFileName);
+				Debugger.LogError("Error loading data for level: " + levelFileName);
 				return;
 			}
 			
@@ -939,7 +938,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			// A level without baked tile data is baked at runtime, which gets logged as an error.
 			if (!BakedTilesData.Instance.Load(LevelName))
 			{
-				Debug.LogError("Could not load baked data for levelname: " + LevelName);
+				Debugger.LogError("Could not load baked data for levelname: " + LevelName);
 				BakedTilesData.Instance.Bake();
 			}
 		}
@@ -961,17 +960,17 @@ namespace GarroTix.NetworkedCombatSystem.Model
 					XmlHelper.SetAttribute(nodeUnit, "uniqueID", uniqueId);
 				}
 
-				MissionControlManager.SpaceMarines.AddChild(new GameUnitEntity(unit, uniqueId));
+				MissionControlManager.Instance.SpaceMarines.AddChild(new GameUnitEntity(unit, uniqueId));
 
 				// The legacy entity keyed only by SHID can throw on duplicates. That failure is
 				// logged and the unit still has its unique-id entity.
 				try
 				{
-					MissionControlManager.SpaceMarines.AddChild(new UnitEntity(unit));
+					MissionControlManager.Instance.SpaceMarines.AddChild(new UnitEntity(unit));
 				}
 				catch (Exception e)
 				{
-					Debug.LW("Exception adding old UnitEntity by SHID: " + unit + ". If it's new campaign - it's ok to see this message, as the SHID is not unique anymore. Inner exception: " + e.Message + " " + e.StackTrace);
+					Debugger.LW("Exception adding old UnitEntity by SHID: " + unit + ". If it's new campaign - it's ok to see this message, as the SHID is not unique anymore. Inner exception: " + e.Message + " " + e.StackTrace);
 				}
 
 				index++;
@@ -991,7 +990,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		private void LoadLevelObjects()
 		{
-			Debug.Log(DebugMessageType.Combat, "Loading level objects.");
+			Debugger.Log(DebugCategory.GameCore, "Loading level objects.");
 			List<SHTileModel> tilesWithObjectSpawn = GetTilesWithMetaObject<LevelObjectSpawnMetadata>();
 			foreach (SHTileModel tile in tilesWithObjectSpawn)
 			{
@@ -1005,7 +1004,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		private void InitTerminatorsDeploy()
 		{
-			Debug.Log(DebugMessageType.Combat, "Performing terminators deploy initialization.");
+			Debugger.Log(DebugCategory.GameCore, "Performing terminators deploy initialization.");
 			// When static deploy succeeds, the placement phase begins with the first squad. This
 			// needs squads to be non-empty. Otherwise the deploy is finished immediately.
 			bool ret = PlaceUnitAction.PerformStaticDeploy();
@@ -1061,7 +1060,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.Faction == UnitFaction.Tyranids)
+				if (unit.Faction == UnitFaction.Faction2)
 				{
 					continue;
 				}
@@ -1200,7 +1199,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			// SHID may repeat across units, so this returns the first match. Units are searched
 			// before object units.
-			Debug.LW("Calling GetUnitBySHID: " + id + ". SHID is not guaranteed to be unique ! Consider using GetUnitByUniqueId, if it's not an object unit. If it's Intro, SoD, or MoP campaign, this message is ok.");
+			Debugger.LW("Calling GetUnitBySHID: " + id + ". SHID is not guaranteed to be unique ! Consider using GetUnitByUniqueId, if it's not an object unit. If it's Intro, SoD, or MoP campaign, this message is ok.");
 
 			foreach (SHUnit unit in Units)
 			{
@@ -1271,7 +1270,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 					continue;
 				}
 
-				if (unit.Faction != UnitFaction.Terminators)
+				if (unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -1295,7 +1294,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.Faction != UnitFaction.Terminators)
+				if (unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -1333,7 +1332,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			int count = 0;
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.Faction != UnitFaction.Terminators)
+				if (unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -1370,7 +1369,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.Faction != UnitFaction.Terminators)
+				if (unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -1402,7 +1401,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.IsDead() || unit.Faction == UnitFaction.Terminators || unit.ClassID == UnitClassID.Blip)
+				if (unit.IsDead() || unit.Faction == UnitFaction.Faction1 || unit.ClassID == UnitClassID.Blip)
 				{
 					continue;
 				}
@@ -1424,7 +1423,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.Faction != UnitFaction.Tyranids)
+				if (unit.Faction != UnitFaction.Faction2)
 				{
 					continue;
 				}
@@ -1461,7 +1460,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.Faction != UnitFaction.Tyranids)
+				if (unit.Faction != UnitFaction.Faction2)
 				{
 					continue;
 				}
@@ -1496,7 +1495,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.Faction != UnitFaction.Tyranids)
+				if (unit.Faction != UnitFaction.Faction2)
 				{
 					continue;
 				}
@@ -1544,7 +1543,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			foreach (Player player in Combat.PlayerManager.Players)
 			{
-				if (player.Controller == UnitControllerType.Human)
+				if (player.Controller == UnitControllerType.Player)
 				{
 					return player;
 				}
@@ -1642,7 +1641,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 					continue;
 				}
 
-				if (aiunit.Faction != UnitFaction.Tyranids)
+				if (aiunit.Faction != UnitFaction.Faction2)
 				{
 					continue;
 				}
@@ -1817,7 +1816,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			List<SHUnit> resultUnits = new List<SHUnit>();
 			foreach (SHUnit aiunit in Units)
 			{
-				if (aiunit.Faction != UnitFaction.Terminators)
+				if (aiunit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -1907,14 +1906,14 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		public Player GetCurrentOrNonAIPlayer()
 		{
 			Player cur = Combat.TurnController.GetCurrentPlayer();
-			if (cur.Controller == UnitControllerType.Human)
+			if (cur.Controller == UnitControllerType.Player)
 			{
 				return cur;
 			}
 
 			foreach (Player pl in Combat.PlayerManager.Players)
 			{
-				if (pl.Controller == UnitControllerType.Human)
+				if (pl.Controller == UnitControllerType.Player)
 				{
 					return pl;
 				}
@@ -2107,7 +2106,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			}
 
 			SHUnit currentUnit = SHTurnController.Instance.GetCurrentUnit();
-			if (currentUnit == null || currentUnit.Faction != UnitFaction.Tyranids)
+			if (currentUnit == null || currentUnit.Faction != UnitFaction.Faction2)
 			{
 				return;
 			}
@@ -2135,7 +2134,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			UpdateServoSkullDirections();
 
-			MissionControlManager.ExecuteTrigger(TriggerType.OnAfterAction);
+			MissionControlManager.Instance.ExecuteTrigger(TriggerType.OnAfterAction);
 
 			// regenerates the stack if there were predefined limits, and the game ran out of blips from the stack
 			if (genestealerData.BlipStack.Count == 0 && genestealerData.RefillStack)
@@ -2155,7 +2154,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			bool select = Combat.ActionResolver.CurrentAction is SelectUnitAction;
 			bool move = Combat.ActionResolver.CurrentAction is SHMoveAction;
-			if (SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Tyranids && !select && !move)
+			if (SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction2 && !select && !move)
 			{
 				TryAutoUnjam(false);
 			}
@@ -2285,7 +2284,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				}
 			}
 
-			if (newPlayer.Faction == UnitFaction.Terminators && SHTurnController.Instance.TurnsCount >= SHTurnController.Instance.MissionTurn)
+			if (newPlayer.Faction == UnitFaction.Faction1 && SHTurnController.Instance.TurnsCount >= SHTurnController.Instance.MissionTurn)
 			{
 				// This repeats the outer condition.
 				if (SHTurnController.Instance.TurnsCount >= SHTurnController.Instance.MissionTurn)
@@ -2310,11 +2309,11 @@ namespace GarroTix.NetworkedCombatSystem.Model
 					}
 				}
 			}
-			else if (newPlayer.Faction == UnitFaction.Tyranids && SHTurnController.Instance.TurnsCount >= SHTurnController.Instance.MissionTurn)
+			else if (newPlayer.Faction == UnitFaction.Faction2 && SHTurnController.Instance.TurnsCount >= SHTurnController.Instance.MissionTurn)
 			{
 				GSTurnStarts();
 			}
-			else if (newPlayer.Faction == UnitFaction.Tyranids)
+			else if (newPlayer.Faction == UnitFaction.Faction2)
 			{
 				GSCommonPrepare();
 			}
@@ -2345,14 +2344,14 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			}
 
 			HandleExtractionCounters();
-			MissionControlManager.ExecuteTrigger(TriggerType.OnSpaceMarineTurnStart);
+			MissionControlManager.Instance.ExecuteTrigger(TriggerType.OnSpaceMarineTurnStart);
 		}
 
 		public void GSTurnStarts()
 		{
 			genestealersTurn = true;
 			SHModel.Instance.GameLogMessage("[00ff00]" + Localizer.GetText("GAME_TEXT_SHMODEL_GENESTEALERTURN") + "[-]");
-			MissionControlManager.ExecuteTrigger(TriggerType.OnTyranidTurnStart);
+			MissionControlManager.Instance.ExecuteTrigger(TriggerType.OnTyranidTurnStart);
 			CheckDormantUnits();
 			GSCommonPrepare();
 		}
@@ -2361,12 +2360,12 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			int alive = 0;
 			// Once the combat is no longer in progress this always reports zero.
-			if (Combat.State != CombatState.InProgress)
+			if (Combat.State != CombatState.Game)
 			{
 				return alive;
 			}
 
-			ArrayList units = GetAliveGameUnits(UnitFaction.Tyranids);
+			ArrayList units = GetAliveGameUnits(UnitFaction.Faction2);
 			foreach (SHUnit unit in units)
 			{
 				if (unit.ClassID == UnitClassID.Blip)
@@ -2420,7 +2419,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				return;
 			}
 
-			if (currentUnit.Faction != UnitFaction.Terminators)
+			if (currentUnit.Faction != UnitFaction.Faction1)
 			{
 				return;
 			}
@@ -2560,7 +2559,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			int awoken = 0;
 			int awokenAttacking = 0;
-			foreach (SHUnit unit in GetAliveGameUnits(UnitFaction.Tyranids))
+			foreach (SHUnit unit in GetAliveGameUnits(UnitFaction.Faction2))
 			{
 				if (unit.Frozen)
 				{
@@ -2611,7 +2610,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		private void ClearFrozenUnits()
 		{
-			foreach (SHUnit unit in GetAliveGameUnits(UnitFaction.Tyranids))
+			foreach (SHUnit unit in GetAliveGameUnits(UnitFaction.Faction2))
 			{
 				if (!unit.Frozen)
 				{
@@ -2632,7 +2631,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			foreach (SHUnit unit in units)
 			{
-				if (unit.Faction != UnitFaction.Terminators)
+				if (unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -2684,7 +2683,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			foreach (SHUnit unit in units)
 			{
-				if (unit.Faction != UnitFaction.Tyranids)
+				if (unit.Faction != UnitFaction.Faction2)
 				{
 					continue;
 				}
@@ -2733,8 +2732,8 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			if (smKilled)
 			{
 				State = CombatState.Finished;
-				Combat.PlayerManager.SetPlayerWon(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Tyranids));
-				Combat.PlayerManager.SetPlayerLost(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Terminators));
+				Combat.PlayerManager.SetPlayerWon(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2));
+				Combat.PlayerManager.SetPlayerLost(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction1));
 			}
 		}
 
@@ -2744,14 +2743,14 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			if (gsKilled)
 			{
 				State = CombatState.Finished;
-				Combat.PlayerManager.SetPlayerWon(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Terminators));
-				Combat.PlayerManager.SetPlayerLost(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Tyranids));
+				Combat.PlayerManager.SetPlayerWon(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction1));
+				Combat.PlayerManager.SetPlayerLost(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2));
 			}
 		}
 
 		protected override void CheckGameOver()
 		{
-			if (Combat.State != CombatState.InProgress)
+			if (Combat.State != CombatState.Game)
 			{
 				return;
 			}
@@ -2761,12 +2760,12 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			// the first result found stands.
 			CheckGameOverBySMDead();
 
-			if (Combat.State == CombatState.InProgress)
+			if (Combat.State == CombatState.Game)
 			{
 				CheckGameOverByGSDead();
 			}
 			
-			if (Combat.State == CombatState.InProgress)
+			if (Combat.State == CombatState.Game)
 			{
 				CheckTriggersFinishConditions();
 			}
@@ -2781,19 +2780,19 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		private void CheckTriggersFinishConditions()
 		{
-			if (MissionControlManager.GameWinState == EvteLio.MissionControlSystem.MissionControlManager.GameWinStates.SpaceMarines)
+			if (MissionControlManager.Instance.GameWinState == EvteLio.MissionControlSystem.MissionControlManager.GameWinStates.SpaceMarines)
 			{
-				Debug.Log(DebugMessageType.Combat, "SM won (trigger)");
+				Debugger.Log(DebugCategory.GameCore, "SM won (trigger)");
 				State = CombatState.Finished;
-				Combat.PlayerManager.SetPlayerWon(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Terminators));
-				Combat.PlayerManager.SetPlayerLost(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Tyranids));
+				Combat.PlayerManager.SetPlayerWon(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction1));
+				Combat.PlayerManager.SetPlayerLost(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2));
 			}
-			else if (MissionControlManager.GameWinState == EvteLio.MissionControlSystem.MissionControlManager.GameWinStates.Tyranids)
+			else if (MissionControlManager.Instance.GameWinState == EvteLio.MissionControlSystem.MissionControlManager.GameWinStates.Tyranids)
 			{
-				Debug.Log(DebugMessageType.Combat, "GS won (trigger)");
+				Debugger.Log(DebugCategory.GameCore, "GS won (trigger)");
 				State = CombatState.Finished;
-				Combat.PlayerManager.SetPlayerWon(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Tyranids));
-				Combat.PlayerManager.SetPlayerLost(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Terminators));
+				Combat.PlayerManager.SetPlayerWon(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2));
+				Combat.PlayerManager.SetPlayerLost(Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction1));
 			}
 		}
 
@@ -2809,9 +2808,9 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			{
 				Player winner = Combat.PlayerManager.GetWinner();
 
-				if (winner.Faction == UnitFaction.Terminators)
+				if (winner.Faction == UnitFaction.Faction1)
 				{
-					if (Combat.CombatType == CombatTypes.Singleplayer)
+					if (Combat.CombatType == CombatTypes.Single)
 					{
 						// we will assume that in single player only space marines can win
 						Core.MessageBroker.Instance.SendMessage(SystemQueues.StatMessages, this, StatMessages.MissionWon, winner);
@@ -2823,7 +2822,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				}
 				else
 				{
-					if (Combat.CombatType == CombatTypes.Singleplayer)
+					if (Combat.CombatType == CombatTypes.Single)
 					{
 						Core.MessageBroker.Instance.SendMessage(SystemQueues.StatMessages, this, StatMessages.MissionLost, winner);
 					}
@@ -2850,7 +2849,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.IsFree() || unit.IsDead() || (!unit.Conscious) || unit.ObjectUnit || unit.Faction != UnitFaction.Terminators)
+				if (unit.IsFree() || unit.IsDead() || (!unit.Conscious) || unit.ObjectUnit || unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -2868,7 +2867,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			foreach (SHUnit unit in Units)
 			{
-				if (unit.IsFree() || unit.IsDead() || (!unit.Conscious) || unit.ObjectUnit || unit.Faction != UnitFaction.Terminators)
+				if (unit.IsFree() || unit.IsDead() || (!unit.Conscious) || unit.ObjectUnit || unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -2900,7 +2899,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				return;
 			}
 
-			if (currentUnit.IsFree() || currentUnit.IsDead() || (!currentUnit.Conscious) || currentUnit.ObjectUnit || currentUnit.Faction != UnitFaction.Terminators)
+			if (currentUnit.IsFree() || currentUnit.IsDead() || (!currentUnit.Conscious) || currentUnit.ObjectUnit || currentUnit.Faction != UnitFaction.Faction1)
 			{
 				return;
 			}
@@ -2932,7 +2931,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				return;
 			}
 
-			if (currentUnit.Faction == UnitFaction.Terminators)
+			if (currentUnit.Faction == UnitFaction.Faction1)
 			{
 				currentUnit.ResetFreeShot();
 			}
@@ -2954,7 +2953,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			CheckInvoluntaryRevealing();
 			CheckStartExtraction();
 			
-			MissionControlManager.ExecuteTrigger(TriggerType.OnTurnsEnd);
+			MissionControlManager.Instance.ExecuteTrigger(TriggerType.OnTurnsEnd);
 
 			CheckReinforcements();
 		}
@@ -3070,7 +3069,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				return;
 			}
 
-			if (currentUnit.Faction == UnitFaction.Terminators)
+			if (currentUnit.Faction == UnitFaction.Faction1)
 			{
 				RetryCP = false;
 			}
@@ -3081,7 +3080,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			// reset guard mode
 			foreach (SHUnit unit in units)
 			{
-				if (unit.IsDead() || unit.Faction != UnitFaction.Terminators)
+				if (unit.IsDead() || unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -3098,7 +3097,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			bool result = false;
 			foreach (SHUnit unit in units)
 			{
-				if (unit.IsDead() || unit.Faction != UnitFaction.Terminators)
+				if (unit.IsDead() || unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -3117,7 +3116,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			// reset auto unjam flag
 			foreach (SHUnit unit in units)
 			{
-				if (unit.IsDead() || unit.Faction != UnitFaction.Terminators)
+				if (unit.IsDead() || unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -3140,7 +3139,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			// reset free shot flag
 			foreach (SHUnit unit in units)
 			{
-				if (unit.IsDead() || unit.Faction != UnitFaction.Terminators)
+				if (unit.IsDead() || unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -3188,7 +3187,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			foreach (SHUnit unit in units)
 			{
-				if (unit.IsDead() || unit.Faction != UnitFaction.Terminators)
+				if (unit.IsDead() || unit.Faction != UnitFaction.Faction1)
 				{
 					continue;
 				}
@@ -3201,7 +3200,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			foreach (SHTileModel tile in Grid.Tiles)
 			{
-				if (tile.Flamed && tile.FlameType == FlameType.OneTurn)
+				if (tile.Flamed && tile.FlameType == FlameType.Normal)
 				{
 					tile.ClearFlamedState();
 				}

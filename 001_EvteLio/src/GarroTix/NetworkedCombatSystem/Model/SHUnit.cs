@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using GarroTix.Core;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Stats;
 using GarroTix.Util;
@@ -167,7 +166,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
             int bonus = 0;
 
-            if (Faction == UnitFaction.Marine && SHModel.Instance.Chapter == UnitChapter.SpaceWolves)
+            if (Faction == UnitFaction.Faction1 && SHModel.Instance.Chapter == UnitChapter.SpaceWolves)
             {
                 bonus++;
             }
@@ -308,7 +307,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
                     return 0;
                 }
 
-                if (Faction == UnitFaction.Marine && !ObjectUnit)
+                if (Faction == UnitFaction.Faction1 && !ObjectUnit)
                 {
                     return PersonalAP + Math.Max(0, SHModel.Instance.CP);
                 }
@@ -354,7 +353,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
                     // all: ap and CP stay untouched and only an error is logged.
                     if (SHModel.Instance.CP < restToRemove)
                     {
-                        Debug.LogError("Cannot remove more than CP left !");
+                        Debugger.LogError("Cannot remove more than CP left !");
                         return;
                     }
 
@@ -444,7 +443,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
             {
                 revived = true;
                 SkipTurn = true;
-                if (Faction == UnitFaction.Marine)
+                if (Faction == UnitFaction.Faction1)
                 {
                     AchievementsHelper.SendMarineAwokenMessage(this);
                 }
@@ -572,7 +571,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
         public void DumpStats()
         {
-            Debug.LogError("Stats DUMP is not implemented");
+            Debugger.LogError("Stats DUMP is not implemented");
         }
 
         public string GetStatsText()
@@ -604,7 +603,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
             overwatchMode = !guard;
             guardMode = guard;
-            ActionResolver.RegisterResultEvent(new OverwatchModeSwitchedEvent(this, overwatchMode, guardMode, false, false));
+            Combat.ActionResolver.RegisterResultEvent(new OverwatchModeSwitchedEvent(this, overwatchMode, guardMode, false, false));
         }
 
         public void ResetOverwatch()
@@ -616,7 +615,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
             // The event is built before the flags are cleared so it can carry the previous
             // overwatch and guard values.
-            ActionResolver.RegisterResultEvent(new OverwatchModeSwitchedEvent(this, false, false, overwatchMode, guardMode));
+            Combat.ActionResolver.RegisterResultEvent(new OverwatchModeSwitchedEvent(this, false, false, overwatchMode, guardMode));
 
             overwatchMode = false;
             guardMode = false;
@@ -632,12 +631,12 @@ namespace GarroTix.NetworkedCombatSystem.Model
         {
             overwatchEvents = new List<AttackEvent>();
 
-            if (TurnController.GetCurrentPlayer().Faction == UnitFaction.Marine)
+            if (Combat.TurnController.GetCurrentPlayer().Faction == UnitFaction.Faction1)
             {
                 return false;
             }
 
-            if (faction == UnitFaction.Marine)
+            if (faction == UnitFaction.Faction1)
             {
                 return false;
             }
@@ -737,7 +736,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
             GetFreeShotTarget(tile, this, out unit, out door);
             if (unit == null && door == null)
             {
-                Debug.LogError("Cannot set any shot target from tile: " + tile.Dump());
+                Debugger.LogError("Cannot set any shot target from tile: " + tile.Dump());
                 return;
             }
 
@@ -773,7 +772,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
             if (!tile.IsEmpty())
             {
-                if (tile.Unit.Faction == UnitFaction.GSFaction)
+                if (tile.Unit.Faction == UnitFaction.Faction2)
                 {
                     if (tile.Unit.ClassID != UnitClassID.Blip || tile.Unit.Dormant)
                     {
@@ -850,7 +849,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
         {
             bool result = false;
             Player currentPlayer = SHTurnController.Instance.GetCurrentPlayer();
-            if (currentPlayer.Faction != UnitFaction.GSFaction)
+            if (currentPlayer.Faction != UnitFaction.Faction2)
             {
                 return false;
             }
@@ -872,7 +871,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
                 // During movement the unjam is applied without sending an UnjamEvent.
                 if (!duringMovement)
                 {
-                    ActionResolver.RegisterResultEvent(new UnjamEvent(this, weapon));
+                    Combat.ActionResolver.RegisterResultEvent(new UnjamEvent(this, weapon));
                 }
                 result = true;
             }
@@ -939,7 +938,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
         /// </summary>
         public bool IsOutOfPlay()
         {
-            if(Faction != UnitFaction.GSFaction)
+            if(Faction != UnitFaction.Faction2)
             {
                 return false;
             }
@@ -1187,7 +1186,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
             SHUnit objectUnit = SHModel.Instance.GetFreeObjectUnit(objectId);
             if(objectUnit == null)
             {
-                Debug.LogError("Free object unit is not found: " + objectId);
+                Debugger.LogError("Free object unit is not found: " + objectId);
                 return null;
             }
 
@@ -1278,7 +1277,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
         public bool CanDoFreeShot()
         {
-            return faction == UnitFaction.Marine && HasMoveCombineWeapon();
+            return faction == UnitFaction.Faction1 && HasMoveCombineWeapon();
         }
 
         public SHWeapon GetFreeShotWeapon()
@@ -1349,7 +1348,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
         public bool CanDoFreeTurn()
         {
-            return (faction == UnitFaction.GSFaction && ClassID != UnitClassID.Blip);
+            return (faction == UnitFaction.Faction2 && ClassID != UnitClassID.Blip);
         }
 
         public void SetFreeTurn()
@@ -1371,7 +1370,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
         /// </summary>
         public void RemoveAPForTurn(TurnType turnType, bool beforeMove)
         {
-            if (Faction == UnitFaction.Marine)
+            if (Faction == UnitFaction.Faction1)
             {
                 if (turnType == TurnType.Turn180)
                 {
@@ -1410,7 +1409,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
         public override void RemoveAP(int val)
         {
-            if (Faction == UnitFaction.Marine)
+            if (Faction == UnitFaction.Faction1)
             {
                 MarineRemoveAP(val);
             }
@@ -1426,7 +1425,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
         private void UseFreeTurn()
         {
             hasFreeTurn = false;
-            TurnController.UnitRemoveAPQueued(this);
+            Combat.TurnController.UnitRemoveAPQueued(this);
         }
 
         /// <summary>
@@ -1455,7 +1454,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
                 }
                 catch(Exception e)
                 {
-                    Debug.LogError("Exception creating interactive logic for Unit: " + SHID + " " + e.Message + " " + e.StackTrace);
+                    Debugger.LogError("Exception creating interactive logic for Unit: " + SHID + " " + e.Message + " " + e.StackTrace);
                 }
             }
         }
@@ -1495,7 +1494,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
         public bool CanExtractSample()
         {
-            if (Faction != UnitFaction.Marine)
+            if (Faction != UnitFaction.Faction1)
             {
                 return false;
             }
@@ -1525,7 +1524,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
             extractingSample = true;
             turnsLeftToExtract = 1;
-            ActionResolver.RegisterResultEvent(new ExtractionSwitchEvent(this, true));
+            Combat.ActionResolver.RegisterResultEvent(new ExtractionSwitchEvent(this, true));
             SHModel.Instance.GameLogMessage(string.Format(Localizer.GetText("GAME_TEXT_SHUNIT_EXTRACTING_STARTSAMPLE"), LocalizedName));
         }
 
@@ -1540,7 +1539,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
             }
 
             extractingSample = false;
-            ActionResolver.RegisterResultEvent(new ExtractionSwitchEvent(this, false));
+            Combat.ActionResolver.RegisterResultEvent(new ExtractionSwitchEvent(this, false));
             SHModel.Instance.GameLogMessage(string.Format(Localizer.GetText("GAME_TEXT_SHUNIT_EXTRACTING_STOPSAMPLE"), LocalizedName));
         }
 
@@ -1559,7 +1558,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
                 // End this extraction with success after turnsLeftToExtract==0 & at the end of the Player1's turn
                 extractedSample = true;
                 extractingSample = false;
-                ActionResolver.RegisterResultEvent(new ExtractionSuccessEvent(this));
+                Combat.ActionResolver.RegisterResultEvent(new ExtractionSuccessEvent(this));
                 SHModel.Instance.GameLogMessage(string.Format(Localizer.GetText("GAME_TEXT_SHUNIT_EXTRACTING_DECREASESAMPLE"), LocalizedName));
             }
         }
@@ -1576,7 +1575,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
             {
                 ProcessDeath(false);
                 SHModel.Instance.GameLogMessage(string.Format(Localizer.GetText("GAME_TEXT_SHUNIT_EXTRACTING_EXITMISSION"), LocalizedName));
-                if (Faction == UnitFaction.Marine)
+                if (Faction == UnitFaction.Faction1)
                 {
                     AchievementsHelper.SendMarineExitMessage(this);
                 }
@@ -1606,15 +1605,15 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
             // In cooperative network play, losing the last live Marine of the local player's squad
             // during that player's turn ends the turn at once.
-            if (SHModel.Instance.CurrentGameType == GameType.NetworkCOOP && Faction == UnitFaction.Marine && !ObjectUnit)
+            if (SHModel.Instance.CurrentGameType == GameType.NetworkCOOP && Faction == UnitFaction.Faction1 && !ObjectUnit)
             {
                 Player currentPlayer = SHTurnController.Instance.GetCurrentPlayer();
-                if (currentPlayer.Faction == UnitFaction.Marine && currentPlayer.BelongsToMe())
+                if (currentPlayer.Faction == UnitFaction.Faction1 && currentPlayer.BelongsToMe())
                 {
                     Squad squad = this.Squad;
                     if (squad.GetAliveUnits().Count == 0)
                     {
-                        TurnController.EndTurn();
+                        Combat.TurnController.EndTurn();
                     }
                 }
             }
@@ -1640,8 +1639,8 @@ namespace GarroTix.NetworkedCombatSystem.Model
             
             // In single play the AI distance cache is reset when a Marine dies during the
             // Genestealer turn, so cached distances do not count the dead unit.
-            if (SHModel.Instance.CurrentGameType == GameType.Single && Faction == UnitFaction.Marine
-                && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.GSFaction && Game.AI.SHPlan.Instance != null)
+            if (SHModel.Instance.CurrentGameType == GameType.Single && Faction == UnitFaction.Faction1
+                && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction2 && Game.AI.SHPlan.Instance != null)
             {
                 Game.AI.SHPlan.Instance.ResetDistanceCache();
             }
@@ -1686,11 +1685,11 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
         public static string GetFactionName(UnitFaction faction)
         {
-            if (faction == UnitFaction.Marine)
+            if (faction == UnitFaction.Faction1)
             {
                 return Localizer.GetText("GAME_TEXT_SHUNIT_FACTION_TERMINATORS");
             }
-            else if (faction == UnitFaction.GSFaction)
+            else if (faction == UnitFaction.Faction2)
             {
                 return Localizer.GetText("GAME_TEXT_SHUNIT_FACTION_GENESTEALERS");
             }

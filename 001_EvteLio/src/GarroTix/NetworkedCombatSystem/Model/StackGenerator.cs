@@ -82,7 +82,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		/// <returns>Обычный стэк блипов.</returns>
 		public static List<int> GenerateFixedGSStack(int fixedGSCount)
 		{
-			Debug.LogError("Specifying fixedGSCount alone without fixedBlipsCount is not supported !");
+			Debugger.LogError("Specifying fixedGSCount alone without fixedBlipsCount is not supported !");
 			return GenerateUsualStack(true, true, true);
 		}
 
@@ -114,7 +114,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			if (DebugMode)
 			{
-				Debug.LW("Initial stack: ");
+				Debugger.LW("Initial stack: ");
 				PrintStack(currentStack);
 			}
 
@@ -134,7 +134,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 				if (DebugMode)
 				{
-					Debug.LW("Capacity: " + capacity + ". Required: " + fixedGSCount);
+					Debugger.LW("Capacity: " + capacity + ". Required: " + fixedGSCount);
 				}
 
 				List<int> newStack, newRemained;
@@ -156,7 +156,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 				}
 			}
 
-			Debug.LogError("Cannot generate stack with this parameters. Blips count: " + fixedBlipsCount + "; Total capacity: " + fixedGSCount);
+			Debugger.LogError("Cannot generate stack with this parameters. Blips count: " + fixedBlipsCount + "; Total capacity: " + fixedGSCount);
 			// On failure this falls back to the full 22-blip stack, ignoring both the requested
 			// count and the requested total.
 			return GenerateUsualStack(true, true, true);
@@ -164,26 +164,26 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 		public static void PrintStack(List<int> stack)
 		{
-			Debug.LW("Items count: " + stack.Count);
+			Debugger.LW("Items count: " + stack.Count);
 
 			int total = 0;
 			foreach (var item in stack)
 			{
-				Debug.LW("Item: " + item);
+				Debugger.LW("Item: " + item);
 				total += item;
 			}
 
-			Debug.LW("Capacity: " + total);
+			Debugger.LW("Capacity: " + total);
 		}
 
 		private static bool Substitute(int neededDifference, List<int> stack, List<int> outStack, out List<int> currentStack, out List<int> currentOutStack)
 		{
 			if (DebugMode)
 			{
-				Debug.LW("Called substitute for difference: " + neededDifference);
-				Debug.LW("Game stack: ");
+				Debugger.LW("Called substitute for difference: " + neededDifference);
+				Debugger.LW("Game stack: ");
 				PrintStack(stack);
-				Debug.LW("Out stack: ");
+				Debugger.LW("Out stack: ");
 				PrintStack(outStack);
 			}
 
@@ -200,28 +200,28 @@ namespace GarroTix.NetworkedCombatSystem.Model
 			{
 				if (DebugMode)
 				{
-					Debug.LW("Performing substitution(i): " + i + "; Element: " + currentStack[i]);
+					Debugger.LW("Performing substitution(i): " + i + "; Element: " + currentStack[i]);
 				}
 
 				int substitutionDifference = PerformSubstitution(currentStack, currentOutStack, i, difference);
 
 				if (DebugMode)
 				{
-					Debug.LW("Substitution difference: " + substitutionDifference);
+					Debugger.LW("Substitution difference: " + substitutionDifference);
 				}
 
 				difference -= substitutionDifference;
 
 				if (DebugMode)
 				{
-					Debug.LW("New result difference: " + difference);
+					Debugger.LW("New result difference: " + difference);
 				}
 
 				if (difference == 0)
 				{
 					if (DebugMode)
 					{
-						Debug.LW("Returning success result");
+						Debugger.LW("Returning success result");
 					}
 
 					return true;
@@ -230,7 +230,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 
 			if (DebugMode)
 			{
-				Debug.LW("Returning failure result");
+				Debugger.LW("Returning failure result");
 			}
 
 			return false;

@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using GarroTix.Core;
+using UnityEngine;
+
+namespace EvteLio.TXEditor
+{
+	/// <summary>
+	/// A placed instance of an Asset. Offset and Rotation are kept here while the asset is not in
+	/// the scene; once placed they are read from and written to its container.
+	/// </summary>
+	public class SceneAsset : ISelectable
+	{
+		public Asset Asset { get; private set; }
+
+		private Vector3 offset = Vector3.zero;
+		private Quaternion rotation = Quaternion.identity;
+		private SceneAssetContainer container;
+
+		public SceneAsset(Asset asset)
+		{
+			Asset = asset;
+			OnSelected = new Events.NoParams(() => { });
+			OnDeselected = new Events.NoParams(() => { });
+		}
+
+		public Events.NoParams OnSelected { get; set; }
+		public Events.NoParams OnDeselected { get; set; }
+
+		/// <summary>
+		/// Position relative to the parent of the container (the scene container once placed).
+		/// </summary>
+		public Vector3 Offset
+		{
+			get
+			{
+				if (container != null)
+				{
+					return container.transform.localPosition;
+				}
+				return offset;
+			}
+			set
+			{
+				offset = value;
+				if (container != null)
+				{
+					container.transform.localPosition = value;
+				}
+			}
+		}
+
+		public Quaternion Rotation
+		{
+			get
+			{
+				if (container != null)
+				{
+					return container.transform.localRotation;
+				}
+				return rotation;
+			}
+			set
+			{
+				rotation = value;
+				if (container != null)
+				{
+					container.transform.localRotation = value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Null while the asset is not in the scene.
+		/// </summary>
+		public SceneAssetContainer GetContainer()
+		{
+			return container;
+		}
+
+		/// <summary>
+		/// Builds the container with the asset's prefab and sub assets under the scene container, or,
+		/// when it already exists, moves it back there keeping its world position.
+		/// </summary>
+		public void PutToScene()
+		{
+			if (container != null)
+			{
+				container.transform.parent = SceneManager.Instance.SceneContainer;
+				return;
+			}
+
+			GameObject go = new GameObject(Asset.Name);
+			go.transform.parent = SceneManager.Instance.SceneContainer;
+			go.transform.localPosition = offset;
+			go.transform.localRotation = rotation;
+
+			container = go.AddComponent<SceneAssetContainer>();
+			container.SceneAsset = this;
+
+			BuildContent(Asset, go.transform);
+		}
+
+		public void RemoveFromScene()
+		{
+			if (container == null)
+			{
+				return;
+			}
+
+			offset = container.transform.localPosition;
+			rotation = container.transform.localRotation;
+
+			// Destroyed at once, so the components are unregistered before anything is placed again.
+			UnityEngine.Object.DestroyImmediate(container.gameObject);
+			container = null;
+		}
+
+		/// <summary>
+		/// A placed copy at the same offset and rotation. The editable components take the state of
+		/// the originals, without joining their links.
+		/// </summary>
+		public SceneAsset Clone()
+		{
+			SceneAsset clone = new SceneAsset(Asset);
+			clone.Offset = Offset;
+			clone.Rotation = Rotation;
+			clone.PutToScene();
+
+			SceneComponent[] source = GetComponents();
+			SceneComponent[] target = clone.GetComponents();
+			for (int i = 0; i < source.Length && i < target.Length; i++)
+			{
+				IEditableComponent from = source[i] as IEditableComponent;
+				IEditableComponent to = target[i] as IEditableComponent;
+				if (from != null && to != null)
+				{
+					Dictionary<string, object> state = from.GetComponentState();
+					state.Remove("Linked");
+					to.SetComponentState(state, false);
+				}
+			}
+
+			return clone;
+		}
+
+		/// <summary>
+		/// Links each editable component to the matching component of the source asset.
+		/// </summary>
+		public void LinkToComponents(SceneAsset source)
+		{
+			SceneComponent[] from = source.GetComponents();
+			SceneComponent[] to = GetComponents();
+			for (int i = 0; i < from.Length && i < to.Length; i++)
+			{
+				if (from[i] is IEditableComponent && to[i] is IEditableComponent)
+				{
+					to[i].LinkTo(from[i] as IEditableComponent);
+				}
+			}
+		}
+
+		private SceneComponent[] GetComponents()
+		{
+			if (container == null)
+			{
+				return new SceneComponent[] { };
+			}
+			return container.GetComponentsInChildren<SceneComponent>();
+		}
+
+		private static void BuildContent(Asset asset, Transform parent)
+		{
+			if (asset.Prefab != null)
+			{
+				GameObject instance = (GameObject)UnityEngine.Object.Instantiate(asset.Prefab);
+				instance.name = asset.Prefab.name;
+				instance.transform.parent = parent;
+				instance.transform.localPosition = Vector3.zero;
+				instance.transform.localRotation = Quaternion.identity;
+
+				if (asset.CreateMeshCollider)
+				{
+					foreach (MeshFilter filter in instance.GetComponentsInChildren<MeshFilter>())
+					{
+						if (filter.GetComponent<Collider>() == null)
+						{
+							filter.gameObject.AddComponent<MeshCollider>();
+						}
+					}
+				}
+
+				// Tagged for SceneManager.SetVisibilityByTag, and shown as the filter currently says.
+				bool visible;
+				if (!SceneManager.Instance.TagFilter.TryGetValue(asset.Tag, out visible))
+				{
+					visible = true;
+				}
+				foreach (Renderer rend in instance.GetComponentsInChildren<Renderer>())
+				{
+					rend.gameObject.tag = "Editor" + asset.Tag;
+					rend.enabled = visible;
+				}
+				foreach (Collider col in instance.GetComponentsInChildren<Collider>())
+				{
+					col.gameObject.tag = "Editor" + asset.Tag;
+					col.enabled = visible;
+				}
+			}
+
+			foreach (SceneAsset subAsset in asset.SubAssets)
+			{
+				GameObject part = new GameObject(subAsset.Asset.Name);
+				part.transform.parent = parent;
+				part.transform.localPosition = subAsset.Offset;
+				part.transform.localRotation = subAsset.Rotation;
+				BuildContent(subAsset.Asset, part.transform);
+			}
+		}
+
+		/// <summary>
+		/// Writes the asset id, offset, rotation and, when placed, the data of every scene component
+		/// with its transform path inside the container.
+		/// </summary>
+		public XmlNode ToXMLNode(XmlDocument doc)
+		{
+			XmlNode node = doc.CreateElement("SceneAsset");
+			XmlHelper.SetAttribute(node, "assetId", Asset.Id.ToString());
+			XmlHelper.Vector3ToXml(Offset, "Offset", node);
+			XmlHelper.Vector3ToXml(Rotation.eulerAngles, "Rotation", node);
+
+			XmlNode componentData = node.AppendChild(doc.CreateElement("ComponentData"));
+			foreach (SceneComponent sceneComponent in GetComponents())
+			{
+				XmlNode data = sceneComponent.ToXml(doc);
+				if (data != null)
+				{
+					XmlHelper.SetAttribute(data, "transformPath", sceneComponent.TransformPath);
+					componentData.AppendChild(data);
+				}
+			}
+
+			return node;
+		}
+
+		/// <summary>
+		/// Reads the asset reference, offset and rotation; the component data is applied by the
+		/// caller once the asset is placed.
+		/// </summary>
+		public static SceneAsset FromXML(XmlNode node)
+		{
+			SceneAsset sceneAsset = new SceneAsset(Asset.GetAssetFromId(new Guid(node.Attributes["assetId"].Value)));
+
+			XmlNode offsetNode = node.SelectSingleNode("Offset");
+			if (offsetNode != null)
+			{
+				sceneAsset.Offset = XmlHelper.XmlToVector3(offsetNode);
+			}
+
+			XmlNode rotationNode = node.SelectSingleNode("Rotation");
+			if (rotationNode != null)
+			{
+				sceneAsset.Rotation = Quaternion.Euler(XmlHelper.XmlToVector3(rotationNode));
+			}
+
+			return sceneAsset;
+		}
+	}
+}

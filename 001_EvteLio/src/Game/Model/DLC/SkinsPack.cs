@@ -1,0 +1,28 @@
+namespace Game.Model.DLC
+{
+    public class SkinsPack : IDLCItem
+    {
+        /// <summary>
+        /// The pack's id; the store's own number for it is not recorded in this project.
+        /// </summary>
+        public static readonly ulong ID = 2;
+
+        /// <summary>
+        /// Makes the pack usable; called once the store reports it bought.
+        /// </summary>
+        public void Apply()
+        {
+            DLCSystem.Instance.MarkUsed(ID);
+        }
+
+        public string Name
+        {
+            get { return "Skins pack"; }
+        }
+
+        public string Description
+        {
+            get { return "Three more genestealer skins."; }
+        }
+    }
+}
