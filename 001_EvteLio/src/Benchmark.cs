@@ -4,6 +4,7 @@ using System.Diagnostics;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Benchmark built exclusively to compare running times of both Coroutines. This class compares the time for executing in two ways:
@@ -87,7 +88,7 @@ public class Benchmark : MonoBehaviour
         for (int i = 0; i < NumberOfIterationr; i++)
         {
             // Only the last iteration's result is kept for the log.
-            m_resultA = PS3.TilemapTools.GetTilesInSector(GameModel.Instance.Grid, m_initialTile, -45, 45, Range);
+            m_resultA = PS3.TilemapTools.GetTilesInSector(GameModel.Instance.Grid, m_initialTile, -45, 45, Range, 0);
         }
 
 
@@ -111,7 +112,7 @@ public class Benchmark : MonoBehaviour
         m_benchmarkBWorking = true;
         for (int i = 0; i < NumberOfIterationr; i++)
         {
-            m_resultB = m_initialTile.GetTilesInSector(SHModel.Instance, -45, 45, Range);
+            m_resultB = m_initialTile.GetTilesInSector(SHModel.Instance, -45, 45, Range, 0);
         }
 
         m_benchmarkBFinishTime = Time.time;

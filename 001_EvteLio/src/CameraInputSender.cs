@@ -5,5 +5,6 @@ public enum CameraInputSender
 	/// PLAYER_INPUT is 0, so an unset sender reads as player input.
 	/// </summary>
 	PLAYER_INPUT,
-	GAME_LOGIC
+	GAME_LOGIC,
+	GAMEPAD
 }

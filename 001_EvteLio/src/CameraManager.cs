@@ -88,11 +88,11 @@ public class CameraManager : MonoBehaviour, IMessageSubscriber
 		// controlled locally, so input during an opponent's turn cannot move the camera.
 		if (message.Is(InputManagerMessages.Pan))
 		{
-			if (Combat.State != CombatState.STARTED)
+			if (Combat.State != CombatState.Game)
 				return;
 
 			var currentPlayer = Combat.TurnController.GetCurrentPlayer();
-			if (currentPlayer.Controller != UnitControllerType.PLAYER)
+			if (currentPlayer.Controller != UnitControllerType.Player)
 				return;
 				
 			var moveDelta = (Vector2) message.MessageObject;
@@ -100,22 +100,22 @@ public class CameraManager : MonoBehaviour, IMessageSubscriber
 		}
 		else if (message.Is(InputManagerMessages.PanTo))
 		{
-			if (Combat.State != CombatState.STARTED)
+			if (Combat.State != CombatState.Game)
 				return;
 
 			var currentPlayer = Combat.TurnController.GetCurrentPlayer();
-			if (currentPlayer.Controller != UnitControllerType.PLAYER)
+			if (currentPlayer.Controller != UnitControllerType.Player)
 				return;
 				
 			var absolutePosition = (Vector3) message.MessageObject;
 			PanTo(absolutePosition, false);
 		}
 		else if (message.Is(InputManagerMessages.Zoom)) {
-			if (Combat.State != CombatState.STARTED)
+			if (Combat.State != CombatState.Game)
 				return;
 
 			var currentPlayer = Combat.TurnController.GetCurrentPlayer();
-			if (currentPlayer.Controller != UnitControllerType.PLAYER)
+			if (currentPlayer.Controller != UnitControllerType.Player)
 				return;
 				
 			// The action camera has no zoom, and GetCurrentCamera returns null for it, so zooming
@@ -225,11 +225,11 @@ public class CameraManager : MonoBehaviour, IMessageSubscriber
 	
 	public void RotateCamera(bool rotateLeft)
 	{
-		if (Combat.State != CombatState.STARTED)
+		if (Combat.State != CombatState.Game)
 			return;
 
 		var currentPlayer = Combat.TurnController.GetCurrentPlayer();
-		if (currentPlayer.Controller != UnitControllerType.PLAYER)
+		if (currentPlayer.Controller != UnitControllerType.Player)
 			return;
 
 		if (currentCameraType == CameraType.ACTION)

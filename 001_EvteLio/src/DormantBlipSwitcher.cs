@@ -1,4 +1,3 @@
-using EvteLio.SpaceHulk.Debug;
 using UnityEngine;
 
 /// <summary>

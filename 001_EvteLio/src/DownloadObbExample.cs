@@ -79,6 +79,6 @@ public class DownloadObbExample : MonoBehaviour
             log("waiting mainPath " + mainPath);
         } while (mainPath == null);
 
-        SceneManager.LoadScene(nextScene);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(nextScene);
     }
 }

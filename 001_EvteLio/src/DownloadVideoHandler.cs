@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Game.Model;
 
 /// <summary>
 /// Offers to download an optional intro video to persistent storage, or to delete it when it is

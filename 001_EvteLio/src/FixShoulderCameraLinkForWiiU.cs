@@ -1,7 +1,6 @@
 using UnityEngine;
 using GarroTix.NetworkedCombatSystem;
 using EvteLio.SpaceHulk.GUI;
-using EvteLio.SpaceHulk.GUI.UnitCard;
 
 public class  FixShoulderCameraLinkForWiiU : MonoBehaviour {
      public UIButtonKeys EndTurn;

@@ -6,6 +6,6 @@ public class GUIGlobalColor : MonoBehaviour {
     // Use this for initialization
     void Start () {
          // Logs that this component is still present in the scene; it has no other behaviour.
-         Debug.Log((int)PsykerDebugCategory.GUI, "Remove:" + this);
+         Debugger.Log(DebugCategory.GUI, "Remove:" + this);
     }
 }

@@ -93,7 +93,7 @@ public class GenestealerSkinSwitcher : MonoBehaviour {
 			}
 		}
 
-		Debug.LW("Genestealer config trying to access unknown config: " + key);
+		Debugger.LW("Genestealer config trying to access unknown config: " + key);
 
 		return null;
 	}

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using EvteLio.SpaceHulk.GUI;
 using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem;
-using GarroTix.NetworkedCombatSystem.Applications;
-using GarroTix.NetworkedCombatSystem.Characters;
 using UnityEngine;
 
 /// <summary>
@@ -192,7 +190,7 @@ public class IOSInput : IInput
 		// Tiles can be selected only in the overview camera during user input. Otherwise a single
 		// touch pans.
 		gameInput = (StateManager.State == GameStates.UserInput && CameraManager.Instance.CurrentCameraType == CameraType.OVERVIEW);
-		wholeInput = (InputManager.Instance.ControlsEnabled && (CameraManager.Instance.CurrentCameraType == CameraType.CHASE || CameraManager.Instance.CurrentCameraType == CameraType.STRATEGIC));
+		wholeInput = (InputManager.Instance.ControlsEnabled && (CameraManager.Instance.CurrentCameraType == CameraType.OVERVIEW || CameraManager.Instance.CurrentCameraType == CameraType.STRATEGIC));
 		touches = GetActiveTouches();
 		CheckControls();
 		IngameGUIManager.Instance.SetActive(State == InputStates.None);
@@ -320,7 +318,7 @@ public class IOSInput : IInput
 				stateMachine.ApplyTransition(InputTransitions.Touch1Pan);
 			}
 		}
-		else if (touches.Count == 2 && CameraManager.Instance.CurrentCameraType == CameraType.CHASE)
+		else if (touches.Count == 2 && CameraManager.Instance.CurrentCameraType == CameraType.OVERVIEW)
 		{
 			stateMachine.ApplyTransition(InputTransitions.Touch2Swipe);
 		}
@@ -352,7 +350,7 @@ public class IOSInput : IInput
 				stateMachine.ApplyTransition(InputTransitions.PanStart);
 			}
 		}
-		else if (touches.Count == 2 && CameraManager.Instance.CurrentCameraType == CameraType.CHASE)
+		else if (touches.Count == 2 && CameraManager.Instance.CurrentCameraType == CameraType.OVERVIEW)
 		{
 			stateMachine.ApplyTransition(InputTransitions.SwipeStart);
 		}
@@ -394,7 +392,7 @@ public class IOSInput : IInput
 			Vector2 arg = -touches[0].deltaPosition;
 			MessageBroker.Instance.SendMessage(InputManagerQueues.Default, this, InputManagerMessages.Pan, arg);
 		}
-		else if (touches.Count == 2 && CameraManager.Instance.CurrentCameraType == CameraType.CHASE)
+		else if (touches.Count == 2 && CameraManager.Instance.CurrentCameraType == CameraType.OVERVIEW)
 		{
 			stateMachine.ApplyTransition(InputTransitions.PanSwipe);
 		}
@@ -406,7 +404,7 @@ public class IOSInput : IInput
 
 	private void ProcessSwipeState()
 	{
-		if (!wholeInput || CameraManager.Instance.CurrentCameraType != CameraType.CHASE)
+		if (!wholeInput || CameraManager.Instance.CurrentCameraType != CameraType.OVERVIEW)
 		{
 			stateMachine.ApplyTransition(InputTransitions.Invalidate);
 		}
@@ -430,7 +428,7 @@ public class IOSInput : IInput
 
 	private void ProcessZoomState()
 	{
-		if (!wholeInput || CameraManager.Instance.CurrentCameraType != CameraType.CHASE)
+		if (!wholeInput || CameraManager.Instance.CurrentCameraType != CameraType.OVERVIEW)
 		{
 			stateMachine.ApplyTransition(InputTransitions.Invalidate);
 		}

@@ -103,7 +103,7 @@ public class InputManager : MonoBehaviour
 
 	private void Update()
 	{
-		if (Combat.State == CombatState.IN_PROGRESS)
+		if (Combat.State == CombatState.Game)
 		{
 			if (inputReceiver == null)
 			{
@@ -137,7 +137,7 @@ public class InputManager : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if (Combat.State == CombatState.IN_PROGRESS)
+		if (Combat.State == CombatState.Game)
 		{
 			if (inputReceiver == null)
 			{

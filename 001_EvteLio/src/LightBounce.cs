@@ -1,7 +1,5 @@
 using UnityEngine;
-using ConsoleSupport;
 using System;
-using SIDefense;
 
 /// <summary>
 /// Sets intensity to BaseIntensity times Curve over a repeating PeriodDuration. For example, base 2

@@ -144,7 +144,7 @@ public class MapControllerWiiU : MonoBehaviour
                     CameraManager.Instance.OverviewCamera.PanTo( pos, false );
                 }                        
             }
-            else if (hit.transform.gameObject.name.Contains("lurk_") && GarroTix.NetworkedCombatSystem.Combat.TurnController.GetCurrentPlayer().Faction == GarroTix.NetworkedCombatSystem.UnitFaction.GS)
+            else if (hit.transform.gameObject.name.Contains("lurk_") && GarroTix.NetworkedCombatSystem.Combat.TurnController.GetCurrentPlayer().Faction == GarroTix.NetworkedCombatSystem.UnitFaction.Faction2)
             {
                 // The scene UI handles lurk objects for GS; if it does not, the view pans.
                 if (!GameInputHelper.Instance.HandleClickedSceneUI(0, TileClickType.Click, hit.transform.gameObject))
@@ -177,7 +177,7 @@ public class MapControllerWiiU : MonoBehaviour
         }
         else if (sender.name == "ShowActionPanel")
         {
-            if (GarroTix.NetworkedCombatSystem.SHTurnController.Instance.GetCurrentPlayer().Faction == GarroTix.NetworkedCombatSystem.UnitFaction.SH)
+            if (GarroTix.NetworkedCombatSystem.SHTurnController.Instance.GetCurrentPlayer().Faction == GarroTix.NetworkedCombatSystem.UnitFaction.Faction1)
             {
                 ControlPanel.ToogleActionPanel();
             }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Game.Model;
 
 
 //Attached to Video Quality Levels GameObject at start Activate Quality Level Window (PopUp where u Select the quality level)

@@ -444,7 +444,7 @@ public class SceneManager : MonoBehaviour
 		if ( lastIndex >= 0 ) {
 			// Level is supposed to be in game's level directory! 
 			// Start baking
-			Debug.LW( "Baking AI Path..." );
+			Debugger.LW( "Baking AI Path..." );
 			string levelName = filename.Substring( lastIndex + gameDir.Length ).Replace( ".xml", string.Empty );
 			
 			GameController.InitGlobal();
@@ -458,12 +458,12 @@ public class SceneManager : MonoBehaviour
 			BakedTilesData.Instance.Remove();
 		}
 
-		Debug.LW( "Save: " + finalSaveFilename );
+		Debugger.LW( "Save: " + finalSaveFilename );
 	}
 	
 	public void LoadSceneAs( string filename )
 	{
-		Debug.Log( 3, "Load scene: " + filename );
+		Debugger.Log( 3, "Load scene: " + filename );
 		XmlDocument doc = new XmlDocument();
 		// A null resolver stops the loader from fetching external DTDs or entities.
 		doc.XmlResolver = null;
@@ -549,7 +549,7 @@ public class SceneManager : MonoBehaviour
 
 	public void ResetScene( bool resetMissionControl )
 	{
-		Debug.Log( 4, "ResetScene(bool resetMissionControl) : " + resetMissionControl );
+		Debugger.Log( 4, "ResetScene(bool resetMissionControl) : " + resetMissionControl );
 
 		// 1. Virtual property ResetScene setting internals
 		if ( resetMissionControl ) {

@@ -1,5 +1,4 @@
 using EvteLio.SpaceHulk.GUI;
-using GarroTix.Extensions;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;

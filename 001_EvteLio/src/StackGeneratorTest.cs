@@ -18,7 +18,7 @@ public class StackGeneratorTest : MonoBehaviour
 			// Builds a stack from the two counts 12 and 18 and logs it, one build per button
 			// press.
 			List<int> stack = StackGenerator.GenerateFixedBlipsAndGSStack(12, 18);
-			Debug.LW("Generated stack: ");
+			Debugger.LW("Generated stack: ");
 			StackGenerator.PrintStack(stack);
 		}
 	}

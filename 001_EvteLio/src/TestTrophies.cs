@@ -49,8 +49,8 @@ public class TestTrophies : MonoBehaviour
         // The receiver reads the trophy name under the key "code", so the key and the enum-style
         // name must match what it expects.
         m_hashCommand["code"] = "EMPERORANDSANGUINIUS";
-        // Sent once on start to the achievement results queue as a PSTROPHY message.
-        MessageBroker.Instance.SendMessage(AchievementQueues.Results, this, AchievementMessages.PSTROPHY, m_hashCommand);
+        // Sent once on start to the achievement results queue as an AchievementReached message.
+        MessageBroker.Instance.SendMessage(AchievementQueues.Results, this, AchievementMessages.AchievementReached, m_hashCommand);
     }
 
     // Update is called once per frame

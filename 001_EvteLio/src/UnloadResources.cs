@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Game.Model;
 
 // Load the main menu scene asynchronously while showing a progress bar
 public class UnloadResources : MonoBehaviour {
@@ -78,6 +79,6 @@ public class UnloadResources : MonoBehaviour {
 		yield return new WaitForSeconds(1f);
 
 		// Single mode unloads this loading scene once the menu is active.
-		m_async = SceneManager.LoadSceneAsync("MainMenu", LoadSceneMode.Single); // Start loading the scene.
+		m_async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("MainMenu", LoadSceneMode.Single); // Start loading the scene.
 	}
 }

@@ -945,7 +945,7 @@ namespace Game.AI
 
             if (capacity > 1)
             {
-                foreach (var nextTile in blipTile.GetNeighbours())
+                foreach (SHTileModel nextTile in blipTile.GetNeighbours())
                 {
                     if (!nextTile.CanPlaceUnit())
                     {

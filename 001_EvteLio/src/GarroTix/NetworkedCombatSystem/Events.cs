@@ -45,7 +45,7 @@ namespace GarroTix.NetworkedCombatSystem
             explodedTargets = SerializationHelper.DeserializeList<AttackTarget>(info, "explodedTargets");
         }
 
-		public AttackEvent(SHUnit attacker, SHWeapon weapon, SHTileModel targetTile, bool overwatchMode) 
+		public AttackEvent(SHUnit attacker, SHWeapon weapon, SHTileModel targetTile, bool overwatchMode = false) 
 			: base()
 		{
 			this.targetTileId = targetTile != null ? targetTile.Id : -1;
@@ -368,7 +368,7 @@ namespace GarroTix.NetworkedCombatSystem
             this.explodedTargets.Add(newTarget);
         }
 		
-		public AttackTarget AddTarget(SHUnit unit, bool killed)
+		public AttackTarget AddTarget(SHUnit unit, bool killed = false)
 		{
 			return AddTarget(unit, null, killed, false);
 		}

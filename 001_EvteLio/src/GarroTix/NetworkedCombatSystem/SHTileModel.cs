@@ -233,7 +233,7 @@ namespace GarroTix.NetworkedCombatSystem
         /// <summary>
         /// Проверяет, может ли эта клетка быть препятствием для линии огня и направления взгляда.
         /// </summary>
-        public bool IsBlockedForLoS(TileAccessFlags access, SHUnit ignoreUnit)
+        public bool IsBlockedForLoS(TileAccessFlags access, SHUnit ignoreUnit = null)
         {
             if (isAirDuct)
             {
@@ -451,7 +451,7 @@ namespace GarroTix.NetworkedCombatSystem
         {
             foreach (var zone in zones)
             {
-                if (zone.AIType != AIZoneTypes.None)
+                if (zone.AIType != Game.AI.AIZoneType.None)
                 {
                     return zone;
                 }

@@ -628,7 +628,7 @@ namespace GarroTix.NetworkedCombatSystem
 			loadedAmmo--;			
 		}
 		
-		public static void KillUnit(AttackEvent evt, SHUnit thisUnit, SHUnit targetUnit, bool autoFire)
+		public static void KillUnit(AttackEvent evt, SHUnit thisUnit, SHUnit targetUnit, bool autoFire = false)
 		{
 			KillUnit(evt, thisUnit, targetUnit, false, false, autoFire);
 		}

@@ -47,25 +47,25 @@ namespace Game.Model.Achievements
 			{
 				if (!msg.Is(AchievementActionMessages.MissionFinished))
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				if (Combat.State != CombatState.Finished)
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				AstartesData achievementData2 = SHModel.Instance.GetAchievementData<AstartesData>(this.Achievement.Code);
 				if (achievementData2 == null)
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				// Any command point use during the mission keeps this win from counting.
 				if (achievementData2.CPUsed)
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				// Adds one for each mission the Imperials win without using a command point.
 				this.currentValue++;
@@ -73,7 +73,7 @@ namespace Game.Model.Achievements
 				PersistTrackerData();
 				return base.CalculateCurrentLevel();
 			}
-			return AchievementLevel.None;
+			return AchievementLevel.NotReached;
 		}
 	}
 }

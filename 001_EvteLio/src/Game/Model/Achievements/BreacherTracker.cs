@@ -33,16 +33,16 @@ namespace Game.Model.Achievements
 			AttackEvent attackEvent = hashtable["event"] as AttackEvent;
 			if (!attackEvent.CloseAttack)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			if (attackEvent.Weapon == null || attackEvent.Weapon.Id != WeaponKitID.ChainFist.ToString())
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			// Counts only close attacks with a chain fist whose main target is a door.
 			if (attackEvent.MainTarget == null || !attackEvent.MainTarget.IsDoor())
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			this.currentValue++;
 			AchievementsHelper.SetAchievementValue(this);

@@ -36,17 +36,17 @@ namespace Game.Model.Achievements
 		{
 			if (Combat.State != CombatState.Finished)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			SHUnit unitByClass = SHModel.Instance.GetUnitByClass(UnitClassID.Librarian);
 			// A dead Librarian still passes if it left the map before dying.
 			if (unitByClass.IsDead() && !unitByClass.ExitedMap)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			this.currentValue = 1;
 			AchievementsHelper.SetAchievementValue(this);

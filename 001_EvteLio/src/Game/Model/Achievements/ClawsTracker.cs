@@ -37,12 +37,12 @@ namespace Game.Model.Achievements
 			SHKit shkit = hashtable["object"] as SHKit;
 			if (shkit.Id != WeaponKitID.CAT.ToString())
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			ClawsData achievementData = SHModel.Instance.GetAchievementData<ClawsData>(this.Achievement.Code);
 			if (achievementData == null)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			SHUnit shunit = hashtable["fromUnit"] as SHUnit;
 			SHUnit shunit2 = hashtable["toUnit"] as SHUnit;
@@ -66,7 +66,7 @@ namespace Game.Model.Achievements
 				MessageBroker.Instance.SendMessage(AchievementQueues.Events, AchievementManager.Instance, AchievementActionMessages.SODAchievement, new Hashtable());
 				return base.CalculateCurrentLevel();
 			}
-			return AchievementLevel.None;
+			return AchievementLevel.NotReached;
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace Game.Model.Achievements
 
         public override List<int> GetProcessableMessageTypes()
         {
-            return (new List<int>() { AchievementActionMessages.MarineExit });
+            return (new List<int>() { (int)AchievementActionMessages.MarineExit });
         }
 
         public override string GetCurrentScore()
@@ -37,7 +37,7 @@ namespace Game.Model.Achievements
             DutyData data = SHModel.Instance.GetAchievementData<DutyData>(Achievement.Code);
             if (data == null)
             {
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             data.ExitedMarines++;
@@ -52,7 +52,7 @@ namespace Game.Model.Achievements
                 return CalculateCurrentLevel();
             }
 
-            return AchievementLevel.None;
+            return AchievementLevel.NotReached;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Game.Model.Achievements
         {
             if (SHModel.Instance.CurrentGameDifficulty != GameDifficulty.Normal)
             {
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             // The level name is expected as "SinOfDamnation/<name> <number>". The index accesses
@@ -41,17 +41,17 @@ namespace Game.Model.Achievements
             string[] levelNameData = Combat.Model.LevelName.Split('/');
             if (levelNameData[0] != "SinOfDamnation")
             {//wrong mission
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             if (Combat.State != CombatState.Finished)
             {//combat not finished
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
             {//won't win for bugs
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             string[] shortLevelData = levelNameData[1].Split(' ');

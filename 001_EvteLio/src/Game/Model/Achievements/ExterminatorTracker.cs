@@ -20,7 +20,7 @@ namespace Game.Model.Achievements
 
         public override List<int> GetProcessableMessageTypes()
         {
-            return (new List<int>() { AchievementActionMessages.Attack, AchievementActionMessages.TurnEnded });
+            return (new List<int>() { (int)AchievementActionMessages.Attack, (int)AchievementActionMessages.TurnEnded });
         }
 
         public override string GetCurrentScore()
@@ -52,19 +52,19 @@ namespace Game.Model.Achievements
                 // Attacks without an attacker or a weapon are not counted.
                 if (eventObject.Attacker == null || eventObject.Weapon == null)
                 {
-                    return AchievementLevel.None;
+                    return AchievementLevel.NotReached;
                 }
 
                 // Only attacks whose main target is a unit can kill genestealers for this count.
                 if (eventObject.MainTarget == null || !eventObject.MainTarget.IsUnit())
                 {
-                    return AchievementLevel.None;
+                    return AchievementLevel.NotReached;
                 }
 
                 data = SHModel.Instance.GetAchievementData<KilledGSData>(Achievement.Code);
                 if (data == null)
                 {
-                    return AchievementLevel.None;
+                    return AchievementLevel.NotReached;
                 }
 
                 // One attack may kill several genestealers, so the count is added rather than
@@ -82,7 +82,7 @@ namespace Game.Model.Achievements
                 }
             }
 
-            return AchievementLevel.None;
+            return AchievementLevel.NotReached;
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Game.Model.Achievements
 
             Hashtable ht = new Hashtable();
             ht["code"] = Achievement.Code;
-            GarroTix.Core.MessageBroker.Instance.SendMessage(AchievementQueues.Results, this, AchievementMessages.AchievementUnlocked, ht);
+            GarroTix.Core.MessageBroker.Instance.SendMessage(AchievementQueues.Results, this, AchievementMessages.AchievementReached, ht);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Game.Model.Achievements
 
         public override List<int> GetProcessableMessageTypes()
         {
-            return (new List<int>() { AchievementActionMessages.MarineExit });
+            return (new List<int>() { (int)AchievementActionMessages.MarineExit });
         }
 
         public override string GetCurrentScore()
@@ -43,7 +43,7 @@ namespace Game.Model.Achievements
                 return CalculateCurrentLevel();
             }
 
-            return AchievementLevel.None;
+            return AchievementLevel.NotReached;
         }
     }
 }

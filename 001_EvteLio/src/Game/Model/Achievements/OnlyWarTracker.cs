@@ -40,18 +40,18 @@ namespace Game.Model.Achievements
 			// Psychic attacks carry no weapon, so they pass this check even when Weapon is null.
 			if (attackEvent.Attacker == null || (attackEvent.Weapon == null && attackEvent.SpecialType != AttackEvent.SpecialAttackType.Psychic))
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			if (attackEvent.MainTarget == null || !attackEvent.MainTarget.IsUnit())
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			// Every genestealer killed by this one attack counts, so a single hit that kills
 			// several adds them all at once.
 			int killedGenestealersCount = attackEvent.GetKilledGenestealersCount();
 			if (killedGenestealersCount <= 0)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			this.currentValue += killedGenestealersCount;
 			AchievementsHelper.SetAchievementValue(this);

@@ -37,21 +37,21 @@ namespace Game.Model.Achievements
 			AttackEvent attackEvent = hashtable["event"] as AttackEvent;
 			if (!attackEvent.CloseAttack)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			if (attackEvent.Attacker == null || attackEvent.Weapon == null)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			if (attackEvent.MainTarget == null || !attackEvent.MainTarget.IsUnit())
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			// Any close attack by an armed unit that kills the Broodlord counts, whichever weapon
 			// it used.
 			if (!attackEvent.CheckUnitKilled(UnitClassID.Broodlord))
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			// The value is set to 1, not added to, so a second Broodlord kill changes nothing.
 			this.currentValue = 1;

@@ -21,7 +21,7 @@ namespace Game.Model.Achievements
 
         public override List<int> GetProcessableMessageTypes()
         {
-            return (new List<int>() { AchievementActionMessages.RoomCleansed, AchievementActionMessages.TurnEnded });
+            return (new List<int>() { (int)AchievementActionMessages.RoomCleansed, (int)AchievementActionMessages.TurnEnded });
         }
 
         public override string GetCurrentScore()
@@ -54,7 +54,7 @@ namespace Game.Model.Achievements
                 }
             }
 
-            return AchievementLevel.None;
+            return AchievementLevel.NotReached;
         }
     }
 }

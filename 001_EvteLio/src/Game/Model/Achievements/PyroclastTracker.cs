@@ -37,22 +37,22 @@ namespace Game.Model.Achievements
 			AttackEvent attackEvent = hashtable["event"] as AttackEvent;
 			if (attackEvent.CloseAttack)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			if (attackEvent.Attacker == null || attackEvent.Attacker.Faction != UnitFaction.Faction1)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			if (attackEvent.Weapon == null || attackEvent.Weapon.Id != WeaponKitID.HeavyFlamer.ToString())
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			int killedGenestealersCount = attackEvent.GetKilledGenestealersCount();
 			// Only a single ranged heavy flamer attack by an Imperial that kills six or more
 			// counts; smaller kills are not summed.
 			if (killedGenestealersCount < 6)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			// Progress is pinned at 6 rather than the kill count, so 8 kills still record 6.
 			this.currentValue = 6;

@@ -50,26 +50,26 @@ namespace Game.Model.Achievements
 			{
 				if (!msg.Is(AchievementActionMessages.Attack))
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				Hashtable hashtable = (Hashtable)msg.MessageObject;
 				AttackEvent attackEvent = hashtable["event"] as AttackEvent;
 				if (!attackEvent.CloseAttack)
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				if (attackEvent.Attacker == null || attackEvent.Weapon == null)
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				if (attackEvent.MainTarget == null || !attackEvent.MainTarget.IsUnit())
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				redThirstNewData = SHModel.Instance.GetAchievementData<RedThirstNewData>(this.Achievement.Code);
 				if (redThirstNewData == null)
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				int killedGenestealersCount = attackEvent.GetKilledGenestealersCount();
 				if (killedGenestealersCount > 0)
@@ -79,7 +79,7 @@ namespace Game.Model.Achievements
 					SHUnit closeAttackTerminator = attackEvent.GetCloseAttackTerminator();
 					if (closeAttackTerminator == null)
 					{
-						return AchievementLevel.None;
+						return AchievementLevel.NotReached;
 					}
 					redThirstNewData.AddKilledGenestealers(closeAttackTerminator, killedGenestealersCount);
 					if (redThirstNewData.CheckSpaceMarineKilled3Genestealers())
@@ -93,7 +93,7 @@ namespace Game.Model.Achievements
 					}
 				}
 			}
-			return AchievementLevel.None;
+			return AchievementLevel.NotReached;
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace Game.Model.Achievements
 
         public override List<int> GetProcessableMessageTypes()
         {
-            return (new List<int>() { AchievementActionMessages.PickObject, AchievementActionMessages.MissionFinished });
+            return (new List<int>() { (int)AchievementActionMessages.PickObject, (int)AchievementActionMessages.MissionFinished });
         }
 
         public override string GetCurrentScore()
@@ -43,13 +43,13 @@ namespace Game.Model.Achievements
                 // Pick-ups of any item other than the chalice are ignored.
                 if (pickedObject.Id != WeaponKitID.Chalice.ToString())
                 {
-                    return AchievementLevel.None;
+                    return AchievementLevel.NotReached;
                 }
 
                 RelicBearerData data = SHModel.Instance.GetAchievementData<RelicBearerData>(Achievement.Code);
                 if (data == null)
                 {
-                    return AchievementLevel.None;
+                    return AchievementLevel.NotReached;
                 }
 
                 // The value -1 means no bearer yet. Only the first pick-up is stored, so later
@@ -63,12 +63,12 @@ namespace Game.Model.Achievements
             {
                 if (Combat.State != CombatState.Finished)
                 {//combat not finished
-                    return AchievementLevel.None;
+                    return AchievementLevel.NotReached;
                 }
 
                 if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
                 {//won't win for bugs
-                    return AchievementLevel.None;
+                    return AchievementLevel.NotReached;
                 }
 
                 // The bearer at mission end is looked up fresh, so a chalice passed to another
@@ -76,13 +76,13 @@ namespace Game.Model.Achievements
                 SHUnit bearer = SHModel.Instance.FindUnitWithItem(WeaponKitID.Chalice);
                 if (bearer == null)
                 {//noone was found with a chalice
-                    return AchievementLevel.None;
+                    return AchievementLevel.NotReached;
                 }
 
                 RelicBearerData data = SHModel.Instance.GetAchievementData<RelicBearerData>(Achievement.Code);
                 if (data == null)
                 {
-                    return AchievementLevel.None;
+                    return AchievementLevel.NotReached;
                 }
 
                 if (bearer.Id == data.FirstBearerUnitId)
@@ -97,7 +97,7 @@ namespace Game.Model.Achievements
                 }
             }
 
-            return AchievementLevel.None;
+            return AchievementLevel.NotReached;
         }
     }
 }

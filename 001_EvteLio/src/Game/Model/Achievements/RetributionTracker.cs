@@ -36,7 +36,7 @@ namespace Game.Model.Achievements
 			AttackEvent attackEvent = hashtable["event"] as AttackEvent;
 			if (!attackEvent.CloseAttack)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			int num;
 			// num receives the size of the win from the check; a win by 0 adds nothing and nothing
@@ -45,7 +45,7 @@ namespace Game.Model.Achievements
 			{
 				if (num == 0)
 				{
-					return AchievementLevel.None;
+					return AchievementLevel.NotReached;
 				}
 				// Adds up the margins of close-combat wins with a power sword across all attacks.
 				this.currentValue += num;
@@ -54,7 +54,7 @@ namespace Game.Model.Achievements
 			}
 			else
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			return base.CalculateCurrentLevel();
 		}

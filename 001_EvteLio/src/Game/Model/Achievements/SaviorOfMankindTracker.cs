@@ -32,14 +32,14 @@ namespace Game.Model.Achievements
 			// code so it cannot block itself.
 			foreach (Achievement achievement in AchievementRepository.Instance.Achievements.Values)
 			{
-				if (!(achievement.Code == "SAVIOROFMANKIND") && achievement.LevelReached == AchievementLevel.None)
+				if (!(achievement.Code == "SAVIOROFMANKIND") && achievement.LevelReached == AchievementLevel.NotReached)
 				{
 					flag = false;
 				}
 			}
 			if (!flag)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			// Adds one for each message that arrives while that condition holds.
 			this.currentValue++;

@@ -19,7 +19,7 @@ namespace Game.Model.Achievements
 
         public override List<int> GetProcessableMessageTypes()
         {
-            return (new List<int>() { AchievementActionMessages.Attack });
+            return (new List<int>() { (int)AchievementActionMessages.Attack });
         }
 
         public override string GetCurrentScore()
@@ -37,13 +37,13 @@ namespace Game.Model.Achievements
             // Attacks without an attacker or a weapon are ignored.
             if (eventObject.Attacker == null || eventObject.Weapon == null)
             {
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             // Only attacks with a unit as main target are checked for a Broodlord kill.
             if (eventObject.MainTarget == null || !eventObject.MainTarget.IsUnit())
             {
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             // Each attack that kills a Broodlord adds one, so several Broodlord kills across a
@@ -57,7 +57,7 @@ namespace Game.Model.Achievements
                 return CalculateCurrentLevel();
             }
 
-            return AchievementLevel.None;
+            return AchievementLevel.NotReached;
         }
     }
 }

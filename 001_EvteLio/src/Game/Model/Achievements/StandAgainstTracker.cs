@@ -19,7 +19,7 @@ namespace Game.Model.Achievements
 
         public override List<int> GetProcessableMessageTypes()
         {
-            return (new List<int>() { AchievementActionMessages.MissionFinished });
+            return (new List<int>() { (int)AchievementActionMessages.MissionFinished });
         }
 
         public override string GetCurrentScore()
@@ -35,18 +35,18 @@ namespace Game.Model.Achievements
             // or running combat is not counted.
             if (Combat.State != CombatState.Finished)
             {//combat not finished
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
             {//won't win for bugs
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             // With eight or fewer alive marines, the win does not count.
             if (SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction1).Count < 9)
             {//not enough units left
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             // Each qualifying mission adds one, so the count grows across missions.

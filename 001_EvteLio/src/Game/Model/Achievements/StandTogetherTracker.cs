@@ -20,7 +20,7 @@ namespace Game.Model.Achievements
 
         public override List<int> GetProcessableMessageTypes()
         {
-            return (new List<int>() { AchievementActionMessages.MarineExit });
+            return (new List<int>() { (int)AchievementActionMessages.MarineExit });
         }
 
         public override string GetCurrentScore()
@@ -35,7 +35,7 @@ namespace Game.Model.Achievements
             StandTogetherData data = SHModel.Instance.GetAchievementData<StandTogetherData>(Achievement.Code);
             if (data == null)
             {
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             // GetProcessableMessageTypes lists only MarineExit, so this check always holds for
@@ -65,7 +65,7 @@ namespace Game.Model.Achievements
                 }
             }
 
-            return AchievementLevel.None;
+            return AchievementLevel.NotReached;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Game.Model.Achievements
 
         public override List<int> GetProcessableMessageTypes()
         {
-            return (new List<int>() { AchievementActionMessages.MissionFinished });
+            return (new List<int>() { (int)AchievementActionMessages.MissionFinished });
         }
 
         public override string GetCurrentScore()
@@ -34,18 +34,18 @@ namespace Game.Model.Achievements
             // A finished message only counts for a combat in its end state that the marines won.
             if (Combat.State != CombatState.Finished)
             {//combat not finished
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             if (Combat.PlayerManager.GetWinner().Faction != UnitFaction.Faction1)
             {//won't win for bugs
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             // With four or fewer alive marines, the win does not count.
             if (SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction1).Count < 5)
             {//not enough units left
-                return AchievementLevel.None;
+                return AchievementLevel.NotReached;
             }
 
             // Each qualifying mission adds one across missions.

@@ -42,7 +42,7 @@ namespace Game.Model.Achievements
                 return CalculateCurrentLevel();
             }
 
-            return AchievementLevel.None;
+            return AchievementLevel.NotReached;
         }
     }
 }

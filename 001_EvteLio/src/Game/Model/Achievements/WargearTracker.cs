@@ -34,7 +34,7 @@ namespace Game.Model.Achievements
 			// Each use of a storm bolter adds one; all other weapons are ignored.
 			if (shweapon.Id != WeaponKitID.StormBolter.ToString())
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			this.currentValue++;
 			AchievementsHelper.SetAchievementValue(this);

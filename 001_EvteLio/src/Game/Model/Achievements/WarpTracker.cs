@@ -37,16 +37,16 @@ namespace Game.Model.Achievements
 			// Only psychic attacks by Imperials count, whichever unit they target.
 			if (attackEvent.SpecialType != AttackEvent.SpecialAttackType.Psychic)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			if (attackEvent.Attacker == null || attackEvent.Attacker.Faction != UnitFaction.Faction1)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			int killedGenestealersCount = attackEvent.GetKilledGenestealersCount();
 			if (killedGenestealersCount < 6)
 			{
-				return AchievementLevel.None;
+				return AchievementLevel.NotReached;
 			}
 			// Pinned at 6 no matter how many die, so one qualifying attack reaches the goal.
 			this.currentValue = 6;

@@ -46,7 +46,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 				Debugger.LogError("No player units pre-calculated !");
 				return 0;
 			}
-			List<SHUnit> units = (aiMode) ? SHPlan.Instance.EnemyUnits : new List<SHUnit>(SHModel.Instance.GetAliveUnitsForFaction(UnitFaction.Faction1));
+			List<SHUnit> units = (aiMode) ? SHPlan.Instance.EnemyUnits : new List<SHUnit>((SHUnit[])SHModel.Instance.GetAliveUnitsForFaction(UnitFaction.Faction1).ToArray(typeof(SHUnit)));
 
 			foreach (SHUnit unit in units)
 			{

@@ -2,6 +2,7 @@ using EvteLio.MissionControlSystem;
 using System;
 using System.Collections.Generic;
 using GarroTix.Core;
+using Game.Model;
 
 namespace GarroTix.NetworkedCombatSystem.Model
 {

@@ -8,7 +8,6 @@ using System.Runtime.Serialization;
 using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Stats;
-using GarroTix.Util;
 
 namespace GarroTix.NetworkedCombatSystem.Model
 {
