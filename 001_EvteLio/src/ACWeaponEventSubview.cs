@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
-using EvteLio.SpaceHulk.Views;
 using GarroTix.Core;
 
 public class ACWeaponEventSubview : ActivateItemEventSubview {

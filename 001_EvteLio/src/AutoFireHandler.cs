@@ -1,5 +1,4 @@
 using System.Collections;
-using EvteLio.Assets;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;

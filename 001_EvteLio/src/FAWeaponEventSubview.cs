@@ -3,7 +3,6 @@ using System.Collections;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using EvteLio.Helpers;
-using EvteLio.SpaceHulk.Views;
 using GarroTix.Core;
 
 public class FAWeaponEventSubview : ActivateItemEventSubview {

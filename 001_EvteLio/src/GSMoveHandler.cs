@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using GarroTix.NetworkedCombatSystem;
 using Game.Model.Actions;
-using GarroTix.NetworkedCombatSystem.View;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.Core;
 

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
-using EvteLio.SpaceHulk.Views;
 using GarroTix.Core;
 
 /// <summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Touch gesture state machine. One finger taps, holds or pans. Two fingers swipe to rotate or
-/// pinch to zoom, and only with the chase camera. Anything else goes to Invalid until every finger
+/// pinch to zoom, and only with the overview camera. Anything else goes to Invalid until every finger
 /// lifts.
 /// </summary>
 public class IOSInput : IInput

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using EvteLio.Assets;
 using EvteLio.SpaceHulk.GUI;
 
 using GarroTix.NetworkedCombatSystem;

@@ -1,16 +1,9 @@
-using GarroTix.CombatSystem;
-using GarroTix.CombatSystem.GameActions;
-using GarroTix.CombatSystem.Model;
-using GarroTix.GameHelpers;
-using GarroTix.NetworkedCombatSystem.Factions;
 using GarroTix.NetworkedCombatSystem;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
 using EvteLio.SpaceHulk.GUI;
 using GarroTix.Core;
-using EvteLio.SpaceHulk.Action;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -1,14 +1,7 @@
-using GarroTix.CombatSystem;
-using GarroTix.CombatSystem.GameActions;
-using GarroTix.CombatSystem.Model;
-using GarroTix.GameHelpers;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
-using EvteLio.SpaceHulk.Action;
-using GarroTix.GameActions;
 using GarroTix.Core;
 using System.Collections;
 using System;

@@ -1,12 +1,8 @@
-using GarroTix.CombatSystem.GameActions;
-using GarroTix.CombatSystem.Model;
-using GarroTix.NetworkedCombatSystem.Combat;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
 using EvteLio.SpaceHulk.GUI;
-using EvteLio.SpaceHulk.Action;
 
 using System.Collections;
 

@@ -16,7 +16,6 @@ using EvteLio.MissionControlSystem;
 using Game;
 using Game.Model.Actions;
 using Game.Model;
-using Game.View;
 
 
 /// <summary>

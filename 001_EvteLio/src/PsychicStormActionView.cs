@@ -9,7 +9,6 @@ using GarroTix.NetworkedCombatSystem.GameActions;
 using EvteLio.SpaceHulk.GUI;
 
 using Game;
-using Game.View;
 using Game.Model.Actions;
 
 

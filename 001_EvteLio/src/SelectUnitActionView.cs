@@ -8,7 +8,6 @@ using GarroTix.NetworkedCombatSystem.Model.Phases;
 
 using Game;
 using Game.Model;
-using Game.View;
 using Game.Model.Actions;
 
 

@@ -229,7 +229,7 @@ public class SoldierMoveHandler : MonoBehaviour
                             // Only a timeout reaches this branch; a clip that finished on its own
                             // leaves timer at or below safeLength, and then nothing is stopped.
                             if (timer > safeLength) {
-                                Debug.LW("Animation timer exceeded safe length of " + safeLength +
+                                Debugger.LW("Animation timer exceeded safe length of " + safeLength +
                                         " for terminator: " + unitManager.Unit.Dump() +
                                         "; animation: " + animationName +
                                         "; current time: " + unitAnim[animationName].time);

@@ -1,19 +1,27 @@
 using GarroTix.Core;
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.Model;
 
 /// <summary>
-/// Plain class beside the strategic camera. Activating it announces on the camera queue that the
-/// strategic view was entered.
+/// Top-down camera handler: on entering the strategic view it centres the camera on the current
+/// unit and tells the camera queue the view was entered.
 /// </summary>
-public class StrategicViewHandler {
+public class StrategicViewHandler
+{
+	private StrategicCamera strategicCam;
 
-	StrategicCamera strategicCam;
-
-	//note that this is not a MonoBehaviour, therefore it's not attached to any GameObject
-	public StrategicViewHandler(StrategicCamera aCamera) {
+	public StrategicViewHandler(StrategicCamera aCamera)
+	{
 		strategicCam = aCamera;
 	}
 
-	public void Activate() {
-		MessageBroker.Instance.SendMessage(CameraEventQueues.Default, strategicCam, CameraEventMessages.EnterStrategicCam);
+	public void Activate()
+	{
+		SHUnit unit = SHTurnController.Instance.GetCurrentUnit();
+		if (unit != null && unit.SafeTile != null)
+		{
+			strategicCam.PanTo(GameManager.Instance.Grid.GetTile(unit.SafeTile.Id).GetObjectPosition(), true);
+		}
+		MessageBroker.Instance.SendMessage(CameraEventQueues.Default, this, CameraEventMessages.EnterStrategicCam, new CameraEvent());
 	}
 }

@@ -1,6 +1,5 @@
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.GameActions;
-using GarroTix.NetworkedCombatSystem.Interfaces;
 using GarroTix.NetworkedCombatSystem.Model;
 
 using EvteLio.SpaceHulk.GUI;

@@ -1,6 +1,5 @@
 using EvteLio.MissionControlSystem;
 using Game.Model.Actions;
-using Settings;
 using System;
 using System.Collections.Generic;
 using GarroTix.NetworkedCombatSystem;

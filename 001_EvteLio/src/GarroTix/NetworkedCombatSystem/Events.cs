@@ -1,5 +1,6 @@
 namespace GarroTix.NetworkedCombatSystem
 {
+	using Game.Model;
 	using System;
 	using System.Collections.Generic;
     using GarroTix.Core;

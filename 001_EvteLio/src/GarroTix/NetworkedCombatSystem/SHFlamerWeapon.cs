@@ -1,3 +1,4 @@
+using Game.Model;
 using Game.Model.Achievements;
 using System;
 using System.Collections;
@@ -43,7 +44,7 @@ namespace GarroTix.NetworkedCombatSystem
 			if (sht.IsAirDuct && !sht.IsEmpty() && sht.Unit.ClassID == UnitClassID.Blip)
 			{
 				SHModel.Instance.GameLogMessage(Localizer.GetText("GAME_TEXT_SHFLAMER_REVEALINGBLIP"));
-				Game.Model.Actions.BlipRevealAction revealAction = new Game.Model.Actions.BlipRevealAction((GameUnit)sht.Unit);
+				Game.Model.Actions.BlipRevealAction revealAction = new Game.Model.Actions.BlipRevealAction((GameUnit)sht.Unit, false);
 				revealAction.ExecuteNested();
 			}
 

@@ -683,7 +683,7 @@ namespace EvteLio.SpaceHulk.GUI
             {
                 SetSelection(null);
             }
-            else if (actionSelectionResult == SelectActionResult.Succeeded)
+            else if (actionSelectionResult == SelectActionResult.Selected)
             {
                 ActivateItemActionView weaponAction = ActionManager.Instance.CurrentActionView as ActivateItemActionView;
                 if (weaponAction != null)
@@ -756,7 +756,7 @@ namespace EvteLio.SpaceHulk.GUI
             // Clicks outside the user-input state are ignored.
             if (StateManager.State != GameStates.UserInput)
                 return;
-            SHUnit unit = TurnController.GetCurrentUnit() as SHUnit;
+            SHUnit unit = Combat.TurnController.GetCurrentUnit() as SHUnit;
             // While an async event runs the panel is made inactive and no action starts.
             if (UnitManager.GetInstance(unit).AsyncEvent != null)
             {
@@ -867,7 +867,7 @@ namespace EvteLio.SpaceHulk.GUI
         {
             int cost = 0;
 
-            SHUnit unit = TurnController.GetCurrentUnit() as SHUnit;
+            SHUnit unit = Combat.TurnController.GetCurrentUnit() as SHUnit;
 
             if (button.name == "activateObject")
             {

@@ -3,9 +3,6 @@ using System.Runtime.Serialization;
 using System.Collections;
 using System.Collections.Generic;
 
-using GarroTix.Logic;
-using GarroTix.Graphic;
-using GarroTix.Network;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 

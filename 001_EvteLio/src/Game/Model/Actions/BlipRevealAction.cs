@@ -7,7 +7,6 @@ using Game.Model.Actions;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
-using GarroTix.NetworkedCombatSystem.Statistics;
 using GarroTix.NetworkedCombatSystem.GameActions;
 
 namespace Game.Model.Actions

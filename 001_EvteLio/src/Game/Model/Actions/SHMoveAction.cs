@@ -55,7 +55,7 @@ namespace Game.Model.Actions
                 return;
             }
 
-            ArrayList path = GetPath(nodes, unit.SafeTile, target);
+            ArrayList path = GetPath(nodes[target.Id]);
             bool complete = true;
             bool diedInFlame = false;
             AttackEvent diedInFlameEvent = null;
@@ -81,8 +81,8 @@ namespace Game.Model.Actions
                     }
                 }
 
-                // The path search counts what is left; the step costs the difference.
-                unit.RemoveAP(unit.AP - node.AP);
+                // Node AP is what the path has cost up to the node, the turn before the step included.
+                unit.RemoveAP(node.AP - prev.AP);
                 prev.Tile.RemoveUnit(unit);
                 node.Tile.PoseUnit(unit);
                 unit.Direction = node.Direction;
@@ -141,38 +141,16 @@ namespace Game.Model.Actions
         }
 
         /// <summary>
-        /// The path from start to target through the searched nodes. Going back from the target,
-        /// each step takes the neighbouring node with the most AP left, i.e. the one reached first.
+        /// The path from the start to the target, following the nodes back to the start of the
+        /// search.
         /// </summary>
-        private static ArrayList GetPath(Dictionary<int, GamePathNode> nodes, SHTileModel start, SHTileModel target)
+        private static ArrayList GetPath(GamePathNode target)
         {
             ArrayList path = new ArrayList();
-            GamePathNode node = nodes[target.Id];
-            path.Add(node);
-
-            while (node.Tile != start)
+            for (GamePathNode node = target; node != null; node = node.Previous)
             {
-                GamePathNode best = null;
-                // Ladder links are steps as well.
-                ArrayList steps = node.Tile.GetNeighbours();
-                steps.Add(node.Tile.UpTile);
-                steps.Add(node.Tile.DownTile);
-                foreach (SHTileModel tile in steps)
-                {
-                    GamePathNode candidate;
-                    if (tile != null && nodes.TryGetValue(tile.Id, out candidate) && candidate.AP > node.AP && (best == null || candidate.AP > best.AP))
-                    {
-                        best = candidate;
-                    }
-                }
-                if (best == null)
-                {
-                    break;
-                }
-                node = best;
                 path.Insert(0, node);
             }
-
             return path;
         }
     }

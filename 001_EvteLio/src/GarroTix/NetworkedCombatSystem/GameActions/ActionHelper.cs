@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GarroTix.Logic;
-using GarroTix.Graphic;
-using GarroTix.Network;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using Game.AI;

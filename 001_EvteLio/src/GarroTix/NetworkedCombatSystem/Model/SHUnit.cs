@@ -1,3 +1,4 @@
+using Game.Model;
 using Game.AI;
 using Game.Model.Achievements;
 using PS3;
