@@ -275,6 +275,7 @@ public class ActionManager : IActionManager
 		ClearSelection();
 
 		int updates = EventManager.Instance.ModelUpdates;
+		GameController.Instance.RecordUndoState(action);
 		Combat.ActionResolver.PerformAction(action);
 		if (EventManager.Instance.ModelUpdates == updates)
 		{

@@ -388,7 +388,7 @@ public class DoorComp : SceneComponent, IIDObject, EvteLio.TXEditor.IEditableCom
 
 		SHUnit currentUnit = SHTurnController.Instance.GetCurrentUnit();
 		// Only a Space Marine current unit can show the move-and-fire target icon.
-		if (currentUnit == null || currentUnit.Faction != UnitFaction.SpaceMarine)
+		if (currentUnit == null || currentUnit.Faction != UnitFaction.Faction1)
 		{
 			RearangeStatusIcons();
 			return;

@@ -74,6 +74,15 @@ public class GameManager : MonoBehaviour
 		PlayGame();
 	}
 
+	/// <summary>
+	/// Shows the model that is set now, after it was put back from a save.
+	/// </summary>
+	public static void Reload()
+	{
+		Cleanup();
+		PlayGame();
+	}
+
 	private static void Cleanup()
 	{
 		ActionManager.Instance.Cleanup();

@@ -126,7 +126,7 @@ public class HFWeaponEventSubview : ActivateItemEventSubview {
         UnitManager targetUM = UnitManager.GetInstance(target.Unit);
         // Controllable targets only wait between 0.3 and 1.3 seconds; enemies first take a flame
         // hit and then wait between 0.2 and 0.7 seconds.
-        if (target.Unit.Faction == UnitFaction.Controllable) {
+        if (target.Unit.Faction == UnitFaction.Faction1) {
             yield return new WaitForSeconds(UnityEngine.Random.value * 1.0f + 0.3f);
         } else {
             Hashtable data = new Hashtable();
@@ -138,7 +138,7 @@ public class HFWeaponEventSubview : ActivateItemEventSubview {
             float l = targetUM.Animator.CrossFade(AnimationActions.DeathByHF, 0, 0.2f, 1.0f).length;
             targetUM.Animator.Animate = false;
             yield return new WaitForSeconds(l);
-        } else if (target.Unit.Faction == UnitFaction.Enemy) {
+        } else if (target.Unit.Faction == UnitFaction.Faction2) {
             float l = targetUM.Animator.CrossFadeQueued(AnimationActions.Dodge, 0.2f, QueueMode.PlayNow).length;
             targetUM.DeactivateBurn();
             targetUM.Animator.AnimateIdleQueued(0.4f, QueueMode.CompleteOthers);

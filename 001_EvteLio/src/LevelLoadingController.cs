@@ -1,3 +1,4 @@
+using Game.Model;
 using System;
 using EvteLio.SpaceHulk.GUI;
 using GarroTix.NetworkedCombatSystem.Model;

@@ -1,3 +1,4 @@
+using Game.Model;
 using UnityEngine;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.GameActions;
@@ -33,6 +34,17 @@ public class LibrarianActions
 		}
 	}
 	#endregion
+
+	/// <summary>
+	/// The ability slots, as ints because every method here takes the slot number.
+	/// </summary>
+	public static class LibrarianPsiAction
+	{
+		public const int Prescience = 0;
+		public const int ForceBarrier = 1;
+		public const int PsiStormTarget = 2;
+		public const int PsiStormArea = 3;
+	}
 	
 	/// <summary>
 	/// Slots 2 and 3 are the same power used on a target and on an area.

@@ -117,7 +117,7 @@ public class LurkZoneObject : MonoBehaviour
             Player playerext = SHTurnController.Instance.GetCurrentPlayer();
             // The count icons appear only on a computer-controlled blue forces turn, and only for
             // a P2P game or when that player belongs to this client.
-            if (playerext.Faction == UnitFaction.BlueForces && playerext.Controller == UnitControllerType.Computer)
+            if (playerext.Faction == UnitFaction.Faction2 && playerext.Controller == UnitControllerType.AI)
             {
                 if (SHModel.Instance.CurrentGameType == GameType.P2P || playerext.BelongsToMe())
                 {

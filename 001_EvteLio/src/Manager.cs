@@ -15,6 +15,11 @@ public static class Manager
 		get { return GarroTix.NetworkedCombatSystem.Model.SHModel.Instance; }
 	}
 
+	public static EvteLio.SpaceHulk.GUI.IngameGUIManager GUIManager
+	{
+		get { return EvteLio.SpaceHulk.GUI.IngameGUIManager.Instance; }
+	}
+
 	public static SceneManager SceneManager
 	{
 		get { return SceneManager.Instance; }

@@ -148,7 +148,7 @@ public class MoveActionView : ActionView
             AddMoveTiles(unit, moveTiles);
 
             // show attack tiles for space marines
-            if (unit.Faction == UnitFaction.SpaceMarine)
+            if (unit.Faction == UnitFaction.Faction1)
             {
                 SHWeapon weapon = unit.GetWeapon(0);
                 if (weapon != null)
@@ -163,7 +163,7 @@ public class MoveActionView : ActionView
             }
 
             // show attack tiles for genestealers
-            else if (unit.Faction == UnitFaction.Genestealer && unit.ClassID != UnitClassID.Blip)
+            else if (unit.Faction == UnitFaction.Faction2 && unit.ClassID != UnitClassID.Blip)
             {
                 ActivateItemActionView.AddBattleTiles(unit, unit.GetWeapon(0), usableTiles, battleTiles, false, out this.battleTiles);
             }
@@ -192,7 +192,7 @@ public class MoveActionView : ActionView
             {
                 // Lurk zones only react for the genestealer player during the game phase; in any
                 // other case the click does nothing.
-                if (SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Genestealer &&
+                if (SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction2 &&
                     SHModel.Instance.IsPhase<GamePhase>())
                 {
                     int zoneId = DataHelper.ParseInt(sceneObject.name.Split('_')[1]);
@@ -246,7 +246,7 @@ public class MoveActionView : ActionView
             return false;
         }
 
-        if (TurnController.GetCurrentPlayer().Faction != UnitFaction.Genestealer)
+        if (TurnController.GetCurrentPlayer().Faction != UnitFaction.Faction2)
         {
             return false;
         }

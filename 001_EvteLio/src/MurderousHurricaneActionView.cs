@@ -58,7 +58,7 @@ public class MurderousHurricaneActionView : ActionView
             {
                 if (!tile.IsEmpty())
                 {
-                    if (tile.Unit.Faction == UnitFaction.SpaceMarine)
+                    if (tile.Unit.Faction == UnitFaction.Faction1)
                     {
                         continue;
                     }
@@ -81,7 +81,7 @@ public class MurderousHurricaneActionView : ActionView
         if (unit == null)
             return false;
 
-        if (unit.Faction != UnitFaction.SpaceMarine)
+        if (unit.Faction != UnitFaction.Faction1)
             return false;
 
         if (unit.ClassID != UnitClassID.Librarian)

@@ -1,3 +1,4 @@
+using Game.Model;
 using EvteLio.SpaceHulk.GUI;
 using EvteLio.SpaceHulk.Multiplayer;
 using System.Collections;

@@ -43,7 +43,7 @@ public class PassObjectActionView : ActionView
         if (unit.AP < 1)
             return false;
 
-        if (unit.Faction != UnitFaction.SpaceMarine)
+        if (unit.Faction != UnitFaction.Faction1)
             return false;
 
         SHKit kit = unit.GetUnitObjectItem();

@@ -267,7 +267,7 @@ public class PlaceUnitActionView : ActionView
 		if ((sceneObject != null) && sceneObject.name.StartsWith("lurk_"))
         {
             //deploy blip
-            if (SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.ALIEN)
+            if (SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction2)
             {
                 if (SHModel.Instance.IsPhase<PlaceBlipsFromStackPhase>())
                 {
@@ -326,7 +326,7 @@ public class PlaceUnitActionView : ActionView
     {
         // A marine dropped outside its own squad's deploy zone is not placed; the camera pans to
         // that zone.
-        if ((unit != null) && (unit.Faction == UnitFaction.HUMAN))
+        if ((unit != null) && (unit.Faction == UnitFaction.Faction1))
         {
             DeployZoneEntity zone = tile.GetZone<DeployZoneEntity>();
 

@@ -29,7 +29,7 @@ public class PrescienceActionView : ActionView
         if (unit == null)
             return false;
 
-        if (unit.Faction != UnitFaction.HUMAN)
+        if (unit.Faction != UnitFaction.Faction1)
             return false;
 
         if (unit.ClassID != UnitClassID.Librarian)

@@ -64,7 +64,7 @@ public class PsychicStormActionView : ActionView
             {
                 if (!tile.IsEmpty())
                 {
-                    if (tile.Unit.Faction == UnitFaction.HUMAN)
+                    if (tile.Unit.Faction == UnitFaction.Faction1)
                         continue;
                 }
             }
@@ -87,7 +87,7 @@ public class PsychicStormActionView : ActionView
         if (unit == null)
             return false;
 
-        if (unit.Faction != UnitFaction.HUMAN)
+        if (unit.Faction != UnitFaction.Faction1)
             return false;
 
         if (unit.ClassID != UnitClassID.Librarian)

@@ -190,7 +190,7 @@ public class SaveGameController : MonoBehaviour
 
         // Header and model are written only in PvE combat. Otherwise an empty stream is saved with
         // empty names.
-        if (GarroTix.NetworkedCombatSystem.Combat.State == CombatState.Pve)
+        if (GarroTix.NetworkedCombatSystem.Combat.State == CombatState.Game)
         {
             MissionData mission = MissionController.Instance.GetMission(GarroTix.NetworkedCombatSystem.Model.SHModel.Instance.LevelName);
 

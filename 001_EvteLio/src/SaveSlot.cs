@@ -1,3 +1,4 @@
+using Game.Model;
 using System.Text;
 using System;
 using System.IO;

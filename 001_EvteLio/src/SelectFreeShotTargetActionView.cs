@@ -27,7 +27,7 @@ public class SelectFreeShotTargetActionView : ActionView
         if (unit == null)
             return false;
 
-        if (unit.Faction != UnitFaction.HUMAN)
+        if (unit.Faction != UnitFaction.Faction1)
             return false;
 
         // Needs a conscious human whose ranged weapon has MoveCombine set.

@@ -24,7 +24,7 @@ public class SwitchArea : MonoBehaviour
         if (GarroTix.NetworkedCombatSystem.SHTurnController.Instance == null)
             return;
 
-        if (GarroTix.NetworkedCombatSystem.SHTurnController.Instance.GetCurrentPlayer().Faction == GarroTix.NetworkedCombatSystem.UnitFaction.TERMINATORS)
+        if (GarroTix.NetworkedCombatSystem.SHTurnController.Instance.GetCurrentPlayer().Faction == GarroTix.NetworkedCombatSystem.UnitFaction.Faction1)
         {
             if (!GarroTix.NetworkedCombatSystem.Model.SHModel.Instance.IsPhase<GarroTix.NetworkedCombatSystem.Model.Phases.PlaceUnitsPhase>())
                 return;

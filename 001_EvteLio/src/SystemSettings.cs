@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Xml;
 using UnityEngine;
+using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.SaveGameSystem;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using Game.Model;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

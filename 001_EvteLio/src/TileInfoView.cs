@@ -1,3 +1,4 @@
+using Game.Model;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Model;
@@ -106,7 +107,7 @@ public class TileInfoView : MonoBehaviour
         {
             // Flame info is shown only for red forces units; for any other faction nothing is
             // drawn.
-            if (unit.Faction == UnitFaction.RedForces)
+            if (unit.Faction == UnitFaction.Faction1)
             {
                 SHWeapon weapon = item as SHWeapon;
                 if (weapon == null) return;

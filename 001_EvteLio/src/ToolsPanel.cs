@@ -1,3 +1,4 @@
+using Game.Model;
 using EvteLio.SpaceHulk.GUI;
 using EvteLio.SpaceHulk.GamePad;
 using GarroTix.NetworkedCombatSystem;
@@ -190,7 +191,7 @@ public class ToolsPanel : Panel, IGamePadPanel
             this.strategicViewButton.HotkeyCombo.Key = KeyCode.Semicolon;
         }
         
-        if (SHModel.Instance.CurrentGameType == GameType.P2P && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Enemy)
+        if (SHModel.Instance.CurrentGameType == GameType.P2P && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction2)
         {
             IngameGUIManager.SetActive(revealNumbersButton.gameObject, true);
             endTurnButton.gameObject.transform.localPosition = new Vector3(-324.4f, 161.5f, 0f);
@@ -274,7 +275,7 @@ public class ToolsPanel : Panel, IGamePadPanel
     /// </summary>
     void LateUpdate()
     {
-        if (SHModel.Instance.TimerEnabled && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Player)
+        if (SHModel.Instance.TimerEnabled && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1)
         {
             timerLabel.enabled = true;
             if (timerRunning)

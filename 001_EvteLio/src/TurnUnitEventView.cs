@@ -24,7 +24,7 @@ public class TurnUnitEventView : EventView {
         bool syncView = !EventManager.Instance.HasAttackEvents();
         if (syncView && turnAction != null && !turnAction.ForceSync && turnAction.Direct 
                 && SHModel.Instance.IsPhase<GarroTix.NetworkedCombatSystem.Model.Phases.GamePhase>()) {
-            if (turnUnitEvent.Unit.Faction == UnitFaction.Controllable) {
+            if (turnUnitEvent.Unit.Faction == UnitFaction.Faction1) {
                 SoldierMoveHandler soldierMoveHandler = um.SoldierMove;
                 soldierMoveHandler.TerminatorTurn(turnAction, turnUnitEvent);
             } else {
@@ -65,7 +65,7 @@ public class TurnUnitEventView : EventView {
         TurnType finalTurnType = turnType;
         // A controllable unit shows a 180 degree turn as two 45 degree steps in one randomly
         // picked direction; every other unit or turn type takes a single step.
-        if (um.Unit.Faction == UnitFaction.Controllable && turnType == TurnType.Turn180) {
+        if (um.Unit.Faction == UnitFaction.Faction1 && turnType == TurnType.Turn180) {
             int turnRnd = GarroTix.NetworkedCombatSystem.Combat.Random.Next(2);
             finalTurnType = turnRnd == 0 ? TurnType.Turn45Left : TurnType.Turn45Right;
             turnsCount = 2;

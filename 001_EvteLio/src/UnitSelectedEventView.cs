@@ -11,7 +11,7 @@ public class UnitSelectedEventView : EventView {
 	public override void HandleEvent(IAction action, IResultEvent e) {		
 		UnitSelectedEvent usEvent = e as UnitSelectedEvent;
         
-		if (usEvent.Unit.Faction == UnitFaction.Enemy) {
+		if (usEvent.Unit.Faction == UnitFaction.Faction2) {
 			MessageBroker.Instance.SendMessage(CombatViewQueues.Default, this, CombatViewMessages.EventProcessingFinished, usEvent);
 			return;
 		}

@@ -9,5 +9,9 @@ namespace GarroTix.NetworkedCombatSystem
         /// </summary>
         Single,
         Multiplayer,
+        Consolidation,
+        Free,
+        Opening2P,
+        Simulation,
     }
 }

@@ -1,3 +1,4 @@
+using Game.Model;
 using System.Xml;
 using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem;

@@ -16,5 +16,21 @@ namespace GarroTix.NetworkedCombatSystem
 		public abstract int GetCost();
 
 		public abstract void Interact(SHUnit objectUnit);
+
+		/// <summary>
+		/// Icon of the interact button; empty for the default one.
+		/// </summary>
+		public virtual string GetIcon()
+		{
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// Tooltip of the interact button; empty for the default one.
+		/// </summary>
+		public virtual string GetLocalizedToolTip()
+		{
+			return string.Empty;
+		}
 	}
 }

@@ -196,7 +196,7 @@ namespace GarroTix.NetworkedCombatSystem
 			return tiles;
 		}
 
-		public override int GetPercentHit(SHTileModel tile, bool doorCase, bool objectCase)
+		public override int GetPercentHit(SHTileModel tile, bool doorCase = false, bool objectCase = false)
 		{
 			if (doorCase || objectCase)
 				return -1;

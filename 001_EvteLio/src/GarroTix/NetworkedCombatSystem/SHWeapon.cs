@@ -341,7 +341,7 @@ namespace GarroTix.NetworkedCombatSystem
 			return true;
 		}
 
-		public virtual int GetPercentHit(SHTileModel tile, bool doorCase, bool objectCase)
+		public virtual int GetPercentHit(SHTileModel tile, bool doorCase = false, bool objectCase = false)
 		{
 			if (Range <= 1)
 				return -1;

@@ -34,6 +34,11 @@ namespace GarroTix.NetworkedCombatSystem
 			get { return Localizer.GetText(nameKey); }
 		}
 
+		public string NameKey
+		{
+			get { return nameKey; }
+		}
+
 		public string ShortName { get; private set; }
 
 		public string Icon { get; private set; }

@@ -14,6 +14,7 @@ namespace GarroTix.NetworkedCombatSystem
 		ThunderHammer,
 		LightningClaws,
 		WolfClaws,
+		WolfClaw,
 		ForceAxe,
 		FrostAxe,
 		CAT,

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GarroTix.NetworkedCombatSystem.Model;
 
 namespace EvteLio.SpaceHulk.GUI
 {

@@ -1,3 +1,4 @@
+using Game.Model;
 using System.Collections.Generic;
 using EvteLio.SpaceHulk.GUI;
 using UnityEngine;

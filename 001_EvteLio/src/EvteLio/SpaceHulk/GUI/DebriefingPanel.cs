@@ -1,3 +1,4 @@
+using Game.Model;
 using UnityEngine;
 using System;
 using System.Collections;
@@ -89,7 +90,7 @@ namespace EvteLio.SpaceHulk.GUI
             }
 
             // Set flag as unlocked if it's not already
-            if (SHModel.Instance.CurrentGameType != GameType.P2P && Combat.CombatType == CombatTypes.SinglePlayer)
+            if (SHModel.Instance.CurrentGameType != GameType.P2P && Combat.CombatType == CombatTypes.Single)
             {
                 MissionData currentMission = MissionController.Instance.GetMission(SHModel.Instance.LevelName);
 
@@ -102,7 +103,7 @@ namespace EvteLio.SpaceHulk.GUI
 
                 // unlock random parts if not already unlocked and the player
                 // won the match
-                if (Combat.PlayerManager.GetWinner().Faction == UnitFaction.IMPERIAL_FISTS)
+                if (Combat.PlayerManager.GetWinner().Faction == UnitFaction.Faction1)
                 {
                     PersonalBannerUnlockCheck(currentMission); 
                 }
@@ -116,7 +117,7 @@ namespace EvteLio.SpaceHulk.GUI
         private void SetupSinglePlayer()
         {
             ShowCampaignBanner(true);
-            if (Combat.PlayerManager.GetWinner().Faction == UnitFaction.IMPERIAL_FISTS)
+            if (Combat.PlayerManager.GetWinner().Faction == UnitFaction.Faction1)
             {
                 headingUILabel.text = Localizer.GetText("GAME_TEXT_DEBRIEFING_VICTORY");
                 MusicHandler.Instance.PlayMusic(this.victoryMusic);
@@ -389,10 +390,10 @@ namespace EvteLio.SpaceHulk.GUI
 
             // Statistics are counted for the Imperial Fists player rather than the local player,
             // since both sides share one machine.
-            Player imperialFistsPlayer = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.IMPERIAL_FISTS);
+            Player imperialFistsPlayer = Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction1);
 
             // Heading
-            if (Combat.PlayerManager.GetWinner().Faction == UnitFaction.IMPERIAL_FISTS)
+            if (Combat.PlayerManager.GetWinner().Faction == UnitFaction.Faction1)
             {
                 headingUILabel.text = Localizer.GetText("GAME_TEXT_DEBRIEFING_VICTORY");
 
@@ -452,7 +453,7 @@ namespace EvteLio.SpaceHulk.GUI
             {
                 SetupHotseatPlayer();
             }
-            else if (Combat.CombatType == CombatTypes.SinglePlayer)
+            else if (Combat.CombatType == CombatTypes.Single)
             {
                 SetupSinglePlayer();
             }

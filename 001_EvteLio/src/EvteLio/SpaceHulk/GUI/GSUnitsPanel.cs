@@ -1,3 +1,4 @@
+using Game.Model;
 using System.Collections;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.GameActions;
@@ -68,7 +69,7 @@ namespace EvteLio.SpaceHulk.GUI {
 			// selection stays.
 			int nextLurkZone = currentLurkPlaceTileId;
 			int index = currentLurkZone;
-			ArrayList units = SHModel.Instance.GetAliveGameUnits(UnitFaction.Genestealer);
+			ArrayList units = SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction2);
 			// Runs Length + 1 passes so every zone plus the active group (-1) is tried once,
 			// skipping zones with no living units.
 			for (int i = 0; i <= lurkPlaces.Length; i++) {
@@ -126,7 +127,7 @@ namespace EvteLio.SpaceHulk.GUI {
 			// Set once the current unit is seen, so the next unit in the same zone is returned,
 			// giving round-robin cycling within a zone.
 			bool listEmpty = false;
-			ArrayList units = SHModel.Instance.GetAliveGameUnits(UnitFaction.Genestealer);
+			ArrayList units = SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction2);
 			SHUnit currentUnit = SHTurnController.Instance.GetCurrentUnit();
 			SHUnit firstUnit = null;
 			foreach (SHUnit unit in units) {
@@ -275,7 +276,7 @@ namespace EvteLio.SpaceHulk.GUI {
 			// The panel shows only while the current unit is not yet active for the turn.
 			IngameGUIManager.SetActive(this.gameObject, !unit.ActiveForTurn);
 
-			ArrayList units = SHModel.Instance.GetAliveGameUnits(UnitFaction.Genestealer);
+			ArrayList units = SHModel.Instance.GetAliveGameUnits(UnitFaction.Faction2);
 			int numUnitsShown = 0;
 			foreach (SHUnit gsUnit in units) {
 				SHUnit actualUnit = GetActualUnit(gsUnit);

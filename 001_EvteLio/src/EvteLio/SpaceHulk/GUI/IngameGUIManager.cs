@@ -278,7 +278,7 @@ namespace EvteLio.SpaceHulk.GUI
         /// </summary>
         void ToggleOverviewGUI(bool show)
         {
-            if(currentPlayer.Faction == UnitFaction.TheEmperorsChildren)
+            if(currentPlayer.Faction == UnitFaction.Faction1)
             {
                 SetActive(faction1Elements.Overview, show);
             }
@@ -341,8 +341,8 @@ namespace EvteLio.SpaceHulk.GUI
                 // that squad's command points read-only.
                 if(currentPlayer.BelongsToMe() == false 
                     && SHModel.Instance.CurrentGameType == GameType.NetworkCOOP 
-                    && currentPlayer.Faction == UnitFaction.TheEmperorsChildren
-                    && SHModel.Instance.PlayerManagerInstance.GetMyPlayer().Faction == UnitFaction.TheEmperorsChildren
+                    && currentPlayer.Faction == UnitFaction.Faction1
+                    && SHModel.Instance.PlayerManagerInstance.GetMyPlayer().Faction == UnitFaction.Faction1
                     && SHModel.Instance.IsPhase<GamePhase>())
                 {
                     SetActive(faction1Elements.Root, true);
@@ -357,7 +357,7 @@ namespace EvteLio.SpaceHulk.GUI
 					Hide (false);
 
 				} else {
-					if (currentPlayer.Faction == UnitFaction.TheEmperorsChildren) {
+					if (currentPlayer.Faction == UnitFaction.Faction1) {
 
 						SetActive (faction1Elements.Root, true);
 						SetActive (faction2Elements.Root, false);
@@ -407,7 +407,7 @@ namespace EvteLio.SpaceHulk.GUI
 
         public void IndicateCost(int totalCost)
         {
-            if(SHTurnController.Instance.GetCurrentUnit().Faction == UnitFaction.TheEmperorsChildren)
+            if(SHTurnController.Instance.GetCurrentUnit().Faction == UnitFaction.Faction1)
             {
                 faction1Elements.UnitPanel.IndicateCost(totalCost);
             }

@@ -1,3 +1,4 @@
+using Game.Model;
 namespace EvteLio.SpaceHulk.GUI {
 
     #region using

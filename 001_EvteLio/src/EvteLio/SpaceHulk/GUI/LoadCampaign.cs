@@ -1,3 +1,4 @@
+using Game.Model;
 using System;
 using UnityEngine;
 using EvteLio.Helpers;

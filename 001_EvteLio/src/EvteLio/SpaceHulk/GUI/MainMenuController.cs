@@ -1,3 +1,4 @@
+using Game.Model;
 using System.Xml.Serialization;
 using UnityEngine;
 using GarroTix.NetworkedCombatSystem.Model;

@@ -1,3 +1,4 @@
+using Game.Model;
 namespace EvteLio.SpaceHulk.GUI
 {
     /// <summary>
@@ -142,7 +143,7 @@ namespace EvteLio.SpaceHulk.GUI
         /// These static entry points need an awake instance in the scene; otherwise instance is
         /// null and the call throws.
         /// </summary>
-        public static void Show(string description, bool userInterruptable, OnContinueDelegate onContinueHandler)
+        public static void Show(string description, bool userInterruptable, OnContinueDelegate onContinueHandler = null)
         {
             instance.ShowNotification(description, userInterruptable, onContinueHandler);
         }

@@ -1,3 +1,4 @@
+using Game.Model;
 using GarroTix.Core;
 using System.Collections.Generic;
 

@@ -1,3 +1,4 @@
+using Game.Model;
 using System;
 using System.Collections.Generic;
 using System.Xml;
@@ -21,7 +22,7 @@ namespace EvteLio.TXEditor.Units
 		public string SHID = string.Empty;
 
 		public string NameKey = "Unnamed";
-		public UnitClassID CharacterClass = UnitClassID.Marine;
+		public UnitClassID CharacterClass = UnitClassID.SpaceMarine;
 		public string Description = "Armed with power fist and storm bolter";
 		public string Icon = "SMGeneric";
 		public string Prefab = string.Empty;
