@@ -1,0 +1,37 @@
+using System.IO;
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.Model;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Starts the game's services the way the menu scene does, once per test run, and missions from
+    /// the shipped levels.
+    /// </summary>
+    public static class GameSetup
+    {
+        private static bool initialized;
+
+        public static void InitGlobal()
+        {
+            if (initialized)
+            {
+                return;
+            }
+            initialized = true;
+            Application.HostPersistentDataPath = Path.Combine(Path.GetTempPath(), "gametests-" + System.Guid.NewGuid());
+            EngineLoop.ThrowExceptions = true;
+            GameController.InitGlobal();
+        }
+
+        public static SHModel StartMission(string level, GameType gameType = GameType.Single, GameDifficulty difficulty = GameDifficulty.Normal)
+        {
+            InitGlobal();
+            SHModel model = new SHModel();
+            Combat.Model = model;
+            model.Init(level, gameType, difficulty, 0);
+            return model;
+        }
+    }
+}
