@@ -1,6 +1,8 @@
 using System.IO;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
+using Game.Model;
+using GarroTix.SaveGameSystem;
 using UnityEngine;
 
 namespace Game.Tests
@@ -22,7 +24,15 @@ namespace Game.Tests
             initialized = true;
             Application.HostPersistentDataPath = Path.Combine(Path.GetTempPath(), "gametests-" + System.Guid.NewGuid());
             EngineLoop.ThrowExceptions = true;
+            // What the main menu's first Awake does: the user save from the "SaveSystem" object,
+            // the language from the settings, the global services, the achievements.
+            GameObject saveSystem = new GameObject("SaveSystem");
+            saveSystem.AddComponent<RunFileSaveSystem>();
+            Object.DontDestroyOnLoad(saveSystem);
+            SaveGameSystem.Instance.LoadMemoryStream();
+            Localizer.SetLanguage(SystemSettings.Instance.PreferredLanguage);
             GameController.InitGlobal();
+            AchievementManager.Instance.Init();
         }
 
         public static SHModel StartMission(string level, GameType gameType = GameType.Single, GameDifficulty difficulty = GameDifficulty.Normal)
