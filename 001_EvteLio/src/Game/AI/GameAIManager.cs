@@ -1,3 +1,4 @@
+using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 
 namespace Game.AI
@@ -24,11 +25,12 @@ namespace Game.AI
         }
 
         /// <summary>
-        /// Called as the alien turn starts: the plan starts its turn again.
+        /// Called as the alien turn starts: the plan starts its turn again when the computer plays
+        /// the aliens (a plan left from an earlier mission is not this mission's).
         /// </summary>
         public void AITurnPrepare()
         {
-            if (AIDecisionHandler.Instance != null)
+            if (AIDecisionHandler.Instance != null && Combat.PlayerManager.GetPlayerByFaction(UnitFaction.Faction2).Controller == UnitControllerType.AI)
             {
                 AIDecisionHandler.Instance.Plan.ResetTurn();
             }
