@@ -33,6 +33,9 @@ namespace Game.Tests
             Localizer.SetLanguage(SystemSettings.Instance.PreferredLanguage);
             GameController.InitGlobal();
             AchievementManager.Instance.Init();
+            // The rules' shared sight data lives on a kept scene object.
+            new GameObject("AISharedData").AddComponent<PS3.AISharedData>();
+            EngineLoop.RunFrame();
         }
 
         public static SHModel StartMission(string level, GameType gameType = GameType.Single, GameDifficulty difficulty = GameDifficulty.Normal)
