@@ -21,6 +21,8 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
+            // As the SDK does for a report made before sign-in: a warning, and the report fails.
+            Debug.LogWarning("ReportProgress can only be called after authentication (" + achievementID + " " + progress + ")");
             if (callback != null) callback(false);
         }
 
