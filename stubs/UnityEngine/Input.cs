@@ -40,6 +40,7 @@ namespace UnityEngine
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Touch[] touchList = new Touch[0];
         static string typed = "", pendingTyped = "";
+        static string[] joysticks = new string[0];
 
         // Host API (call between frames).
         public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
@@ -52,6 +53,7 @@ namespace UnityEngine
         public static void PressButton(string name) { buttonTaps.Add(name); }
         public static void SetTouches(params Touch[] touches) { touchList = touches ?? new Touch[0]; }
         public static void TypeText(string text) { pendingTyped += text; }
+        public static void SetJoystickNames(params string[] names) { joysticks = names ?? new string[0]; }
 
         internal static void BeginFrame()
         {
@@ -101,7 +103,7 @@ namespace UnityEngine
         public static bool mousePresent { get { return true; } }
         public static Vector3 acceleration { get; set; }
         public static string compositionString { get { return ""; } }
-        public static string[] GetJoystickNames() { return new string[0]; }
+        public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
         public static void ResetInputAxes() { axes.Clear(); held.Clear(); buttons.Clear(); }
     }
 }
