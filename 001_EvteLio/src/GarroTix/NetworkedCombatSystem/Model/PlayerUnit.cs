@@ -49,15 +49,15 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		}
 
 		/// <summary>
-		/// Kit id in hand 1 or 2; any other hand has none.
+		/// Kit id in hand 0 (first kit) or 1 (second kit); any other hand has none.
 		/// </summary>
 		public string GetWeaponKitId(int handId)
 		{
-			if (handId == 1)
+			if (handId == 0)
 			{
 				return WeaponKitId1;
 			}
-			if (handId == 2)
+			if (handId == 1)
 			{
 				return WeaponKitId2;
 			}

@@ -1,0 +1,37 @@
+using EvteLio.MissionControlSystem;
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.Model;
+using UnityEngine;
+
+namespace Game.Tests.Scripting
+{
+    /// <summary>
+    /// Starts a mission with the game scene's scene manager and shared AI data in place, and reads
+    /// or writes the mission control entities by path.
+    /// </summary>
+    public static class ScriptedMission
+    {
+        public static SHModel Start(string level = "C1/Mission 3", GameType gameType = GameType.P2P)
+        {
+            GameSetup.InitGlobal();
+            if (SceneManager.Instance == null)
+            {
+                GameObject game = new GameObject("Game");
+                game.AddComponent<SceneManager>();
+                game.AddComponent<PS3.AISharedData>();
+                EngineLoop.RunFrame();
+            }
+            return GameSetup.StartMission(level, gameType);
+        }
+
+        public static IEntityValue Entity(string path)
+        {
+            return (IEntityValue)MissionControlManager.Instance.GetEntity(path);
+        }
+
+        public static float Value(string path)
+        {
+            return Entity(path).Value;
+        }
+    }
+}
