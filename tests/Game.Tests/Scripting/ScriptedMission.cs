@@ -1,4 +1,5 @@
 using EvteLio.MissionControlSystem;
+using Game.Model.Actions;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
@@ -22,6 +23,20 @@ namespace Game.Tests.Scripting
                 EngineLoop.RunFrame();
             }
             return GameSetup.StartMission(level, gameType);
+        }
+
+        /// <summary>
+        /// Places the first squad on tiles 56, 57 and the second on 61, 62, 63, then confirms the deploy.
+        /// </summary>
+        public static void DeployAll(SHModel model)
+        {
+            int[] tiles = { 56, 57, 61, 62, 63 };
+            int i = 0;
+            foreach (SHUnit unit in model.GetAliveGameUnits(UnitFaction.Faction1))
+            {
+                Combat.ActionResolver.PerformAction(new PlaceUnitAction(unit, model.GetTile(tiles[i++]), false));
+            }
+            Combat.ActionResolver.PerformAction(new PlaceUnitAction(true));
         }
 
         public static IEntityValue Entity(string path)

@@ -544,7 +544,7 @@ namespace EvteLio.MissionControlSystem
 
         public override void Deserialize(List<object> data)
         {
-            this.Enabled = (bool)data[0];
+            ((EntityValue)GetChild("Enabled")).Value = (bool)data[0] ? 1 : 0;
             this.shotCounts = new Dictionary<string, int>();
             var shotCounts = (string)data[1];
             var countsList = shotCounts.Split(';');
