@@ -1,0 +1,47 @@
+using EvteLio.SpaceHulk.GUI;
+using Game.Model;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.FrontEnd
+{
+    public class MainMenuTests
+    {
+        [Fact]
+        public void FirstRunAsksForTheLanguageAndItsTextsReplaceTheOldOnes()
+        {
+            Menu.Start();
+            OptionsMenuScreen options = Menu.Screen<OptionsMenuScreen>();
+            Assert.True(Menu.Settled(options));
+            Assert.False(Host.Find("LeftPanel").activeInHierarchy && Host.Find("LeftPanel").transform.parent == options.transform);
+
+            Host.Click("LanguageButtonDE");
+
+            Assert.Equal("DE", SystemSettings.Instance.PreferredLanguage);
+            Assert.True(Menu.Settled(Menu.Screen<MainMenuScreen>()));
+            Host.RunFrames(2);
+            Assert.Equal("Kampagne", Host.Find("CampaignButton").GetComponentInChildren<UILabel>().text);
+        }
+    
+        [Theory]
+        [InlineData("CampaignButton", typeof(CampaignScreen))]
+        [InlineData("LibrariumButton", typeof(LibrariumScreen))]
+        [InlineData("OptionsButton", typeof(OptionsMenuScreen))]
+        public void EachHubButtonOpensItsScreenAndBackReturnsToTheHub(string button, System.Type screenType)
+        {
+            Menu.StartAtHub();
+            MainMenuScreen hub = Menu.Screen<MainMenuScreen>();
+
+            Host.Click(button);
+            GUIScreen screen = (GUIScreen)ScreenReferences.Instance.gameObject.GetComponentInChildren(screenType, true);
+            Assert.True(Menu.Settled(screen));
+            Assert.False(hub.gameObject.activeSelf);
+
+            Host.Click("BackButton");
+            Assert.True(Menu.Settled(hub));
+            Assert.False(screen.gameObject.activeSelf);
+            Assert.Empty(Menu.Errors);
+        }
+    }
+}
