@@ -119,7 +119,7 @@ public class SystemSettings
 
     /// <summary>
     /// Every writable setting becomes an attribute of the Options element; the player's banner
-    /// choices, kept in PlayerProfile, ride along in the same element.
+    /// choices are kept with the progress in the slot (ProgressSaveController).
     /// </summary>
     private XmlElement GetOptionsElement(XmlDocument doc)
     {
@@ -131,9 +131,6 @@ public class SystemSettings
                 options.SetAttribute(property.Name, Convert.ToString(property.GetValue(this, null), CultureInfo.InvariantCulture));
             }
         }
-        options.SetAttribute("PersonalBannerUnlocks", PlayerProfile.Instance.PersonalBannerUnlocks);
-        options.SetAttribute("PersonalBannerConfig", PlayerProfile.Instance.PersonalBannerConfig);
-        options.SetAttribute("CampaignBannerConfig", PlayerProfile.Instance.CampaignBannerConfig);
         return options;
     }
 
@@ -164,13 +161,6 @@ public class SystemSettings
                     : Convert.ChangeType(text, property.PropertyType, CultureInfo.InvariantCulture);
                 property.SetValue(this, value, null);
             }
-        }
-
-        if (options.HasAttribute("PersonalBannerUnlocks"))
-        {
-            PlayerProfile.Instance.PersonalBannerUnlocks = options.GetAttribute("PersonalBannerUnlocks");
-            PlayerProfile.Instance.PersonalBannerConfig = options.GetAttribute("PersonalBannerConfig");
-            PlayerProfile.Instance.CampaignBannerConfig = options.GetAttribute("CampaignBannerConfig");
         }
     }
 }

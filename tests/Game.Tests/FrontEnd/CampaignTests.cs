@@ -6,8 +6,13 @@ using Xunit;
 
 namespace Game.Tests.FrontEnd
 {
-    public class CampaignTests
+    public class CampaignTests : System.IDisposable
     {
+        public void Dispose()
+        {
+            Menu.Stop();
+        }
+
         static void OpenCampaignList()
         {
             Menu.StartAtHub();

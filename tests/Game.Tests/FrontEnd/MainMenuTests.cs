@@ -6,8 +6,13 @@ using Xunit;
 
 namespace Game.Tests.FrontEnd
 {
-    public class MainMenuTests
+    public class MainMenuTests : System.IDisposable
     {
+        public void Dispose()
+        {
+            Menu.Stop();
+        }
+
         [Fact]
         public void FirstRunAsksForTheLanguageAndItsTextsReplaceTheOldOnes()
         {
@@ -41,6 +46,23 @@ namespace Game.Tests.FrontEnd
             Host.Click("BackButton");
             Assert.True(Menu.Settled(hub));
             Assert.False(screen.gameObject.activeSelf);
+            Assert.Empty(Menu.Errors);
+        }
+    
+        [Fact]
+        public void TheShopOpensTheStoreWhichReportsNothingBought()
+        {
+            Menu.StartAtHub();
+            Host.Click("LibrariumButton");
+            Menu.Settled(Menu.Screen<LibrariumScreen>());
+            Host.Click("ShopButton");
+            Assert.True(Menu.Settled(Menu.Screen<ShopScreen>()));
+            Host.Click("BuyButton");
+            Host.Click("BackButton");
+            Assert.True(Menu.Settled(Menu.Screen<LibrariumScreen>()));
+
+            Game.Model.DLC.DLCSystem.Instance.HandleOuterDLCPurchase();
+            Assert.False(Game.Model.DLC.DLCSystem.Instance.IsUsed(Game.Model.DLC.SkinsPack.ID));
             Assert.Empty(Menu.Errors);
         }
     }

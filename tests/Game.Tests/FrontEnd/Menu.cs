@@ -30,8 +30,10 @@ namespace Game.Tests.FrontEnd
 
         public static void Start(string dataFolder = null)
         {
+            if (kept == null)
+                Keep();
             foreach (GameObject go in EngineLoop.AllObjects)
-                if (go.transform.parent == null)
+                if (go.transform.parent == null && !kept.Contains(go))
                     UnityEngine.Object.DestroyImmediate(go);
             Reset(typeof(SaveGameSystem), "instance", new SaveGameSystem());
             Reset(typeof(AchievementRepository), "repository", Activator.CreateInstance(typeof(AchievementRepository), true));
@@ -60,9 +62,9 @@ namespace Game.Tests.FrontEnd
         /// <summary>
         /// Starts with a language already chosen, so the menu opens on the hub.
         /// </summary>
-        public static void StartAtHub()
+        public static void StartAtHub(string dataFolder = null)
         {
-            Start();
+            Start(dataFolder);
             Host.RunUntil(() => Screen<OptionsMenuScreen>().State == ScreenStates.In);
             Host.Click("LanguageButtonUS");
             Settled(Screen<MainMenuScreen>());
@@ -81,10 +83,59 @@ namespace Game.Tests.FrontEnd
             return Host.RunUntil(() => screen.State == ScreenStates.In && GUIScreenManager.Instance.InTransition == 0, 300);
         }
 
-        static void Reset(object owner, string field, object value)
+        static readonly object[] Singletons = { typeof(SaveGameSystem), "instance", typeof(AchievementRepository), "repository", AchievementManager.Instance, "initialized",
+            typeof(SystemSettings), "instance", typeof(MissionController), "instance", typeof(PlayerProfile), "instance", typeof(MainMenuController), "_firstTime" };
+        static List<GameObject> kept;
+        static object[] keptValues;
+        static string keptFolder, keptLanguage;
+        static Action<LogType, string> keptSink;
+
+        /// <summary>
+        /// Puts the run the other tests share back as it was before the first start: its objects,
+        /// its services and its save folder.
+        /// </summary>
+        public static void Stop()
+        {
+            if (kept == null)
+                return;
+            foreach (GameObject go in EngineLoop.AllObjects)
+                if (go.transform.parent == null && !kept.Contains(go))
+                    UnityEngine.Object.DestroyImmediate(go);
+            foreach (GameObject go in kept)
+                if (go.name == "SaveSystem (kept)")
+                    go.name = "SaveSystem";
+            for (int i = 0; i < Singletons.Length; i += 2)
+                Reset(Singletons[i], (string)Singletons[i + 1], keptValues[i / 2]);
+            Application.HostPersistentDataPath = keptFolder;
+            Localizer.SetLanguage(keptLanguage);
+            EngineLoop.LogSink = keptSink;
+            GarroTix.NetworkedCombatSystem.Combat.Model = null;
+            kept = null;
+        }
+
+        static void Keep()
+        {
+            kept = new List<GameObject>(EngineLoop.AllObjects);
+            foreach (GameObject go in kept)
+                if (go.name == "SaveSystem")
+                    go.name = "SaveSystem (kept)";
+            keptValues = new object[Singletons.Length / 2];
+            for (int i = 0; i < Singletons.Length; i += 2)
+                keptValues[i / 2] = Field(Singletons[i], (string)Singletons[i + 1]).GetValue(Singletons[i] is Type ? null : Singletons[i]);
+            keptFolder = Application.persistentDataPath;
+            keptLanguage = Localizer.Language;
+            keptSink = EngineLoop.LogSink;
+        }
+
+        static FieldInfo Field(object owner, string field)
         {
             Type type = owner as Type ?? owner.GetType();
-            type.GetField(field, BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner is Type ? null : owner, value);
+            return type.GetField(field, BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic);
+        }
+
+        static void Reset(object owner, string field, object value)
+        {
+            Field(owner, field).SetValue(owner is Type ? null : owner, value);
         }
     }
 }

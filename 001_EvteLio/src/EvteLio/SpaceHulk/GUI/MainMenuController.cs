@@ -78,6 +78,9 @@ namespace EvteLio.SpaceHulk.GUI
             GameController.InitGlobal();
 
             AchievementManager.Instance.Init();
+            // The player's progress lives in slot 1; it is selected and read once both getters
+            // of the user save are set.
+            SaveGameSystem.Instance.Load(1);
 
             // Render queue 10000 draws the fader after everything else in the scene.
             fader.GetComponent<Renderer>().material.renderQueue = 10000;
