@@ -41,6 +41,9 @@ namespace Game.Tests
         public static SHModel StartMission(string level, GameType gameType = GameType.Single, GameDifficulty difficulty = GameDifficulty.Normal)
         {
             InitGlobal();
+            // A mission starts on a scene of its own: what an earlier test built is gone, as on a
+            // scene load.
+            EngineLoop.ClearScene();
             SHModel model = new SHModel();
             Combat.Model = model;
             model.Init(level, gameType, difficulty, 0);
