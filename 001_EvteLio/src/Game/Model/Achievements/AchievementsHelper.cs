@@ -96,6 +96,7 @@ namespace Game.Model.Achievements
         public static void SendMissionFinishedMessage()
         {
             Send(AchievementActionMessages.MissionFinished, new Hashtable());
+            Send(AchievementActionMessages.MissionFinishedAnyDifficulty, new Hashtable());
         }
 
         private static void Send(AchievementActionMessages type, Hashtable data)

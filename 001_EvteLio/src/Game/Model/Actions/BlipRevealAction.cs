@@ -277,6 +277,7 @@ namespace Game.Model.Actions
             // blips has to be revealed because it does not have FoV (cannot be revealed at FoV:OnTurnStart as in regular units)
             Combat.ActionResolver.RegisterResultEvent(new PoseUnitEvent(unit));
             Combat.ActionResolver.RegisterResultEvent(new BlipRevealedEvent(unit, unit.SafeTile, broodlord));
+            unit.SafeTile.RemoveUnit(unit);
 
             foreach (int toPlaceId in tileIds)
             {

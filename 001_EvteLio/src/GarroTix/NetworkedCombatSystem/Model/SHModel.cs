@@ -2815,6 +2815,12 @@ namespace GarroTix.NetworkedCombatSystem.Model
 					{
 						// we will assume that in single player only space marines can win
 						Core.MessageBroker.Instance.SendMessage(SystemQueues.StatMessages, this, StatMessages.MissionWon, winner);
+						// A single-player win opens the campaign's next mission.
+						MissionData nextMission = CurrentGameType == GameType.Single ? MissionController.Instance.GetNextMission(levelName) : null;
+						if (nextMission != null)
+						{
+							MissionController.Instance.UnlockMission(nextMission);
+						}
 					}
 					else
 					{
