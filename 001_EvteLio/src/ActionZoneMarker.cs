@@ -80,6 +80,7 @@ public class ActionZoneMarker : SceneComponent, GarroTix.IIDObject, IEditableCom
 
 	public override Dictionary<string, object> GetComponentState() {
         var state = base.GetComponentState();
+        state.Add("TileOffsets", ZoneTile.Clone(actionZoneEntity.ZoneTiles));
         return state;
     }
 

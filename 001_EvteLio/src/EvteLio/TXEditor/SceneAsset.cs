@@ -91,15 +91,13 @@ namespace EvteLio.TXEditor
 				return;
 			}
 
-			GameObject go = new GameObject(Asset.Name);
+			GameObject go = BuildContent(Asset);
 			go.transform.parent = SceneManager.Instance.SceneContainer;
 			go.transform.localPosition = offset;
 			go.transform.localRotation = rotation;
 
 			container = go.AddComponent<SceneAssetContainer>();
 			container.SceneAsset = this;
-
-			BuildContent(Asset, go.transform);
 		}
 
 		public void RemoveFromScene()
@@ -170,19 +168,21 @@ namespace EvteLio.TXEditor
 			return container.GetComponentsInChildren<SceneComponent>();
 		}
 
-		private static void BuildContent(Asset asset, Transform parent)
+		/// <summary>
+		/// The placed object of an asset: an instance of its prefab (an empty object without one),
+		/// with an object per sub asset below it. Components on the instance itself have the empty
+		/// transform path, so they are found again however they rename their object.
+		/// </summary>
+		private static GameObject BuildContent(Asset asset)
 		{
+			GameObject go;
 			if (asset.Prefab != null)
 			{
-				GameObject instance = (GameObject)UnityEngine.Object.Instantiate(asset.Prefab);
-				instance.name = asset.Prefab.name;
-				instance.transform.parent = parent;
-				instance.transform.localPosition = Vector3.zero;
-				instance.transform.localRotation = Quaternion.identity;
+				go = (GameObject)UnityEngine.Object.Instantiate(asset.Prefab);
 
 				if (asset.CreateMeshCollider)
 				{
-					foreach (MeshFilter filter in instance.GetComponentsInChildren<MeshFilter>())
+					foreach (MeshFilter filter in go.GetComponentsInChildren<MeshFilter>())
 					{
 						if (filter.GetComponent<Collider>() == null)
 						{
@@ -197,26 +197,31 @@ namespace EvteLio.TXEditor
 				{
 					visible = true;
 				}
-				foreach (Renderer rend in instance.GetComponentsInChildren<Renderer>())
+				foreach (Renderer rend in go.GetComponentsInChildren<Renderer>())
 				{
 					rend.gameObject.tag = "Editor" + asset.Tag;
 					rend.enabled = visible;
 				}
-				foreach (Collider col in instance.GetComponentsInChildren<Collider>())
+				foreach (Collider col in go.GetComponentsInChildren<Collider>())
 				{
 					col.gameObject.tag = "Editor" + asset.Tag;
 					col.enabled = visible;
 				}
 			}
+			else
+			{
+				go = new GameObject();
+			}
+			go.name = asset.Name;
 
 			foreach (SceneAsset subAsset in asset.SubAssets)
 			{
-				GameObject part = new GameObject(subAsset.Asset.Name);
-				part.transform.parent = parent;
+				GameObject part = BuildContent(subAsset.Asset);
+				part.transform.parent = go.transform;
 				part.transform.localPosition = subAsset.Offset;
 				part.transform.localRotation = subAsset.Rotation;
-				BuildContent(subAsset.Asset, part.transform);
 			}
+			return go;
 		}
 
 		/// <summary>
