@@ -59,6 +59,20 @@ namespace Game.Tests.Editor
         }
 
         /// <summary>
+        /// A Shift-drag from a placed asset, as the viewport hands a drag start to the tools.
+        /// </summary>
+        public static void Copy(Vector3 from, Vector3 to)
+        {
+            Input.SetKey(KeyCode.LeftShift, true);
+            PointAt(from);
+            ViewportManager.Instance.OnDragStart(-1);
+            Input.SetKey(KeyCode.LeftShift, false);
+            PointAt(to);
+            ViewportManager.Instance.OnDragEnd();
+            Host.RunFrames(1);
+        }
+
+        /// <summary>
         /// Drags an asset from the assets panel and drops it on the viewport spot.
         /// </summary>
         public static SceneAsset Place(string assetName, Vector3 world)
