@@ -57,7 +57,6 @@ namespace Player
             guiPrefabs.ExpressionEditorDialogPrefab = ExpressionEditorPrefab();
             guiPrefabs.VariableSelectorDialogPrefab = VariableSelectorPrefab();
             guiPrefabs.InfoDialogPrefab = InfoDialogPrefab();
-            managers.AddComponent<DrawLinkedComponents>();
 
             // Viewport camera rig: the container turns and pans, the camera looks down from the zoom height.
             GameObject rig = Root("ViewportContainer", roots);
@@ -96,6 +95,9 @@ namespace Player
 
             // Made last, so its Start finds the tools info text ready.
             Root("ViewportTools", roots).AddComponent<ViewportToolManager>();
+
+            // Last, so it outlives the inspectors when the scene is unloaded.
+            Root("LinkedComponents", roots).AddComponent<DrawLinkedComponents>();
 
             foreach (GameObject prefab in prefabs)
             {
@@ -233,7 +235,7 @@ namespace Player
             Button(content, "EditCondition", prefab, "OnEditConditionClick");
             Child(Child(content, "Effect"), "EffectExpr").AddComponent<UILabel>();
             Button(content, "EditEffect", prefab, "OnEditEffectClick");
-            Checkbox(content, "Enabled", prefab, "OnToggleEnabled");
+            Checkbox(content, "Enabled", prefab, "OnToggleEnabled", true);
             return prefab;
         }
 
@@ -324,12 +326,18 @@ namespace Player
 
         // ---- Widgets ----
 
-        static CheckboxButton Checkbox(GameObject parent, string name, GameObject target, string handler)
+        static CheckboxButton Checkbox(GameObject parent, string name, GameObject target, string handler, bool messageFirst = false)
         {
-            // The message goes out before the box flips, as the handlers that read Checked expect.
-            GameObject box = Button(parent, name, target, handler);
+            // The door and zone handlers refill the boxes from the changed state, so the box flips
+            // first; the trigger's Enabled handler reads the box before it flips.
+            GameObject box = Child(parent, name);
+            box.AddComponent<BoxCollider>();
+            if (messageFirst)
+                Message(box, target, handler);
             var checkbox = box.AddComponent<CheckboxButton>();
             checkbox.Checkmark = Child(box, "Checkmark").AddComponent<UISprite>();
+            if (!messageFirst)
+                Message(box, target, handler);
             return checkbox;
         }
 
@@ -368,10 +376,15 @@ namespace Player
         {
             GameObject button = Child(parent, name);
             button.AddComponent<BoxCollider>();
+            Message(button, target, handler);
+            return button;
+        }
+
+        static void Message(GameObject button, GameObject target, string handler)
+        {
             var message = button.AddComponent<UIButtonMessage>();
             message.target = target;
             message.functionName = handler;
-            return button;
         }
 
         // ---- Objects ----

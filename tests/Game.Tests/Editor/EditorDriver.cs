@@ -96,6 +96,27 @@ namespace Game.Tests.Editor
             Host.Click(button);
         }
 
+        /// <summary>
+        /// Opens the component's inspector in the inspector panel, as selecting it in the editor does.
+        /// </summary>
+        public static ComponentEditorBase Inspect(SceneAsset sceneAsset)
+        {
+            IEditableComponent component = sceneAsset.GetContainer().GetComponentsInChildren<SceneComponent>().OfType<IEditableComponent>().First();
+            GameObject editor = NGUITools.AddChild(Host.Find("Inspector Panel"), component.GetEditorPrefab());
+            editor.GetComponent<ComponentEditorBase>().SceneComponent = component;
+            Host.RunFrames(1);
+            return editor.GetComponent<ComponentEditorBase>();
+        }
+
+        /// <summary>
+        /// Clicks a widget by its path below a window or panel.
+        /// </summary>
+        public static void Click(Component window, string path)
+        {
+            UICamera.SimulateClick(EvteLio.Helpers.TransformHelper.FindChildRecursively(window.transform, path).gameObject);
+            Host.RunFrames(1);
+        }
+
         public static T[] Placed<T>() where T : Component
         {
             return SceneManager.Instance.SceneContainer.GetComponentsInChildren<T>();
