@@ -57,16 +57,16 @@ public class TriggerCompEditor : ComponentEditorBase
 
 	public void OnEditConditionClick()
 	{
-		// The dialog returns the edited Expression as sender; its string form is written back to
-		// the state.
+		// The state holds the trigger's ";"-terminated list; the dialog edits its first expression
+		// and returns the edited Expression as sender, whose string form is written back.
 		var _ed = ExpressionEditorDlg.Open(EditConditionDlgClose, SceneComponent as SceneComponent);
-		_ed.FromExpression(Expression.Parse(this.currentState["Condition"] as string));
+		_ed.FromExpression(Trigger.Parse(this.currentState["Condition"] as string)[0]);
 	}
 
 	public void OnEditEffectClick()
 	{
 		var _ed = ExpressionEditorDlg.Open(EditEffectDlgClose, SceneComponent as SceneComponent);
-		_ed.FromExpression(Expression.Parse(this.currentState["Effect"] as string));
+		_ed.FromExpression(Trigger.Parse(this.currentState["Effect"] as string)[0]);
 	}
 
 	public void EditConditionDlgClose(object sender)

@@ -245,7 +245,7 @@ namespace Player
         {
             GameObject prefab = Prefab(name);
             prefab.AddComponent<BoxCollider>();
-            prefab.AddComponent<TXWindow>();
+            prefab.AddComponent<TXWindow>().anchor = UIAnchor.Side.TopLeft;
             GameObject windowAssets = Child(prefab, "Window Assets");
             Child(windowAssets, "Frame").AddComponent<UISlicedSprite>();
             Child(windowAssets, "Background").AddComponent<UITiledSprite>();

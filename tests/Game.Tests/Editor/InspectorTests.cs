@@ -39,5 +39,34 @@ namespace Game.Tests.Editor
             EditorDriver.Menu("Redo");
             Assert.Contains(changed, Data(placed));
         }
+
+        [Fact]
+        public void TriggerConditionIsWrittenInTheExpressionEditor()
+        {
+            EditorDriver.Start();
+            SceneAsset placed = EditorDriver.Place("Trigger", A);
+            Player.Host.RunFrames(1);
+            ComponentEditorBase inspector = EditorDriver.Inspect(placed);
+
+            EditorDriver.Click(inspector, "EditCondition");
+            var dialog = Object.FindObjectOfType<ExpressionEditorDlg>();
+            // The first part becomes a variable chosen from the entity tree.
+            EditorDriver.Click(dialog, "SelectVar");
+            var variables = Object.FindObjectOfType<VariableSelectorDlg>();
+            UICamera.SimulateClick(variables.GetComponentsInChildren<TreeElement>().First(e => e.Entity.Path == "TurnCount").gameObject);
+            EditorDriver.Click(variables, "OK");
+            // A second part: "> 5".
+            EditorDriver.Click(dialog, "Insert");
+            EditorDriver.Click(dialog, "OperatorSelector");
+            UICamera.SimulateClick(dialog.GetComponentsInChildren<ListItem>().First(i => i.data.Id == ">").gameObject);
+            EditorDriver.Click(dialog, "Inputbox");
+            UICamera.SimulateInput("\b5");
+            EditorDriver.Click(dialog, "Ok");
+
+            var trigger = (IEditableComponent)inspector.SceneComponent;
+            Assert.Equal("TurnCount>5;", trigger.GetComponentState()["Condition"]);
+            EditorDriver.Menu("Undo");
+            Assert.Equal("False;", trigger.GetComponentState()["Condition"]);
+        }
     }
 }
