@@ -24,11 +24,12 @@ namespace Game.AI
         }
 
         /// <summary>
-        /// Called as the alien turn starts: the plan starts its turn again.
+        /// Called as the alien turn starts: the plan starts its turn again. Only a mission whose
+        /// aliens the computer plays has AI data; the handler of an earlier such mission stays set.
         /// </summary>
         public void AITurnPrepare()
         {
-            if (AIDecisionHandler.Instance != null)
+            if (AIDecisionHandler.Instance != null && SHModel.Instance.AIData != null)
             {
                 AIDecisionHandler.Instance.Plan.ResetTurn();
             }
