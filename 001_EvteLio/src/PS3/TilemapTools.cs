@@ -599,7 +599,7 @@ namespace PS3
                 blockedCount++;
             }
 
-            return blockedCount > 1;
+            return blockedCount <= 1;
         }
 
         private static IEnumerable<Vector2> GetInverseExpansionPositions(Vector2 initialPosition,

@@ -24,11 +24,12 @@ namespace Game.AI
         }
 
         /// <summary>
-        /// Called as the alien turn starts: the plan starts its turn again.
+        /// Called as the alien turn starts: the plan starts its turn again. A mission without an AI
+        /// player has no AIData, whatever plan an earlier mission left behind.
         /// </summary>
         public void AITurnPrepare()
         {
-            if (AIDecisionHandler.Instance != null)
+            if (AIDecisionHandler.Instance != null && SHModel.Instance.AIData != null)
             {
                 AIDecisionHandler.Instance.Plan.ResetTurn();
             }

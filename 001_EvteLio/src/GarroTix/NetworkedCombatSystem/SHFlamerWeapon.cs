@@ -238,7 +238,8 @@ namespace GarroTix.NetworkedCombatSystem
 
 		ArrayList GetFlameSector(SHTileModel targetTile, UnitDirections dir)
 		{
-			double dirAngle = TileModel.GetDirectionAngle(dir);
+			// GetDirectionAngle counts from East, GetAngleTo from North: +90 turns one into the other.
+			double dirAngle = TileModel.GetDirectionAngle(dir) + 90;
 			// Covers a 90° arc, two tiles deep, centred on the attacker's facing.
 			ArrayList rawArc = targetTile.GetTilesInSector(SHModel.Instance, -45, 45, 2, dirAngle);
 			ArrayList res = new ArrayList();

@@ -5,7 +5,8 @@ using GarroTix.NetworkedCombatSystem.Model;
 namespace GarroTix.NetworkedCombatSystem.GameActions
 {
     /// <summary>
-    /// Draws the command points again, when the model offers a retry.
+    /// Draws the command points again. The panels offer it only while SHModel.RetryCP is set; the
+    /// model's BeforeAction has cleared that flag by the time this runs.
     /// </summary>
     [Serializable]
     public class RetryCPAction : BaseAction
@@ -22,12 +23,6 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
 
         public override void Execute()
         {
-            if (!SHModel.Instance.RetryCP)
-            {
-                Combat.ActionResolver.RegisterResultEvent(new ActionIllegalEvent());
-                return;
-            }
-
             SHModel.Instance.RegenerateCP(true);
         }
     }
