@@ -38,12 +38,22 @@ namespace Game.Tests
             EngineLoop.RunFrame();
         }
 
+        /// <summary>
+        /// Forgets the units of an earlier mission in the kept sight data, as leaving a mission does.
+        /// </summary>
+        public static void ClearSightData()
+        {
+            InitGlobal();
+            Singleton<PS3.AISharedData>.Instance.ClearData();
+        }
+
         public static SHModel StartMission(string level, GameType gameType = GameType.Single, GameDifficulty difficulty = GameDifficulty.Normal)
         {
             InitGlobal();
             // A mission starts on a scene of its own: what an earlier test built is gone, as on a
             // scene load.
             EngineLoop.ClearScene();
+            ClearSightData();
             SHModel model = new SHModel();
             Combat.Model = model;
             model.Init(level, gameType, difficulty, 0);

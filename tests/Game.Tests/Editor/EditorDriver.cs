@@ -18,6 +18,7 @@ namespace Game.Tests.Editor
             GameSetup.InitGlobal();
             // The editor starts without a running mission.
             Combat.Model = null;
+            GameSetup.ClearSightData();
             Host.Init();
             Host.Start("Editor");
             Host.RunFrames(2);

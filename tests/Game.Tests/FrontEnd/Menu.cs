@@ -30,6 +30,7 @@ namespace Game.Tests.FrontEnd
 
         public static void Start(string dataFolder = null)
         {
+            GameSetup.ClearSightData();
             if (kept == null)
                 Keep();
             foreach (GameObject go in EngineLoop.AllObjects)

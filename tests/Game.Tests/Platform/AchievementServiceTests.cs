@@ -37,6 +37,7 @@ namespace Game.Tests.Platform
                 SHUnit marine = model.GetUnitsByPlayer(Combat.PlayerManager.Players[0]).Cast<SHUnit>()
                     .First(u => u.GetRangeWeapon() != null && u.GetRangeWeapon().Id == WeaponKitID.StormBolter.ToString());
                 SHWeapon bolter = marine.GetRangeWeapon();
+                GarroTix.Achievements.AchievementRepository.Instance.GetAchievement("WARGEAR").Reset();
                 bolter.Jammed = true;
                 Combat.ActionResolver.PerformAction(new UnjamAction(marine, bolter));
 

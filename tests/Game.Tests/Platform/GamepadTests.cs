@@ -12,7 +12,8 @@ namespace Game.Tests.Platform
         [Fact]
         public void HotseatPadsAreAssignedAndTheMenuAnswersThePadOfTheSideOnTurn()
         {
-            GameSetup.InitGlobal();
+            // The hotseat mission runs while the pads are set up, on a scene of its own.
+            GameSetup.StartMission("C1/Mission 1", GameType.P2P);
             Input.SetJoystickNames("Pad A", "Pad B");
             GameObject menu = Scene.Inactive("Menu");
             try
@@ -44,7 +45,6 @@ namespace Game.Tests.Platform
                 Assert.Equal(2, ControllerDirector.Instance.NumberOfControllers);
 
                 // In the hotseat game only the pad of the side on turn moves the selection.
-                GameSetup.StartMission("C1/Mission 1", GameType.P2P);
                 Assert.Equal(UnitFaction.Faction1, Combat.TurnController.GetCurrentPlayer().Faction);
                 Assert.Equal(2, ControllerDirector.Instance.CurrentController);
                 Tap("R1_Player_1");

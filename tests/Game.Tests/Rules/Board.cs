@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Model.Actions;
 using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
 using PS3;
@@ -50,6 +51,20 @@ namespace Game.Tests.Rules
                 Perform(new PlaceUnitAction(null, (SHTileModel)model.GetAvailableLurkPlacesTiles()[0], false));
             }
             return model;
+        }
+
+        /// <summary>
+        /// Ends the marines' turn and the aliens' (placing their blips first) until the marines
+        /// play again.
+        /// </summary>
+        public static void PassTurn(SHModel model)
+        {
+            Perform(new NextTurnAction());
+            while (model.IsPhase<PlaceBlipsFromStackPhase>())
+            {
+                Perform(new PlaceUnitAction(null, (SHTileModel)model.GetAvailableLurkPlacesTiles()[0], false));
+            }
+            Perform(new NextTurnAction());
         }
     }
 }

@@ -58,6 +58,8 @@ namespace Game.Tests.Rules
             SHUnit marine = Board.Marines(model)[1];
             SHDoor door = model.GetTile(27).GetDoor();
             Board.Perform(new SHMoveAction(marine, model.GetTile(35), TurnType.None));
+            // The rest needs four AP, a whole turn's own points without the drawn command points.
+            Board.PassTurn(model);
             int ap = marine.AP;
 
             Board.Perform(new LevelObjectAction(marine, door));
