@@ -69,150 +69,41 @@ namespace GarroTix.NetworkedCombatSystem
     {
         public static void SerializeList<T>(SerializationInfo info, string name, List<T> list)
         {
-            if (list == null)
-            {
-                info.AddValue(name, null);
-                return;
-            }
-
-            info.AddValue(name, list.ToArray());
+            // The list itself is stored: its items are filled in by the formatter once they are
+            // read, which may be after the constructor that asks for the list has run.
+            info.AddValue(name, list);
         }
 
         public static List<T> DeserializeList<T>(SerializationInfo info, string name)
         {
-            T[] arr = null;
-
-            if (TryGetValue(info, name, out arr))
-            {
-                if (arr == null)
-                {
-                    return null;
-                }
-
-                return new List<T>(arr);
-            }
-
-            return null;
+            List<T> list = null;
+            TryGetValue(info, name, out list);
+            return list;
         }
 
         public static void SerializeDictionary<TKey, TValue>(SerializationInfo info, string name, Dictionary<TKey, TValue> dic)
         {
-            if (dic == null)
-            {
-                info.AddValue(name + ":null", null);
-                return;
-            }
-
-            TKey[] keys = new TKey[dic.Keys.Count];
-            TValue[] vals = new TValue[dic.Keys.Count];
-
-            int i = 0;
-            foreach (TKey key in dic.Keys)
-            {
-                TValue val = dic[key];
-                keys[i] = key;
-                vals[i] = val;
-                i++;
-            }
-
-            info.AddValue(name + ":keys", keys);
-            info.AddValue(name + ":vals", vals);
+            // Stored whole, as lists are: the dictionary fills itself once the whole graph is read.
+            info.AddValue(name, dic);
         }
 
         public static Dictionary<TKey, TValue> DeserializeDictionary<TKey, TValue>(SerializationInfo info, string name)
         {
-            object nullval = null;
-
-            if (TryGetValue(info, name + ":null", out nullval))
-            {
-                if (nullval == null)
-                {
-                    return null;
-                }
-            }
-
-            TKey[] keys = null;
-            TValue[] vals = null;
-
-            if (!TryGetValue(info, name + ":keys", out keys))
-            {
-                return null;
-            }
-
-            TryGetValue(info, name + ":vals", out vals);
-
-            Dictionary<TKey, TValue> dic = new Dictionary<TKey, TValue>();
-
-            for (int i = 0; i < keys.Length; i++)
-            {
-                TKey key = keys[i];
-                TValue val = vals[i];
-
-                dic[key] = val;
-            }
-
+            Dictionary<TKey, TValue> dic = null;
+            TryGetValue(info, name, out dic);
             return dic;
         }
 
         public static void SerializeDictionaryList<TKey, TValue>(SerializationInfo info, string name, Dictionary<TKey, List<TValue>> dic)
         {
-            if (dic == null)
-            {
-                info.AddValue(name + ":null", null);
-                return;
-            }
-
-            TKey[] keys = new TKey[dic.Keys.Count];
-            List<TValue[]> vals = new List<TValue[]>();
-
-            int i = 0;
-            foreach (TKey key in dic.Keys)
-            {
-                List<TValue> val = dic[key];
-                TValue[] val2 = val.ToArray();
-                keys[i] = key;
-                vals.Add(val2);
-                i++;
-            }
-
-            info.AddValue(name + ":keys", keys);
-            info.AddValue(name + ":vals", vals.ToArray());
+            info.AddValue(name, dic);
         }
 
 
         public static Dictionary<TKey, List<TValue>> DeserializeDictionaryList<TKey, TValue>(SerializationInfo info, string name)
         {
-            object nullval = null;
-
-            if (TryGetValue(info, name + ":null", out nullval))
-            {
-                if (nullval == null)
-                {
-                    return null;
-                }
-            }
-
-            TKey[] keys = null;
-            TValue[][] vals = null;
-            if (!TryGetValue(info, name + ":keys", out keys))
-            {
-                return null;
-            }
-
-            object valsVal = null;
-            TryGetValue(info, name + ":vals", typeof(TValue[][]), out valsVal);
-            vals = (TValue[][])valsVal;
-
-            Dictionary<TKey, List<TValue>> dic = new Dictionary<TKey, List<TValue>>();
-
-            for (int i = 0; i < keys.Length; i++)
-            {
-                TKey key = keys[i];
-                TValue[] val = vals[i];
-
-                dic[key] = new List<TValue>(val);
-            }
-
+            Dictionary<TKey, List<TValue>> dic = null;
+            TryGetValue(info, name, out dic);
             return dic;
         }
 
@@ -243,39 +134,14 @@ namespace GarroTix.NetworkedCombatSystem
                     }
                 }
 
-                if (fi.FieldType == typeof(ArrayList))
+                if (fi.FieldType == typeof(ArrayList) || fi.FieldType == typeof(Hashtable))
                 {
-                    object[] arrlist = null;
+                    object collection = null;
 
-                    if (TryGetValue(info, fi.Name, out arrlist))
+                    if (TryGetValue(info, fi.Name, fi.FieldType, out collection))
                     {
-                        fi.SetValue(obj, new ArrayList(arrlist));
+                        fi.SetValue(obj, collection);
                     }
-                }
-                else if (fi.FieldType == typeof(Hashtable))
-                {
-                    object[] keys = null;
-                    object[] vals = null;
-
-                    if (!TryGetValue(info, fi.Name + ":keys", out keys))
-                    {
-                        continue;
-                    }
-
-                    TryGetValue(info, fi.Name + ":vals", out vals);
-
-                    Hashtable hash = new Hashtable();
-
-                    for (int i = 0; i < keys.Length; i++)
-                    {
-                        object key = keys[i];
-                        object val = vals[i];
-
-                        hash[key] = val;
-                    }
-
-                    fi.SetValue(obj, hash);
-
                 }
                 else
                 {
@@ -350,33 +216,10 @@ namespace GarroTix.NetworkedCombatSystem
                     continue;
                 }
 
-                ArrayList arrlist = fieldVal as ArrayList;
-
-                if (arrlist != null)
+                // Collections are stored whole, so that their items are complete once read.
+                if (fieldVal is ArrayList || fieldVal is Hashtable)
                 {
-                    object[] arr = arrlist.ToArray();
-                    info.AddValue(fi.Name, arr);
-                    continue;
-                }
-
-                Hashtable hash = fieldVal as Hashtable;
-
-                if (hash != null)
-                {
-                    object[] keys = new object[hash.Keys.Count];
-                    object[] vals = new object[hash.Keys.Count];
-
-                    int i = 0;
-                    foreach (object key in hash.Keys)
-                    {
-                        object val = hash[key];
-                        keys[i] = key;
-                        vals[i] = val;
-                        i++;
-                    }
-
-                    info.AddValue(fi.Name + ":keys", keys);
-                    info.AddValue(fi.Name + ":vals", vals);
+                    info.AddValue(fi.Name, fieldVal);
                     continue;
                 }
 
