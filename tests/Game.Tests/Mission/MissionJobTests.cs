@@ -47,6 +47,22 @@ namespace Game.Tests.Mission
         }
 
         [Fact]
+        public void TheSergeantActivatesTheServoSkullOnATileInSight()
+        {
+            SHModel model = MissionPlay.StartPlaying();
+            SHUnit sergeant = model.GetUnitByUniqueId("u1");
+            Select(sergeant);
+            MissionPlay.Perform(new TurnUnitAction(sergeant, TurnType.Right));
+            SHKit skull = sergeant.GetKit();
+            SHTileModel target = (SHTileModel)skull.GetAvailableTiles()[0];
+
+            MissionPlay.Perform(new ActivateItemAction(sergeant, target, skull));
+
+            Assert.Contains(Combat.ActionResolver.ResultEvents, e => e is ServoSkullActivatedEvent);
+            Assert.Same(skull, target.ObjectUnit.ServoSkullLogic);
+        }
+
+        [Fact]
         public void TheAIPlaysTheAliensTurnFromTheBlipStackToAnAttack()
         {
             SHModel model = MissionPlay.Start(MissionPlay.Level);

@@ -53,6 +53,8 @@ namespace GarroTix.NetworkedCombatSystem
 			{
 				opened = value;
 				UpdateBlocks();
+				// Sight through the door's tile changes for every unit.
+				Singleton<PS3.AISharedData>.Instance.FlagAsOutdatedLoSAll();
 			}
 		}
 

@@ -1,3 +1,4 @@
+using PS3;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -68,6 +69,7 @@ namespace Game.Model.Actions
                 if (node.Turn != TurnType.None)
                 {
                     unit.Direction = SHTileModel.Turn(node.Turn, unit.Direction);
+                    Singleton<AISharedData>.Instance.FlagAsOutdatedLoSAll();
                     List<AttackEvent> turnEvents;
                     unit.CheckOverwatchAttacksOnMe(false, out turnEvents);
                     node.OverwatchEventsAfterTurn = turnEvents;
@@ -86,6 +88,8 @@ namespace Game.Model.Actions
                 prev.Tile.RemoveUnit(unit);
                 node.Tile.PoseUnit(unit);
                 unit.Direction = node.Direction;
+                // What every unit sees changes with the mover's tile and facing.
+                Singleton<AISharedData>.Instance.FlagAsOutdatedLoSAll();
 
                 SHUnit objectUnit = node.Tile.ObjectUnit;
                 if (objectUnit != null && objectUnit.Pickable)

@@ -95,6 +95,7 @@ namespace GarroTix.NetworkedCombatSystem.GameActions
                 unit.RemoveAPForTurn(turnType, false);
             }
             unit.Direction = SHTileModel.Turn(turnType, before);
+            Singleton<PS3.AISharedData>.Instance.FlagAsOutdatedLoS(unit);
 
             if (!silent)
             {
