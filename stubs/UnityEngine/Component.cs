@@ -10,7 +10,32 @@ namespace UnityEngine
         internal static Component Create(Type t)
         {
             if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract) throw new ArgumentException("Cannot add component of type " + t);
-            return (Component)Activator.CreateInstance(t, true);
+            var c = (Component)Activator.CreateInstance(t, true);
+            SerializedDefaults(c, 0);
+            return c;
+        }
+
+        // As the engine's serializer does for a new component: serialized strings, arrays, lists
+        // and [Serializable] classes left null get an empty value ("" / empty / a new instance).
+        static void SerializedDefaults(object target, int depth)
+        {
+            if (depth > 7) return;
+            for (var type = target.GetType(); type != null && type != typeof(Component) && type != typeof(object); type = type.BaseType)
+                foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(target) != null) continue;
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                    var ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft.IsSerializable && (ft.Namespace == null || !ft.Namespace.StartsWith("System")) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null && !ft.IsSubclassOf(typeof(Delegate)))
+                    {
+                        var v = Activator.CreateInstance(ft);
+                        f.SetValue(target, v);
+                        SerializedDefaults(v, depth + 1);
+                    }
+                }
         }
 
         // Called when the component becomes active with its GameObject (non-script components).
