@@ -29,9 +29,13 @@ namespace UnityEngine
                     if (ft == typeof(string)) f.SetValue(target, "");
                     else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) f.SetValue(target, Activator.CreateInstance(ft));
-                    else if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft.IsSerializable && (ft.Namespace == null || !ft.Namespace.StartsWith("System")) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null && !ft.IsSubclassOf(typeof(Delegate)))
+                    else if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft.IsSerializable && (ft.Namespace == null || !ft.Namespace.StartsWith("System")) && !typeof(Object).IsAssignableFrom(ft) && !ft.IsSubclassOf(typeof(Delegate)))
                     {
-                        var v = Activator.CreateInstance(ft);
+                        // A class with a params-only constructor (such as a curve) starts empty too.
+                        var ctor = Array.Find(ft.GetConstructors(), k => k.GetParameters().Length == 0 || (k.GetParameters().Length == 1 && k.GetParameters()[0].IsDefined(typeof(ParamArrayAttribute), false)));
+                        if (ctor == null) continue;
+                        var args = ctor.GetParameters().Length == 0 ? new object[0] : new object[] { Array.CreateInstance(ctor.GetParameters()[0].ParameterType.GetElementType(), 0) };
+                        var v = ctor.Invoke(args);
                         f.SetValue(target, v);
                         SerializedDefaults(v, depth + 1);
                     }

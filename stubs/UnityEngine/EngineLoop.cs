@@ -63,7 +63,8 @@ namespace UnityEngine
         {
             var m = Messages.Lifecycle(mb.GetType(), message);
             if (m == null) return;
-            try { m.Invoke(mb, null); }
+            // A Start (or other message) written as IEnumerator runs as a coroutine, as in the engine.
+            try { if (m.Invoke(mb, null) is System.Collections.IEnumerator routine) mb.StartCoroutine(routine); }
             catch (System.Reflection.TargetInvocationException e) { Report(e); }
         }
 

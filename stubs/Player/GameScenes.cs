@@ -1,0 +1,460 @@
+// Stand-in for the engine's scene file of the game scene (Scenes.Game): the mission's managers,
+// cameras and in-game GUI, wired as the scene holds them.
+using EvteLio.SpaceHulk.CameraSystem;
+using EvteLio.SpaceHulk.GUI;
+using UnityEngine;
+using Button = EvteLio.SpaceHulk.GUI.Button;
+
+namespace Player
+{
+    public static class GameScenes
+    {
+        [Scene(Scenes.Game)]
+        static void Game()
+        {
+            GameObject managers = Host.Root("Managers");
+            Host.Child<SceneManager>(managers, "SceneManager").IsInGame = true;
+            Host.Child<GameManager>(managers, "GameManager").lurkZonePrefab = LurkZonePrefab();
+            Host.Child<EventManager>(managers, "EventManager");
+            Host.Child<ViewManager>(managers, "ViewManager").entryObjectPrefab = EntryPrefab();
+            Host.Child<Light>(managers, "AmbientLight").gameObject.AddComponent<AmbientManager>();
+            Host.Child<EffectsManager>(managers, "EffectsManager");
+            Host.Child<InputManager>(managers, "InputManager");
+            Host.Child<HideRendererManager>(managers, "HideRendererManager");
+
+            CameraManager cameras = Cameras();
+
+            GameObject gui = Host.Root("_GUI");
+            UIRoot uiRoot = gui.AddComponent<UIRoot>();
+            Camera uiCamera = Host.Child<Camera>(gui, "Camera");
+            UICamera uiCam = uiCamera.gameObject.AddComponent<UICamera>();
+            gui.AddComponent<GUIAudio>();
+            gui.AddComponent<GUIGlobalColorManager>();
+
+            IngameGUIManager manager = gui.AddComponent<IngameGUIManager>();
+            manager.UIRoot = uiRoot;
+            Host.Set(manager, "uiCam", uiCam);
+            Host.Set(manager, "hotKeysPanel", Host.Child<UIPanel>(gui, "HotKeys"));
+            Host.Set(manager, "fader", Fader(gui));
+            GameObject anchors = Host.Child(gui, "Anchors");
+            manager.BottomLeftAnchor = Host.Child(anchors, "BottomLeft");
+            manager.BottomRightAnchor = Host.Child(anchors, "BottomRight");
+            Host.Set(manager, "commonOverviewView", Host.Child(anchors, "CommonOverview"));
+            Host.Set(manager, "strategicGUI", Host.Child(anchors, "StrategicGUI"));
+
+            WorldspacePrefabs(manager);
+            IngameMenu menu = IngameMenu(gui);
+            manager.IngameMenu = menu;
+            manager.toolsPanel = ToolsPanel(manager.BottomRightAnchor, menu);
+            BattleLog(anchors, menu);
+            ObjectivesList objectives = Host.Child<ObjectivesList>(anchors, "ObjectivesList");
+            objectives.gameObject.AddComponent<UIPanel>();
+            Host.Set(objectives, "paragraphText", Host.Child<UILabel>(objectives.gameObject, "Text"));
+            manager.gameNotification = Notification(gui, manager);
+
+            GameObject f1 = Host.Child(manager.BottomLeftAnchor, "Faction1");
+            manager.faction1Elements.Root = f1;
+            manager.faction1Elements.Overview = Host.Child(f1, "Overview");
+            manager.faction1Elements.SquadPanel = SquadPanel(f1);
+            manager.faction1Elements.UnitPanel = UnitPanel(f1, manager.faction1Elements.SquadPanel);
+            Host.Set(manager.faction1Elements.SquadPanel, "unitPanel", manager.faction1Elements.UnitPanel);
+            manager.faction1Elements.DeployPanel = DeployPanel(f1, "DeployPanel", "ConfirmButtonClicked");
+
+            GameObject f2 = Host.Child(manager.BottomLeftAnchor, "Faction2");
+            manager.faction2Elements.Root = f2;
+            manager.faction2Elements.Overview = Host.Child(f2, "Overview");
+            manager.faction2Elements.CurrentUnitPanel = CurrentUnitPanel(f2);
+            manager.faction2Elements.UnitsPanel = UnitsPanel(f2, manager.faction2Elements.CurrentUnitPanel);
+            manager.faction2Elements.DeployPanel = DeployPanel(f2, "GSDeployPanel", "ConfirmButtonClicked");
+            manager.faction2Elements.RevealPanel = DeployPanel(f2, "RevealPanel", "RevealButtonClicked");
+
+            Host.Set(manager, "debriefingPanel", Debriefing(gui));
+            RerollPanel reroll = Host.Child<RerollPanel>(gui, "RerollPanel");
+            reroll.cpLabel = Host.Child<UILabel>(reroll.gameObject, "cpLabel");
+            Btn<Button>(reroll.gameObject, "rerollBtn", reroll.gameObject, "onButtonClicked");
+            Btn<Button>(reroll.gameObject, "cancelBtn", reroll.gameObject, "onButtonClicked");
+            reroll.gameObject.SetActive(false);
+        }
+
+        static GameObject LurkZonePrefab()
+        {
+            GameObject prefab = Host.Prefab("LurkZone");
+            LurkZoneObject zone = prefab.AddComponent<LurkZoneObject>();
+            Host.Set(zone, "indicatorPosition", Host.Child(prefab, "Indicator").transform);
+            zone.radarBlip = Host.Asset(Host.Prefab("RadarBlip"));
+            return Host.Asset(prefab);
+        }
+
+        static GameObject EntryPrefab()
+        {
+            GameObject prefab = Host.Prefab("LurkEntry");
+            GenestealerEntry entry = prefab.AddComponent<GenestealerEntry>();
+            entry.selection = Host.Child(prefab, "Selection");
+            entry.selection.SetActive(false);
+            entry.placeSelection = Host.Child(prefab, "PlaceSelection");
+            entry.placeSelection.SetActive(false);
+            return Host.Asset(prefab);
+        }
+
+        /// <summary>
+        /// The HUD items that follow a point of the board: an icon with a label, and a tile's cost.
+        /// </summary>
+        static void WorldspacePrefabs(IngameGUIManager manager)
+        {
+            GameObject icon = Host.Prefab("WorldPosition");
+            GUIFromWorldspace item = icon.AddComponent<GUIFromWorldspace>();
+            item.sprite = Host.Child<UISprite>(icon, "Sprite");
+            item.label = Host.Child<UILabel>(icon, "Label");
+            manager.worldPositionPrefab = Host.Asset(icon);
+
+            GameObject cost = Host.Prefab("TileCost");
+            GUIFromWorldspaceCost costItem = cost.AddComponent<GUIFromWorldspaceCost>();
+            costItem.sprite = Host.Child<UISprite>(cost, "Sprite");
+            costItem.label = Host.Child<UILabel>(cost, "Label");
+            costItem.apLabel = Host.Child<UILabel>(cost, "AP");
+            costItem.cpLabel = Host.Child<UILabel>(cost, "CP");
+            costItem.iconSprite = Host.Child<UISprite>(cost, "Icon");
+            manager.tileCostPrefab = Host.Asset(cost);
+        }
+
+        static CameraManager Cameras()
+        {
+            GameObject root = Host.Root("Cameras");
+            CameraManager manager = root.AddComponent<CameraManager>();
+
+            GameObject overviewContainer = Host.Child(root, "OverviewContainer");
+            GameObject overview = Host.Child(overviewContainer, "OverviewCamera");
+            overview.AddComponent<Camera>();
+            Clips(overview.AddComponent<Animation>(), "OverviewZoom");
+            manager.OverviewCamera = overview.AddComponent<OverviewCamera>();
+            manager.OverviewCamera.Container = overviewContainer.transform;
+
+            GameObject strategicContainer = Host.Child(root, "StrategicContainer");
+            GameObject strategic = Host.Child(strategicContainer, "StrategicCamera");
+            strategic.AddComponent<Camera>();
+            manager.StrategicCamera = strategic.AddComponent<StrategicCamera>();
+            manager.StrategicCamera.Container = strategicContainer.transform;
+
+            GameObject actionContainer = Host.Child(root, "ActionContainer");
+            GameObject action = Host.Child(actionContainer, "ActionCamera");
+            action.AddComponent<Camera>();
+            manager.ActionCamera = action.AddComponent<ActionCamera>();
+            manager.ActionCamera.Container = actionContainer.transform;
+
+            GameObject pov = Host.Child(root, "POVCamera");
+            pov.AddComponent<Camera>();
+            manager.POVCamera = pov.AddComponent<POVCamera>();
+            return manager;
+        }
+
+        /// <summary>
+        /// Named clips of one second on the animation.
+        /// </summary>
+        static void Clips(Animation animation, params string[] names)
+        {
+            foreach (string name in names)
+                animation.AddClip(new AnimationClip(name, 1f), name);
+        }
+
+        static GameObject Fader(GameObject gui)
+        {
+            GameObject fader = Host.Child(gui, "Fader");
+            fader.AddComponent<MeshRenderer>();
+            Clips(fader.AddComponent<Animation>(), "FadeIn", "FadeOut");
+            return fader;
+        }
+
+        /// <summary>
+        /// A widget button: its icon, a collider for clicks, and the release forwarded by name to
+        /// the handler.
+        /// </summary>
+        static T Btn<T>(GameObject parent, string name, GameObject target, string handler) where T : Button
+        {
+            GameObject go = Host.Child(parent, name);
+            go.AddComponent<BoxCollider>();
+            Host.Set(go.AddComponent<T>(), "icon", Host.Child<UISprite>(go, "icon"));
+            T button = go.GetComponent<T>();
+            button.onReleased.Target = target;
+            button.onReleased.FunctionName = handler;
+            return button;
+        }
+
+        static LargeButton Large(GameObject parent, string name, GameObject target, string handler)
+        {
+            GameObject go = Host.Child(parent, name);
+            go.AddComponent<BoxCollider>();
+            LargeButton button = go.AddComponent<LargeButton>();
+            Host.Set(button, "icon", Host.Child<UISprite>(go, "icon"));
+            Host.Set(button, "hilight", Host.Child<UISprite>(go, "hilight"));
+            Host.Set(button, "label", Host.Child<UILabel>(go, "label"));
+            ForwardEvent released = new ForwardEvent();
+            released.Target = target;
+            released.FunctionName = handler;
+            Host.Set(button, "onReleased", released);
+            return button;
+        }
+
+        static PrevNextButtons PrevNext(GameObject panel, string previous, string next)
+        {
+            GameObject go = Host.Child(panel, "PrevNext");
+            PrevNextButtons buttons = go.AddComponent<PrevNextButtons>();
+            Host.Set(buttons, "previousButton", Btn<Button>(go, "Previous", go, "OnButtonClicked"));
+            Host.Set(buttons, "nextButton", Btn<Button>(go, "Next", go, "OnButtonClicked"));
+            ForwardEvent onPrevious = new ForwardEvent();
+            onPrevious.Target = panel;
+            onPrevious.FunctionName = previous;
+            ForwardEvent onNext = new ForwardEvent();
+            onNext.Target = panel;
+            onNext.FunctionName = next;
+            Host.Set(buttons, "onPreviousClick", onPrevious);
+            Host.Set(buttons, "onNextClick", onNext);
+            return buttons;
+        }
+
+        static UISprite[] Sprites(GameObject parent, string name, int count)
+        {
+            UISprite[] sprites = new UISprite[count];
+            for (int i = 0; i < count; i++)
+                sprites[i] = Host.Child<UISprite>(parent, name + i);
+            return sprites;
+        }
+
+        static ToolsPanel ToolsPanel(GameObject anchor, IngameMenu menu)
+        {
+            GameObject go = Host.Child(anchor, "ToolsPanel");
+            go.AddComponent<UIPanel>();
+            ToolsPanel panel = go.AddComponent<ToolsPanel>();
+            GameObject container = Host.Child(go, "Buttons");
+            Host.Set(panel, "buttonContainer", container.transform);
+            panel.optionsButton = Btn<Button>(container, "OptionsButton", go, "onButtonClicked");
+            panel.strategicViewButton = Btn<Button>(container, "StrategicViewButton", go, "onButtonClicked");
+            panel.undoButton = Btn<Button>(container, "UndoButton", go, "onButtonClicked");
+            panel.helpButton = Btn<Button>(container, "HelpButton", go, "OnHelpButtonDown");
+            Host.Set(panel, "rotateLeft", Btn<Button>(container, "TurnLeft", go, "onButtonClicked"));
+            Host.Set(panel, "rotateRight", Btn<Button>(container, "TurnRight", go, "onButtonClicked"));
+            Host.Set(panel, "revealNumbersButton", Btn<Button>(container, "RevealNumbersButton", go, "onButtonClicked"));
+            Btn<Button>(container, "ToogleBattleLog", go, "onButtonClicked");
+            panel.endTurnButton = Large(go, "EndTurnButton", go, "onButtonClicked");
+            Host.Set(panel, "optionsPanel", menu);
+            Host.Set(panel, "timerLabel", Host.Child<UILabel>(go, "Timer"));
+            Host.Set(panel, "pauseSprite", Host.Child<UISprite>(go, "Pause"));
+            return panel;
+        }
+
+        static void BattleLog(GameObject anchors, IngameMenu menu)
+        {
+            GameObject go = Host.Child(anchors, "BattleLog");
+            go.AddComponent<UIPanel>();
+            BattleLogPanel log = go.AddComponent<BattleLogPanel>();
+            ScrollView scroll = Host.Child<ScrollView>(go, "ScrollView");
+            Host.Set(scroll, "uiLabel", Host.Child<UILabel>(scroll.gameObject, "Log"));
+            Host.Set(scroll, "upButton", Btn<Button>(scroll.gameObject, "UpButton", scroll.gameObject, "OnButtonClicked"));
+            Host.Set(scroll, "downButton", Btn<Button>(scroll.gameObject, "DownButton", scroll.gameObject, "OnButtonClicked"));
+            Host.Set(log, "scrollView", scroll);
+            Host.Set(log, "optionsPanel", menu);
+        }
+
+        static GameNotification Notification(GameObject gui, IngameGUIManager manager)
+        {
+            GameObject go = Host.Child(gui, "GameNotification");
+            GameNotification notification = go.AddComponent<GameNotification>();
+            Host.Set(notification, "panel", go.AddComponent<UIPanel>());
+            Host.Set(notification, "backSprite", Host.Child<UISprite>(go, "Back"));
+            Host.Set(notification, "headingLabel", Host.Child<UILabel>(go, "Heading"));
+            Host.Set(notification, "descriptionLabel", Host.Child<UILabel>(go, "Description"));
+            Host.Set(notification, "pressAnyKeyLabel", Host.Child<UILabel>(go, "PressAnyKey"));
+            manager.YesConfirmButton = Btn<Button>(go, "ContinueButton", go, "OnButtonClicked").gameObject;
+            Host.Set(notification, "continueButton", manager.YesConfirmButton.transform);
+            Host.Set(notification, "cancelButton", Btn<Button>(go, "CancelButton", go, "OnButtonClicked").transform);
+            go.SetActive(false);
+            return notification;
+        }
+
+        static SquadPanel SquadPanel(GameObject faction)
+        {
+            GameObject go = Host.Child(faction, "SquadPanel");
+            go.AddComponent<UIPanel>();
+            SquadPanel panel = go.AddComponent<SquadPanel>();
+            GameObject container = Host.Child(go, "Units");
+            Host.Set(panel, "buttonContainer", container.transform);
+            panel.commandPointsSprites = Sprites(go, "cp", 6);
+            panel.commandPointsFrames = Sprites(go, "cpFrame", 6);
+            panel.squadNameLabel = Host.Child<UILabel>(go, "SquadName");
+            panel.squadNameLabelBack = Host.Child<UISprite>(go, "SquadNameBack");
+            panel.unitButtons = new UnitButton[5];
+            for (int i = 0; i < panel.unitButtons.Length; i++)
+            {
+                UnitButton unit = Btn<UnitButton>(container, "unit" + i, go, "OnUnitClicked");
+                unit.apSprites = Sprites(unit.gameObject, "ap", 4);
+                unit.extraTurn = Host.Child<UISprite>(unit.gameObject, "extraTurn");
+                unit.asyncIndicator = Host.Child<UISprite>(unit.gameObject, "async");
+                unit.carryObjectIndicator = Host.Child<UISprite>(unit.gameObject, "carry");
+                panel.unitButtons[i] = unit;
+            }
+            panel.rerolButton = Btn<Button>(go, "rerollBtn", go, "RerolButtonClicked");
+            panel.BottomRight = Host.Child(go, "BottomRight");
+            Host.Set(panel, "prevNextButtons", PrevNext(go, "PreviousSquadClicked", "NextSquadClicked"));
+            Host.Set(panel, "modalPreventer", Host.Child<BoxCollider>(go, "ModalPreventer"));
+            return panel;
+        }
+
+        static readonly string[] UnitActions =
+        {
+            "primaryWeapon", "secondaryWeapon", "interact", "overwatch", "guard", "unjam", "reload", "freeShot",
+            "object", "activateObject", "revive", "actionZone", "librarianPrescience", "librarianForceBarrier",
+            "librarianPsiStormTarget", "librarianPsiStormArea", "useLadder"
+        };
+
+        static readonly string[] UnitActionFields =
+        {
+            "primaryWeaponButton", "secondaryWeaponButton", "interactButton", "overwatchButton", "guardButton",
+            "unjamButton", "reloadButton", "freeShotButton", "_objectButton", "activateObjectButton", "reviveButton",
+            "actionZoneButton", "librarianPrescience", "librarianForceBarrier", "librarianPsiStormTarget",
+            "librarianPsiStormArea", "useLadderButton"
+        };
+
+        static UnitPanel UnitPanel(GameObject faction, SquadPanel squadPanel)
+        {
+            GameObject go = Host.Child(faction, "UnitPanel");
+            go.AddComponent<UIPanel>();
+            UnitPanel panel = go.AddComponent<UnitPanel>();
+            GameObject container = Host.Child(go, "Actions");
+            Host.Set(panel, "buttonContainer", container.transform);
+            for (int i = 0; i < UnitActions.Length; i++)
+            {
+                ActionButton button = Btn<ActionButton>(container, UnitActions[i], go, "ActionButtonClicked");
+                button.ListPriority = i;
+                Host.Set(panel, UnitActionFields[i], button);
+            }
+            Host.Set(panel, "nameLabel", Host.Child<UILabel>(go, "Name"));
+            Host.Set(panel, "nameLabelBack", Host.Child<UISprite>(go, "NameBack"));
+            Host.Set(panel, "psiPointsLabel", Host.Child<UILabel>(go, "PsiPoints"));
+            UISprite[] points = Sprites(go, "ap", 4);
+            foreach (UISprite point in points)
+                point.gameObject.AddComponent<BlinkSprite>();
+            Host.Set(panel, "actionPointsSprites", points);
+            Host.Set(panel, "unlimitedAmmoSprite", Host.Child<UISprite>(go, "UnlimitedAmmo"));
+            Host.Set(panel, "AmmoCount", Host.Child<UILabel>(go, "Ammo"));
+            Host.Set(panel, "ammoIcon", Host.Child<UISprite>(go, "AmmoIcon"));
+            Host.Set(panel, "modalPreventer", Host.Child<BoxCollider>(go, "ModalPreventer"));
+            Host.Set(panel, "prevNextButtons", PrevNext(go, "PreviousUnitClicked", "NextUnitClicked"));
+            Host.Set(panel, "squadPanel", squadPanel);
+            return panel;
+        }
+
+        /// <summary>
+        /// A deploy panel; its own Start replaces the panel's, which finds the widget panel that
+        /// fading with the global alpha needs, so it does not fade (likewise the alien units panel).
+        /// </summary>
+        static DeployPanel DeployPanel(GameObject faction, string name, string confirm)
+        {
+            GameObject go = Host.Child(faction, name);
+            go.AddComponent<UIPanel>();
+            DeployPanel panel = go.AddComponent<DeployPanel>();
+            panel.FadeWithGlobalPanelAlpha = false;
+            GameObject container = Host.Child(go, "Units");
+            Host.Set(panel, "buttonContainer", container.transform);
+            Button[] units = new Button[5];
+            for (int i = 0; i < units.Length; i++)
+                units[i] = Btn<Button>(container, "unit" + i, go, "OnUnitClicked");
+            Host.Set(panel, "unitButtons", units);
+            Host.Set(panel, "unitIndicators", Sprites(go, "indicator", 5));
+            Host.Set(panel, "carryIndicators", Sprites(go, "carry", 5));
+            panel.squadNameLabel = Host.Child<UILabel>(go, "SquadName");
+            panel.squadNameLabelBack = Host.Child<UISlicedSprite>(go, "SquadNameBack");
+            Host.Set(panel, "confirmBtn", Large(go, "ConfirmButton", go, confirm));
+            Host.Set(panel, "prevNextButtons", PrevNext(go, "PreviousSquadClicked", "NextSquadClicked"));
+            return panel;
+        }
+
+        static GSCurrentUnitPanel CurrentUnitPanel(GameObject faction)
+        {
+            GameObject go = Host.Child(faction, "GSCurrentUnitPanel");
+            go.AddComponent<UIPanel>();
+            GSCurrentUnitPanel panel = go.AddComponent<GSCurrentUnitPanel>();
+            GameObject container = Host.Child(go, "Actions");
+            Host.Set(panel, "buttonContainer", container.transform);
+            Host.Set(panel, "primaryWeaponButton", Btn<ActionButton>(container, "primaryWeapon", go, "ActionButtonClicked"));
+            Host.Set(panel, "interactButton", Btn<ActionButton>(container, "interact", go, "ActionButtonClicked"));
+            Host.Set(panel, "revealButton", Btn<ActionButton>(container, "reveal", go, "ActionButtonClicked"));
+            Host.Set(panel, "revealBroodlordButton", Btn<ActionButton>(container, "revealBroodlord", go, "ActionButtonClicked"));
+            Host.Set(panel, "exitLurkButton", Btn<ActionButton>(container, "exitLurk", go, "ActionButtonClicked"));
+            Host.Set(panel, "useLadderButton", Btn<ActionButton>(container, "useLadder", go, "ActionButtonClicked"));
+            Host.Set(panel, "endUnitTurnButton", Large(go, "EndUnitTurn", go, "ActionButtonClicked"));
+            Host.Set(panel, "nameLabel", Host.Child<UILabel>(go, "Name"));
+            Host.Set(panel, "nameLabelBack", Host.Child<UISprite>(go, "NameBack"));
+            Host.Set(panel, "actionPointsSprites", Sprites(go, "ap", 6));
+            Host.Set(panel, "modalPreventer", Host.Child<BoxCollider>(go, "ModalPreventer"));
+            Host.Set(panel, "prevNextButtons", PrevNext(go, "PreviousUnitClicked", "NextUnitClicked"));
+            return panel;
+        }
+
+        static GSUnitsPanel UnitsPanel(GameObject faction, GSCurrentUnitPanel current)
+        {
+            GameObject go = Host.Child(faction, "GSUnitsPanel");
+            go.AddComponent<UIPanel>();
+            GSUnitsPanel panel = go.AddComponent<GSUnitsPanel>();
+            panel.FadeWithGlobalPanelAlpha = false;
+            UnitButton[] units = new UnitButton[6];
+            for (int i = 0; i < units.Length; i++)
+            {
+                units[i] = Btn<UnitButton>(go, "gsUnit" + i, go, "OnUnitClicked");
+                units[i].apSprites = Sprites(units[i].gameObject, "ap", 6);
+                units[i].extraTurn = Host.Child<UISprite>(units[i].gameObject, "extraTurn");
+                units[i].asyncIndicator = Host.Child<UISprite>(units[i].gameObject, "async");
+                units[i].carryObjectIndicator = Host.Child<UISprite>(units[i].gameObject, "carry");
+            }
+            Host.Set(panel, "unitButtons", units);
+            Host.Set(panel, "currentUnitPanel", current);
+            Host.Set(panel, "headingLabel", Host.Child<UILabel>(go, "Heading"));
+            Host.Set(panel, "emptyLabel", Host.Child<UILabel>(go, "Empty"));
+            Host.Set(panel, "topFrame", Host.Child(go, "TopFrame").transform);
+            Host.Set(panel, "lurkZoneSelector", Host.Child(go, "LurkZoneSelector"));
+            Host.Set(panel, "prevNextButtons", PrevNext(go, "PreviousGroupClicked", "NextGroupClicked"));
+            return panel;
+        }
+
+        static DebriefingPanel Debriefing(GameObject gui)
+        {
+            GameObject go = Host.Child(gui, "DebriefingPanel");
+            go.AddComponent<UIPanel>();
+            DebriefingPanel panel = go.AddComponent<DebriefingPanel>();
+            Host.Set(panel, "headingUILabel", Host.Child<UILabel>(go, "Heading"));
+            Host.Set(panel, "subCaption", Host.Child<UILabel>(go, "SubCaption"));
+            GameObject buttons = Host.Child(go, "Buttons");
+            Host.Set(panel, "buttonsContainer", buttons.transform);
+            Host.Set(panel, "statsButton", Menu(buttons, "StatsButton", go));
+            Host.Set(panel, "unlocksButton", Menu(buttons, "UnlocksButton", go));
+            Host.Set(panel, "replayButton", Menu(buttons, "ReplayButton", go));
+            Host.Set(panel, "nextMissionButton", Menu(buttons, "NextMissionButton", go));
+            Menu(buttons, "MainMenuButton", go);
+            Host.Set(panel, "debriefingPanelBottomRight", Host.Child(go, "BottomRight").transform);
+            Host.Set(panel, "campaignBanner", Host.Child(go, "CampaignBanner"));
+            go.SetActive(false);
+            return panel;
+        }
+
+        /// <summary>
+        /// A menu button whose release goes to the handler OnButtonClicked of the target.
+        /// </summary>
+        static MenuButton Menu(GameObject parent, string name, GameObject target)
+        {
+            GameObject go = Host.Child(parent, name);
+            go.AddComponent<BoxCollider>();
+            MenuButton button = go.AddComponent<MenuButton>();
+            Host.Set(button, "label", Host.Child<UILabel>(go, "Label"));
+            button.onReleasedEventHandler.Target = target;
+            button.onReleasedEventHandler.FunctionName = "OnButtonClicked";
+            return button;
+        }
+
+        static IngameMenu IngameMenu(GameObject gui)
+        {
+            GameObject go = Host.Child(gui, "IngameMenu");
+            go.AddComponent<UIPanel>();
+            IngameMenu menu = go.AddComponent<IngameMenu>();
+            go.SetActive(false);
+            return menu;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using GarroTix.NetworkedCombatSystem.Model;
+using EvteLio.SpaceHulk.GUI;
+using Player;
+using UnityEngine;
+
+namespace Game.Tests.InMission
+{
+    /// <summary>
+    /// Starts a mission as the briefing's Continue does: the model from a shipped level, then the
+    /// loading scene and the game scene through GameManager.PlayGame, until the player may act.
+    /// </summary>
+    public static class Mission
+    {
+        public static SHModel Play(string level)
+        {
+            GameSetup.InitGlobal();
+            Host.Init();
+            if (Object.FindObjectOfType<PS3.AISharedData>() == null)
+            {
+                GameObject aiData = new GameObject("AISharedData");
+                aiData.AddComponent<PS3.AISharedData>();
+                Object.DontDestroyOnLoad(aiData);
+            }
+            SHModel model = GameSetup.StartMission(level);
+            GameManager.PlayGame();
+            Host.RunUntil(() => StateManager.State == GameStates.UserInput && LevelLoadingController.Instance == null && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600);
+            return model;
+        }
+
+        public static void Click(string name)
+        {
+            Xunit.Assert.True(Host.Click(name), "nothing to click named " + name);
+            Settle();
+        }
+
+        /// <summary>
+        /// Runs frames until the events of the last action have played and input is back.
+        /// </summary>
+        public static void Settle()
+        {
+            Host.RunUntil(() => (EventManager.Instance == null || !EventManager.Instance.IsProcessing) && StateManager.State != GameStates.Processing, 3000);
+        }
+    }
+}
