@@ -144,6 +144,18 @@ public class GameManager : MonoBehaviour
 		UpdateView();
 	}
 
+	/// <summary>
+	/// While the computer plays, each frame with no events left to play lets the AI take its next
+	/// step; the events of its actions then play as the player's do.
+	/// </summary>
+	private void Update()
+	{
+		if (StateManager.State == GameStates.AIInput && !EventManager.Instance.IsProcessing && Game.AI.AIDecisionHandler.Instance != null)
+		{
+			Game.AI.AIDecisionHandler.Instance.Step();
+		}
+	}
+
 	private void CreateLurkZones()
 	{
 		foreach (LurkPlace place in SHModel.Instance.GenestealerData.LurkPlaces.Values)

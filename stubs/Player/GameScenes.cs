@@ -21,6 +21,9 @@ namespace Player
             Host.Child<EffectsManager>(managers, "EffectsManager");
             Host.Child<InputManager>(managers, "InputManager");
             Host.Child<HideRendererManager>(managers, "HideRendererManager");
+            Host.Child<AudioHandler>(managers, "AudioHandler");
+            Host.Child<MusicHandler>(managers, "MusicHandler");
+            Host.Child<VoiceOverAudioManager>(managers, "VoiceOverAudioManager");
 
             CameraManager cameras = Cameras();
 
@@ -28,7 +31,11 @@ namespace Player
             UIRoot uiRoot = gui.AddComponent<UIRoot>();
             Camera uiCamera = Host.Child<Camera>(gui, "Camera");
             UICamera uiCam = uiCamera.gameObject.AddComponent<UICamera>();
-            gui.AddComponent<GUIAudio>();
+            GUIAudio audio = gui.AddComponent<GUIAudio>();
+            audio.HoverSound = Clip("Hover");
+            audio.ClickSound = Clip("Click");
+            audio.MovementSelect = Clip("MovementSelect");
+            audio.MovementConfirm = Clip("MovementConfirm");
             gui.AddComponent<GUIGlobalColorManager>();
 
             IngameGUIManager manager = gui.AddComponent<IngameGUIManager>();
@@ -74,6 +81,14 @@ namespace Player
             Btn<Button>(reroll.gameObject, "rerollBtn", reroll.gameObject, "onButtonClicked");
             Btn<Button>(reroll.gameObject, "cancelBtn", reroll.gameObject, "onButtonClicked");
             reroll.gameObject.SetActive(false);
+        }
+
+        static AudioClip Clip(string name)
+        {
+            AudioClip clip = new AudioClip();
+            clip.name = name;
+            clip.length = 0.5f;
+            return clip;
         }
 
         static GameObject LurkZonePrefab()
@@ -211,11 +226,17 @@ namespace Player
             return buttons;
         }
 
+        /// <summary>
+        /// A row of point sprites (action or command points) that can blink to preview a cost.
+        /// </summary>
         static UISprite[] Sprites(GameObject parent, string name, int count)
         {
             UISprite[] sprites = new UISprite[count];
             for (int i = 0; i < count; i++)
+            {
                 sprites[i] = Host.Child<UISprite>(parent, name + i);
+                sprites[i].gameObject.AddComponent<BlinkSprite>();
+            }
             return sprites;
         }
 
@@ -263,9 +284,9 @@ namespace Player
             Host.Set(notification, "headingLabel", Host.Child<UILabel>(go, "Heading"));
             Host.Set(notification, "descriptionLabel", Host.Child<UILabel>(go, "Description"));
             Host.Set(notification, "pressAnyKeyLabel", Host.Child<UILabel>(go, "PressAnyKey"));
-            manager.YesConfirmButton = Btn<Button>(go, "ContinueButton", go, "OnButtonClicked").gameObject;
+            manager.YesConfirmButton = Btn<Button>(go, "YesButton", go, "OnButtonClicked").gameObject;
             Host.Set(notification, "continueButton", manager.YesConfirmButton.transform);
-            Host.Set(notification, "cancelButton", Btn<Button>(go, "CancelButton", go, "OnButtonClicked").transform);
+            Host.Set(notification, "cancelButton", Btn<Button>(go, "NoButton", go, "OnButtonClicked").transform);
             go.SetActive(false);
             return notification;
         }
@@ -284,7 +305,7 @@ namespace Player
             panel.unitButtons = new UnitButton[5];
             for (int i = 0; i < panel.unitButtons.Length; i++)
             {
-                UnitButton unit = Btn<UnitButton>(container, "unit" + i, go, "OnUnitClicked");
+                UnitButton unit = Btn<UnitButton>(container, "Unit " + (i + 1), go, "OnUnitClicked");
                 unit.apSprites = Sprites(unit.gameObject, "ap", 4);
                 unit.extraTurn = Host.Child<UISprite>(unit.gameObject, "extraTurn");
                 unit.asyncIndicator = Host.Child<UISprite>(unit.gameObject, "async");
@@ -329,16 +350,15 @@ namespace Player
             Host.Set(panel, "nameLabel", Host.Child<UILabel>(go, "Name"));
             Host.Set(panel, "nameLabelBack", Host.Child<UISprite>(go, "NameBack"));
             Host.Set(panel, "psiPointsLabel", Host.Child<UILabel>(go, "PsiPoints"));
-            UISprite[] points = Sprites(go, "ap", 4);
-            foreach (UISprite point in points)
-                point.gameObject.AddComponent<BlinkSprite>();
-            Host.Set(panel, "actionPointsSprites", points);
+            Host.Set(panel, "actionPointsSprites", Sprites(go, "ap", 4));
             Host.Set(panel, "unlimitedAmmoSprite", Host.Child<UISprite>(go, "UnlimitedAmmo"));
             Host.Set(panel, "AmmoCount", Host.Child<UILabel>(go, "Ammo"));
             Host.Set(panel, "ammoIcon", Host.Child<UISprite>(go, "AmmoIcon"));
             Host.Set(panel, "modalPreventer", Host.Child<BoxCollider>(go, "ModalPreventer"));
             Host.Set(panel, "prevNextButtons", PrevNext(go, "PreviousUnitClicked", "NextUnitClicked"));
             Host.Set(panel, "squadPanel", squadPanel);
+            panel.DpadL = Host.Child(go, "DpadL");
+            panel.DpadR = Host.Child(go, "DpadR");
             return panel;
         }
 
@@ -356,7 +376,7 @@ namespace Player
             Host.Set(panel, "buttonContainer", container.transform);
             Button[] units = new Button[5];
             for (int i = 0; i < units.Length; i++)
-                units[i] = Btn<Button>(container, "unit" + i, go, "OnUnitClicked");
+                units[i] = Btn<Button>(container, "Unit " + (i + 1), go, "OnUnitClicked");
             Host.Set(panel, "unitButtons", units);
             Host.Set(panel, "unitIndicators", Sprites(go, "indicator", 5));
             Host.Set(panel, "carryIndicators", Sprites(go, "carry", 5));
@@ -386,6 +406,8 @@ namespace Player
             Host.Set(panel, "actionPointsSprites", Sprites(go, "ap", 6));
             Host.Set(panel, "modalPreventer", Host.Child<BoxCollider>(go, "ModalPreventer"));
             Host.Set(panel, "prevNextButtons", PrevNext(go, "PreviousUnitClicked", "NextUnitClicked"));
+            panel.DpadL = Host.Child(go, "DpadL");
+            panel.DpadR = Host.Child(go, "DpadR");
             return panel;
         }
 
@@ -398,7 +420,8 @@ namespace Player
             UnitButton[] units = new UnitButton[6];
             for (int i = 0; i < units.Length; i++)
             {
-                units[i] = Btn<UnitButton>(go, "gsUnit" + i, go, "OnUnitClicked");
+                units[i] = Btn<UnitButton>(go, "Group unit " + (i + 1), go, "OnUnitClicked");
+                units[i].onReleased.IncludeParameter = true;
                 units[i].apSprites = Sprites(units[i].gameObject, "ap", 6);
                 units[i].extraTurn = Host.Child<UISprite>(units[i].gameObject, "extraTurn");
                 units[i].asyncIndicator = Host.Child<UISprite>(units[i].gameObject, "async");

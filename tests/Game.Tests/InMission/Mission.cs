@@ -1,4 +1,6 @@
+using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
+using GarroTix.NetworkedCombatSystem.Model.Phases;
 using EvteLio.SpaceHulk.GUI;
 using Player;
 using UnityEngine;
@@ -27,6 +29,29 @@ namespace Game.Tests.InMission
             return model;
         }
 
+        /// <summary>
+        /// Places every unit of each squad from the deploy panel on a free deploy tile (a click on
+        /// the tile, a second to confirm), then confirms the squad.
+        /// </summary>
+        public static void Deploy()
+        {
+            while (SHModel.Instance.IsPhase<PlaceUnitsPhase>())
+            {
+                Squad squad = SHModel.Instance.GetPhase<PlaceUnitsPhase>().Squad;
+                for (int i = 0; i < squad.Units.Count; i++)
+                {
+                    Click("Unit " + (i + 1));
+                    GridTile tile = GameManager.Instance.Grid.GetTilesInState("selectionExtra", "selectedDeploy")
+                        .Find(t => SHModel.Instance.GetTile(t.GetId()).IsEmpty() && !squad.Units.Exists(u => u.TileToDeploy != null && u.TileToDeploy.Id == t.GetId()));
+                    Click("tile_" + tile.GetId());
+                    Click("tile_" + tile.GetId());
+                }
+                Click("ConfirmButton");
+            }
+            // The aliens then place their blips.
+            Host.RunUntil(() => StateManager.State == GameStates.UserInput, 1500);
+        }
+
         public static void Click(string name)
         {
             Xunit.Assert.True(Host.Click(name), "nothing to click named " + name);
@@ -38,7 +63,7 @@ namespace Game.Tests.InMission
         /// </summary>
         public static void Settle()
         {
-            Host.RunUntil(() => (EventManager.Instance == null || !EventManager.Instance.IsProcessing) && StateManager.State != GameStates.Processing, 3000);
+            Host.RunUntil(() => (EventManager.Instance == null || !EventManager.Instance.IsProcessing) && StateManager.State != GameStates.Processing, 600);
         }
     }
 }

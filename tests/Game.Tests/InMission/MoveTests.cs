@@ -1,0 +1,30 @@
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.Model;
+using Xunit;
+
+namespace Game.Tests.InMission
+{
+    public class MoveTests
+    {
+        [Fact]
+        public void SelectFromTheSquadPanelThenClickATileAndConfirmMovesTheUnit()
+        {
+            Mission.Play("C1/Mission 1");
+            Mission.Deploy();
+            Mission.Click("Unit 2");
+            SHUnit unit = SHTurnController.Instance.GetCurrentUnit();
+            Assert.Same(SHModel.Instance.Squads[0].Units[1], unit);
+            int ap = unit.AP;
+
+            GridTile target = GameManager.Instance.Grid.GetTilesInState("selection", "move")[0];
+            Mission.Click("tile_" + target.GetId());
+            Assert.Equal("confirm", target.GetState("confirmation"));
+            Mission.Click("tile_" + target.GetId());
+
+            Assert.Equal(target.GetId(), unit.SafeTile.Id);
+            Assert.True(unit.AP < ap);
+            Assert.Equal(target.GetObjectPosition(), UnitManager.GetInstance(unit).transform.position);
+            Assert.Equal(GameStates.UserInput, StateManager.State);
+        }
+    }
+}
