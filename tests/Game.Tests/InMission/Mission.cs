@@ -23,6 +23,12 @@ namespace Game.Tests.InMission
                 aiData.AddComponent<PS3.AISharedData>();
                 Object.DontDestroyOnLoad(aiData);
             }
+            if (GameManager.Instance != null)
+            {
+                // The last test's mission is left as the in-game menu's Quit leaves it.
+                GameManager.Exit(false);
+                Host.RunUntil(() => Host.CurrentScene == GameManager.UnloadScene, 10);
+            }
             SHModel model = GameSetup.StartMission(level);
             GameManager.PlayGame();
             Host.RunUntil(() => StateManager.State == GameStates.UserInput && LevelLoadingController.Instance == null && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600);
