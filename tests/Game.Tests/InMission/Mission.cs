@@ -1,0 +1,75 @@
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.Model;
+using GarroTix.NetworkedCombatSystem.Model.Phases;
+using EvteLio.SpaceHulk.GUI;
+using Player;
+using UnityEngine;
+
+namespace Game.Tests.InMission
+{
+    /// <summary>
+    /// Starts a mission as the briefing's Continue does: the model from a shipped level, then the
+    /// loading scene and the game scene through GameManager.PlayGame, until the player may act.
+    /// </summary>
+    public static class Mission
+    {
+        public static SHModel Play(string level)
+        {
+            GameSetup.InitGlobal();
+            Host.Init();
+            if (Object.FindObjectOfType<PS3.AISharedData>() == null)
+            {
+                GameObject aiData = new GameObject("AISharedData");
+                aiData.AddComponent<PS3.AISharedData>();
+                Object.DontDestroyOnLoad(aiData);
+            }
+            if (GameManager.Instance != null)
+            {
+                // The last test's mission is left as the in-game menu's Quit leaves it.
+                GameManager.Exit(false);
+                Host.RunUntil(() => Host.CurrentScene == GameManager.UnloadScene, 10);
+            }
+            SHModel model = GameSetup.StartMission(level);
+            GameManager.PlayGame();
+            Host.RunUntil(() => StateManager.State == GameStates.UserInput && LevelLoadingController.Instance == null && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600);
+            return model;
+        }
+
+        /// <summary>
+        /// Places every unit of each squad from the deploy panel on a free deploy tile (a click on
+        /// the tile, a second to confirm), then confirms the squad.
+        /// </summary>
+        public static void Deploy()
+        {
+            while (SHModel.Instance.IsPhase<PlaceUnitsPhase>())
+            {
+                Squad squad = SHModel.Instance.GetPhase<PlaceUnitsPhase>().Squad;
+                for (int i = 0; i < squad.Units.Count; i++)
+                {
+                    Click("Unit " + (i + 1));
+                    GridTile tile = GameManager.Instance.Grid.GetTilesInState("selectionExtra", "selectedDeploy")
+                        .Find(t => SHModel.Instance.GetTile(t.GetId()).IsEmpty() && !squad.Units.Exists(u => u.TileToDeploy != null && u.TileToDeploy.Id == t.GetId()));
+                    Click("tile_" + tile.GetId());
+                    Click("tile_" + tile.GetId());
+                }
+                Click("ConfirmButton");
+            }
+            // The aliens then place their blips.
+            Host.RunUntil(() => StateManager.State == GameStates.UserInput, 1500);
+        }
+
+        public static void Click(string name)
+        {
+            Xunit.Assert.True(Host.Click(name), "nothing to click named " + name);
+            Settle();
+        }
+
+        /// <summary>
+        /// Runs frames until the events of the last action have played and input is back.
+        /// </summary>
+        public static void Settle()
+        {
+            Host.RunUntil(() => (EventManager.Instance == null || !EventManager.Instance.IsProcessing) && StateManager.State != GameStates.Processing, 600);
+        }
+    }
+}
