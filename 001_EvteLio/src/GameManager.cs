@@ -98,18 +98,6 @@ public class GameManager : MonoBehaviour
 		StateManager.State = GameStates.None;
 	}
 
-	/// <summary>
-	/// While the view waits for the AI, its plan takes a step each frame; the step's events play
-	/// before the view hands the input back.
-	/// </summary>
-	private void Update()
-	{
-		if (StateManager.State == GameStates.AIInput && Game.AI.AIDecisionHandler.Instance != null)
-		{
-			Game.AI.AIDecisionHandler.Instance.Step();
-		}
-	}
-
 	private void OnDestroy()
 	{
 		if (Instance == this)

@@ -46,7 +46,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.dontDestroy = true;
+            // As the engine does, only a root object is kept across scene loads.
+            if (go != null && go.transform.parent == null) go.dontDestroy = true;
+            else if (go != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects: " + go.name);
         }
 
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }

@@ -116,6 +116,8 @@ namespace Game.Tests.FrontEnd
 
         static void Keep()
         {
+            // Only what outlives a scene load is shared with the other tests.
+            EngineLoop.ClearScene();
             kept = new List<GameObject>(EngineLoop.AllObjects);
             foreach (GameObject go in kept)
                 if (go.name == "SaveSystem")
