@@ -7,7 +7,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get; set; } = true;
+        public static bool isDebugBuild { get; set; }
         public static bool developerConsoleVisible { get; set; }
         static void Emit(LogType t, object message) { EngineLoop.LogSink?.Invoke(t, message == null ? "Null" : message.ToString()); }
         public static void Log(object message) { Emit(LogType.Log, message); }
