@@ -90,6 +90,14 @@ public class InputManager : MonoBehaviour
 		instance = this;
 		controlsEnabled = true;
 		mobileMode = false;
+		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android || standaloneModeIOSEditor)
+		{
+			Debug.Log("<color=green>Activating touch input.</color>");
+			mobileMode = true;
+			IOSInputReference = new IOSInput();
+			inputReceiver = IOSInputReference;
+			return;
+		}
 		Debug.Log("<color=green>Activating Gamepad input.</color>");
 		base.gameObject.AddComponent<GamepadController>();
 		inputReceiver = new GamepadInput();
