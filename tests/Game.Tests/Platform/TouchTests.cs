@@ -58,6 +58,8 @@ namespace Game.Tests.Platform
             finally
             {
                 Input.SetTouches();
+                // A gesture makes buttons skip their next click until its timer runs out.
+                Host.RunUntil(() => !EvteLio.SpaceHulk.GUI.Button.skipNextEvent, 300);
                 // The mission is left as the in-game menu's Quit leaves it, so its touch input ends here.
                 GameManager.Exit(false);
                 Host.RunUntil(() => Host.CurrentScene == GameManager.UnloadScene, 10);
