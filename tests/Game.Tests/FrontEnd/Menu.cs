@@ -49,6 +49,8 @@ namespace Game.Tests.FrontEnd
             GarroTix.NetworkedCombatSystem.Combat.Model = null;
             SelectHotseatSlotScreen.SlotNum = -1;
 
+            // A player's build: a debug build opens every campaign, store packs included.
+            Debug.isDebugBuild = false;
             EngineLoop.ThrowExceptions = true;
             Errors.Clear();
             EngineLoop.LogSink = (type, message) => { if (type == LogType.Error || type == LogType.Exception) Errors.Add(message); };
@@ -111,6 +113,7 @@ namespace Game.Tests.FrontEnd
             Localizer.SetLanguage(keptLanguage);
             EngineLoop.LogSink = keptSink;
             GarroTix.NetworkedCombatSystem.Combat.Model = null;
+            Debug.isDebugBuild = true;
             kept = null;
         }
 
