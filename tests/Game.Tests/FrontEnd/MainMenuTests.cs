@@ -19,6 +19,8 @@ namespace Game.Tests.FrontEnd
             Menu.Start();
             OptionsMenuScreen options = Menu.Screen<OptionsMenuScreen>();
             Assert.True(Menu.Settled(options));
+            Host.RunFrames(60);
+            Assert.False(Host.Find("Fader").activeSelf);
             Assert.False(Host.Find("LeftPanel").activeInHierarchy && Host.Find("LeftPanel").transform.parent == options.transform);
 
             Host.Click("LanguageButtonDE");

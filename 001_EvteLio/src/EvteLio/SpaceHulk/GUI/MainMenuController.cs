@@ -145,7 +145,7 @@ namespace EvteLio.SpaceHulk.GUI
                     mainMenuScreen.Show();
                 }
             }
-            else if (eventName == "AnimationEnd")
+            else if (eventName == "StartAnimationEnd")
             {
                 fader.SetActive(false);
             }
