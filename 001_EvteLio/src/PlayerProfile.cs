@@ -1,7 +1,7 @@
 public class PlayerProfile {
     string personalBannerUnlocks = string.Empty;
-    string personalBannerConfig = string.Empty;
-    string campaignBannerConfig = string.Empty;
+    string personalBannerConfig = "1_0-0-0_0-0_0-0-0_0-0_0-0_0-0-0_0-0-0_0-0-0";
+    string campaignBannerConfig = "0_0_0_0_0_0_0";
 
     private PlayerProfile()
     {

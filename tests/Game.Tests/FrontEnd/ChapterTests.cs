@@ -57,6 +57,7 @@ namespace Game.Tests.FrontEnd
             Assert.False(SystemSettings.Instance.SpaceWolvesFirstTry);
             Host.Click("SpaceWolvesButton");
             Assert.Equal(UnitChapter.SpaceWolves, SystemSettings.Instance.Chapter);
+            Assert.True(Host.Find("SpaceWolvesPole").GetComponent<Renderer>().enabled);
             Host.Click("BackButton");
             Assert.True(Menu.Settled(Menu.Screen<MainMenuScreen>()));
             Assert.False(Host.Find("ChapterButton").GetComponent<MenuButton>().ShowButtonImage);
