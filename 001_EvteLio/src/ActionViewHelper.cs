@@ -34,17 +34,17 @@ public class ActionViewHelper
 	}
 
 	/// <summary>
-	/// worldAngle is a heading in degrees: 0 is north (+z), 90 east (+x).
+	/// worldAngle is a heading in degrees: 0 is west (+z), 90 north (+x), as the board lies (see Grid).
 	/// </summary>
 	private static UnitDirections FromWorldAngle(float worldAngle)
 	{
 		int quarter = Mathf.RoundToInt(Mathf.Repeat(worldAngle, 360f) / 90f) % 4;
 		switch (quarter)
 		{
-			case 0: return UnitDirections.North;
-			case 1: return UnitDirections.East;
-			case 2: return UnitDirections.South;
-			default: return UnitDirections.West;
+			case 0: return UnitDirections.West;
+			case 1: return UnitDirections.North;
+			case 2: return UnitDirections.East;
+			default: return UnitDirections.South;
 		}
 	}
 }

@@ -193,17 +193,18 @@ public class UnitManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Yaw of a board direction: north is world +z, east +x.
+	/// Yaw of a board direction as the board lies in the world (see Grid): west, the model's row
+	/// before, is world +z; north, the next column, is +x.
 	/// </summary>
 	private static float GetAngle(UnitDirections direction)
 	{
 		switch (direction)
 		{
-			case UnitDirections.East:
+			case UnitDirections.North:
 				return 90f;
-			case UnitDirections.South:
+			case UnitDirections.East:
 				return 180f;
-			case UnitDirections.West:
+			case UnitDirections.South:
 				return 270f;
 			default:
 				return 0f;

@@ -1,0 +1,60 @@
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.Model;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.InMission
+{
+    public class TurnUnitTests
+    {
+        [Fact]
+        public void ATileToTheSideTurnsTheMarineBeforeItSteps()
+        {
+            Mission.Play("C1/Mission 1");
+            Mission.Deploy();
+            SHUnit unit = null;
+            SHTileModel side = null;
+            UnitDirections facing = UnitDirections.None;
+            for (int i = 0; side == null && i < 2 * SHModel.Instance.Squads[0].Units.Count; i++)
+            {
+                Mission.Click("Unit " + (i / 2 + 1));
+                unit = SHTurnController.Instance.GetCurrentUnit();
+                facing = i % 2 == 0 ? TileModel.TurnLeft(unit.Direction) : TileModel.TurnRight(unit.Direction);
+                side = unit.SafeTile.GetTileInDirection(facing);
+                if (side != null && (!side.IsEmpty() || GameManager.Instance.Grid.GetTile(side.Id).GetState("selection") != "move"))
+                    side = null;
+            }
+            Assert.NotNull(side);
+            int ap = unit.AP;
+            int start = unit.SafeTile.Id;
+
+            Mission.Click("tile_" + side.Id);
+            Mission.Click("tile_" + side.Id);
+
+            Assert.Equal(facing, unit.Direction);
+            Assert.Equal(ap - 2, unit.AP);
+            Transform view = UnitManager.GetInstance(unit).transform;
+            Vector3 step = GameManager.Instance.Grid.GetTile(side.Id).GetObjectPosition() - GameManager.Instance.Grid.GetTile(start).GetObjectPosition();
+            Assert.Equal(GameManager.Instance.Grid.GetTile(side.Id).GetObjectPosition(), view.position);
+            Assert.True(Vector3.Angle(step, view.forward) < 1f, "the view faces " + view.forward + " the step " + step + " facing " + unit.Direction);
+        }
+
+        [Fact]
+        public void TurnLeftAndTurnRightRotateTheOverviewCamera()
+        {
+            Mission.Play("C1/Mission 1");
+            Mission.Deploy();
+            BaseCamera camera = CameraManager.Instance.OverviewCamera;
+            float start = camera.RotationTargetY;
+
+            Mission.Click("TurnLeft");
+            Host.RunFrames(60);
+            Assert.Equal(Mathf.Repeat(start + 90f, 360f), camera.RotationTargetY, 2);
+            Assert.True(Quaternion.Angle(camera.Container.rotation, Quaternion.Euler(0f, start + 90f, 0f)) < 1f, "the camera is at " + camera.Container.eulerAngles.y);
+
+            Mission.Click("TurnRight");
+            Assert.Equal(start, camera.RotationTargetY, 2);
+        }
+    }
+}
