@@ -281,6 +281,8 @@ public class CameraManager : MonoBehaviour, IMessageSubscriber
 	private void RemoveSubsciptions()
 	{
 		MessageBroker.Instance.RemoveSubscriber(this);
+		MessageBroker.Instance.RemoveSubscriber(actionCamHandler);
+		MessageBroker.Instance.RemoveSubscriber(overviewCamHandler);
 	}
 	
 	private void PanCamera(Vector2 aValue, CameraInputSender aSender)

@@ -2,6 +2,7 @@
 // cameras and in-game GUI, wired as the scene holds them.
 using EvteLio.SpaceHulk.CameraSystem;
 using EvteLio.SpaceHulk.GUI;
+using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 using Button = EvteLio.SpaceHulk.GUI.Button;
 
@@ -17,6 +18,8 @@ namespace Player
             Host.Child<GameManager>(managers, "GameManager").lurkZonePrefab = LurkZonePrefab();
             Host.Child<EventManager>(managers, "EventManager");
             Host.Child<ViewManager>(managers, "ViewManager").entryObjectPrefab = EntryPrefab();
+            AlienPrefab(UnitSHID.Genestealer);
+            AlienPrefab(UnitSHID.Broodlord);
             Host.Child<Light>(managers, "AmbientLight").gameObject.AddComponent<AmbientManager>();
             Host.Child<EffectsManager>(managers, "EffectsManager");
             Host.Child<InputManager>(managers, "InputManager");
@@ -112,6 +115,29 @@ namespace Player
         }
 
         /// <summary>
+        /// An alien's view as UnitManager loads it ("Units/&lt;SHID&gt;"): the bodies and effects its
+        /// hit handler swaps in when it dies.
+        /// </summary>
+        static void AlienPrefab(UnitSHID shid)
+        {
+            GameObject prefab = Host.Prefab(shid.ToString());
+            GenestealerHitHandler hit = prefab.AddComponent<GenestealerHitHandler>();
+            hit.normalBody = Host.Child(prefab, "Body");
+            hit.noUpperBody = Host.Child(prefab, "NoUpperBody");
+            hit.noUpperBody.AddComponent<Animation>();
+            hit.noUpperBody.SetActive(false);
+            hit.genestealerBloodImpactFXPrefab = Host.Asset(Host.Prefab("BloodImpactFX"));
+            hit.genestealerHeadExplodeFXPrefab = Host.Asset(Host.Prefab("HeadExplodeFX"));
+            hit.explosionPrefab = Host.Asset(Host.Prefab("ExplosionFX"));
+            hit.fullExplosionPrefab = Host.Asset(Host.Prefab("FullExplosionFX"));
+            hit.powerHitImpactPrefab = Host.Asset(Host.Prefab("PowerHitFX"));
+            hit.gsRangedDeathSounds = new System.Collections.Generic.List<AudioClip>();
+            hit.gsFlamerDeathSounds = new System.Collections.Generic.List<AudioClip>();
+            hit.gsMeleeDeathSounds = new System.Collections.Generic.List<AudioClip>();
+            Resources.AddAsset("Units/" + shid, prefab, true);
+        }
+
+        /// <summary>
         /// The HUD items that follow a point of the board: an icon with a label, and a tile's cost.
         /// </summary>
         static void WorldspacePrefabs(IngameGUIManager manager)
@@ -153,6 +179,13 @@ namespace Player
             GameObject actionContainer = Host.Child(root, "ActionContainer");
             GameObject action = Host.Child(actionContainer, "ActionCamera");
             action.AddComponent<Camera>();
+            Animation shots = action.AddComponent<Animation>();
+            foreach (string side in new[] { "Left", "Right" })
+                Clips(shots, side + "_00_JamSource", side + "_00_KillCDSource", side + "_00_KillCSource", side + "_01_KillCSource",
+                    side + "_00a_ACSource", side + "_00b_ACTarget", side + "_00a_AC_OWSource", side + "_00b_AC_OWTarget",
+                    side + "_00a_HFSource", side + "_00b_HFSource", side + "_00a_GSDeathTarget", side + "_00a_KillMSource",
+                    side + "_00b_KillMTarget", side + "_01a_KillMSource", side + "_01b_KillMTarget", side + "_02a_KillMSource",
+                    side + "_02b_KillMTarget", side + "_03a_KillMSource", side + "_03b_KillMTarget");
             manager.ActionCamera = action.AddComponent<ActionCamera>();
             manager.ActionCamera.Container = actionContainer.transform;
 

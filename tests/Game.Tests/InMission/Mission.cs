@@ -13,7 +13,7 @@ namespace Game.Tests.InMission
     /// </summary>
     public static class Mission
     {
-        public static SHModel Play(string level)
+        public static SHModel Play(string level, GameType gameType = GameType.Single)
         {
             GameSetup.InitGlobal();
             Host.Init();
@@ -29,7 +29,7 @@ namespace Game.Tests.InMission
                 GameManager.Exit(false);
                 Host.RunUntil(() => Host.CurrentScene == GameManager.UnloadScene, 10);
             }
-            SHModel model = GameSetup.StartMission(level);
+            SHModel model = GameSetup.StartMission(level, gameType);
             GameManager.PlayGame();
             Host.RunUntil(() => StateManager.State == GameStates.UserInput && LevelLoadingController.Instance == null && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600);
             return model;
@@ -58,6 +58,30 @@ namespace Game.Tests.InMission
             Host.RunUntil(() => StateManager.State == GameStates.UserInput, 1500);
         }
 
+        /// <summary>
+        /// Puts an alien on a tile through the game's cheat console: the command, then the tile
+        /// clicked and confirmed.
+        /// </summary>
+        public static SHUnit Alien(int tile, string facing)
+        {
+            Xunit.Assert.True(SHModel.Instance.ExecuteCommand("genestealer " + facing));
+            Click("tile_" + tile);
+            Click("tile_" + tile);
+            return SHModel.Instance.GetTile(tile).Unit;
+        }
+
+        /// <summary>
+        /// How many of the named sprites of a HUD panel are lit (action or command point pips).
+        /// </summary>
+        public static int Lit(Component panel, string sprite)
+        {
+            int lit = 0;
+            for (int i = 0; panel.transform.Find(sprite + i) != null; i++)
+                if (panel.transform.Find(sprite + i).GetComponent<UISprite>().enabled)
+                    lit++;
+            return lit;
+        }
+
         public static void Click(string name)
         {
             Xunit.Assert.True(Host.Click(name), "nothing to click named " + name);
@@ -65,11 +89,13 @@ namespace Game.Tests.InMission
         }
 
         /// <summary>
-        /// Runs frames until the events of the last action have played and input is back.
+        /// Runs frames until the events of the last action have played, an action shot is over and
+        /// input is back.
         /// </summary>
         public static void Settle()
         {
-            Host.RunUntil(() => (EventManager.Instance == null || !EventManager.Instance.IsProcessing) && StateManager.State != GameStates.Processing, 600);
+            Host.RunUntil(() => (EventManager.Instance == null || !EventManager.Instance.IsProcessing) && StateManager.State != GameStates.Processing
+                && (CameraManager.Instance == null || CameraManager.Instance.GetActiveCameraType() != CameraType.ACTION), 600);
         }
     }
 }
