@@ -1,0 +1,43 @@
+using EvteLio.SpaceHulk.GUI;
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.Model;
+using Player;
+using Xunit;
+
+namespace Game.Tests.InMission
+{
+    public class OverwatchTests
+    {
+        /// <summary>
+        /// The sergeant on overwatch down the room's south row; an alien placed at its end comes on
+        /// in the aliens' turn and is shot as it moves (a turn more while it lives through the fire).
+        /// </summary>
+        [Fact]
+        public void OverwatchFromTheUnitPanelShootsTheAlienInItsTurn()
+        {
+            SHModel model = Mission.Play("C2/Mission 3");
+            Mission.Deploy();
+            SHUnit marine = model.Squads[0].Units[0];
+            SHUnit alien = null;
+            for (int turn = 0; turn < 4 && (alien == null || !alien.IsDead()) && !marine.IsDead(); turn++)
+            {
+                if (alien == null)
+                    alien = Mission.Alien(40, "west");
+                Mission.Click("Unit 1");
+                int ap = marine.AP;
+                Mission.Click("overwatch");
+                Assert.True(marine.OverwatchMode);
+                Assert.True(marine.AP < ap);
+                Assert.Equal(marine.PersonalAP, Mission.Lit(IngameGUIManager.Instance.faction1Elements.UnitPanel, "ap"));
+
+                Mission.Click("EndTurnButton");
+                Mission.Click("YesButton");
+                Host.RunUntil(() => StateManager.State == GameStates.UserInput && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1, 3000);
+            }
+
+            Assert.True(alien.IsDead());
+            Assert.Equal(ViewManager.FarPosition, UnitManager.GetInstance(alien).transform.position);
+            Assert.False(marine.OverwatchMode);
+        }
+    }
+}
