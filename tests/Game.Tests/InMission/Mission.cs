@@ -29,6 +29,8 @@ namespace Game.Tests.InMission
                 GameManager.Exit(false);
                 Host.RunUntil(() => Host.CurrentScene == GameManager.UnloadScene, 10);
             }
+            // The user save slot the front end picks before a campaign is played.
+            GarroTix.SaveGameSystem.SaveGameSystem.Instance.SelectForLoad(1);
             SHModel model = GameSetup.StartMission(level, gameType);
             GameManager.PlayGame();
             Host.RunUntil(() => StateManager.State == GameStates.UserInput && LevelLoadingController.Instance == null && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600);
