@@ -2,6 +2,7 @@
 // cameras and in-game GUI, wired as the scene holds them.
 using EvteLio.SpaceHulk.CameraSystem;
 using EvteLio.SpaceHulk.GUI;
+using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 using Button = EvteLio.SpaceHulk.GUI.Button;
 
@@ -17,6 +18,8 @@ namespace Player
             Host.Child<GameManager>(managers, "GameManager").lurkZonePrefab = LurkZonePrefab();
             Host.Child<EventManager>(managers, "EventManager");
             Host.Child<ViewManager>(managers, "ViewManager").entryObjectPrefab = EntryPrefab();
+            AlienPrefab(UnitSHID.Genestealer);
+            AlienPrefab(UnitSHID.Broodlord);
             Host.Child<Light>(managers, "AmbientLight").gameObject.AddComponent<AmbientManager>();
             Host.Child<EffectsManager>(managers, "EffectsManager");
             Host.Child<InputManager>(managers, "InputManager");
@@ -75,6 +78,19 @@ namespace Player
             manager.faction2Elements.DeployPanel = DeployPanel(f2, "GSDeployPanel", "ConfirmButtonClicked");
             manager.faction2Elements.RevealPanel = DeployPanel(f2, "RevealPanel", "RevealButtonClicked");
 
+            Host.Child<NotificationManager>(gui, "NotificationManager");
+            GameObject globalNote = Host.Child(gui, "GlobalNotification");
+            GlobalNotification global = globalNote.AddComponent<GlobalNotification>();
+            Host.Set(global, "panel", globalNote.AddComponent<UIPanel>());
+            Host.Set(global, "backSprite", Host.Child<UISprite>(globalNote, "Back"));
+            Host.Set(global, "headingLabel", Host.Child<UILabel>(globalNote, "Heading"));
+            Host.Set(global, "subHeadingLabel", Host.Child<UILabel>(globalNote, "SubHeading"));
+            Host.Set(global, "descriptionLabel", Host.Child<UILabel>(globalNote, "Description"));
+            Host.Set(global, "iconTexture", Host.Child<UISprite>(globalNote, "Icon"));
+            Host.Set(global, "typeIconSprite", Host.Child<UISprite>(globalNote, "TypeIcon"));
+            GameObject capture = Host.Child(gui, "CaptureMouseEvents");
+            capture.AddComponent<BoxCollider>();
+            Host.Set(capture.AddComponent<CaptureMouseEvents>(), "tint", Host.Child<UITweener>(capture, "Tint"));
             Host.Set(manager, "debriefingPanel", Debriefing(gui));
             RerollPanel reroll = Host.Child<RerollPanel>(gui, "RerollPanel");
             reroll.cpLabel = Host.Child<UILabel>(reroll.gameObject, "cpLabel");
@@ -109,6 +125,29 @@ namespace Player
             entry.placeSelection = Host.Child(prefab, "PlaceSelection");
             entry.placeSelection.SetActive(false);
             return Host.Asset(prefab);
+        }
+
+        /// <summary>
+        /// An alien's view as UnitManager loads it ("Units/&lt;SHID&gt;"): the bodies and effects its
+        /// hit handler swaps in when it dies.
+        /// </summary>
+        static void AlienPrefab(UnitSHID shid)
+        {
+            GameObject prefab = Host.Prefab(shid.ToString());
+            GenestealerHitHandler hit = prefab.AddComponent<GenestealerHitHandler>();
+            hit.normalBody = Host.Child(prefab, "Body");
+            hit.noUpperBody = Host.Child(prefab, "NoUpperBody");
+            hit.noUpperBody.AddComponent<Animation>();
+            hit.noUpperBody.SetActive(false);
+            hit.genestealerBloodImpactFXPrefab = Host.Asset(Host.Prefab("BloodImpactFX"));
+            hit.genestealerHeadExplodeFXPrefab = Host.Asset(Host.Prefab("HeadExplodeFX"));
+            hit.explosionPrefab = Host.Asset(Host.Prefab("ExplosionFX"));
+            hit.fullExplosionPrefab = Host.Asset(Host.Prefab("FullExplosionFX"));
+            hit.powerHitImpactPrefab = Host.Asset(Host.Prefab("PowerHitFX"));
+            hit.gsRangedDeathSounds = new System.Collections.Generic.List<AudioClip>();
+            hit.gsFlamerDeathSounds = new System.Collections.Generic.List<AudioClip>();
+            hit.gsMeleeDeathSounds = new System.Collections.Generic.List<AudioClip>();
+            Resources.AddAsset("Units/" + shid, prefab, true);
         }
 
         /// <summary>
@@ -153,6 +192,13 @@ namespace Player
             GameObject actionContainer = Host.Child(root, "ActionContainer");
             GameObject action = Host.Child(actionContainer, "ActionCamera");
             action.AddComponent<Camera>();
+            Animation shots = action.AddComponent<Animation>();
+            foreach (string side in new[] { "Left", "Right" })
+                Clips(shots, side + "_00_JamSource", side + "_00_KillCDSource", side + "_00_KillCSource", side + "_01_KillCSource",
+                    side + "_00a_ACSource", side + "_00b_ACTarget", side + "_00a_AC_OWSource", side + "_00b_AC_OWTarget",
+                    side + "_00a_HFSource", side + "_00b_HFSource", side + "_00a_GSDeathTarget", side + "_00a_KillMSource",
+                    side + "_00b_KillMTarget", side + "_01a_KillMSource", side + "_01b_KillMTarget", side + "_02a_KillMSource",
+                    side + "_02b_KillMTarget", side + "_03a_KillMSource", side + "_03b_KillMTarget");
             manager.ActionCamera = action.AddComponent<ActionCamera>();
             manager.ActionCamera.Container = actionContainer.transform;
 
@@ -452,7 +498,30 @@ namespace Player
             Host.Set(panel, "nextMissionButton", Menu(buttons, "NextMissionButton", go));
             Menu(buttons, "MainMenuButton", go);
             Host.Set(panel, "debriefingPanelBottomRight", Host.Child(go, "BottomRight").transform);
-            Host.Set(panel, "campaignBanner", Host.Child(go, "CampaignBanner"));
+            GameObject banner = Host.Child(go, "CampaignBanner");
+            CampaignBannerConfiguratorNew configurator = banner.AddComponent<CampaignBannerConfiguratorNew>();
+            configurator.baseRenderer = Host.Child<MeshRenderer>(banner, "Base");
+            configurator.mainRenderer = Host.Child<MeshRenderer>(banner, "Main");
+            configurator.lowerLeftRenderer = Host.Child<MeshRenderer>(banner, "LowerLeft");
+            configurator.lowerCenterRenderer = Host.Child<MeshRenderer>(banner, "LowerCenter");
+            configurator.lowerRightRenderer = Host.Child<MeshRenderer>(banner, "LowerRight");
+            configurator.bloodAngelsPole = Host.Child<MeshRenderer>(banner, "BloodAngelsPole");
+            configurator.spaceWolvesPole = Host.Child<MeshRenderer>(banner, "SpaceWolvesPole");
+            configurator.genestealerHead = Host.Child(banner, "GenestealerHead");
+            configurator.broodlordHead = Host.Child(banner, "BroodlordHead");
+            Host.Set(panel, "campaignBanner", banner);
+            DebriefingPanel.StatisticsView stats = new DebriefingPanel.StatisticsView();
+            stats.rootContainer = Host.Child(go, "Statistics");
+            stats.Turns = Host.Child<UILabel>(stats.rootContainer, "Turns");
+            stats.CompletionTime = Host.Child<UILabel>(stats.rootContainer, "CompletionTime");
+            stats.Kills = Host.Child<UILabel>(stats.rootContainer, "Kills");
+            stats.Survivors = Host.Child<UILabel>(stats.rootContainer, "Survivors");
+            Host.Set(panel, "statisticsView", stats);
+            DebriefingPanel.UnlocksView unlocks = new DebriefingPanel.UnlocksView();
+            unlocks.rootContainer = Host.Child(go, "Unlocks");
+            Host.Set(panel, "unlocksView", unlocks);
+            Host.Set(panel, "victoryMusic", Clip("Victory"));
+            Host.Set(panel, "failureMusic", Clip("Failure"));
             go.SetActive(false);
             return panel;
         }
