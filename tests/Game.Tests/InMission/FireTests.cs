@@ -22,6 +22,8 @@ namespace Game.Tests.InMission
         {
             SHModel model = Mission.Play("C2/Mission 3");
             Mission.Deploy();
+            // The dice are taken out with the game's own cheat: the marines always hit.
+            model.ExecuteCommand("alwayshit_enable");
             SHUnit alien = Mission.Alien(target, "west");
             SHUnit marine = model.Squads[0].Units[unitNumber - 1];
             SHWeapon weapon = marine.GetWeapons()[0];

@@ -17,6 +17,8 @@ namespace Game.Tests.InMission
         {
             SHModel model = Mission.Play("C2/Mission 3");
             Mission.Deploy();
+            // The dice are taken out with the game's own cheat: the marines always hit.
+            model.ExecuteCommand("alwayshit_enable");
             SHUnit marine = model.Squads[0].Units[0];
             SHUnit alien = null;
             for (int turn = 0; turn < 4 && (alien == null || !alien.IsDead()) && !marine.IsDead(); turn++)
