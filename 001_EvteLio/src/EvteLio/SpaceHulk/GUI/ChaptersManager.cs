@@ -23,7 +23,7 @@ namespace EvteLio.SpaceHulk.GUI
         }
 
         /// <summary>
-        /// A saved chapter whose campaign is locked falls back to the Blood Angels; the campaign
+        /// A saved chapter whose campaign is locked falls back to UnitChapter.BloodAngels; the campaign
         /// banners in the scene are then redrawn in the chapter's colours.
         /// </summary>
         public void UpdateChapter()
