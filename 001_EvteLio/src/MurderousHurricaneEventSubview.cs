@@ -7,7 +7,8 @@ using GarroTix.Core;
 
 /// <summary>
 /// Murderous hurricane: the librarian casts, then the storm strikes every target at once; killed
-/// targets die, survivors are left frozen where they stand.
+/// targets die, survivors are left frozen where they stand. The psychic storm plays the same way
+/// with its own death and survivor animations.
 /// </summary>
 public class MurderousHurricaneEventSubview : ActivateItemEventSubview {
     private int targetsSync;
@@ -50,18 +51,31 @@ public class MurderousHurricaneEventSubview : ActivateItemEventSubview {
 
         if (target.Killed) {
             if (target.Unit.ClassID != UnitClassID.Blip) {
-                float l = targetUM.Animator.CrossFade(AnimationActions.Death, 0, 0.2f, 1.0f).length;
+                float l = targetUM.Animator.CrossFade(DeathAnimation, 0, 0.2f, 1.0f).length;
                 targetUM.Animator.Animate = false;
                 yield return new WaitForSeconds(l);
             } else {
                 targetUM.transform.position = ViewManager.FarPosition;
             }
-        } else if (target.Unit.ClassID != UnitClassID.Blip) {
+        } else {
+            yield return Survive(targetUM, target);
+        }
+        targetsSync--;
+    }
+
+    protected virtual AnimationActions DeathAnimation {
+        get { return AnimationActions.Death; }
+    }
+
+    /// <summary>
+    /// A survivor is left frozen where it stands.
+    /// </summary>
+    protected virtual IEnumerator Survive(UnitManager targetUM, AttackTarget target) {
+        if (target.Unit.ClassID != UnitClassID.Blip) {
             targetUM.Animator.AnimateIdle();
             targetUM.Animator.SkipDefaultIdle();
             yield return new WaitForSeconds(0.5f);
         }
-        targetsSync--;
     }
 
     /// <summary>
