@@ -56,6 +56,7 @@ namespace Player
             IngameMenu menu = IngameMenu(gui);
             manager.IngameMenu = menu;
             manager.toolsPanel = ToolsPanel(manager.BottomRightAnchor, menu);
+            manager.toolsPanel.Back = Host.Child<GoBack>(gui, "GoBack");
             BattleLog(anchors, menu);
             ObjectivesList objectives = Host.Child<ObjectivesList>(anchors, "ObjectivesList");
             objectives.gameObject.AddComponent<UIPanel>();
@@ -545,8 +546,116 @@ namespace Player
             GameObject go = Host.Child(gui, "IngameMenu");
             go.AddComponent<UIPanel>();
             IngameMenu menu = go.AddComponent<IngameMenu>();
+            GameObject left = Host.Child(go, "LeftPanel");
+            MenuButton saveButton = Menu(left, "SaveButton", go);
+            MenuButton optionsButton = Menu(left, "OptionsButton", go);
+            Host.Set(menu, "saveButton", saveButton);
+            Host.Set(menu, "loadButton", Menu(left, "LoadButton", go));
+            Host.Set(menu, "optionsButton", optionsButton);
+            Host.Set(menu, "restartButton", Menu(left, "RestartButton", go));
+            Host.Set(menu, "quitButton", Menu(left, "QuitButton", go));
+            Menu(left, "BackButton", go);
+            menu.Options = optionsButton.gameObject.AddComponent<UIButtonKeys>();
+            menu.Save = saveButton.gameObject.AddComponent<UIButtonKeys>();
+            GameObject right = Host.Child(go, "RightPanel");
+            Host.Set(menu, "optionsPanel", IngameOptions(right));
+
+            GameObject save = Host.Child(right, "SavePanel");
+            Host.Set(menu, "savePanel", save);
+            Host.Set(menu, "saveGameSlotContainer", Host.Child<UIDraggablePanel>(save, "Slots"));
+            Host.Set(menu, "saveEmptyLabel", Host.Child<UILabel>(save, "Empty"));
+            Host.Set(menu, "saveGameOverwriteButton", SlotAction(save, "OverwriteButton", go, "overwrite"));
+            GameObject load = Host.Child(right, "LoadPanel");
+            Host.Set(menu, "loadPanel", load);
+            Host.Set(menu, "loadGameSlotContainer", Host.Child<UIDraggablePanel>(load, "Slots"));
+            Host.Set(menu, "loadEmptyLabel", Host.Child<UILabel>(load, "Empty"));
+            Host.Set(menu, "loadGameButton", SlotAction(load, "LoadGameButton", go, "load"));
+            GameObject sure = Host.Child(right, "AreYouSurePanel");
+            Host.Set(menu, "areYouSurePanel", sure);
+            Host.Set(menu, "areYouSureLabel", Host.Child<UILabel>(sure, "Label"));
+            Menu(sure, "YesButton", go);
+
+            GameObject slot = Host.Prefab("SaveSlot");
+            slot.AddComponent<BoxCollider>();
+            MenuButton slotButton = slot.AddComponent<MenuButton>();
+            Host.Set(slotButton, "label", Host.Child<UILabel>(slot, "Label"));
+            Host.Set(slotButton, "subLabel", Host.Child<UILabel>(slot, "SubLabel"));
+            slotButton.onReleasedEventHandler.IncludeParameter = true;
+            Host.Set(menu, "saveSlotButtonPrefab", Host.Asset(slot));
+            menu.Selector = Host.Child(go, "Selector");
+            menu.EmptyObject = Host.Child(go, "Empty");
             go.SetActive(false);
             return menu;
+        }
+
+        /// <summary>
+        /// A save or load panel's button, sending its action word to the menu.
+        /// </summary>
+        static MenuButton SlotAction(GameObject parent, string name, GameObject menu, string action)
+        {
+            MenuButton button = Menu(parent, name, menu);
+            button.onReleasedEventHandler.FunctionName = "OnSaveLoadGameButtonClick";
+            button.onReleasedEventHandler.IncludeParameter = true;
+            button.onReleasedEventHandler.Parameter = action;
+            return button;
+        }
+
+        static GameObject IngameOptions(GameObject parent)
+        {
+            GameObject go = Host.Child(parent, "OptionsPanel");
+            IngameOptionsPanel panel = go.AddComponent<IngameOptionsPanel>();
+            Host.Set(panel, "objectivesListCheckBox", Check(go, "ObjectivesListCheckBox", "ObjectivesListChanged"));
+            Host.Set(panel, "shoulderCameraCheckBox", Check(go, "ShoulderCameraCheckBox", "ShoulderCameraChanged"));
+            Host.Set(panel, "endTurnCheckBox", Check(go, "EndTurnCheckBox", "EndTurnChanged"));
+            Host.Set(panel, "actionCameraBar", Switch(go, "ActionCameraBar"));
+            Host.Set(panel, "animationSpeedBar", Switch(go, "AnimationSpeedBar"));
+            Host.Set(panel, "musicSlider", Slide(go, "MusicSlider", "MusicVolumeChanged"));
+            Host.Set(panel, "sfxSlider", Slide(go, "SFXSlider", "SFXVolumeChanged"));
+            Host.Set(panel, "ambientSlider", Slide(go, "AmbientSlider", "AmbientVolumeChanged"));
+            Host.Set(panel, "voiceoverSlider", Slide(go, "VoiceoverSlider", "VoiceoverVolumeChanged"));
+            return go;
+        }
+
+        static ForwardEvent Forward(GameObject target, string function)
+        {
+            ForwardEvent forward = new ForwardEvent();
+            forward.Target = target;
+            forward.FunctionName = function;
+            return forward;
+        }
+
+        static Checkbox Check(GameObject panel, string name, string changed)
+        {
+            GameObject go = Host.Child(panel, name);
+            go.AddComponent<BoxCollider>();
+            Checkbox box = go.AddComponent<Checkbox>();
+            Host.Set(box, "checkmark", Host.Child<UISprite>(go, "Checkmark"));
+            Host.Set(box, "label", Host.Child<UILabel>(go, "Label"));
+            Host.Set(box, "onChange", Forward(panel, changed));
+            return box;
+        }
+
+        static SwitchBar Switch(GameObject panel, string name)
+        {
+            GameObject go = Host.Child(panel, name);
+            SwitchBar bar = go.AddComponent<SwitchBar>();
+            Host.Set(bar, "label", Host.Child<UILabel>(go, "Label"));
+            Host.Set(bar, "onChange", new ForwardEvent());
+            Menu(go, name + "Previous", go).onReleasedEventHandler.FunctionName = "Previous";
+            Menu(go, name + "Next", go).onReleasedEventHandler.FunctionName = "Next";
+            return bar;
+        }
+
+        static Slider Slide(GameObject panel, string name, string changed)
+        {
+            GameObject go = Host.Child(panel, name);
+            Slider slider = go.AddComponent<Slider>();
+            Host.Set(slider, "sliderHandle", Host.Child<UISprite>(go, "Handle"));
+            UISprite background = Host.Child<UISprite>(go, "Background");
+            background.transform.localScale = new Vector3(200f, 20f, 1f);
+            Host.Set(slider, "background", background);
+            Host.Set(slider, "onChange", Forward(panel, changed));
+            return slider;
         }
     }
 }

@@ -29,6 +29,9 @@ namespace Game.Tests.InMission
                 GameManager.Exit(false);
                 Host.RunUntil(() => Host.CurrentScene == GameManager.UnloadScene, 10);
             }
+            // The front end's kept save object carries the mission save controller.
+            if (Object.FindObjectOfType<SaveGameController>() == null)
+                Object.FindObjectOfType<RunFileSaveSystem>().gameObject.AddComponent<SaveGameController>();
             // The user save slot the front end picks before a campaign is played.
             GarroTix.SaveGameSystem.SaveGameSystem.Instance.SelectForLoad(1);
             SHModel model = GameSetup.StartMission(level, gameType);
