@@ -1,0 +1,71 @@
+using System.Linq;
+using Game.Model;
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.GameActions;
+using GarroTix.NetworkedCombatSystem.Model;
+using Xunit;
+
+namespace Game.Tests.InMission
+{
+    /// <summary>
+    /// "C2/Mission 3" played with the Librarians chapter: unit 1 is the librarian.
+    /// </summary>
+    public class LibrarianTests
+    {
+        static SHUnit Librarian(System.Func<SHModel, bool> until)
+        {
+            UnitChapter chapter = SystemSettings.Instance.Chapter;
+            SystemSettings.Instance.Chapter = UnitChapter.Librarians;
+            try
+            {
+                SHModel model = null;
+                for (int i = 0; i < 12 && (model == null || !until(model)); i++)
+                {
+                    model = Mission.Play("C2/Mission 3");
+                    Mission.Deploy();
+                }
+                Assert.True(until(model));
+            }
+            finally
+            {
+                SystemSettings.Instance.Chapter = chapter;
+            }
+            Mission.Click("Unit 1");
+            SHUnit librarian = SHTurnController.Instance.GetCurrentUnit();
+            Assert.Equal(UnitClassID.Librarian, librarian.ClassID);
+            return librarian;
+        }
+
+        /// <summary>
+        /// Prescience is offered below the maximum command points; the mission is replayed until
+        /// the roll falls short.
+        /// </summary>
+        [Fact]
+        public void PrescienceFillsTheCommandPointsForPsiPoints()
+        {
+            SHUnit librarian = Librarian(m => m.CP < m.GetMaxCP());
+            int psi = librarian.PsiPoints;
+
+            Mission.Click("librarianPrescience");
+
+            Assert.Equal(SHModel.Instance.GetMaxCP(), SHModel.Instance.CP);
+            Assert.Equal(psi - PrescienceAction.PsiCost, librarian.PsiPoints);
+            Assert.True(librarian.PsiPowerUsed);
+        }
+
+        [Fact]
+        public void ForceBarrierIsRaisedOnAChosenFreeTileInSight()
+        {
+            SHUnit librarian = Librarian(m => true);
+            int psi = librarian.PsiPoints;
+            SHTileModel tile = librarian.GetLoSTiles().Cast<SHTileModel>().First(t => t.IsGame && t.IsEmpty() && t.GetBoxDistance(librarian.SafeTile) <= ForceBarrierAction.PlaceRange);
+
+            Mission.Click("librarianForceBarrier");
+            Mission.Click("tile_" + tile.Id);
+            Mission.Click("tile_" + tile.Id);
+
+            Assert.NotNull(tile.GetLevelObject<ForceBarrier>());
+            Assert.Equal(psi - ForceBarrierAction.PsiCost, librarian.PsiPoints);
+        }
+    }
+}
