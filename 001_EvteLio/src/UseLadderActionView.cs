@@ -32,7 +32,15 @@ public class UseLadderActionView : ActionView
 		{
 			return false;
 		}
-		return unit.AP >= unit.GetMoveAP() && GetLadderTile(unit) != null;
+		// The climb is a move: the ladder tile must be within the path the unit's AP pays for.
+		SHTileModel ladderTile = GetLadderTile(unit);
+		if (ladderTile == null)
+		{
+			return false;
+		}
+		System.Collections.Generic.Dictionary<int, GamePathNode> nodes;
+		PathHelper.Instance.SearchForTiles(unit.SafeTile, unit, unit.AP, unit.Direction, unit.HasFreeTurn, null, out nodes);
+		return nodes.ContainsKey(ladderTile.Id);
 	}
 
 	public override void SelectAction(params object[] args)
