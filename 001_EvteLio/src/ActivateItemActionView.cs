@@ -6,7 +6,8 @@ using Game.Model.Actions;
 
 /// <summary>
 /// Uses a weapon or a kit of the current unit: a weapon marks the tiles it can attack and fires
-/// at the confirmed one; a kit is activated at once.
+/// at the confirmed one; a kit set down on a tile marks the tiles it may go to, any other kit is
+/// activated at once.
 /// </summary>
 public class ActivateItemActionView : ActionView
 {
@@ -44,7 +45,20 @@ public class ActivateItemActionView : ActionView
 
 		if (SelectedUnitItem is SHKit)
 		{
-			ActionManager.Instance.PerformAction(new ActivateItemAction(unit, unit.SafeTile, SelectedUnitItem));
+			// A kit set down on a tile (the servo skull) waits for the tile; any other is used at once.
+			ArrayList kitTiles = SelectedUnitItem.GetAvailableTiles();
+			if (kitTiles.Count == 0)
+			{
+				ActionManager.Instance.PerformAction(new ActivateItemAction(unit, unit.SafeTile, SelectedUnitItem));
+				return;
+			}
+			List<SHTileModel> placeTiles = new List<SHTileModel>();
+			foreach (SHTileModel tile in kitTiles)
+			{
+				usableTiles.Add(tile);
+				placeTiles.Add(tile);
+			}
+			ViewManager.Instance.SelectBattleTiles(unit, placeTiles);
 			return;
 		}
 
