@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.GameActions;
@@ -8,9 +7,14 @@ using GarroTix.NetworkedCombatSystem.Model;
 /// The librarian's force barrier: raised on a free tile the librarian sees within the placing
 /// range.
 /// </summary>
-public class ForceBarrierActionView : ActionView
+public class ForceBarrierActionView : LibrarianPowerActionView
 {
-	private List<SHTileModel> GetAvailableTiles(SHUnit unit)
+	protected override int PsiCost
+	{
+		get { return ForceBarrierAction.PsiCost; }
+	}
+
+	protected override List<SHTileModel> GetAvailableTiles(SHUnit unit)
 	{
 		List<SHTileModel> result = new List<SHTileModel>();
 		foreach (SHTileModel tile in unit.GetLoSTiles())
@@ -24,39 +28,8 @@ public class ForceBarrierActionView : ActionView
 		return result;
 	}
 
-	public override bool IsAvaliable(params object[] args)
+	protected override IAction CreateAction(SHUnit unit, SHTileModel tile)
 	{
-		SHUnit unit = SHTurnController.Instance.GetCurrentUnit();
-		if (unit == null || unit.ClassID != UnitClassID.Librarian || unit.PsiPowerUsed || unit.PsiPoints < ForceBarrierAction.PsiCost)
-		{
-			return false;
-		}
-		return GetAvailableTiles(unit).Count > 0;
-	}
-
-	public override void SelectAction(params object[] args)
-	{
-		usableTiles.Clear();
-		SHUnit unit = SHTurnController.Instance.GetCurrentUnit();
-		List<SHTileModel> tiles = GetAvailableTiles(unit);
-		foreach (SHTileModel tile in tiles)
-		{
-			usableTiles.Add(tile);
-		}
-		if (tiles.Count > 0)
-		{
-			ViewManager.Instance.SelectBattleTiles(unit, tiles);
-		}
-	}
-
-	public override void PerformAction(Hashtable actionData)
-	{
-		SHUnit unit = SHTurnController.Instance.GetCurrentUnit();
-		ActionManager.Instance.PerformAction(new ForceBarrierAction(unit, actionData["tile"] as SHTileModel));
-	}
-
-	public override bool CanDefault()
-	{
-		return false;
+		return new ForceBarrierAction(unit, tile);
 	}
 }
