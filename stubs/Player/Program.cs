@@ -16,7 +16,7 @@ namespace Player
 
         public static int Main(string[] args)
         {
-            Host.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "tactics-game"));
+            Host.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "tactics-game"));
             bool editor = args.Contains("editor");
             Host.Start(editor ? "Editor" : "Intro");
             if (!editor)
