@@ -10,13 +10,13 @@ using Play = GarroTix.NetworkedCombatSystem.Combat;
 namespace Game.Tests.Battle
 {
     /// <summary>
-    /// The combat tests' level "C2/Mission 3": a 16x8 room, tile id = x * 8 + y, x growing East and
+    /// The combat tests' level "SwordOfHalcyon/Mission 3": a 16x8 room, tile id = x * 8 + y, x growing East and
     /// y North. A wall runs between y 5 and 6 for x 4-7; a closed door stands on 27 (3,3). Tiles
     /// 0-23 (x 0-2) deploy facing East, y 0-1 of x 3-15 facing North.
     /// </summary>
     public static class Board
     {
-        public const string Level = "C2/Mission 3";
+        public const string Level = "SwordOfHalcyon/Mission 3";
 
         private static GameObject sharedData;
 

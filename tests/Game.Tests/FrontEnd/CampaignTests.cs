@@ -29,27 +29,27 @@ namespace Game.Tests.FrontEnd
             try
             {
                 OpenCampaignList();
-                Assert.False(Host.Find("999_C1").GetComponent<MenuButton>().ShowButtonImage);
-                Assert.True(Host.Find("998_C2").GetComponent<MenuButton>().ShowButtonImage);
+                Assert.False(Host.Find("999_MessengerOfPurgatory").GetComponent<MenuButton>().ShowButtonImage);
+                Assert.True(Host.Find("998_SwordOfHalcyon").GetComponent<MenuButton>().ShowButtonImage);
 
                 // A locked campaign does not open.
-                Host.Click("998_C2");
+                Host.Click("998_SwordOfHalcyon");
                 Assert.Equal(ScreenStates.In, Menu.Screen<SelectCampaign>().State);
 
-                Host.Click("999_C1");
+                Host.Click("999_MessengerOfPurgatory");
                 SelectMission missions = Menu.Screen<SelectMission>();
                 Assert.True(Menu.Settled(missions));
-                Assert.Equal(MenuButton.ButtonState.Active, Host.Find("999_C1/Mission 1").GetComponent<MenuButton>().State);
-                Assert.Equal(MenuButton.ButtonState.Inactive, Host.Find("998_C1/Mission 2").GetComponent<MenuButton>().State);
+                Assert.Equal(MenuButton.ButtonState.Active, Host.Find("999_MessengerOfPurgatory/Mission 1").GetComponent<MenuButton>().State);
+                Assert.Equal(MenuButton.ButtonState.Inactive, Host.Find("998_MessengerOfPurgatory/Mission 2").GetComponent<MenuButton>().State);
 
                 Host.Click("DifficultySwitcherNext");
                 Assert.Equal(GameDifficulty.Hard, GameStartData.GameDifficulty);
                 Assert.Equal((int)GameDifficulty.Hard, SystemSettings.Instance.DefaultDifficultyIndex);
 
-                Host.Click("998_C1/Mission 2");
+                Host.Click("998_MessengerOfPurgatory/Mission 2");
                 Assert.Equal(ScreenStates.In, missions.State);
-                Host.Click("999_C1/Mission 1");
-                Assert.Equal("C1/Mission 1", GameStartData.LevelName);
+                Host.Click("999_MessengerOfPurgatory/Mission 1");
+                Assert.Equal("MessengerOfPurgatory/Mission 1", GameStartData.LevelName);
                 Assert.Equal(GameDifficulty.Hard, GameStartData.GameDifficulty);
             }
             finally
@@ -62,9 +62,9 @@ namespace Game.Tests.FrontEnd
         public void TheBriefingRunsItsStepsAndContinueStartsTheChosenMission()
         {
             OpenCampaignList();
-            Host.Click("999_C1");
+            Host.Click("999_MessengerOfPurgatory");
             Menu.Settled(Menu.Screen<SelectMission>());
-            Host.Click("999_C1/Mission 1");
+            Host.Click("999_MessengerOfPurgatory/Mission 1");
 
             BriefingScreen briefing = Menu.Screen<BriefingScreen>();
             Assert.True(Menu.Settled(briefing));
@@ -74,7 +74,7 @@ namespace Game.Tests.FrontEnd
 
             Host.Click("ContinueButton");
             Assert.True(Host.RunUntil(() => SHModel.Instance != null, 200));
-            Assert.Equal("C1/Mission 1", SHModel.Instance.LevelName);
+            Assert.Equal("MessengerOfPurgatory/Mission 1", SHModel.Instance.LevelName);
             Assert.Equal(GameDifficulty.Normal, SHModel.Instance.CurrentGameDifficulty);
         }
     }

@@ -67,7 +67,7 @@ namespace Game.Tests.FrontEnd
             MissionController missions = MissionController.Instance;
             Assert.True(missions.UnlockCampaignBanner(missions.GetMission("SinOfDamnation/Mission 2")));
             Assert.False(missions.UnlockCampaignBanner(missions.GetMission("SinOfDamnation/Mission 1")));
-            Assert.False(missions.UnlockCampaignBanner(missions.GetMission("C1/Mission 1")));
+            Assert.False(missions.UnlockCampaignBanner(missions.GetMission("MessengerOfPurgatory/Mission 1")));
             Assert.Equal("0_1_1_1_2_0_5", PlayerProfile.Instance.CampaignBannerConfig);
             Host.Start("MainMenu");
 

@@ -12,7 +12,7 @@ namespace Game.Tests.FrontEnd
             Menu.StartAtHub();
             try
             {
-                foreach (string button in new[] { "CampaignButton", "SelectMissionButton", "999_C1", "999_C1/Mission 1" })
+                foreach (string button in new[] { "CampaignButton", "SelectMissionButton", "999_MessengerOfPurgatory", "999_MessengerOfPurgatory/Mission 1" })
                 {
                     Assert.True(Host.Click(button), button);
                     Host.RunFrames(60);

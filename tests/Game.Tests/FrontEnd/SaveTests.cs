@@ -20,7 +20,7 @@ namespace Game.Tests.FrontEnd
         static void PlayMission(GameType type, GameDifficulty difficulty)
         {
             Combat.Model = new SHModel();
-            SHModel.Instance.Init("C1/Mission 1", type, difficulty, -1);
+            SHModel.Instance.Init("MessengerOfPurgatory/Mission 1", type, difficulty, -1);
         }
 
         [Theory]
@@ -60,7 +60,7 @@ namespace Game.Tests.FrontEnd
 
             Host.Click("StartSlotButton");
             Assert.NotNull(SHModel.Instance);
-            Assert.Equal("C1/Mission 1", SHModel.Instance.LevelName);
+            Assert.Equal("MessengerOfPurgatory/Mission 1", SHModel.Instance.LevelName);
             Assert.Equal(GameDifficulty.Hard, SHModel.Instance.CurrentGameDifficulty);
         }
 
@@ -77,10 +77,10 @@ namespace Game.Tests.FrontEnd
             Assert.Equal(2, SelectHotseatSlotScreen.SlotNum);
             Host.Click("CreateHotseatButton");
             Assert.True(Menu.Settled(Menu.Screen<SelectCampaign>()));
-            Host.Click("999_C1");
+            Host.Click("999_MessengerOfPurgatory");
             Assert.True(Menu.Settled(Menu.Screen<SelectMission>()));
-            Assert.Equal(MenuButton.ButtonState.Active, Host.Find("998_C1/Mission 2").GetComponent<MenuButton>().State);
-            Host.Click("999_C1/Mission 1");
+            Assert.Equal(MenuButton.ButtonState.Active, Host.Find("998_MessengerOfPurgatory/Mission 2").GetComponent<MenuButton>().State);
+            Host.Click("999_MessengerOfPurgatory/Mission 1");
             Assert.True(Menu.Settled(Menu.Screen<BriefingScreen>()));
             Host.Click("ContinueButton");
 
@@ -95,14 +95,14 @@ namespace Game.Tests.FrontEnd
         {
             string folder = Menu.NewDataFolder();
             Menu.StartAtHub(folder);
-            MissionController.Instance.UnlockMission(MissionController.Instance.GetMission("C1/Mission 2"));
+            MissionController.Instance.UnlockMission(MissionController.Instance.GetMission("MessengerOfPurgatory/Mission 2"));
             PlayerProfile.Instance.PersonalBannerConfig = "1_2_3";
             SaveGameSystem.Instance.Save();
             Host.Start("MainMenu");
 
             Menu.Start(folder);
-            Assert.True(MissionController.Instance.Unlocks["C1/Mission 2"]);
-            Assert.False(MissionController.Instance.Unlocks["C2/Mission 2"]);
+            Assert.True(MissionController.Instance.Unlocks["MessengerOfPurgatory/Mission 2"]);
+            Assert.False(MissionController.Instance.Unlocks["SwordOfHalcyon/Mission 2"]);
             Assert.Equal("1_2_3", PlayerProfile.Instance.PersonalBannerConfig);
             Assert.False(SaveGameSystem.Instance.GetOptions().HasAttribute("PersonalBannerConfig"));
         }

@@ -10,7 +10,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void DeployPanelPlacesTheSquadAndConfirmStartsTheGame()
         {
-            SHModel model = Mission.Play("C1/Mission 1");
+            SHModel model = Mission.Play("MessengerOfPurgatory/Mission 1");
             Assert.True(model.IsPhase<PlaceUnitsPhase>());
             Assert.True(Player.Host.Find("DeployPanel").activeInHierarchy);
 

@@ -7,13 +7,13 @@ namespace Game.Tests.InMission
     public class DoorTests
     {
         /// <summary>
-        /// "C2/Mission 3": the marine of tile 3 walks up to the closed door on tile 27 (two tiles
+        /// "SwordOfHalcyon/Mission 3": the marine of tile 3 walks up to the closed door on tile 27 (two tiles
         /// East) and opens it from the unit panel, then closes it again.
         /// </summary>
         [Fact]
         public void InteractButtonOpensAndClosesTheDoorInFront()
         {
-            SHModel model = Mission.Play("C2/Mission 3");
+            SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");
             Mission.Deploy();
             SHDoor door = model.GetTile(27).GetDoor();
             SHUnit marine = model.Squads[0].Units[3];

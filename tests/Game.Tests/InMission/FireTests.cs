@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests.InMission
 {
     /// <summary>
-    /// On "C2/Mission 3" the squad deploys on tiles 0-4 facing East (tile id = x * 8 + y).
+    /// On "SwordOfHalcyon/Mission 3" the squad deploys on tiles 0-4 facing East (tile id = x * 8 + y).
     /// </summary>
     public class FireTests
     {
@@ -20,7 +20,7 @@ namespace Game.Tests.InMission
         [InlineData(5, 12)] // power fist
         public void UnitPanelWeaponFiresAtAnAlienAndTheHudFollows(int unitNumber, int target)
         {
-            SHModel model = Mission.Play("C2/Mission 3");
+            SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");
             Mission.Deploy();
             // The dice are taken out with the game's own cheat: the marines always hit.
             model.ExecuteCommand("alwayshit_enable");

@@ -25,7 +25,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void SaveWritesTheMissionIntoTheChosenSlotAndResumes()
         {
-            SHModel model = Mission.Play("C2/Mission 3");
+            SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");
             Mission.Deploy();
             IngameMenu menu = Open();
 
@@ -47,7 +47,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void OptionsAreWrittenToTheSettingsWhenTheMenuCloses()
         {
-            Mission.Play("C2/Mission 3");
+            Mission.Play("SwordOfHalcyon/Mission 3");
             bool endTurn = SystemSettings.Instance.EndTurnConfirmation;
             int speed = SystemSettings.Instance.AnimationSpeedIndex;
             try
@@ -70,14 +70,14 @@ namespace Game.Tests.InMission
         [Fact]
         public void QuitAskedAndConfirmedLeavesTheMissionThroughGameManagerExit()
         {
-            Mission.Play("C2/Mission 3");
+            Mission.Play("SwordOfHalcyon/Mission 3");
             Open();
             Mission.Click("QuitButton");
             Assert.True(Host.Find("AreYouSurePanel").activeSelf);
             Mission.Click("YesButton");
             // GameManager.Exit: the mission is freed on the way to the main menu.
             Assert.True(Host.RunUntil(() => Host.CurrentScene == GameManager.UnloadScene, 10));
-            Assert.Equal("C2/Mission 3", MissionController.Instance.lastMission);
+            Assert.Equal("SwordOfHalcyon/Mission 3", MissionController.Instance.lastMission);
         }
     }
 }

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests.InMission
 {
     /// <summary>
-    /// "C2/Mission 3" played with the Librarians chapter: unit 1 is the librarian.
+    /// "SwordOfHalcyon/Mission 3" played with the Librarians chapter: unit 1 is the librarian.
     /// </summary>
     public class LibrarianTests
     {
@@ -21,7 +21,7 @@ namespace Game.Tests.InMission
                 SHModel model = null;
                 for (int i = 0; i < 12 && (model == null || !until(model)); i++)
                 {
-                    model = Mission.Play("C2/Mission 3");
+                    model = Mission.Play("SwordOfHalcyon/Mission 3");
                     Mission.Deploy();
                 }
                 Assert.True(until(model));

@@ -12,7 +12,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void LoadingScreenGivesWayToTheBoardWithTheUnitsAndTheHud()
         {
-            SHModel model = Mission.Play("C1/Mission 1");
+            SHModel model = Mission.Play("MessengerOfPurgatory/Mission 1");
 
             Assert.Null(LevelLoadingController.Instance);
             Assert.Equal(GameStates.UserInput, StateManager.State);

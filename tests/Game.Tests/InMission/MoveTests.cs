@@ -9,7 +9,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void SelectFromTheSquadPanelThenClickATileAndConfirmMovesTheUnit()
         {
-            Mission.Play("C1/Mission 1");
+            Mission.Play("MessengerOfPurgatory/Mission 1");
             Mission.Deploy();
             Mission.Click("Unit 2");
             SHUnit unit = SHTurnController.Instance.GetCurrentUnit();

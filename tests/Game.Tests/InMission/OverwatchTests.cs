@@ -15,7 +15,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void OverwatchFromTheUnitPanelShootsTheAlienInItsTurn()
         {
-            SHModel model = Mission.Play("C2/Mission 3");
+            SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");
             Mission.Deploy();
             // The dice are taken out with the game's own cheat: the marines always hit.
             model.ExecuteCommand("alwayshit_enable");

@@ -16,7 +16,7 @@ namespace Game.Tests.InMission
             SHModel model = null;
             for (int i = 0; i < 12 && (model == null || !model.RetryCP); i++)
             {
-                model = Mission.Play("C2/Mission 3");
+                model = Mission.Play("SwordOfHalcyon/Mission 3");
                 Mission.Deploy();
             }
             Assert.True(model.RetryCP);

@@ -10,7 +10,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void EndTurnButtonPlaysTheAliensTurnAndHandsBack()
         {
-            SHModel model = Mission.Play("C1/Mission 1");
+            SHModel model = Mission.Play("MessengerOfPurgatory/Mission 1");
             Mission.Deploy();
             int turn = SHTurnController.Instance.TurnsCount;
 

@@ -11,7 +11,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void ATileToTheSideTurnsTheMarineBeforeItSteps()
         {
-            Mission.Play("C1/Mission 1");
+            Mission.Play("MessengerOfPurgatory/Mission 1");
             Mission.Deploy();
             SHUnit unit = null;
             SHTileModel side = null;
@@ -43,7 +43,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void TurnLeftAndTurnRightRotateTheOverviewCamera()
         {
-            Mission.Play("C1/Mission 1");
+            Mission.Play("MessengerOfPurgatory/Mission 1");
             Mission.Deploy();
             BaseCamera camera = CameraManager.Instance.OverviewCamera;
             float start = camera.RotationTargetY;

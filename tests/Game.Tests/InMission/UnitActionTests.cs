@@ -7,14 +7,14 @@ using Xunit;
 namespace Game.Tests.InMission
 {
     /// <summary>
-    /// On "C2/Mission 3" unit 1 carries a storm bolter, unit 2 an assault cannon, unit 4 claws.
+    /// On "SwordOfHalcyon/Mission 3" unit 1 carries a storm bolter, unit 2 an assault cannon, unit 4 claws.
     /// </summary>
     public class UnitActionTests
     {
         [Fact]
         public void GuardButtonPutsAClawedMarineOnGuardForItsOverwatchCost()
         {
-            SHModel model = Mission.Play("C2/Mission 3");
+            SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");
             Mission.Deploy();
             SHUnit marine = model.Squads[0].Units[3];
             Mission.Click("Unit 4");
@@ -30,7 +30,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void UnjamButtonTakesThePrimaryWeaponsPlaceWhileJammedAndClearsIt()
         {
-            SHModel model = Mission.Play("C2/Mission 3");
+            SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");
             Mission.Deploy();
             SHUnit marine = model.Squads[0].Units[0];
             SHWeapon bolter = marine.GetRangeWeapon();
@@ -52,7 +52,7 @@ namespace Game.Tests.InMission
         [Fact]
         public void ReloadButtonRefillsTheAssaultCannonFromAClip()
         {
-            SHModel model = Mission.Play("C2/Mission 3");
+            SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");
             Mission.Deploy();
             SHUnit marine = model.Squads[0].Units[1];
             SHWeapon cannon = marine.GetRangeWeapon();

@@ -16,7 +16,7 @@ namespace Game.Tests.Platform
         [Fact]
         public void AnAchievementReachedInAMissionIsReportedToTheGamesServiceWhereNobodyIsSignedIn()
         {
-            SHModel model = GameSetup.StartMission("C1/Mission 1");
+            SHModel model = GameSetup.StartMission("MessengerOfPurgatory/Mission 1");
             ISocialPlatform before = Social.Active;
             Action<LogType, string> sink = EngineLoop.LogSink;
             List<string> log = new List<string>();

@@ -11,7 +11,7 @@ namespace Game.Tests.Platform
         [Fact]
         public void ConsoleCommandsRunOnTheRunningMission()
         {
-            SHModel model = GameSetup.StartMission("C1/Mission 1");
+            SHModel model = GameSetup.StartMission("MessengerOfPurgatory/Mission 1");
             try
             {
                 Assert.True(model.ExecuteCommand("CloseWin_Enable"));

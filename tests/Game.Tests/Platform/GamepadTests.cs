@@ -13,7 +13,7 @@ namespace Game.Tests.Platform
         public void HotseatPadsAreAssignedAndTheMenuAnswersThePadOfTheSideOnTurn()
         {
             // The hotseat mission runs while the pads are set up, on a scene of its own.
-            GameSetup.StartMission("C1/Mission 1", GameType.P2P);
+            GameSetup.StartMission("MessengerOfPurgatory/Mission 1", GameType.P2P);
             Input.SetJoystickNames("Pad A", "Pad B");
             GameObject menu = Scene.Inactive("Menu");
             try

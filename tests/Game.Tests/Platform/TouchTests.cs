@@ -17,7 +17,7 @@ namespace Game.Tests.Platform
             Application.HostPlatform = RuntimePlatform.Android;
             try
             {
-                Mission.Play("C1/Mission 1");
+                Mission.Play("MessengerOfPurgatory/Mission 1");
                 Mission.Deploy();
                 Assert.True(InputManager.Instance.MobileMode);
                 Camera camera = CameraManager.Instance.GetActiveCamera();

@@ -14,7 +14,7 @@ namespace Game.Tests.Rules
     /// Brings a shipped mission to the marines' first game turn the way two players at one screen
     /// do: the marines are deployed on the given tiles and confirmed, the aliens place their
     /// opening blips, and the turn passes back.
-    /// C1/Mission 1 is an 8x8 room, tile id = I * 8 + J; West is I - 1 and North is J + 1. The
+    /// MessengerOfPurgatory/Mission 1 is an 8x8 room, tile id = I * 8 + J; West is I - 1 and North is J + 1. The
     /// deploy zone is tiles 58-61 (I = 7) facing West; the door is on tile 27, passage along I.
     /// The shared sight data the rules read lives on a kept scene object, cleared between
     /// missions as the loading screen does.
@@ -39,7 +39,7 @@ namespace Game.Tests.Rules
                 EngineLoop.RunFrame();
             }
             Singleton<AISharedData>.Instance.ClearData();
-            SHModel model = GameSetup.StartMission("C1/Mission 1", GameType.P2P);
+            SHModel model = GameSetup.StartMission("MessengerOfPurgatory/Mission 1", GameType.P2P);
             List<SHUnit> marines = Marines(model);
             for (int i = 0; i < deployTiles.Length; i++)
             {

@@ -13,7 +13,7 @@ namespace Game.Tests.Rules
         [Fact]
         public void MarinesArePlacedOnChosenDeployTilesAndConfirmed()
         {
-            SHModel model = GameSetup.StartMission("C1/Mission 1");
+            SHModel model = GameSetup.StartMission("MessengerOfPurgatory/Mission 1");
             List<SHUnit> marines = Board.Marines(model);
             Assert.True(model.IsPhase<PlaceUnitsPhase>());
 
@@ -38,7 +38,7 @@ namespace Game.Tests.Rules
         [Fact]
         public void StaticDeployPlacesTheListedUnitsAtMissionStart()
         {
-            SHModel model = GameSetup.StartMission("C1/Mission 2");
+            SHModel model = GameSetup.StartMission("MessengerOfPurgatory/Mission 2");
 
             List<int> tiles = Board.Marines(model).Select(u => u.SafeTile.Id).ToList();
             Assert.Equal(new[] { 56, 57, 58, 59 }, tiles.OrderBy(t => t));

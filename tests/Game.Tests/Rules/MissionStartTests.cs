@@ -9,7 +9,7 @@ namespace Game.Tests.Rules
         [Fact]
         public void MissionStartsFromAShippedLevel()
         {
-            SHModel model = GameSetup.StartMission("C1/Mission 1");
+            SHModel model = GameSetup.StartMission("MessengerOfPurgatory/Mission 1");
 
             Assert.Equal(CombatState.Game, Combat.State);
             Assert.Equal(64, model.Grid.Count);

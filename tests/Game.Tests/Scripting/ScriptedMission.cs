@@ -12,7 +12,7 @@ namespace Game.Tests.Scripting
     /// </summary>
     public static class ScriptedMission
     {
-        public static SHModel Start(string level = "C1/Mission 3", GameType gameType = GameType.P2P)
+        public static SHModel Start(string level = "MessengerOfPurgatory/Mission 3", GameType gameType = GameType.P2P)
         {
             GameSetup.InitGlobal();
             if (SceneManager.Instance == null)

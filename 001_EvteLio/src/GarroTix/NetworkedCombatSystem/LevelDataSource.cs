@@ -5,7 +5,7 @@ using UnityEngine;
 namespace GarroTix.NetworkedCombatSystem
 {
 	/// <summary>
-	/// Level XML by mission key: "C1/Mission 1" is the resource "Data/Levels/C1/Mission 1", the
+	/// Level XML by mission key: "MessengerOfPurgatory/Mission 1" is the resource "Data/Levels/MessengerOfPurgatory/Mission 1", the
 	/// game's copy of LevelStorage.filePath. Saving writes the file under LevelStorage.filePath.
 	/// </summary>
 	public class LevelDataSource : IDataSource
