@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using EvteLio.Commands;
+using EvteLio.TXEditor.Commands;
 
 /// <summary>
 /// Runs the editor's commands and keeps the undoable ones for Undo and Redo. A new command drops
-/// the commands that were undone before it. Every change marks the scene as modified.
+/// the commands that were undone before it. Every change but a selection marks the scene as modified.
 /// </summary>
 public class CommandStack : MonoBehaviour
 {
@@ -28,7 +29,15 @@ public class CommandStack : MonoBehaviour
 			undoStack.Add(command as IUndoableCommand);
 		}
 
-		SceneManager.Instance.Modified = true;
+		MarkModified(command);
+	}
+
+	private static void MarkModified(ICommand command)
+	{
+		if (!(command is SelectSceneAsset))
+		{
+			SceneManager.Instance.Modified = true;
+		}
 	}
 
 	public void Undo()
@@ -43,7 +52,7 @@ public class CommandStack : MonoBehaviour
 		command.Undo();
 		redoStack.Add(command);
 
-		SceneManager.Instance.Modified = true;
+		MarkModified(command);
 	}
 
 	/// <summary>
@@ -68,7 +77,7 @@ public class CommandStack : MonoBehaviour
 		}
 		undoStack.Add(command);
 
-		SceneManager.Instance.Modified = true;
+		MarkModified(command);
 	}
 
 	public void ClearStack()

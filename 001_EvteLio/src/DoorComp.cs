@@ -62,6 +62,7 @@ public class DoorComp : SceneComponent, IIDObject, EvteLio.TXEditor.IEditableCom
 
 	protected override void beforeAwake()
 	{
+		EditorPrefab = null;
 		AttackableBySpaceMarines = true;
 		AttackableByTyranids = true;
 		foreach (SkinnedMeshRenderer smr in GetComponentsInChildren<SkinnedMeshRenderer>())

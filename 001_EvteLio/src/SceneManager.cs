@@ -435,6 +435,7 @@ public class SceneManager : MonoBehaviour
 		doc.Save( finalSaveFilename );
 
 		this.SceneName = filename;
+		this.Modified = false;
 
 		// Auto bake AI
 		string gameDir = "Resources/Data/Levels/";

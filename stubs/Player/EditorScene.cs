@@ -2,6 +2,7 @@
 // the references their fields need, and blank placeholder prefabs for the asset catalogue.
 using System;
 using System.Collections.Generic;
+using EvteLio.TXEditor;
 using UnityEngine;
 
 namespace Player
@@ -25,13 +26,12 @@ namespace Player
             tileMarker.AddComponent<MeshRenderer>();
             var editors = new Dictionary<string, GameObject>
             {
-                { "Door", DoorEditorPrefab() },
                 { "DeployZoneMarker", SquadsEditorPrefab<DeployZoneCompEditor>("DeployZoneEditor", tileMarker, true) },
                 { "ExitZoneMarker", SquadsEditorPrefab<ExitZoneCompEditor>("ExitZoneEditor", tileMarker, false) },
                 { "ActionZoneMarker", ZoneEditorPrefab(tileMarker) },
                 { "TriggerMarker", TriggerEditorPrefab() },
             };
-            var assetPrefabs = new List<GameObject> { AssetPrefab<TileComp>("FloorTile"), AssetPrefab<ObjectComp>("Wall"), DoorPrefab(editors["Door"]) };
+            var assetPrefabs = new List<GameObject> { AssetPrefab<TileComp>("FloorTile"), AssetPrefab<ObjectComp>("Wall"), DoorPrefab() };
             foreach (string name in MarkerPrefabs)
             {
                 assetPrefabs.Add(MarkerPrefab(name, editors.ContainsKey(name) ? editors[name] : null));
@@ -73,6 +73,7 @@ namespace Player
 
             // The editor's frame: background, side panels, status bar, tool buttons and menu.
             GameObject ui = Root("EditorUI", roots);
+            ui.AddComponent<UIRoot>();
             var framework = ui.AddComponent<UIFrameworkManager>();
             framework.AnchorTL = Child(ui, "AnchorTL").AddComponent<UIAnchor>();
             framework.AnchorC = Child(ui, "AnchorC").AddComponent<UIAnchor>();
@@ -126,8 +127,12 @@ namespace Player
 
             GameObject normalUI = Child(background, "Normal UI");
             Child(normalUI, "PanelsAnchor");
-            Child(Child(normalUI, "Inspector Panel"), "frame").AddComponent<UISlicedSprite>();
-            Child(Child(normalUI, "Assets Panel"), "frame").AddComponent<UISlicedSprite>();
+            GameObject inspectorPanel = Child(normalUI, "Inspector Panel");
+            Child(inspectorPanel, "frame").AddComponent<UISlicedSprite>();
+            inspectorPanel.AddComponent<InspectorPanel>();
+            GameObject assetsPanel = Child(normalUI, "Assets Panel");
+            Child(assetsPanel, "frame").AddComponent<UISlicedSprite>();
+            assetsPanel.AddComponent<AssetsPanel>();
             Child(normalUI, "BottomAnchor").AddComponent<UITransform>();
         }
 
@@ -141,14 +146,13 @@ namespace Player
             return prefab;
         }
 
-        static GameObject DoorPrefab(GameObject editor)
+        static GameObject DoorPrefab()
         {
             GameObject prefab = Prefab("Door");
             prefab.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.4f);
             Child(prefab, "Door01_PS3").AddComponent<MeshRenderer>();
             var door = prefab.AddComponent<DoorComp>();
             door.doorAnimation = prefab.AddComponent<Animation>();
-            door.EditorPrefab = editor;
             return prefab;
         }
 
@@ -179,17 +183,6 @@ namespace Player
             content = Child(prefab, "Content");
             Child(prefab, "HorizontalLine").transform.localPosition = new Vector3(285f, -120f, 0f);
             prefab.AddComponent<T>();
-            return prefab;
-        }
-
-        static GameObject DoorEditorPrefab()
-        {
-            GameObject content;
-            GameObject prefab = EditorPrefab<DoorCompEditor>("DoorEditor", out content);
-            var editor = prefab.GetComponent<DoorCompEditor>();
-            editor.OpenedCheckBox = Checkbox(content, "Opened", prefab, "OnToggleOpened");
-            editor.JammedCheckBox = Checkbox(content, "Jammed", prefab, "OnToggleJammed");
-            editor.DestroyedCheckBox = Checkbox(content, "Destroyed", prefab, "OnToggleDestroyed");
             return prefab;
         }
 
@@ -328,7 +321,7 @@ namespace Player
 
         static CheckboxButton Checkbox(GameObject parent, string name, GameObject target, string handler, bool messageFirst = false)
         {
-            // The door and zone handlers refill the boxes from the changed state, so the box flips
+            // The zone handlers refill the boxes from the changed state, so the box flips
             // first; the trigger's Enabled handler reads the box before it flips.
             GameObject box = Child(parent, name);
             box.AddComponent<BoxCollider>();

@@ -67,6 +67,21 @@ namespace Player
                 case "type":
                     Host.Type(argument);
                     break;
+                case "point":
+                    if (!Host.Point(argument))
+                        return false;
+                    break;
+                case "drag":
+                    int to = argument.LastIndexOf(" to ");
+                    if (to < 0 || !Host.Drag(argument.Substring(0, to), argument.Substring(to + 4)))
+                        return false;
+                    break;
+                case "hold":
+                    KeyCode held;
+                    if (!Enum.TryParse(argument == "Shift" ? "LeftShift" : argument == "Ctrl" ? "LeftControl" : argument, true, out held))
+                        return false;
+                    Host.Hold(held);
+                    return true;
                 case "wait":
                     int frames;
                     if (!int.TryParse(argument, out frames))

@@ -1,8 +1,10 @@
 // Stand-in for the engine's renderer: prints what a player would see, as text.
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
+using EvteLio.TXEditor;
 using UnityEngine;
 
 namespace Player
@@ -25,6 +27,8 @@ namespace Player
                 text.AppendLine("button  " + button.name);
             foreach (GUIItem item in GUI.Drawn)
                 text.AppendLine("gui     " + item.Kind + " " + item.Text);
+            if (SceneManager.Instance != null && !SceneManager.Instance.IsInGame)
+                DescribeEditor(text);
             if (GameManager.Instance != null && SHModel.Instance != null)
             {
                 SHUnit current = SHTurnController.Instance.GetCurrentUnit();
@@ -38,6 +42,36 @@ namespace Player
                 }
             }
             return text.ToString();
+        }
+
+        /// <summary>
+        /// The level editor: the file name (with "*" when modified), the placed assets with their
+        /// board position and turn, the selection, and each open inspector with its fields.
+        /// </summary>
+        static void DescribeEditor(StringBuilder text)
+        {
+            text.AppendLine("file    " + UIBackground.Instance.FileInfoText.text);
+            foreach (SceneAssetContainer placed in SceneManager.Instance.SceneContainer.GetComponentsInChildren<SceneAssetContainer>())
+            {
+                Vector3 at = placed.transform.position;
+                text.AppendLine(string.Format(CultureInfo.InvariantCulture, "asset   {0} ({1}) at {2},{3} turned {4}{5}", placed.name, placed.SceneAsset.Asset.Name,
+                    at.x, at.z, Mathf.Round(placed.transform.eulerAngles.y), SelectionManager.Instance.IsSelected(placed.SceneAsset) ? " (selected)" : ""));
+            }
+            foreach (ComponentEditorBase inspector in Object.FindObjectsOfType<ComponentEditorBase>())
+            {
+                text.AppendLine("inspect " + inspector.Name);
+                foreach (CheckboxButton box in inspector.GetComponentsInChildren<CheckboxButton>())
+                    text.AppendLine("field   " + box.name + (box.Checked ? " [x]" : " [ ]"));
+                foreach (UILabel label in inspector.GetComponentsInChildren<UILabel>().Where(l => l.transform.parent.name != "Comp assets"))
+                    text.AppendLine("field   " + label.transform.parent.name + ": " + label.text);
+            }
+            // The entries of an open list or variable tree, under the name a click takes.
+            foreach (IGrouping<string, GameObject> entries in EngineLoop.AllObjects.Where(g => g.activeInHierarchy && (g.GetComponent<TreeElement>() != null || g.GetComponent<ListItem>() != null)).GroupBy(g => g.name))
+            {
+                int n = 0;
+                foreach (GameObject entry in entries)
+                    text.AppendLine("choice  " + entry.name + "#" + ++n + " " + entry.GetComponentInChildren<UILabel>().text);
+            }
         }
     }
 }

@@ -83,6 +83,7 @@ namespace UnityEngine
             if (srcGo == null)
             {
                 var copy = (Object)RuntimeHelpers.GetUninitializedObject(original.GetType());
+                RunFieldInitializers(copy);
                 var m = new Dictionary<object, object>(ReferenceEqualityComparer.Instance) { [original] = copy };
                 CopyFields(original, copy, m, typeof(Object), 0);
                 copy.name = original.name + "(Clone)";
@@ -157,6 +158,8 @@ namespace UnityEngine
             {
                 if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                 bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+                // A field the engine does not serialize keeps the value its initializer gave the copy.
+                if (!serialized && !f.FieldType.IsValueType) continue;
                 f.SetValue(dst, CopyValue(f.GetValue(src), map, serialized, depth));
             }
         }
@@ -200,6 +203,7 @@ namespace UnityEngine
             if (deep && (t.Attributes & TypeAttributes.Serializable) != 0 && t.IsClass && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 var n = RuntimeHelpers.GetUninitializedObject(t);
+                RunFieldInitializers(n);
                 map[v] = n;
                 CopyFields(v, n, map, typeof(object), depth + 1);
                 return n;

@@ -1,4 +1,4 @@
-using System.Linq;
+using System.Globalization;
 using EvteLio.TXEditor;
 using EvteLio.TXEditor.Viewport;
 using GarroTix.NetworkedCombatSystem;
@@ -8,8 +8,8 @@ using UnityEngine;
 namespace Game.Tests.Editor
 {
     /// <summary>
-    /// Starts the host's editor scene and works it as a user does: the mouse over the viewport,
-    /// clicks, drags and keys through the viewport collider, buttons through their messages.
+    /// Starts the host's editor scene and works it through the host's input: board positions on
+    /// the viewport, the assets panel's buttons, held keys.
     /// </summary>
     public static class EditorDriver
     {
@@ -24,98 +24,52 @@ namespace Game.Tests.Editor
             Host.RunFrames(2);
         }
 
-        static GameObject Viewport { get { return ViewportCollider.Instance.gameObject; } }
-
         /// <summary>
-        /// Points the mouse at a spot on the ground inside the viewport.
+        /// A board position as the host's input lines give it.
         /// </summary>
-        public static void PointAt(Vector3 world)
+        public static string At(Vector3 world)
         {
-            Vector3 screen = Camera.main.WorldToScreenPoint(world);
-            Input.SetMousePosition(screen);
-            UICamera.lastTouchPosition = new Vector2(screen.x, screen.y);
-            Host.RunFrames(1);
+            return string.Format(CultureInfo.InvariantCulture, "{0},{1}", world.x, world.z);
         }
 
         public static void Click(Vector3 world, bool shift = false)
         {
-            Input.SetKey(KeyCode.LeftShift, shift);
-            PointAt(world);
-            UICamera.SimulateClick(Viewport);
-            Input.SetKey(KeyCode.LeftShift, false);
-            Host.RunFrames(1);
+            if (shift)
+                Host.Hold(KeyCode.LeftShift);
+            Host.Click(At(world));
         }
 
         /// <summary>
-        /// A left-button drag in the viewport from one spot to another.
-        /// </summary>
-        public static void Drag(Vector3 from, Vector3 to)
-        {
-            PointAt(from);
-            UICamera.SimulatePress(Viewport, true);
-            UICamera.SimulateDrag(Viewport, new Vector2(4f, 0f));
-            PointAt(to);
-            UICamera.SimulatePress(Viewport, false);
-            Host.RunFrames(1);
-        }
-
-        /// <summary>
-        /// A Shift-drag from a placed asset, as the viewport hands a drag start to the tools.
+        /// A Shift-drag from a placed asset, as the viewport hands a drag start to the tools (the
+        /// viewport takes a Shift-drag of the mouse as a turn of the view).
         /// </summary>
         public static void Copy(Vector3 from, Vector3 to)
         {
             Input.SetKey(KeyCode.LeftShift, true);
-            PointAt(from);
+            Host.Point(At(from));
             ViewportManager.Instance.OnDragStart(-1);
             Input.SetKey(KeyCode.LeftShift, false);
-            PointAt(to);
+            Host.Point(At(to));
             ViewportManager.Instance.OnDragEnd();
             Host.RunFrames(1);
         }
 
         /// <summary>
-        /// Drags an asset from the assets panel and drops it on the viewport spot.
+        /// Drags the asset's button from the assets panel onto the viewport; the placed asset.
         /// </summary>
         public static SceneAsset Place(string assetName, Vector3 world)
         {
-            var sceneAsset = new SceneAsset(AssetsManager.Instance.AssetsByIndex.First(a => a.Name == assetName));
-            PlaceSceneAssetTool.Instance.SetCurrentAsset(sceneAsset);
-            PointAt(world);
-            ViewportManager.Instance.OnDragEnd();
+            Host.Drag(assetName, At(world));
             Host.RunFrames(1);
-            return sceneAsset;
-        }
-
-        public static void Key(KeyCode key)
-        {
-            Input.PressKey(key);
-            Host.RunFrames(1);
-        }
-
-        public static void Menu(string button)
-        {
-            Host.Click(button);
+            return SelectionManager.Instance.GetSelectedSceneAsset();
         }
 
         /// <summary>
-        /// Opens the component's inspector in the inspector panel, as selecting it in the editor does.
+        /// The inspector the panel opened for the selection.
         /// </summary>
-        public static ComponentEditorBase Inspect(SceneAsset sceneAsset)
+        public static ComponentEditorBase Inspector()
         {
-            IEditableComponent component = sceneAsset.GetContainer().GetComponentsInChildren<SceneComponent>().OfType<IEditableComponent>().First();
-            GameObject editor = NGUITools.AddChild(Host.Find("Inspector Panel"), component.GetEditorPrefab());
-            editor.GetComponent<ComponentEditorBase>().SceneComponent = component;
-            Host.RunFrames(1);
-            return editor.GetComponent<ComponentEditorBase>();
-        }
-
-        /// <summary>
-        /// Clicks a widget by its path below a window or panel.
-        /// </summary>
-        public static void Click(Component window, string path)
-        {
-            UICamera.SimulateClick(EvteLio.Helpers.TransformHelper.FindChildRecursively(window.transform, path).gameObject);
-            Host.RunFrames(1);
+            return Host.Find("Inspector Panel").GetComponentInChildren<ComponentEditorBase>();
         }
 
         public static T[] Placed<T>() where T : Component

@@ -11,9 +11,9 @@ namespace Game.Tests.Editor
 
         static void UndoRedo(System.Action afterUndo, System.Action afterRedo)
         {
-            EditorDriver.Menu("Undo");
+            Player.Host.Click("Undo");
             afterUndo();
-            EditorDriver.Menu("Redo");
+            Player.Host.Click("Redo");
             afterRedo();
         }
 
@@ -37,12 +37,12 @@ namespace Game.Tests.Editor
             UndoRedo(() => Assert.Equal(new[] { a }, selection.GetSelectedSceneAssets()), () => Assert.Equal(2, selection.SelectionCount));
 
             // Rotate the selection a quarter turn.
-            EditorDriver.Key(KeyCode.RightArrow);
+            Player.Host.Key(KeyCode.RightArrow);
             Assert.Equal(90f, b.Rotation.eulerAngles.y, 1);
             UndoRedo(() => Assert.Equal(0f, a.Rotation.eulerAngles.y, 1), () => Assert.Equal(90f, a.Rotation.eulerAngles.y, 1));
 
             // Move by dragging.
-            EditorDriver.Drag(A, A + new Vector3(0f, 0f, 4f));
+            Player.Host.Drag(EditorDriver.At(A), EditorDriver.At(A + new Vector3(0f, 0f, 4f)));
             Assert.Equal(A + new Vector3(0f, 0f, 4f), a.Offset);
             UndoRedo(() => Assert.Equal(A, a.Offset), () => Assert.Equal(A + new Vector3(0f, 0f, 4f), a.Offset));
 
@@ -56,7 +56,7 @@ namespace Game.Tests.Editor
 
             // Delete the selection.
             EditorDriver.Click(B);
-            EditorDriver.Key(KeyCode.Delete);
+            Player.Host.Key(KeyCode.Delete);
             Assert.Null(b.GetContainer());
             Assert.Equal(0, selection.SelectionCount);
             UndoRedo(() => Assert.True(b.GetContainer() != null && selection.IsSelected(b)), () => Assert.Null(b.GetContainer()));

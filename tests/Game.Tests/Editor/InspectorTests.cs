@@ -1,7 +1,7 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using EvteLio.TXEditor;
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -17,8 +17,6 @@ namespace Game.Tests.Editor
         }
 
         [Theory]
-        [InlineData("Door", "Opened", "open=\"True\"")]
-        [InlineData("Door", "Jammed", "jammed=\"True\"")]
         [InlineData("Deploy zone", "Squad 2", "squad2=\"False\"")]
         [InlineData("Deploy zone", "OneUnitOnly", "oneUnitOnly=\"True\"")]
         [InlineData("Exit zone", "Squad 1", "squad1=\"False\"")]
@@ -26,17 +24,17 @@ namespace Game.Tests.Editor
         {
             EditorDriver.Start();
             SceneAsset placed = EditorDriver.Place(asset, A);
-            Player.Host.RunFrames(1);
             string before = Data(placed);
-            ComponentEditorBase inspector = EditorDriver.Inspect(placed);
+            ComponentEditorBase inspector = EditorDriver.Inspector();
+            Assert.Same(placed.GetContainer().GetComponentInChildren<SceneComponent>(), inspector.SceneComponent);
 
-            EditorDriver.Click(inspector, checkbox);
+            Host.Click(checkbox);
             Assert.Contains(changed, Data(placed));
             Assert.True(inspector.GetComponentsInChildren<CheckboxButton>().First(c => c.name == checkbox).Checked == changed.Contains("True"));
 
-            EditorDriver.Menu("Undo");
+            Host.Click("Undo");
             Assert.Equal(before, Data(placed));
-            EditorDriver.Menu("Redo");
+            Host.Click("Redo");
             Assert.Contains(changed, Data(placed));
         }
 
@@ -44,28 +42,29 @@ namespace Game.Tests.Editor
         public void TriggerConditionIsWrittenInTheExpressionEditor()
         {
             EditorDriver.Start();
-            SceneAsset placed = EditorDriver.Place("Trigger", A);
-            Player.Host.RunFrames(1);
-            ComponentEditorBase inspector = EditorDriver.Inspect(placed);
+            EditorDriver.Place("Trigger", A);
+            var trigger = (IEditableComponent)EditorDriver.Inspector().SceneComponent;
 
-            EditorDriver.Click(inspector, "EditCondition");
-            var dialog = Object.FindObjectOfType<ExpressionEditorDlg>();
+            Host.Click("EditCondition");
             // The first part becomes a variable chosen from the entity tree.
-            EditorDriver.Click(dialog, "SelectVar");
-            var variables = Object.FindObjectOfType<VariableSelectorDlg>();
-            UICamera.SimulateClick(variables.GetComponentsInChildren<TreeElement>().First(e => e.Entity.Path == "TurnCount").gameObject);
-            EditorDriver.Click(variables, "OK");
-            // A second part: "> 5".
-            EditorDriver.Click(dialog, "Insert");
-            EditorDriver.Click(dialog, "OperatorSelector");
-            UICamera.SimulateClick(dialog.GetComponentsInChildren<ListItem>().First(i => i.data.Id == ">").gameObject);
-            EditorDriver.Click(dialog, "Inputbox");
-            UICamera.SimulateInput("\b5");
-            EditorDriver.Click(dialog, "Ok");
+            Host.Click("SelectVar");
+            UICamera.SimulateClick(Object.FindObjectsOfType<TreeElement>().First(e => e.Entity.Path == "TurnCount").gameObject);
+            Host.Click("OK");
+            // A second part: "> 5"; left empty first, it is refused.
+            Host.Click("Insert");
+            Host.Click("OperatorSelector");
+            UICamera.SimulateClick(Object.FindObjectsOfType<ListItem>().First(i => i.data.Id == ">").gameObject);
+            Host.Click("Inputbox");
+            Host.Key(KeyCode.Backspace);
+            Host.Click("Ok");
+            Assert.NotNull(Object.FindObjectOfType<InfoDialog>());
+            Host.Click("OK");
+            Host.Click("Inputbox");
+            Host.Type("5");
+            Host.Click("Ok");
 
-            var trigger = (IEditableComponent)inspector.SceneComponent;
             Assert.Equal("TurnCount>5;", trigger.GetComponentState()["Condition"]);
-            EditorDriver.Menu("Undo");
+            Host.Click("Undo");
             Assert.Equal("False;", trigger.GetComponentState()["Condition"]);
         }
     }

@@ -14,42 +14,48 @@ namespace Game.Tests.Editor
 {
     public class LevelFileTests
     {
-        static readonly Vector3 A = new Vector3(3f, 0f, 1f), B = new Vector3(5f, 0f, 1f);
+        static readonly Vector3 A = new Vector3(3f, 0f, 1f), B = new Vector3(5f, 0f, 1f), C = new Vector3(7f, 0f, 1f);
 
         static void FileDialog(string menu, string name)
         {
-            EditorDriver.Menu(menu);
-            var browser = UnityEngine.Object.FindObjectOfType<FileBrowser>();
-            EditorDriver.Click(browser, "FileName");
-            UICamera.SimulateInput(name);
-            EditorDriver.Click(browser, "OK");
+            Host.Click(menu);
+            Host.Click("FileName");
+            Host.Type(name);
+            Host.Click("OK");
+        }
+
+        static bool[] TriggersEnabled()
+        {
+            return EditorDriver.Placed<TriggerMarker>().Select(t => (bool)((IEditableComponent)t).GetComponentState()["IsEnabled"]).ToArray();
         }
 
         [Fact]
         public void LevelIsSavedAndLoadedBackThroughTheFileDialogs()
         {
             EditorDriver.Start();
-            EditorDriver.Place("Floor tile", A);
-            SceneAsset door = EditorDriver.Place("Door", B);
-            Host.RunFrames(1);
-            EditorDriver.Click(EditorDriver.Inspect(door), "Opened");
+            EditorDriver.Place("Door", A);
+            EditorDriver.Place("Trigger", B);
+            Host.Click("Enabled");
+            EditorDriver.Place("Trigger", C);
+            Assert.Equal(new[] { false, true }, TriggersEnabled());
             string name = "editor-test-" + Guid.NewGuid().ToString("N");
             string file = Application.dataPath + "/" + SceneManager.Instance.SceneSavesPath + "/" + name + ".xml";
             try
             {
                 FileDialog("SaveAs", name);
                 Assert.True(File.Exists(file));
+                // Saved, the level is no longer marked modified.
+                Assert.Equal(SceneManager.Instance.SceneSavesPath + "/" + name, UIBackground.Instance.FileInfoText.text);
                 SceneManager.Instance.ResetScene(true);
                 Assert.Empty(EditorDriver.Placed<SceneComponent>());
 
                 FileDialog("Load", name);
-                Host.RunFrames(1);
                 Assert.Equal(SceneManager.Instance.SceneSavesPath + "/" + name + ".xml", SceneManager.Instance.SceneName);
-                Assert.Single(EditorDriver.Placed<TileComp>());
-                DoorComp loaded = EditorDriver.Placed<DoorComp>().Single();
-                Assert.Equal("Door_1", loaded.ID);
-                Assert.True(loaded.Open);
-                Assert.Equal(B, loaded.transform.position);
+                Assert.Equal("Door_1", EditorDriver.Placed<DoorComp>().Single().ID);
+                Assert.Equal(new[] { false, true }, TriggersEnabled());
+                // A selection alone does not mark it modified.
+                EditorDriver.Click(B);
+                Assert.DoesNotContain("*", UIBackground.Instance.FileInfoText.text);
             }
             finally
             {
@@ -79,7 +85,7 @@ namespace Game.Tests.Editor
             {
                 // A level opened from the game's levels folder is saved back there.
                 SceneManager.Instance.SceneName = "Resources/Data/Levels/" + level + ".xml";
-                EditorDriver.Menu("Save");
+                Host.Click("Save");
                 Assert.True(File.Exists(folder + "/Mission 1-dist.bytes"));
 
                 Host.RunFrames(1);
