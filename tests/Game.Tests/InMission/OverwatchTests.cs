@@ -41,5 +41,32 @@ namespace Game.Tests.InMission
             Assert.Equal(ViewManager.FarPosition, UnitManager.GetInstance(alien).transform.position);
             Assert.False(marine.OverwatchMode);
         }
+
+        /// <summary>
+        /// The sergeant and the assault cannon watch the same row: once the sergeant's shot kills
+        /// the alien, the cannon does not fire at its empty tile.
+        /// </summary>
+        [Fact]
+        public void OverwatchStopsOnceTheAlienIsDead()
+        {
+            SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");
+            Mission.Deploy();
+            model.ExecuteCommand("alwayshit_enable");
+            SHUnit alien = Mission.Alien(40, "west");
+            SHWeapon cannon = model.Squads[0].Units[1].GetOverwatchWeapon();
+            int ammo = cannon.LoadedAmmo;
+            for (int i = 1; i <= 2; i++)
+            {
+                Mission.Click("Unit " + i);
+                Mission.Click("overwatch");
+            }
+
+            Mission.Click("EndTurnButton");
+            Mission.Click("YesButton");
+            Host.RunUntil(() => StateManager.State == GameStates.UserInput && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1, 3000);
+
+            Assert.True(alien.IsDead());
+            Assert.Equal(ammo, cannon.LoadedAmmo);
+        }
     }
 }

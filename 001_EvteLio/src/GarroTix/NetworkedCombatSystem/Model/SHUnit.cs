@@ -655,6 +655,11 @@ namespace GarroTix.NetworkedCombatSystem.Model
             // SHUnit instances or the cast throws.
             foreach (SHUnit unit in allUnits)
             {
+                if (IsDead())
+                {
+                    break;
+                }
+
                 if (unit.ObjectUnit)
                 {
                     continue;
