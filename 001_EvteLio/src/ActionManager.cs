@@ -363,7 +363,8 @@ public class ActionManager : IActionManager
 
 	/// <summary>
 	/// A click or hold on a usable tile first sets it for confirmation; a click on the tile
-	/// already set performs the action.
+	/// already set performs the action; in the move view, a click next to the unit's own confirmed
+	/// tile turns the unit in place.
 	/// </summary>
 	public void TileClicked(GridTile gridTile, TileClickType clickType)
 	{
@@ -386,7 +387,7 @@ public class ActionManager : IActionManager
 		{
 			TileOvered(gridTile);
 		}
-		else
+		else if (clickType != TileClickType.Click || currentActionView != MoveActionView.Instance || !MoveActionView.Instance.TurnInPlace(TileToConfirm, tile))
 		{
 			TileToConfirm = tile;
 			currentActionView.ConfirmationTileSet(tile);

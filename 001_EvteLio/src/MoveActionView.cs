@@ -224,7 +224,11 @@ public class MoveActionView : ActionView
             {
                 // When no AP is left the confirmation is cleared and the action is refused, so the
                 // input does not hang waiting.
-                if (unit.AP <= 0)
+                if (!tile.IsEmpty() && tile.Unit != unit && !tile.Unit.IsEnemy(unit))
+                {
+                    ActionManager.Instance.FindActionView(typeof(SelectUnitActionView)).PerformAction(actionData);
+                }
+                else if (unit.AP <= 0)
                 {
                     ViewManager.Instance.DeselectConfirmation();
                     ActionManager.Instance.RefuseAction();
@@ -265,6 +269,28 @@ public class MoveActionView : ActionView
         LurkPlace lurk = SHModel.Instance.GenestealerData.GetLurkPlace(zoneId);
         // A zone is usable only when it exists and holds at least one unit.
         return lurk != null && lurk.Units.Count > 0;
+    }
+
+    /// <summary>
+    /// With the current unit's own tile confirmed (the move selector), a click on a neighbouring
+    /// tile turns the unit to face it; false when the clicks are no such turn.
+    /// </summary>
+    public bool TurnInPlace(SHTileModel confirmed, SHTileModel tile)
+    {
+        SHUnit unit = TurnController.GetCurrentUnit() as SHUnit;
+        if (unit == null || confirmed != unit.SafeTile)
+            return false;
+
+        UnitDirections facing = UnitDirections.None;
+        for (UnitDirections dir = UnitDirections.West; dir < UnitDirections.None; dir++)
+            if (unit.SafeTile.GetTileInDirection(dir) == tile)
+                facing = dir;
+        TurnType turn = TurnUnitAction.GetTurnType(unit.Direction, facing);
+        if (turn == TurnType.None)
+            return false;
+
+        ActionManager.Instance.PerformAction(new TurnUnitAction(unit, turn));
+        return true;
     }
 
     public void PerformMovement(SHUnit unit, SHTileModel tile, TurnType turnAfter)

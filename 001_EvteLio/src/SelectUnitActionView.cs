@@ -45,6 +45,11 @@ public class SelectUnitActionView : ActionView
     /// </summary>
     public override void PerformAction(Hashtable actionData)
     {
+        SHTileModel tile = actionData["tile"] as SHTileModel;
+        if (tile != null && !tile.IsEmpty() && tile.Unit != SHTurnController.Instance.GetCurrentUnit())
+            ActionManager.Instance.PerformAction(new GarroTix.NetworkedCombatSystem.GameActions.SelectUnitAction(tile.Unit));
+        else
+            ActionManager.Instance.RefuseAction();
     }
 
     public override bool CanDefault() //for add items

@@ -41,6 +41,29 @@ namespace Game.Tests.InMission
         }
 
         [Fact]
+        public void ATileNextToTheConfirmedOwnTileTurnsTheMarineInPlace()
+        {
+            Mission.Play("MessengerOfPurgatory/Mission 1");
+            Mission.Deploy();
+            Mission.Click("Unit 2");
+            SHUnit unit = SHTurnController.Instance.GetCurrentUnit();
+            SHTileModel start = unit.SafeTile;
+            UnitDirections facing = TileModel.TurnLeft(unit.Direction);
+            int ap = unit.AP;
+
+            Mission.Click("tile_" + start.Id);
+            Mission.Click("tile_" + start.GetTileInDirection(facing).Id);
+
+            Assert.Equal(facing, unit.Direction);
+            Assert.Equal(start, unit.SafeTile);
+            Assert.Equal(ap - 1, unit.AP);
+            UnitManager view = UnitManager.GetInstance(unit);
+            Host.RunUntil(() => view.AsyncEvent == null, 300);
+            Vector3 side = GameManager.Instance.Grid.GetTile(start.GetTileInDirection(facing).Id).GetObjectPosition() - GameManager.Instance.Grid.GetTile(start.Id).GetObjectPosition();
+            Assert.True(Vector3.Angle(side, view.transform.forward) < 1f, "the view faces " + view.transform.forward);
+        }
+
+        [Fact]
         public void TurnLeftAndTurnRightRotateTheOverviewCamera()
         {
             Mission.Play("MessengerOfPurgatory/Mission 1");
