@@ -1,10 +1,14 @@
+using System.Collections.Generic;
+using GarroTix.Core;
 using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.GameActions;
+using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 
 /// <summary>
 /// Singleton that runs the active input receiver each frame, only while combat is in progress.
 /// </summary>
-public class InputManager : MonoBehaviour
+public class InputManager : MonoBehaviour, IMessageSubscriber
 {
 	public readonly bool standaloneModeIOSEditor = false;
 
@@ -88,6 +92,7 @@ public class InputManager : MonoBehaviour
 	private void Awake()
 	{
 		instance = this;
+		MessageBroker.Instance.AddSubscriber(InputManagerQueues.Default, this, new List<int> { (int)InputManagerMessages.SwitchUnit, (int)InputManagerMessages.SwitchUnitBack });
 		controlsEnabled = true;
 		mobileMode = false;
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android || standaloneModeIOSEditor)
@@ -106,7 +111,24 @@ public class InputManager : MonoBehaviour
 
 	protected void OnDestroy()
 	{
+		MessageBroker.Instance.RemoveSubscriber(this);
 		instance = null;
+	}
+
+	/// <summary>
+	/// The unit panels' Next and Previous: the player's next or previous unit becomes the current one.
+	/// </summary>
+	public void OnMessage(string queueName, Message message)
+	{
+		if (StateManager.State != GameStates.UserInput)
+		{
+			return;
+		}
+		SHUnit unit = SHTurnController.Instance.GetNextUnit(message.Is(InputManagerMessages.SwitchUnit), false);
+		if (unit != null)
+		{
+			ActionManager.Instance.PerformAction(new SelectUnitAction(unit));
+		}
 	}
 
 	private void Update()

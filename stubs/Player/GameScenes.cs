@@ -220,9 +220,10 @@ namespace Player
 
         static GameObject Fader(GameObject gui)
         {
+            // The fades play on the GUI manager's own object, where their end event is handled.
             GameObject fader = Host.Child(gui, "Fader");
             fader.AddComponent<MeshRenderer>();
-            Clips(fader.AddComponent<Animation>(), "FadeIn", "FadeOut");
+            Clips(gui.AddComponent<Animation>(), "FadeIn", "FadeOut");
             return fader;
         }
 

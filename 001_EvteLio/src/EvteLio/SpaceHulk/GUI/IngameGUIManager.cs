@@ -100,8 +100,8 @@ namespace EvteLio.SpaceHulk.GUI
             fader.GetComponent<Renderer>().material.color = new Color(0, 0, 0, 1);
             // End events let OnAnimationEvent hide the fader and show the cursor once a fade
             // finishes.
-            fader.GetComponent<Animation>()["FadeIn"].clip.AddEndEvent();
-            fader.GetComponent<Animation>()["FadeOut"].clip.AddEndEvent();
+            GetComponent<Animation>()["FadeIn"].clip.AddEndEvent();
+            GetComponent<Animation>()["FadeOut"].clip.AddEndEvent();
 
             // Roots, overview and strategic GUI are switched on here so their children can
             // initialise, then Start switches them off again.
@@ -163,7 +163,7 @@ namespace EvteLio.SpaceHulk.GUI
             {
                 LevelLoadingController.Instance.Kill();
             }
-            fader.GetComponent<Animation>().Play("FadeIn");
+            GetComponent<Animation>().Play("FadeIn");
         }
 
         /// <summary>
