@@ -26,6 +26,7 @@ public class TileInfoView : MonoBehaviour
     {
         //update gui
         int ap, cp;
+        Clear();
 
         if (mode == TileInfoMode.Move)
         {
@@ -135,5 +136,24 @@ public class TileInfoView : MonoBehaviour
         {
             return;
         }
+    }
+
+    void OnDisable()
+    {
+        Clear();
+    }
+
+    /// <summary>
+    /// The cost badge and hint of the tile shown before go when another tile is shown or the view
+    /// is hidden.
+    /// </summary>
+    void Clear()
+    {
+        if (IngameGUIManager.Instance == null)
+            return;
+        foreach (GUIFromWorldspaceCost badge in IngameGUIManager.Instance.BottomLeftAnchor.GetComponentsInChildren<GUIFromWorldspaceCost>())
+            if (badge.WorldSpacePosition == transform)
+                badge.Remove();
+        IngameGUIManager.Instance.DisplayIngameHintText(string.Empty);
     }
 }

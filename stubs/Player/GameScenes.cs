@@ -17,7 +17,10 @@ namespace Player
             Host.Child<SceneManager>(managers, "SceneManager").IsInGame = true;
             Host.Child<GameManager>(managers, "GameManager").lurkZonePrefab = LurkZonePrefab();
             Host.Child<EventManager>(managers, "EventManager");
-            Host.Child<ViewManager>(managers, "ViewManager").entryObjectPrefab = EntryPrefab();
+            ViewManager views = Host.Child<ViewManager>(managers, "ViewManager");
+            views.entryObjectPrefab = EntryPrefab();
+            views.tileInfoView = Host.Child<TileInfoView>(views.gameObject, "TileInfo");
+            views.tileInfoView.gameObject.SetActive(false);
             AlienPrefab(UnitSHID.Genestealer);
             AlienPrefab(UnitSHID.Broodlord);
             Host.Child<Light>(managers, "AmbientLight").gameObject.AddComponent<AmbientManager>();
@@ -80,6 +83,9 @@ namespace Player
             manager.faction2Elements.RevealPanel = DeployPanel(f2, "RevealPanel", "RevealButtonClicked");
 
             Host.Child<NotificationManager>(gui, "NotificationManager");
+            CursorHint hint = Host.Child<CursorHint>(gui, "CursorHint");
+            Host.Set(hint, "uiPanel", hint.gameObject.AddComponent<UIPanel>());
+            Host.Set(hint, "uiLabel", Host.Child<UILabel>(hint.gameObject, "Label"));
             GameObject globalNote = Host.Child(gui, "GlobalNotification");
             GlobalNotification global = globalNote.AddComponent<GlobalNotification>();
             Host.Set(global, "panel", globalNote.AddComponent<UIPanel>());
@@ -163,6 +169,7 @@ namespace Player
             manager.worldPositionPrefab = Host.Asset(icon);
 
             GameObject cost = Host.Prefab("TileCost");
+            cost.AddComponent<UIPanel>();
             GUIFromWorldspaceCost costItem = cost.AddComponent<GUIFromWorldspaceCost>();
             costItem.sprite = Host.Child<UISprite>(cost, "Sprite");
             costItem.label = Host.Child<UILabel>(cost, "Label");

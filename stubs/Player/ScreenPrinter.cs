@@ -3,7 +3,9 @@ using System.Linq;
 using System.Text;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
+using EvteLio.SpaceHulk.GUI;
 using UnityEngine;
+using Button = EvteLio.SpaceHulk.GUI.Button;
 
 namespace Player
 {
@@ -19,10 +21,11 @@ namespace Player
             text.AppendLine("== scene " + Host.CurrentScene);
             foreach (EvteLio.SpaceHulk.GUI.GUIScreen screen in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.GUIScreen>())
                 text.AppendLine("screen  " + screen.name);
-            foreach (UILabel label in Object.FindObjectsOfType<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)))
+            foreach (UILabel label in Object.FindObjectsOfType<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)
+                && l.GetComponentInParent<CursorHint>() == null && l.GetComponentInParent<GUIFromWorldspaceCost>() == null))
                 text.AppendLine("label   " + label.text);
             foreach (Collider button in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.GetComponentInParent<UIRoot>() != null))
-                text.AppendLine("button  " + button.name);
+                text.AppendLine("button  " + button.name + (button.GetComponent<Button>() != null && button.GetComponent<Button>().Inactive ? " (greyed)" : ""));
             foreach (GUIItem item in GUI.Drawn)
                 text.AppendLine("gui     " + item.Kind + " " + item.Text);
             if (GameManager.Instance != null && SHModel.Instance != null)
@@ -33,9 +36,17 @@ namespace Player
                     SHUnit u = (SHUnit)unit;
                     if (u.SafeTile == null || u.IsOutOfPlay())
                         continue;
+                    SHWeapon weapon = u == current ? u.GetRangeWeapon() : null;
                     text.AppendLine("unit    unit_" + u.Id + " " + u.SHID + " " + u.Faction + " tile_" + u.SafeTile.Id
-                        + " facing " + u.Direction + " AP " + u.AP + (u.IsDead() ? " dead" : "") + (u == current ? " (selected)" : ""));
+                        + " facing " + u.Direction + (u.IsDead() ? " dead" : " AP " + u.PersonalAP) + (u == current ? " (selected)" : "")
+                        + (weapon == null ? "" : " ammo " + (weapon.Ammo == 0 ? "unlimited" : weapon.LoadedAmmo + "/" + weapon.Ammo) + (weapon.Jammed ? " jammed" : "")));
                 }
+                text.AppendLine("CP      " + SHModel.Instance.CP);
+                // The tile info over the confirmed tile: its cost badge and the hint (the hit chance).
+                foreach (GUIFromWorldspaceCost cost in Object.FindObjectsOfType<GUIFromWorldspaceCost>())
+                    text.AppendLine("cost    tile_" + ActionManager.Instance.LastConfirmationTile.Id + " AP " + cost.apLabel.text + (cost.cpLabel.enabled ? " CP " + cost.cpLabel.text : ""));
+                if (CursorHint.Instance != null && CursorHint.Instance.enabled)
+                    text.AppendLine("hint    " + CursorHint.Instance.GetComponentInChildren<UILabel>().text);
             }
             return text.ToString();
         }
