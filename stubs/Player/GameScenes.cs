@@ -268,7 +268,7 @@ namespace Player
         {
             GameObject go = Host.Child(panel, "PrevNext");
             PrevNextButtons buttons = go.AddComponent<PrevNextButtons>();
-            Host.Set(buttons, "previousButton", Btn<Button>(go, "Previous", go, "OnButtonClicked"));
+            Host.Set(buttons, "previousButton", Btn<Button>(go, "Prev", go, "OnButtonClicked"));
             Host.Set(buttons, "nextButton", Btn<Button>(go, "Next", go, "OnButtonClicked"));
             ForwardEvent onPrevious = new ForwardEvent();
             onPrevious.Target = panel;
