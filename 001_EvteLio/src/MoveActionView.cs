@@ -222,12 +222,13 @@ public class MoveActionView : ActionView
             }
             else
             {
-                // When no AP is left the confirmation is cleared and the action is refused, so the
-                // input does not hang waiting.
+                // A teammate's tile selects that unit.
                 if (!tile.IsEmpty() && tile.Unit != unit && !tile.Unit.IsEnemy(unit))
                 {
                     ActionManager.Instance.FindActionView(typeof(SelectUnitActionView)).PerformAction(actionData);
                 }
+                // When no AP is left the confirmation is cleared and the action is refused, so the
+                // input does not hang waiting.
                 else if (unit.AP <= 0)
                 {
                     ViewManager.Instance.DeselectConfirmation();
