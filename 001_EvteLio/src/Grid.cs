@@ -95,20 +95,4 @@ public class Grid
 			tile.SetState(group, null);
 		}
 	}
-
-	/// <summary>
-	/// The tiles that have the state in the group.
-	/// </summary>
-	public List<GridTile> GetTilesInState(string group, string state)
-	{
-		List<GridTile> result = new List<GridTile>();
-		foreach (GridTile tile in tiles)
-		{
-			if (tile.GetState(group) == state)
-			{
-				result.Add(tile);
-			}
-		}
-		return result;
-	}
 }

@@ -1,41 +1,98 @@
+using System;
 using System.IO;
+using System.Reflection;
+using EvteLio.SpaceHulk.GUI;
+using GarroTix.Achievements;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using Game.Model;
 using GarroTix.SaveGameSystem;
+using Player;
 using UnityEngine;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// Starts the game's services the way the menu scene does, once per test run, and missions from
-    /// the shipped levels.
+    /// Starts the program as stubs/Player does (the host's scenes from the intro through the splash
+    /// to the main menu) and missions from the shipped levels as the briefing's Continue makes them.
     /// </summary>
     public static class GameSetup
     {
-        private static bool initialized;
+        private static bool running;
+        private static string runFolder;
 
+        /// <summary>
+        /// The user-data folders of the run's starts, removed when the test run ends.
+        /// </summary>
+        private static readonly string DataRoot = Path.Combine(Path.GetTempPath(), "gametests-" + Guid.NewGuid());
+
+        static GameSetup()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (Directory.Exists(DataRoot)) Directory.Delete(DataRoot, true); };
+        }
+
+        public static string NewDataFolder()
+        {
+            return Path.Combine(DataRoot, Guid.NewGuid().ToString("N"));
+        }
+
+        /// <summary>
+        /// Starts the program anew with the given user-data folder (a new one by default): the last
+        /// start is ended, the intro scene plays through the splash to the main menu.
+        /// </summary>
+        public static void StartProgram(string dataFolder = null)
+        {
+            EndProgram();
+            // The last start's user data goes unless this start takes it up again.
+            if (runFolder != null && runFolder != dataFolder && Directory.Exists(runFolder))
+                Directory.Delete(runFolder, true);
+            runFolder = dataFolder ?? NewDataFolder();
+            running = true;
+            EngineLoop.ThrowExceptions = true;
+            Host.Init(runFolder);
+            Host.Start("Intro");
+            Host.RunUntil(() => Host.CurrentScene == Scenes.MainMenu && MainMenuController.Instance != null, 600);
+        }
+
+        /// <summary>
+        /// Ends the program's start: its objects and the services it kept for the whole run are gone,
+        /// as when the program exits.
+        /// </summary>
+        public static void EndProgram()
+        {
+            foreach (GameObject go in EngineLoop.AllObjects)
+                if (go.transform.parent == null)
+                    UnityEngine.Object.DestroyImmediate(go);
+            if (!running)
+                return;
+            running = false;
+            Reset(typeof(SaveGameSystem), "instance", new SaveGameSystem());
+            Reset(typeof(AchievementRepository), "repository", Activator.CreateInstance(typeof(AchievementRepository), true));
+            Reset(AchievementManager.Instance, "initialized", false);
+            Reset(typeof(SystemSettings), "instance", null);
+            Reset(typeof(MissionController), "instance", null);
+            Reset(typeof(PlayerProfile), "instance", null);
+            Reset(typeof(MainMenuController), "_firstTime", true);
+            Localizer.SetLanguage(null);
+            GameStartData.SetSingleMode();
+            GameStartData.LevelName = string.Empty;
+            Combat.Model = null;
+            SelectHotseatSlotScreen.SlotNum = -1;
+        }
+
+        static void Reset(object owner, string field, object value)
+        {
+            Type type = owner as Type ?? owner.GetType();
+            type.GetField(field, BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner is Type ? null : owner, value);
+        }
+
+        /// <summary>
+        /// Starts the program unless it runs already (the level editor is a program of its own).
+        /// </summary>
         public static void InitGlobal()
         {
-            if (initialized)
-            {
-                return;
-            }
-            initialized = true;
-            Application.HostPersistentDataPath = Path.Combine(Path.GetTempPath(), "gametests-" + System.Guid.NewGuid());
-            EngineLoop.ThrowExceptions = true;
-            // What the main menu's first Awake does: the user save from the "SaveSystem" object,
-            // the language from the settings, the global services, the achievements.
-            GameObject saveSystem = new GameObject("SaveSystem");
-            saveSystem.AddComponent<RunFileSaveSystem>();
-            Object.DontDestroyOnLoad(saveSystem);
-            SaveGameSystem.Instance.LoadMemoryStream();
-            Localizer.SetLanguage(SystemSettings.Instance.PreferredLanguage);
-            GameController.InitGlobal();
-            AchievementManager.Instance.Init();
-            // The rules' shared sight data lives on a kept scene object.
-            new GameObject("AISharedData").AddComponent<PS3.AISharedData>();
-            EngineLoop.RunFrame();
+            if (!running || Host.CurrentScene == "Editor")
+                StartProgram();
         }
 
         /// <summary>
@@ -50,9 +107,12 @@ namespace Game.Tests
         public static SHModel StartMission(string level, GameType gameType = GameType.Single, GameDifficulty difficulty = GameDifficulty.Normal)
         {
             InitGlobal();
-            // A mission starts on a scene of its own: what an earlier test built is gone, as on a
-            // scene load.
-            EngineLoop.ClearScene();
+            if (GameManager.Instance != null)
+            {
+                // The last mission is left as the in-game menu's Quit leaves it.
+                GameManager.Exit(false);
+                Host.RunUntil(() => Host.CurrentScene == Scenes.MainMenu, 600);
+            }
             ClearSightData();
             SHModel model = new SHModel();
             Combat.Model = model;

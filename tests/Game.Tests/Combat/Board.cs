@@ -18,8 +18,6 @@ namespace Game.Tests.Battle
     {
         public const string Level = "SwordOfHalcyon/Mission 3";
 
-        private static GameObject sharedData;
-
         /// <summary>Starts the level as a two-player game (both sides played by hand) and deploys the named marines.</summary>
         public static SHModel Start(UnitChapter chapter, params (string uid, int tile)[] marines)
         {
@@ -27,11 +25,6 @@ namespace Game.Tests.Battle
             SystemSettings.Instance.Chapter = chapter;
             SHModel model = GameSetup.StartMission(Level, GameType.P2P);
             SystemSettings.Instance.Chapter = UnitChapter.BloodAngels;
-            // The mission scene holds the shared line-of-sight data; a new scene gets a new one.
-            Object.DestroyImmediate(sharedData);
-            sharedData = new GameObject("AISharedData");
-            sharedData.AddComponent<PS3.AISharedData>();
-            EngineLoop.RunFrame();
             foreach ((string uid, int tile) in marines)
             {
                 Do(new PlaceUnitAction(model.GetUnitByUniqueId(uid), model.GetTile(tile), false));

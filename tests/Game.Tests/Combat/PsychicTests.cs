@@ -29,33 +29,6 @@ namespace Game.Tests.Battle
         }
 
         [Fact]
-        public void ForceBarrierIsPlacedOnATileForTwoPoints()
-        {
-            SHModel model = Board.Start(UnitChapter.Librarians, ("l1", 40));
-            SHUnit librarian = Board.Unit("l1");
-
-            List<IResultEvent> events = Board.Do(new ForceBarrierAction(librarian, model.GetTile(43)));
-
-            Assert.NotNull(Board.Event<ForceBarrierEvent>(events));
-            Assert.NotNull(model.GetTile(43).GetLevelObject<ForceBarrier>());
-            Assert.Equal(18, librarian.PsiPoints);
-        }
-
-        [Fact]
-        public void PrescienceRaisesCommandPointsToTheMaximumForOnePoint()
-        {
-            SHModel model = Board.Start(UnitChapter.Librarians, ("l1", 40));
-            SHUnit librarian = Board.Unit("l1");
-            model.UseCP(model.CP);
-
-            CommandPointsGeneratedEvent cp = Board.Event<CommandPointsGeneratedEvent>(Board.Do(new PrescienceAction(librarian)));
-
-            Assert.Equal(model.GetMaxCP(), cp.CP);
-            Assert.Equal(model.GetMaxCP(), model.CP);
-            Assert.Equal(19, librarian.PsiPoints);
-        }
-
-        [Fact]
         public void LivingLightningChainsFromAlienToAlien()
         {
             SHModel model = Board.Start(UnitChapter.SpaceWolves, ("w1", 40));

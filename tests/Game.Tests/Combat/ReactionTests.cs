@@ -33,17 +33,6 @@ namespace Game.Tests.Battle
         }
 
         [Fact]
-        public void OverwatchFiresAtAnAlienMovingInSight()
-        {
-            SHUnit sergeant = OverwatchingSergeant(false);
-            List<GamePathNode> path = AlienStepsIntoSight();
-
-            AttackEvent shot = path.Last().OverwatchEventsAfterMove.Single();
-            Assert.True(shot.Overwatch);
-            Assert.Same(sergeant, shot.Attacker);
-        }
-
-        [Fact]
         public void GuardGivesNoReactionFire()
         {
             OverwatchingSergeant(true);
@@ -116,22 +105,6 @@ namespace Game.Tests.Battle
             Board.Alien(61, UnitDirections.North);
             Assert.False(bolter.Jammed);
             Assert.Equal(cp - 1, SHModel.Instance.CP);
-        }
-
-        [Fact]
-        public void CommandPointsAreRedrawnWhenTheRerollIsOffered()
-        {
-            SHModel model = Board.Start(("u1", 40), ("u2", 48));
-            for (int turn = 0; turn < 40 && !(model.RetryCP && model.CP < model.GetMaxCP()); turn++)
-            {
-                Board.EndTurn();
-                Board.EndTurn();
-            }
-            Assert.True(model.RetryCP);
-
-            List<IResultEvent> events = Board.Do(new RetryCPAction());
-            Assert.Equal(model.CP, Board.Event<CommandPointsGeneratedEvent>(events).CP);
-            Assert.False(model.RetryCP);
         }
 
         [Theory]

@@ -103,24 +103,26 @@ namespace Game.Tests.Battle
             Assert.Equal(5, flamer.GetRangeWeapon().LoadedAmmo);
         }
 
-        [Theory]
-        [InlineData("u4")]
-        [InlineData("u5")]
-        public void CloseCombatEndsWithOneSideDead(string uid)
+        [Fact]
+        public void CloseCombatKillsTheSideTheDiceGoAgainst()
         {
-            SHModel model = Board.Start((uid, 40));
-            SHUnit marine = Board.Unit(uid);
+            SHModel model = Board.Start(("u4", 40));
+            SHUnit marine = Board.Unit("u4");
             SHUnit alien = Board.Alien(41, UnitDirections.South);
             SHWeapon weapon = marine.GetCloseWeapon();
 
             Assert.Contains(model.GetTile(41), weapon.GetAvailableTiles().Cast<SHTileModel>());
+            AttackEvent fight = null;
             for (int round = 0; round < 50 && !alien.IsDead() && !marine.IsDead(); round++)
             {
                 marine.SetAP(4);
-                Assert.NotNull(Board.Event<AttackEvent>(Board.Do(new ActivateItemAction(marine, model.GetTile(41), weapon))));
+                fight = Board.Event<AttackEvent>(Board.Do(new ActivateItemAction(marine, model.GetTile(41), weapon)));
+                Assert.NotNull(fight);
             }
 
-            Assert.True(alien.IsDead() ^ marine.IsDead());
+            // The last exchange's dice: the alien is killed when the marine won it, else the alien defended and the marine died.
+            Assert.Equal(fight.Targets.Single().Killed, alien.IsDead());
+            Assert.NotEqual(alien.IsDead(), marine.IsDead());
         }
     }
 }

@@ -25,37 +25,29 @@ namespace Game.Tests.FrontEnd
         [Fact]
         public void ShippedCampaignsAreListedAndTheMissionListKeepsLockedMissionsInactiveAndTheChosenDifficulty()
         {
-            Debug.isDebugBuild = false;
-            try
-            {
-                OpenCampaignList();
-                Assert.False(Host.Find("999_MessengerOfPurgatory").GetComponent<MenuButton>().ShowButtonImage);
-                Assert.True(Host.Find("998_SwordOfHalcyon").GetComponent<MenuButton>().ShowButtonImage);
+            OpenCampaignList();
+            Assert.False(Host.Find("999_MessengerOfPurgatory").GetComponent<MenuButton>().ShowButtonImage);
+            Assert.True(Host.Find("998_SwordOfHalcyon").GetComponent<MenuButton>().ShowButtonImage);
 
-                // A locked campaign does not open.
-                Host.Click("998_SwordOfHalcyon");
-                Assert.Equal(ScreenStates.In, Menu.Screen<SelectCampaign>().State);
+            // A locked campaign does not open.
+            Host.Click("998_SwordOfHalcyon");
+            Assert.Equal(ScreenStates.In, Menu.Screen<SelectCampaign>().State);
 
-                Host.Click("999_MessengerOfPurgatory");
-                SelectMission missions = Menu.Screen<SelectMission>();
-                Assert.True(Menu.Settled(missions));
-                Assert.Equal(MenuButton.ButtonState.Active, Host.Find("999_MessengerOfPurgatory/Mission 1").GetComponent<MenuButton>().State);
-                Assert.Equal(MenuButton.ButtonState.Inactive, Host.Find("998_MessengerOfPurgatory/Mission 2").GetComponent<MenuButton>().State);
+            Host.Click("999_MessengerOfPurgatory");
+            SelectMission missions = Menu.Screen<SelectMission>();
+            Assert.True(Menu.Settled(missions));
+            Assert.Equal(MenuButton.ButtonState.Active, Host.Find("999_MessengerOfPurgatory/Mission 1").GetComponent<MenuButton>().State);
+            Assert.Equal(MenuButton.ButtonState.Inactive, Host.Find("998_MessengerOfPurgatory/Mission 2").GetComponent<MenuButton>().State);
 
-                Host.Click("DifficultySwitcherNext");
-                Assert.Equal(GameDifficulty.Hard, GameStartData.GameDifficulty);
-                Assert.Equal((int)GameDifficulty.Hard, SystemSettings.Instance.DefaultDifficultyIndex);
+            Host.Click("DifficultySwitcherNext");
+            Assert.Equal(GameDifficulty.Hard, GameStartData.GameDifficulty);
+            Assert.Equal((int)GameDifficulty.Hard, SystemSettings.Instance.DefaultDifficultyIndex);
 
-                Host.Click("998_MessengerOfPurgatory/Mission 2");
-                Assert.Equal(ScreenStates.In, missions.State);
-                Host.Click("999_MessengerOfPurgatory/Mission 1");
-                Assert.Equal("MessengerOfPurgatory/Mission 1", GameStartData.LevelName);
-                Assert.Equal(GameDifficulty.Hard, GameStartData.GameDifficulty);
-            }
-            finally
-            {
-                Debug.isDebugBuild = true;
-            }
+            Host.Click("998_MessengerOfPurgatory/Mission 2");
+            Assert.Equal(ScreenStates.In, missions.State);
+            Host.Click("999_MessengerOfPurgatory/Mission 1");
+            Assert.Equal("MessengerOfPurgatory/Mission 1", GameStartData.LevelName);
+            Assert.Equal(GameDifficulty.Hard, GameStartData.GameDifficulty);
         }
 
         [Fact]

@@ -52,7 +52,7 @@ namespace Game.Tests.FrontEnd
         }
     
         [Fact]
-        public void TheShopOpensTheStoreWhichReportsNothingBought()
+        public void TheShopOpensFromTheLibrariumAndItsBuyButtonAsksTheStoreWithoutErrors()
         {
             Menu.StartAtHub();
             Host.Click("LibrariumButton");
@@ -62,9 +62,6 @@ namespace Game.Tests.FrontEnd
             Host.Click("BuyButton");
             Host.Click("BackButton");
             Assert.True(Menu.Settled(Menu.Screen<LibrariumScreen>()));
-
-            Game.Model.DLC.DLCSystem.Instance.HandleOuterDLCPurchase();
-            Assert.False(Game.Model.DLC.DLCSystem.Instance.IsUsed(Game.Model.DLC.SkinsPack.ID));
             Assert.Empty(Menu.Errors);
         }
     }

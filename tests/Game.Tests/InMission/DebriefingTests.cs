@@ -11,7 +11,7 @@ namespace Game.Tests.InMission
     {
         /// <summary>
         /// "SinOfDamnation/Mission 1": the marine with the sample walks into the exit zone on tile 1;
-        /// the mission is won and the debriefing panel shows the result and the stats.
+        /// the mission is won, its stars kept, the next one unlocked, and the debriefing panel shows the result and the stats.
         /// </summary>
         [Fact]
         public void AWinningMoveBringsUpTheDebriefingWithTheResultAndStats()
@@ -20,6 +20,7 @@ namespace Game.Tests.InMission
             PlayerProfile.Instance.CampaignBannerConfig = "0_0_0_0_0_0_0";
             SHModel model = Mission.Play("SinOfDamnation/Mission 1");
             Mission.Deploy();
+            MissionsStats.Instance.SinOfDamnationMissionsNormal[0] = 0;
             SHUnit carrier = model.GetUnitByUniqueId("u2");
             Mission.Click("Unit " + (model.Squads[0].Units.IndexOf(carrier) + 1));
             Mission.Click("tile_1");
@@ -27,6 +28,9 @@ namespace Game.Tests.InMission
             Host.RunFrames(120);
 
             Assert.Equal(CombatState.Finished, Combat.State);
+            // A win on Normal is kept as two stars for the mission.
+            Assert.Equal(2, MissionsStats.Instance.SinOfDamnationMissionsNormal[0]);
+            Assert.True(MissionController.Instance.IsUnlocked("SinOfDamnation/Mission 2"));
             Transform panel = Host.Find("DebriefingPanel").transform;
             Assert.True(panel.gameObject.activeInHierarchy);
             Assert.Equal(Game.Model.Localizer.GetText("GAME_TEXT_DEBRIEFING_VICTORY"), panel.Find("Heading").GetComponent<UILabel>().text);

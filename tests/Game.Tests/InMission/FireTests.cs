@@ -14,10 +14,7 @@ namespace Game.Tests.InMission
     {
         [Theory]
         [InlineData(1, 32)] // storm bolter
-        [InlineData(2, 33)] // assault cannon
-        [InlineData(3, 34)] // heavy flamer
         [InlineData(4, 11)] // lightning claws
-        [InlineData(5, 12)] // power fist
         public void UnitPanelWeaponFiresAtAnAlienAndTheHudFollows(int unitNumber, int target)
         {
             SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");

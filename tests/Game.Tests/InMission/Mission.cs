@@ -15,25 +15,6 @@ namespace Game.Tests.InMission
     {
         public static SHModel Play(string level, GameType gameType = GameType.Single)
         {
-            GameSetup.InitGlobal();
-            Host.Init();
-            if (Object.FindObjectOfType<PS3.AISharedData>() == null)
-            {
-                GameObject aiData = new GameObject("AISharedData");
-                aiData.AddComponent<PS3.AISharedData>();
-                Object.DontDestroyOnLoad(aiData);
-            }
-            if (GameManager.Instance != null)
-            {
-                // The last test's mission is left as the in-game menu's Quit leaves it.
-                GameManager.Exit(false);
-                Host.RunUntil(() => Host.CurrentScene == GameManager.UnloadScene, 10);
-            }
-            // The front end's kept save object carries the mission save controller.
-            if (Object.FindObjectOfType<SaveGameController>() == null)
-                Object.FindObjectOfType<RunFileSaveSystem>().gameObject.AddComponent<SaveGameController>();
-            // The user save slot the front end picks before a campaign is played.
-            GarroTix.SaveGameSystem.SaveGameSystem.Instance.SelectForLoad(1);
             SHModel model = GameSetup.StartMission(level, gameType);
             GameManager.PlayGame();
             Host.RunUntil(() => StateManager.State == GameStates.UserInput && LevelLoadingController.Instance == null && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600);
@@ -52,7 +33,7 @@ namespace Game.Tests.InMission
                 for (int i = 0; i < squad.Units.Count; i++)
                 {
                     Click("Unit " + (i + 1));
-                    GridTile tile = GameManager.Instance.Grid.GetTilesInState("selectionExtra", "selectedDeploy")
+                    GridTile tile = TilesInState("selectionExtra", "selectedDeploy")
                         .Find(t => SHModel.Instance.GetTile(t.GetId()).IsEmpty() && !squad.Units.Exists(u => u.TileToDeploy != null && u.TileToDeploy.Id == t.GetId()));
                     Click("tile_" + tile.GetId());
                     Click("tile_" + tile.GetId());
@@ -61,6 +42,18 @@ namespace Game.Tests.InMission
             }
             // The aliens then place their blips.
             Host.RunUntil(() => StateManager.State == GameStates.UserInput, 1500);
+        }
+
+        /// <summary>
+        /// The board tiles that show the state in the group (the deploy or move highlight).
+        /// </summary>
+        public static System.Collections.Generic.List<GridTile> TilesInState(string group, string state)
+        {
+            System.Collections.Generic.List<GridTile> tiles = new System.Collections.Generic.List<GridTile>();
+            for (int id = 0; GameManager.Instance.Grid.GetTile(id) != null; id++)
+                if (GameManager.Instance.Grid.GetTile(id).GetState(group) == state)
+                    tiles.Add(GameManager.Instance.Grid.GetTile(id));
+            return tiles;
         }
 
         /// <summary>

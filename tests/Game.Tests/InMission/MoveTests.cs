@@ -16,7 +16,7 @@ namespace Game.Tests.InMission
             Assert.Same(SHModel.Instance.Squads[0].Units[1], unit);
             int ap = unit.AP;
 
-            GridTile target = GameManager.Instance.Grid.GetTilesInState("selection", "move")[0];
+            GridTile target = Mission.TilesInState("selection", "move")[0];
             Mission.Click("tile_" + target.GetId());
             Assert.Equal("confirm", target.GetState("confirmation"));
             Mission.Click("tile_" + target.GetId());

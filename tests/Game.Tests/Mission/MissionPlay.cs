@@ -7,23 +7,13 @@ using UnityEngine;
 namespace Game.Tests.Mission
 {
     /// <summary>
-    /// Plays missions through the model: the AI's shared data object as the menu scene holds it,
-    /// the marines' deploy, and the AI's turn stepped as the game view's driver does while it waits
+    /// Plays missions through the model: the marines' deploy, and the AI's turn stepped as the game view's driver does while it waits
     /// for the AI.
     /// </summary>
     public static class MissionPlay
     {
         public static SHModel Start(string level, GameType gameType = GameType.Single, GameDifficulty difficulty = GameDifficulty.Normal)
         {
-            GameSetup.InitGlobal();
-            if (Object.FindObjectOfType(typeof(PS3.AISharedData)) == null)
-            {
-                Object.DontDestroyOnLoad(new GameObject("AISharedData").AddComponent<PS3.AISharedData>().gameObject);
-                EngineLoop.RunFrame(0f);
-            }
-            PS3.AISharedData.Instance.ClearData();
-            // The user save slot the front end picks before a campaign is played.
-            GarroTix.SaveGameSystem.SaveGameSystem.Instance.SelectForLoad(1);
             return GameSetup.StartMission(level, gameType, difficulty);
         }
 

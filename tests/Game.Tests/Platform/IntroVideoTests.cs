@@ -1,7 +1,6 @@
-using System;
 using System.Collections.Generic;
+using Player;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Platform
@@ -9,32 +8,15 @@ namespace Game.Tests.Platform
     public class IntroVideoTests
     {
         [Fact]
-        public void TheIntroPlaysItsTwoClipsAndThenAsksForTheSplashScene()
+        public void TheIntroPlaysItsTwoClipsAndThenTheSplashLoadsTheMainMenu()
         {
-            List<string> requested = new List<string>();
-            Action<string, LoadSceneMode> host = EngineLoop.SceneLoader;
-            EngineLoop.SceneLoader = (name, mode) => requested.Add(name);
-            try
-            {
-                GameObject camera = Scene.Inactive("VideoCamera");
-                camera.AddComponent<Camera>();
-                IntroVideoManager intro = camera.AddComponent<IntroVideoManager>();
-                intro.VideoCamera = camera;
-                camera.SetActive(true);
+            List<string> clips = new List<string>();
+            EngineLoop.LogSink = (type, message) => { if (message.StartsWith("Playing video ..  ")) clips.Add(message.Substring(18)); };
 
-                for (int frame = 0; frame < 10 && !requested.Contains("splash"); frame++)
-                {
-                    EngineLoop.RunFrame();
-                }
+            GameSetup.StartProgram();
 
-                Assert.Equal("Movies/SH_Intro_PS3_USA.mp4", intro.VideoName);
-                Assert.Equal("splash", requested[requested.Count - 1]);
-                Assert.True(camera == null);
-            }
-            finally
-            {
-                EngineLoop.SceneLoader = host;
-            }
+            Assert.Equal(new[] { "Movies/TWIMTBP_Spin_Up.mp4", "Movies/SH_Intro_PS3_USA.mp4" }, clips);
+            Assert.Equal(Scenes.MainMenu, Host.CurrentScene);
         }
     }
 }

@@ -16,8 +16,6 @@ namespace Game.Tests.Rules
     /// opening blips, and the turn passes back.
     /// MessengerOfPurgatory/Mission 1 is an 8x8 room, tile id = I * 8 + J; West is I - 1 and North is J + 1. The
     /// deploy zone is tiles 58-61 (I = 7) facing West; the door is on tile 27, passage along I.
-    /// The shared sight data the rules read lives on a kept scene object, cleared between
-    /// missions as the loading screen does.
     /// </summary>
     public static class Board
     {
@@ -33,12 +31,6 @@ namespace Game.Tests.Rules
 
         public static SHModel StartMarinesTurn(params int[] deployTiles)
         {
-            if (Object.FindObjectOfType(typeof(AISharedData)) == null)
-            {
-                new GameObject("AISharedData").AddComponent<AISharedData>();
-                EngineLoop.RunFrame();
-            }
-            Singleton<AISharedData>.Instance.ClearData();
             SHModel model = GameSetup.StartMission("MessengerOfPurgatory/Mission 1", GameType.P2P);
             List<SHUnit> marines = Marines(model);
             for (int i = 0; i < deployTiles.Length; i++)

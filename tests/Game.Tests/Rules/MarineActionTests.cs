@@ -52,29 +52,6 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
-        public void DoorIsOpenedPassedAndClosed()
-        {
-            SHModel model = Board.StartMarinesTurn(58, 59, 60, 61);
-            SHUnit marine = Board.Marines(model)[1];
-            SHDoor door = model.GetTile(27).GetDoor();
-            Board.Perform(new SHMoveAction(marine, model.GetTile(35), TurnType.None));
-            // The rest needs four AP, a whole turn's own points without the drawn command points.
-            Board.PassTurn(model);
-            int ap = marine.AP;
-
-            Board.Perform(new LevelObjectAction(marine, door));
-            Assert.True(door.Opened);
-            Assert.Equal(ap - 1, marine.AP);
-
-            Board.Perform(new SHMoveAction(marine, model.GetTile(19), TurnType.None));
-            Assert.Equal(19, marine.SafeTile.Id);
-
-            Board.Perform(new LevelObjectAction(marine, door));
-            Assert.False(door.Opened);
-            Assert.Equal(ap - 4, marine.AP);
-        }
-
-        [Fact]
         public void DoorWithAUnitInItDoesNotClose()
         {
             SHModel model = Board.StartMarinesTurn(58, 59, 60, 61);

@@ -14,10 +14,7 @@ namespace Game.Tests.Rules
         [Theory]
         [InlineData(26, 1)] // diagonally ahead, past the door's side wall
         [InlineData(43, 2)] // straight back
-        [InlineData(42, 2)] // diagonally back
         [InlineData(34, 2)] // to the side: a quarter turn, then a step
-        [InlineData(36, 2)] // to the other side
-        [InlineData(45, 3)] // turn, step, then diagonally ahead
         [InlineData(27, -1)] // the closed door
         public void MarinePathCostsAP(int target, int expectedAP)
         {

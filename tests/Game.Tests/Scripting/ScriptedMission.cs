@@ -7,21 +7,12 @@ using UnityEngine;
 namespace Game.Tests.Scripting
 {
     /// <summary>
-    /// Starts a mission with the game scene's scene manager and shared AI data in place, and reads
-    /// or writes the mission control entities by path.
+    /// Starts a mission and reads or writes the mission control entities by path.
     /// </summary>
     public static class ScriptedMission
     {
         public static SHModel Start(string level = "MessengerOfPurgatory/Mission 3", GameType gameType = GameType.P2P)
         {
-            GameSetup.InitGlobal();
-            if (SceneManager.Instance == null)
-            {
-                GameObject game = new GameObject("Game");
-                game.AddComponent<SceneManager>();
-                game.AddComponent<PS3.AISharedData>();
-                EngineLoop.RunFrame();
-            }
             return GameSetup.StartMission(level, gameType);
         }
 
