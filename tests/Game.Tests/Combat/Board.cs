@@ -4,7 +4,6 @@ using Game.Model.Actions;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Model;
-using UnityEngine;
 using Play = GarroTix.NetworkedCombatSystem.Combat;
 
 namespace Game.Tests.Battle

@@ -1,12 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using EvteLio.SpaceHulk.GUI;
-using Game.Model;
-using GarroTix.Achievements;
-using GarroTix.NetworkedCombatSystem.Model;
-using GarroTix.SaveGameSystem;
 using Player;
 using UnityEngine;
 

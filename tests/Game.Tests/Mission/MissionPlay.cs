@@ -2,7 +2,6 @@ using Game.AI;
 using Game.Model.Actions;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using UnityEngine;
 
 namespace Game.Tests.Mission
 {

@@ -5,8 +5,6 @@ using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.GameActions;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
-using PS3;
-using UnityEngine;
 
 namespace Game.Tests.Rules
 {

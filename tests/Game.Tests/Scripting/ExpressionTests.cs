@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
 using EvteLio.MissionControlSystem;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Scripting

@@ -2,7 +2,6 @@ using EvteLio.MissionControlSystem;
 using Game.Model.Actions;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
-using UnityEngine;
 
 namespace Game.Tests.Scripting
 {
