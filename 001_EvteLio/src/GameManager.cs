@@ -146,10 +146,15 @@ public class GameManager : MonoBehaviour
 
 	/// <summary>
 	/// While the computer plays, each frame with no events left to play lets the AI take its next
-	/// step; the events of its actions then play as the player's do.
+	/// step; the events of its actions then play as the player's do. The mission's time counts
+	/// while the combat is in progress.
 	/// </summary>
 	private void Update()
 	{
+		if (Combat.State == CombatState.Game)
+		{
+			SHModel.Instance.GameDuration += Time.deltaTime;
+		}
 		if (StateManager.State == GameStates.AIInput && !EventManager.Instance.IsProcessing && Game.AI.AIDecisionHandler.Instance != null)
 		{
 			Game.AI.AIDecisionHandler.Instance.Step();

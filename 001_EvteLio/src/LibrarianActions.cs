@@ -11,7 +11,7 @@ public class LibrarianActions
 {
 	/// <summary>
 	/// Maps ability slots 0 to 3 to tooltip, icon, hint, log text and action for the chapter in
-	/// SHModel.Instance. Only Librarians and SpaceWolves are handled; any other chapter or slot
+	/// SHModel.Instance. Only BloodAngels and SpaceWolves are handled; any other chapter or slot
 	/// gives an empty string, false, or no action.
 	/// </summary>
 	public LibrarianActions () 
@@ -51,7 +51,7 @@ public class LibrarianActions
 	/// </summary>
 	public string GetToolTip(int abilityId)
 	{
-		if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+		if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 		{
 			if(abilityId == 0)
 			{
@@ -95,7 +95,7 @@ public class LibrarianActions
 	
 	public string GetIcon(int abilityId)
 	{
-		if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+		if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 		{
 			if(abilityId == 0)
 			{
@@ -140,7 +140,7 @@ public class LibrarianActions
 	public string GetHintText(int abilityId)
 	{
 		// Slot 0 has no hint text in either chapter and returns empty.
-		if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+		if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 		{
 			if(abilityId == 1)
 			{
@@ -175,7 +175,7 @@ public class LibrarianActions
 	
 	public string GetLogText(int abilityId)
 	{
-		if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+		if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 		{
 			if(abilityId == 0)
 			{
@@ -225,7 +225,7 @@ public class LibrarianActions
 		}
 		else if(abilityId == 1)
 		{
-			if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+			if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 			{
 				return ActionManager.Instance.IsAvailable(typeof(ForceBarrierActionView));
 			}
@@ -236,7 +236,7 @@ public class LibrarianActions
 		}
 		else if(abilityId == 2)
 		{
-			if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+			if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 			{
 				// Slots 2 and 3 use the same view type, told apart only by PsychicAttackType.
 				return ActionManager.Instance.IsAvailable(typeof(PsychicStormActionView), PsychicAttackType.Target);
@@ -248,7 +248,7 @@ public class LibrarianActions
 		}
 		else if(abilityId == 3)
 		{
-			if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+			if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 			{
 				return ActionManager.Instance.IsAvailable(typeof(PsychicStormActionView), PsychicAttackType.Area);
 			}
@@ -273,7 +273,7 @@ public class LibrarianActions
 		}
 		else if(abilityId == 1)
 		{
-			if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+			if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 			{
 				ActionManager.Instance.SafeSelectActionView(typeof(ForceBarrierActionView));
 			}
@@ -284,7 +284,7 @@ public class LibrarianActions
 		}
 		else if(abilityId == 2)
 		{
-			if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+			if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 			{
 				ActionManager.Instance.SafeSelectActionView(typeof(PsychicStormActionView), PsychicAttackType.Target);
 			}
@@ -295,7 +295,7 @@ public class LibrarianActions
 		}
 		else if(abilityId == 3)
 		{
-			if(SHModel.Instance.Chapter == UnitChapter.Librarians)
+			if(SHModel.Instance.Chapter == UnitChapter.BloodAngels)
 			{
 				ActionManager.Instance.SafeSelectActionView(typeof(PsychicStormActionView), PsychicAttackType.Area);
 			}

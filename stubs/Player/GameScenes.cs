@@ -17,7 +17,12 @@ namespace Player
             Host.Child<SceneManager>(managers, "SceneManager").IsInGame = true;
             Host.Child<GameManager>(managers, "GameManager").lurkZonePrefab = LurkZonePrefab();
             Host.Child<EventManager>(managers, "EventManager");
-            Host.Child<ViewManager>(managers, "ViewManager").entryObjectPrefab = EntryPrefab();
+            ViewManager views = Host.Child<ViewManager>(managers, "ViewManager");
+            views.entryObjectPrefab = EntryPrefab();
+            GameObject bolt = Host.Prefab("LightningBolt");
+            bolt.AddComponent<LigthningBolt>();
+            views.lightingBoltPrefab = Host.Asset(bolt);
+            views.psychicStormPrefab = Host.Asset(Host.Prefab("PsychicStormFX"));
             AlienPrefab(UnitSHID.Genestealer);
             AlienPrefab(UnitSHID.Broodlord);
             Host.Child<Light>(managers, "AmbientLight").gameObject.AddComponent<AmbientManager>();
@@ -69,6 +74,7 @@ namespace Player
             manager.faction1Elements.SquadPanel = SquadPanel(f1);
             manager.faction1Elements.UnitPanel = UnitPanel(f1, manager.faction1Elements.SquadPanel);
             Host.Set(manager.faction1Elements.SquadPanel, "unitPanel", manager.faction1Elements.UnitPanel);
+            Host.Set(manager.faction1Elements.UnitPanel, "povPanel", POVPanel(Host.Child(anchors, "TopMiddle"), cameras.POVCamera));
             manager.faction1Elements.DeployPanel = DeployPanel(f1, "DeployPanel", "ConfirmButtonClicked");
 
             GameObject f2 = Host.Child(manager.BottomLeftAnchor, "Faction2");
@@ -296,6 +302,9 @@ namespace Player
             Host.Set(panel, "buttonContainer", container.transform);
             panel.optionsButton = Btn<Button>(container, "OptionsButton", go, "onButtonClicked");
             panel.strategicViewButton = Btn<Button>(container, "StrategicViewButton", go, "onButtonClicked");
+            Hotkeys keys = panel.strategicViewButton.gameObject.AddComponent<Hotkeys>();
+            Host.Set(keys, "hotkeys", new[] { panel.strategicViewButton.HotkeyCombo });
+            Host.Set(keys, "onKeyPressed", Forward(go, "onButtonClicked"));
             panel.undoButton = Btn<Button>(container, "UndoButton", go, "onButtonClicked");
             panel.helpButton = Btn<Button>(container, "HelpButton", go, "OnHelpButtonDown");
             Host.Set(panel, "rotateLeft", Btn<Button>(container, "TurnLeft", go, "onButtonClicked"));
@@ -307,6 +316,25 @@ namespace Player
             Host.Set(panel, "timerLabel", Host.Child<UILabel>(go, "Timer"));
             Host.Set(panel, "pauseSprite", Host.Child<UISprite>(go, "Pause"));
             return panel;
+        }
+
+        /// <summary>
+        /// The shoulder (POV) camera's window: switching the camera with it, C for the big view,
+        /// its help button; built hidden, the unit panel shows it as the settings say.
+        /// </summary>
+        static UIPanel POVPanel(GameObject anchor, POVCamera camera)
+        {
+            GameObject go = Host.Child(anchor, "POVPanel");
+            go.AddComponent<POVCamSwitcher>();
+            POVCameraFullscreen fullscreen = go.AddComponent<POVCameraFullscreen>();
+            fullscreen.renderTex = new RenderTexture(512, 512, 16);
+            fullscreen.hudElement = Host.Child<UITexture>(go, "POVView").gameObject;
+            fullscreen.hudElement.AddComponent<NGUISetRenderQueue>();
+            GameObject frame = Host.Child(go, "POVFrame");
+            Host.Set(camera, "povGUIPanel", frame);
+            Btn<Button>(frame, "POVHelpButton", go, "OnHelpClicked");
+            go.SetActive(false);
+            return go.AddComponent<UIPanel>();
         }
 
         static void BattleLog(GameObject anchors, IngameMenu menu)
@@ -441,7 +469,7 @@ namespace Player
             GSCurrentUnitPanel panel = go.AddComponent<GSCurrentUnitPanel>();
             GameObject container = Host.Child(go, "Actions");
             Host.Set(panel, "buttonContainer", container.transform);
-            Host.Set(panel, "primaryWeaponButton", Btn<ActionButton>(container, "primaryWeapon", go, "ActionButtonClicked"));
+            Host.Set(panel, "primaryWeaponButton", Btn<ActionButton>(container, "attack", go, "ActionButtonClicked"));
             Host.Set(panel, "interactButton", Btn<ActionButton>(container, "interact", go, "ActionButtonClicked"));
             Host.Set(panel, "revealButton", Btn<ActionButton>(container, "reveal", go, "ActionButtonClicked"));
             Host.Set(panel, "revealBroodlordButton", Btn<ActionButton>(container, "revealBroodlord", go, "ActionButtonClicked"));
@@ -480,6 +508,7 @@ namespace Player
             Host.Set(panel, "emptyLabel", Host.Child<UILabel>(go, "Empty"));
             Host.Set(panel, "topFrame", Host.Child(go, "TopFrame").transform);
             Host.Set(panel, "lurkZoneSelector", Host.Child(go, "LurkZoneSelector"));
+            panel.helpTransform = Host.Child(go, "Help").transform;
             Host.Set(panel, "prevNextButtons", PrevNext(go, "PreviousGroupClicked", "NextGroupClicked"));
             return panel;
         }
@@ -574,6 +603,7 @@ namespace Player
             Host.Set(menu, "areYouSurePanel", sure);
             Host.Set(menu, "areYouSureLabel", Host.Child<UILabel>(sure, "Label"));
             Menu(sure, "YesButton", go);
+            sure.SetActive(false);
 
             GameObject slot = Host.Prefab("SaveSlot");
             slot.AddComponent<BoxCollider>();

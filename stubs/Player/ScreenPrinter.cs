@@ -11,12 +11,13 @@ namespace Player
     {
         /// <summary>
         /// The active screens, each visible label's text, each enabled button's name, what OnGUI
-        /// drew in the last frame and, in a mission, the units on the board.
+        /// drew in the last frame and, in a mission, the units on the board and the aliens' lurk zones.
         /// </summary>
         public static string Describe()
         {
             StringBuilder text = new StringBuilder();
-            text.AppendLine("== scene " + Host.CurrentScene);
+            // In a mission the game scene, loaded beside the loading scene, holds the board.
+            text.AppendLine("== scene " + (GameManager.Instance != null ? Scenes.Game : Host.CurrentScene));
             foreach (EvteLio.SpaceHulk.GUI.GUIScreen screen in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.GUIScreen>())
                 text.AppendLine("screen  " + screen.name);
             foreach (UILabel label in Object.FindObjectsOfType<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)))
@@ -36,6 +37,8 @@ namespace Player
                     text.AppendLine("unit    unit_" + u.Id + " " + u.SHID + " " + u.Faction + " tile_" + u.SafeTile.Id
                         + " facing " + u.Direction + " AP " + u.AP + (u.IsDead() ? " dead" : "") + (u == current ? " (selected)" : ""));
                 }
+                foreach (LurkPlace place in SHModel.Instance.GenestealerData.LurkPlaces.Values)
+                    text.AppendLine("lurk    lurk_" + place.EntryPoint.Id);
             }
             return text.ToString();
         }

@@ -119,6 +119,8 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 foreach (Transform ch in g.transform.children.ToArray()) DestroyNow(ch.gameObject);
+                // As in the engine, every script of the object is disabled before its components go.
+                foreach (var c in g.components.ToArray()) if (c is MonoBehaviour mb) Disable(mb);
                 foreach (var c in g.components.ToArray()) if (!(c is Transform)) DestroyComponent(c);
                 g.transform.SetParent(null, false);
                 g.isDestroyed = true;

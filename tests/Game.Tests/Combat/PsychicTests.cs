@@ -12,7 +12,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void PsychicStormSpendsThreePointsOncePerTurn()
         {
-            SHModel model = Board.Start(UnitChapter.Librarians, ("l1", 40));
+            SHModel model = Board.Start(UnitChapter.BloodAngels, ("l1", 40));
             SHUnit librarian = Board.Unit("l1");
             Assert.Equal(UnitClassID.Librarian, librarian.ClassID);
             Board.Alien(44, UnitDirections.South);
@@ -31,7 +31,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void ForceBarrierIsPlacedOnATileForTwoPoints()
         {
-            SHModel model = Board.Start(UnitChapter.Librarians, ("l1", 40));
+            SHModel model = Board.Start(UnitChapter.BloodAngels, ("l1", 40));
             SHUnit librarian = Board.Unit("l1");
 
             List<IResultEvent> events = Board.Do(new ForceBarrierAction(librarian, model.GetTile(43)));
@@ -44,7 +44,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void PrescienceRaisesCommandPointsToTheMaximumForOnePoint()
         {
-            SHModel model = Board.Start(UnitChapter.Librarians, ("l1", 40));
+            SHModel model = Board.Start(UnitChapter.BloodAngels, ("l1", 40));
             SHUnit librarian = Board.Unit("l1");
             model.UseCP(model.CP);
 

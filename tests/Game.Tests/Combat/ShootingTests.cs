@@ -105,7 +105,7 @@ namespace Game.Tests.Battle
 
         [Theory]
         [InlineData("u4")]
-        [InlineData("u5")]
+        [InlineData("l1")]
         public void CloseCombatEndsWithOneSideDead(string uid)
         {
             SHModel model = Board.Start((uid, 40));

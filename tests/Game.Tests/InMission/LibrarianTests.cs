@@ -8,14 +8,14 @@ using Xunit;
 namespace Game.Tests.InMission
 {
     /// <summary>
-    /// "SwordOfHalcyon/Mission 3" played with the Librarians chapter: unit 1 is the librarian.
+    /// "SwordOfHalcyon/Mission 3" played with the BloodAngels chapter: unit 5 is the librarian.
     /// </summary>
     public class LibrarianTests
     {
         static SHUnit Librarian(System.Func<SHModel, bool> until)
         {
             UnitChapter chapter = SystemSettings.Instance.Chapter;
-            SystemSettings.Instance.Chapter = UnitChapter.Librarians;
+            SystemSettings.Instance.Chapter = UnitChapter.BloodAngels;
             try
             {
                 SHModel model = null;
@@ -30,7 +30,7 @@ namespace Game.Tests.InMission
             {
                 SystemSettings.Instance.Chapter = chapter;
             }
-            Mission.Click("Unit 1");
+            Mission.Click("Unit 5");
             SHUnit librarian = SHTurnController.Instance.GetCurrentUnit();
             Assert.Equal(UnitClassID.Librarian, librarian.ClassID);
             return librarian;

@@ -337,6 +337,8 @@ namespace EvteLio.SpaceHulk.GUI
 					ObjectivesList.Instance.UpdateGUI ();
                     SetActive(ObjectivesList.Instance.gameObject, SystemSettings.Instance.ObjectivesList);
 				}
+				if (BattleLogPanel.Instance != null)
+					BattleLogPanel.Instance.UpdateLog();
                 // Co-op teammate's turn on the same faction 1 side during the game phase: show
                 // that squad's command points read-only.
                 if(currentPlayer.BelongsToMe() == false 

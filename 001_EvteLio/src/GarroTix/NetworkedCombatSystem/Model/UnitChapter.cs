@@ -6,7 +6,6 @@ namespace GarroTix.NetworkedCombatSystem.Model
 	public enum UnitChapter
 	{
 		BloodAngels,
-		SpaceWolves,
-		Librarians
+		SpaceWolves
 	}
 }
