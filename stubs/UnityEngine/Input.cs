@@ -63,11 +63,12 @@ namespace UnityEngine
         }
         internal static void EndFrame()
         {
+            // A tap was held this frame: the next frame sees it released (key up).
+            prev.Clear(); prev.UnionWith(held);
+            prevButtons.Clear(); prevButtons.UnionWith(buttons);
             foreach (var k in taps) held.Remove(k);
             foreach (var b in buttonTaps) buttons.Remove(b);
             taps.Clear(); buttonTaps.Clear();
-            prev.Clear(); prev.UnionWith(held);
-            prevButtons.Clear(); prevButtons.UnionWith(buttons);
             typed = "";
         }
 

@@ -17,7 +17,7 @@ namespace Game.Tests.InMission
         [InlineData(2, 33)] // assault cannon
         [InlineData(3, 34)] // heavy flamer
         [InlineData(4, 11)] // lightning claws
-        [InlineData(5, 12)] // power fist
+        [InlineData(5, 12)] // the librarian's storm bolter
         public void UnitPanelWeaponFiresAtAnAlienAndTheHudFollows(int unitNumber, int target)
         {
             SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");

@@ -60,7 +60,10 @@ namespace EvteLio.SpaceHulk.GUI
         
         public static IngameGUIManager Instance { get; private set; }
 
-        public bool RecievesKeyboardInput { get; set; }
+        /// <summary>
+        /// Hotkeys are taken except while CaptureMouseEvents blocks the screen.
+        /// </summary>
+        public bool RecievesKeyboardInput { get; set; } = true;
         public bool GUIFromWorldspaceHidden { get; set; }
 
         [System.Serializable]
