@@ -12,7 +12,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void PsychicStormSpendsThreePointsOncePerTurn()
         {
-            SHModel model = Board.Start(UnitChapter.Librarians, ("l1", 40));
+            SHModel model = Board.Start(UnitChapter.BloodAngels, ("l1", 40));
             SHUnit librarian = Board.Unit("l1");
             Assert.Equal(UnitClassID.Librarian, librarian.ClassID);
             Board.Alien(44, UnitDirections.South);

@@ -60,7 +60,10 @@ namespace EvteLio.SpaceHulk.GUI
         
         public static IngameGUIManager Instance { get; private set; }
 
-        public bool RecievesKeyboardInput { get; set; }
+        /// <summary>
+        /// Hotkeys are taken except while CaptureMouseEvents blocks the screen.
+        /// </summary>
+        public bool RecievesKeyboardInput { get; set; } = true;
         public bool GUIFromWorldspaceHidden { get; set; }
 
         [System.Serializable]
@@ -337,6 +340,8 @@ namespace EvteLio.SpaceHulk.GUI
 					ObjectivesList.Instance.UpdateGUI ();
                     SetActive(ObjectivesList.Instance.gameObject, SystemSettings.Instance.ObjectivesList);
 				}
+				if (BattleLogPanel.Instance != null)
+					BattleLogPanel.Instance.UpdateLog();
                 // Co-op teammate's turn on the same faction 1 side during the game phase: show
                 // that squad's command points read-only.
                 if(currentPlayer.BelongsToMe() == false 
