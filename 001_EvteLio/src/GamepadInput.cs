@@ -8,9 +8,9 @@ using GarroTix.Core;
 public class GamepadInput : IInput
 {
     /// <summary>
-    /// Screen pixels a full stick push pans in a second.
+    /// World units a full stick push moves the camera's target in a second.
     /// </summary>
-    private const float PanSpeed = 400f;
+    private const float PanSpeed = 20f;
     private const float ZoomSpeed = 10f;
 
     public void UpdateInput()
@@ -21,7 +21,11 @@ public class GamepadInput : IInput
         Vector2 pan = pad.LeftStick(controller);
         if (pan != Vector2.zero)
         {
-            MessageBroker.Instance.SendMessage(InputManagerQueues.Default, this, InputManagerMessages.Pan, pan * PanSpeed * Time.deltaTime);
+            // The camera's Pan moves the rig before its bounds check; PanTo clamps the target
+            // within the bounds, and the rig follows it there.
+            OverviewCamera camera = CameraManager.Instance.OverviewCamera;
+            Vector3 target = camera.GetTargetPosition() + camera.Container.rotation * new Vector3(pan.x, 0f, pan.y) * PanSpeed * Time.deltaTime;
+            MessageBroker.Instance.SendMessage(InputManagerQueues.Default, this, InputManagerMessages.PanTo, target);
         }
 
         float zoom = pad.GetAxis(Controls.Axis.RightStickY, controller);

@@ -333,7 +333,13 @@ namespace Player
             Host.Set(notification, "pressAnyKeyLabel", Host.Child<UILabel>(go, "PressAnyKey"));
             manager.YesConfirmButton = Btn<Button>(go, "YesButton", go, "OnButtonClicked").gameObject;
             Host.Set(notification, "continueButton", manager.YesConfirmButton.transform);
-            Host.Set(notification, "cancelButton", Btn<Button>(go, "NoButton", go, "OnButtonClicked").transform);
+            Button no = Btn<Button>(go, "NoButton", go, "OnButtonClicked");
+            Host.Set(notification, "cancelButton", no.transform);
+            // The pad answers with Cross and Circle.
+            Button yes = manager.YesConfirmButton.GetComponent<Button>();
+            yes.useGamePadButton = no.useGamePadButton = true;
+            yes.HotkeyGamePadButton = Controls.Button.Cross;
+            no.HotkeyGamePadButton = Controls.Button.Circle;
             go.SetActive(false);
             return notification;
         }

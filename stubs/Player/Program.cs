@@ -62,7 +62,8 @@ namespace Player
                     Host.Key(key);
                     break;
                 case "pad":
-                    Host.Pad(argument);
+                    if (!Host.Pad(argument))
+                        return false;
                     break;
                 case "type":
                     Host.Type(argument);

@@ -169,7 +169,7 @@ public class UICamera : MonoBehaviour
     }
 
     // A key press for the selected object. In a focused text input, Backspace and Return edit or
-    // submit the text; otherwise Return clicks the selected object and other keys arrive as OnKey(key).
+    // submit the text; otherwise Return (or the pad's submit, joystick button 0) clicks the selected object and other keys arrive as OnKey(key).
     public static bool SimulateKey(KeyCode key)
     {
         UICamera cam;
@@ -178,7 +178,7 @@ public class UICamera : MonoBehaviour
         {
             GameObject sel = mSel;
             if (sel == null) return;
-            bool submit = key == KeyCode.Return || key == KeyCode.KeypadEnter;
+            bool submit = key == KeyCode.Return || key == KeyCode.KeypadEnter || key == KeyCode.JoystickButton0;
             if (inputHasFocus)
             {
                 if (submit) Notify(sel, "OnInput", "\n");
