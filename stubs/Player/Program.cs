@@ -1,8 +1,10 @@
 // Stand-in for the engine's player: the console program that runs the game (or, with "editor",
 // the level editor) from its first scene and takes input lines.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 
 namespace Player
@@ -52,7 +54,19 @@ namespace Player
             switch (command)
             {
                 case "click":
-                    if (!Host.Click(argument))
+                    // "click <name> <fraction>": the point along the widget, e.g. a slider's value.
+                    int last = argument.LastIndexOf(' ');
+                    float fraction;
+                    if (Host.Find(argument) != null || last < 0 || !float.TryParse(argument.Substring(last + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out fraction))
+                    {
+                        last = argument.Length;
+                        fraction = 0.5f;
+                    }
+                    if (!Host.Click(argument.Substring(0, last), fraction))
+                        return false;
+                    break;
+                case "cheat":
+                    if (SHModel.Instance == null || !SHModel.Instance.ExecuteCommand(argument))
                         return false;
                     break;
                 case "key":

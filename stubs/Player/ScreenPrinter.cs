@@ -10,7 +10,7 @@ namespace Player
     public static class ScreenPrinter
     {
         /// <summary>
-        /// The active screens, each visible label's text, each enabled button's name, what OnGUI
+        /// The active screens, each visible label's text, each enabled button's name, each slider's value, what OnGUI
         /// drew in the last frame and, in a mission, the units on the board.
         /// </summary>
         public static string Describe()
@@ -23,6 +23,8 @@ namespace Player
                 text.AppendLine("label   " + label.text);
             foreach (Collider button in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.GetComponentInParent<UIRoot>() != null))
                 text.AppendLine("button  " + button.name);
+            foreach (EvteLio.SpaceHulk.GUI.Slider slider in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.Slider>())
+                text.AppendLine("slider  " + slider.name + " " + slider.Result.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
             foreach (GUIItem item in GUI.Drawn)
                 text.AppendLine("gui     " + item.Kind + " " + item.Text);
             if (GameManager.Instance != null && SHModel.Instance != null)
