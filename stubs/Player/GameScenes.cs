@@ -181,6 +181,8 @@ namespace Player
             GameObject overview = Host.Child(overviewContainer, "OverviewCamera");
             overview.AddComponent<Camera>();
             Clips(overview.AddComponent<Animation>(), "OverviewZoom");
+            // Above and behind the rig, where the zoom's art (not shipped) holds the camera.
+            overview.transform.localPosition = new Vector3(0f, 16f, -10f);
             manager.OverviewCamera = overview.AddComponent<OverviewCamera>();
             manager.OverviewCamera.Container = overviewContainer.transform;
 

@@ -20,6 +20,8 @@ namespace Player
         {
             Host.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "tactics-game"));
             bool editor = args.Contains("editor");
+            if (args.Contains("mobile"))
+                Application.HostPlatform = RuntimePlatform.Android;
             Host.Start(editor ? "Editor" : "Intro");
             if (!editor)
             {
@@ -78,6 +80,30 @@ namespace Player
                 case "pad":
                     if (!Host.Pad(argument))
                         return false;
+                    break;
+                case "tap":
+                    if (!Host.Tap(argument))
+                        return false;
+                    break;
+                case "drag":
+                    string[] delta = argument.Split(' ');
+                    float dx, dy;
+                    if (delta.Length != 2 || !float.TryParse(delta[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+                        || !float.TryParse(delta[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+                        return false;
+                    Host.Drag(new Vector2(dx, dy));
+                    break;
+                case "pinch":
+                    float spread;
+                    if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out spread))
+                        return false;
+                    Host.Pinch(spread);
+                    break;
+                case "pads":
+                    int pads;
+                    if (!int.TryParse(argument, out pads))
+                        return false;
+                    Input.SetJoystickNames(Enumerable.Range(1, pads).Select(i => "Pad " + i).ToArray());
                     break;
                 case "type":
                     Host.Type(argument);

@@ -34,6 +34,10 @@ namespace Player
             aiData.AddComponent<PS3.AISharedData>();
             aiData.AddComponent<DontDestroy>();
 
+            // On a handheld: whether the device is a TV, before the menu reads it.
+            if (Application.platform == RuntimePlatform.Android)
+                Host.Root("DetectTV").AddComponent<DetectTV>();
+
             GameObject root = Host.Root("Splash");
             SplashLoader loader = root.AddComponent<SplashLoader>();
             loader.Root = root;

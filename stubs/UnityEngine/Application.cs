@@ -136,12 +136,21 @@ namespace UnityEngine
     {
         public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName); }
         public T Get<T>(string fieldName) { return default(T); }
         public void Set<T>(string fieldName, T value) { }
         public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
         public void CallStatic(string methodName, params object[] args) { }
-        public T GetStatic<T>(string fieldName) { return default(T); }
+        public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName); }
+        // Object results are bridge objects too; the UI mode answers as a device that is not a TV
+        // (UI_MODE_TYPE_NORMAL 1, UI_MODE_TYPE_TELEVISION 4).
+        static T Answer<T>(string name)
+        {
+            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(name);
+            if (name == "getCurrentModeType") return (T)(object)1;
+            if (name == "UI_MODE_TYPE_TELEVISION") return (T)(object)4;
+            return default(T);
+        }
         public void SetStatic<T>(string fieldName, T value) { }
         public void Dispose() { }
     }
