@@ -1,8 +1,10 @@
 // Stand-in for the engine's player: the console program that runs the game (or, with "editor",
 // the level editor) from its first scene and takes input lines.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 
 namespace Player
@@ -18,6 +20,8 @@ namespace Player
         {
             Host.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "tactics-game"));
             bool editor = args.Contains("editor");
+            if (args.Contains("mobile"))
+                Application.HostPlatform = RuntimePlatform.Android;
             Host.Start(editor ? "Editor" : "Intro");
             if (!editor)
             {
@@ -52,7 +56,19 @@ namespace Player
             switch (command)
             {
                 case "click":
-                    if (!Host.Click(argument))
+                    // "click <name> <fraction>": the point along the widget, e.g. a slider's value.
+                    int last = argument.LastIndexOf(' ');
+                    float fraction;
+                    if (Host.Find(argument) != null || last < 0 || !float.TryParse(argument.Substring(last + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out fraction))
+                    {
+                        last = argument.Length;
+                        fraction = 0.5f;
+                    }
+                    if (!Host.Click(argument.Substring(0, last), fraction))
+                        return false;
+                    break;
+                case "cheat":
+                    if (SHModel.Instance == null || !SHModel.Instance.ExecuteCommand(argument))
                         return false;
                     break;
                 case "key":
@@ -62,7 +78,32 @@ namespace Player
                     Host.Key(key);
                     break;
                 case "pad":
-                    Host.Pad(argument);
+                    if (!Host.Pad(argument))
+                        return false;
+                    break;
+                case "tap":
+                    if (!Host.Tap(argument))
+                        return false;
+                    break;
+                case "swipe":
+                    string[] delta = argument.Split(' ');
+                    float dx, dy;
+                    if (delta.Length != 2 || !float.TryParse(delta[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+                        || !float.TryParse(delta[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+                        return false;
+                    Host.Swipe(new Vector2(dx, dy));
+                    break;
+                case "pinch":
+                    float spread;
+                    if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out spread))
+                        return false;
+                    Host.Pinch(spread);
+                    break;
+                case "pads":
+                    int pads;
+                    if (!int.TryParse(argument, out pads))
+                        return false;
+                    Input.SetJoystickNames(Enumerable.Range(1, pads).Select(i => "Pad " + i).ToArray());
                     break;
                 case "type":
                     Host.Type(argument);

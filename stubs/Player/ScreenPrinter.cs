@@ -14,8 +14,9 @@ namespace Player
     public static class ScreenPrinter
     {
         /// <summary>
-        /// The active screens, each visible label's text, each enabled button's name, what OnGUI
-        /// drew in the last frame and, in a mission, the units on the board and the aliens' lurk zones.
+        /// The active screens, each visible label's text, each enabled button's name, each slider's
+        /// value, what OnGUI drew in the last frame and, in a mission, the units on the board and the
+        /// aliens' lurk zones.
         /// </summary>
         public static string Describe()
         {
@@ -29,6 +30,8 @@ namespace Player
                 text.AppendLine("label   " + label.text);
             foreach (Collider button in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.GetComponentInParent<UIRoot>() != null))
                 text.AppendLine("button  " + button.name + (button.GetComponent<Button>() != null && button.GetComponent<Button>().Inactive ? " (greyed)" : ""));
+            foreach (EvteLio.SpaceHulk.GUI.Slider slider in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.Slider>())
+                text.AppendLine("slider  " + slider.name + " " + slider.Result.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
             foreach (GUIItem item in GUI.Drawn)
                 text.AppendLine("gui     " + item.Kind + " " + item.Text);
             if (SceneManager.Instance != null && !SceneManager.Instance.IsInGame)
