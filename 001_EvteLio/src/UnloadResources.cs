@@ -45,6 +45,8 @@ public class UnloadResources : MonoBehaviour {
 
 	void Start()
 	{
+		// The mission is left: the menu loads a saved game only while no model is set.
+		GarroTix.NetworkedCombatSystem.Combat.Model = null;
 		// Memory is cleaned before the async load so both scenes need not be held at once.
 		GameController.CleanMemory();
 

@@ -23,7 +23,15 @@ public class RunFileSaveSystem : MonoBehaviour
 	public void Load(int slot)
 	{
 		string path = SlotPath(slot);
-		Data = File.Exists(path) ? new MemoryStream(File.ReadAllBytes(path)) : null;
+		Data = null;
+		if (File.Exists(path))
+		{
+			// A growable stream: the save code rewrites it in place with data that may be longer.
+			byte[] bytes = File.ReadAllBytes(path);
+			Data = new MemoryStream();
+			Data.Write(bytes, 0, bytes.Length);
+			Data.Position = 0;
+		}
 	}
 
 	/// <summary>
