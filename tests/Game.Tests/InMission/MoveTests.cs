@@ -16,7 +16,8 @@ namespace Game.Tests.InMission
             Assert.Same(SHModel.Instance.Squads[0].Units[1], unit);
             int ap = unit.AP;
 
-            GridTile target = GameManager.Instance.Grid.GetTilesInState("selection", "move")[0];
+            // A tile outside the exit zone (tiles 0 to 2), whose entry wins the mission.
+            GridTile target = GameManager.Instance.Grid.GetTilesInState("selection", "move").Find(t => t.GetId() > 2);
             Mission.Click("tile_" + target.GetId());
             Assert.Equal("confirm", target.GetState("confirmation"));
             Mission.Click("tile_" + target.GetId());
