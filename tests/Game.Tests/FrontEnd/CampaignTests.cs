@@ -14,13 +14,58 @@ namespace Game.Tests.FrontEnd
             Menu.Stop();
         }
 
-        static void OpenCampaignList()
+        static void OpenCampaignList(bool start = true)
         {
-            Menu.StartAtHub();
+            if (start)
+                Menu.StartAtHub();
             Host.Click("CampaignButton");
             Menu.Settled(Menu.Screen<CampaignScreen>());
             Host.Click("SelectMissionButton");
             Menu.Settled(Menu.Screen<SelectCampaign>());
+        }
+
+        /// <summary>
+        /// Chooses a mission of the first campaign and starts it from its briefing.
+        /// </summary>
+        static void StartMission(string button)
+        {
+            OpenCampaignList(false);
+            Host.Click("999_MessengerOfPurgatory");
+            Menu.Settled(Menu.Screen<SelectMission>());
+            Host.Click(button);
+            Assert.True(Menu.Settled(Menu.Screen<BriefingScreen>()));
+            Host.Click("ContinueButton");
+            Host.RunUntil(() => StateManager.State != GameStates.None && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600);
+        }
+
+        static void BackAtTheMenu()
+        {
+            Host.RunUntil(() => Host.CurrentScene == Scenes.MainMenu, 600);
+            Assert.True(Menu.Settled(Menu.Screen<MainMenuScreen>()));
+        }
+
+        /// <summary>
+        /// The first mission won by play: the sergeant walks from its deploy tile into the exit zone
+        /// in the first turn, its command points raised with the game's own cheat.
+        /// </summary>
+        static void WalkOut()
+        {
+            SHModel.Instance.ExecuteCommand("devilcommander");
+            InMission.Mission.Deploy();
+            foreach (string button in new[] { "Unit 1", "tile_2", "tile_2" })
+                InMission.Mission.Click(button);
+            Won();
+        }
+
+        /// <summary>
+        /// The debriefing shows the marines' win; its MainMenuButton leads back to the menu.
+        /// </summary>
+        static void Won()
+        {
+            Assert.True(Host.RunUntil(() => Host.Find("MainMenuButton").activeInHierarchy, 300));
+            Assert.Equal(UnitFaction.Faction1, Combat.PlayerManager.GetWinner().Faction);
+            Host.Click("MainMenuButton");
+            BackAtTheMenu();
         }
 
         [Fact]
@@ -81,52 +126,77 @@ namespace Game.Tests.FrontEnd
 
         /// <summary>
         /// A new profile plays the first campaign: its first mission, won by walking into the exit
-        /// zone, opens the next; the last, won by holding out six turns, opens the next campaign,
-        /// not the store one. The dice are taken out with the game's own cheats.
+        /// zone, opens the next; the last, won by holding out six turns on overwatch (the dice
+        /// taken out with the game's own cheat), opens the next campaign, not the store one.
         /// </summary>
         [Fact]
         public void WinningTheCampaignsMissionsOpensTheNextMissionThenTheNextCampaign()
         {
-            OpenCampaignList();
-            foreach (string mission in new[] { "999_MessengerOfPurgatory/Mission 1", "998_MessengerOfPurgatory/Mission 2" })
+            Menu.StartAtHub();
+            StartMission("999_MessengerOfPurgatory/Mission 1");
+            WalkOut();
+            StartMission("998_MessengerOfPurgatory/Mission 2");
+            SHModel.Instance.ExecuteCommand("alwayshit_enable");
+            InMission.Mission.Deploy();
+            for (int turn = 0; turn < 6 && Combat.State != CombatState.Finished; turn++)
             {
-                Host.Click("999_MessengerOfPurgatory");
-                Menu.Settled(Menu.Screen<SelectMission>());
-                Host.Click(mission);
-                Assert.True(Menu.Settled(Menu.Screen<BriefingScreen>()));
-                Host.Click("ContinueButton");
-                Host.RunUntil(() => StateManager.State != GameStates.None && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600);
-                SHModel.Instance.ExecuteCommand("devilcommander");
-                SHModel.Instance.ExecuteCommand("alwayshit_enable");
-                InMission.Mission.Deploy();
-                if (mission.EndsWith("1"))
-                {
-                    InMission.Mission.Click("Unit 1");
-                    InMission.Mission.Click("tile_2");
-                    InMission.Mission.Click("tile_2");
-                }
-                for (int turn = 0; turn < 6 && Combat.State != CombatState.Finished; turn++)
-                {
-                    for (int unit = 1; unit <= 4; unit++)
-                    {
-                        InMission.Mission.Click("Unit " + unit);
-                        InMission.Mission.Click("overwatch");
-                    }
-                    InMission.Mission.Click("EndTurnButton");
-                    InMission.Mission.Click("YesButton");
-                    Host.RunUntil(() => Combat.State == CombatState.Finished || StateManager.State == GameStates.UserInput && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1, 3000);
-                }
-                Assert.True(Host.RunUntil(() => Host.Find("MainMenuButton").activeInHierarchy, 300));
-                Assert.Equal(UnitFaction.Faction1, Combat.PlayerManager.GetWinner().Faction);
-                Host.Click("MainMenuButton");
-                Host.RunUntil(() => Host.CurrentScene == Scenes.MainMenu && Menu.Settled(Menu.Screen<MainMenuScreen>()), 600);
-                Host.Click("CampaignButton");
-                Menu.Settled(Menu.Screen<CampaignScreen>());
-                Host.Click("SelectMissionButton");
-                Menu.Settled(Menu.Screen<SelectCampaign>());
+                foreach (string button in new[] { "Unit 1", "overwatch", "Unit 2", "overwatch", "Unit 3", "overwatch", "Unit 4", "overwatch", "EndTurnButton", "YesButton" })
+                    InMission.Mission.Click(button);
+                Host.RunUntil(() => Combat.State == CombatState.Finished || StateManager.State == GameStates.UserInput && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1, 3000);
             }
+            Won();
+
+            OpenCampaignList(false);
             Assert.False(Host.Find("998_SwordOfHalcyon").GetComponent<MenuButton>().ShowButtonImage);
             Assert.True(Host.Find("997_FangsOfFenris").GetComponent<MenuButton>().ShowButtonImage);
+        }
+
+        /// <summary>
+        /// A second run reads the user save from disk; a won mission makes the save longer (its
+        /// unlock and the banner's progress), and the next run comes up at the menu with the unlock.
+        /// </summary>
+        [Fact]
+        public void AMissionWonOnASecondRunKeepsItsUnlockInTheUserSave()
+        {
+            string folder = Menu.NewDataFolder();
+            Menu.StartAtHub(folder);
+            Host.Click("OptionsButton");
+            Menu.Settled(Menu.Screen<OptionsMenuScreen>());
+            Host.Click("BackButton");
+            Menu.Start(folder);
+            BackAtTheMenu();
+            StartMission("999_MessengerOfPurgatory/Mission 1");
+            WalkOut();
+
+            Menu.Start(folder);
+            BackAtTheMenu();
+            Assert.True(MissionController.Instance.Unlocks["MessengerOfPurgatory/Mission 2"]);
+        }
+
+        /// <summary>
+        /// A game saved from the in-game menu, the mission left by its Quit, then loaded from the
+        /// campaign's Load list: the moved unit stands where it was saved.
+        /// </summary>
+        [Fact]
+        public void AGameSavedInAMissionLoadsFromTheMenuOnceTheMissionIsLeft()
+        {
+            Menu.StartAtHub();
+            StartMission("999_MessengerOfPurgatory/Mission 1");
+            InMission.Mission.Deploy();
+            foreach (string button in new[] { "Unit 2", "tile_51", "tile_51", "OptionsButton", "SaveButton", "SaveSlot(Clone)#1", "OptionsButton", "QuitButton", "YesButton" })
+                InMission.Mission.Click(button);
+            BackAtTheMenu();
+
+            Host.Click("CampaignButton");
+            Menu.Settled(Menu.Screen<CampaignScreen>());
+            Host.Click("LoadButton");
+            Assert.True(Menu.Settled(Menu.Screen<LoadCampaign>()));
+            Host.Click("SlotButton(Clone)");
+            Host.Click("StartSlotButton");
+            Assert.True(Host.RunUntil(() => StateManager.State == GameStates.UserInput && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600));
+            SHUnit unit = SHModel.Instance.Squads[0].Units[1];
+            Assert.Equal(51, unit.SafeTile.Id);
+            Assert.Equal(GameManager.Instance.Grid.GetTile(51).GetObjectPosition(), UnitManager.GetInstance(unit).transform.position);
         }
     }
 }
