@@ -43,6 +43,8 @@ namespace Player
                 if (!Run(command, argument))
                     Console.WriteLine("?? " + line);
                 Console.WriteLine(ScreenPrinter.Describe());
+                if (Application.QuitRequested)
+                    break;
             }
             return 0;
         }
