@@ -15,6 +15,14 @@ public class LocalizeUILabel : MonoBehaviour
     }
 
     /// <summary>
+    /// A label hidden while the language changed takes the new one when it is shown again.
+    /// </summary>
+    private void OnEnable()
+    {
+        Invalidate();
+    }
+
+    /// <summary>
     /// Shows the text again, after the key or the language has changed.
     /// </summary>
     public void Invalidate()

@@ -25,7 +25,8 @@ namespace Game.Tests.Platform
                 // A tap on a tile the unit may move to marks it, a second tap there moves him.
                 // The camera looks down on it, as its zoom animation (art the host lacks) holds it.
                 SHUnit unit = SHTurnController.Instance.GetCurrentUnit();
-                GridTile target = GameManager.Instance.Grid.GetTilesInState("selection", "move")[0];
+                // A tile outside the exit zone (tiles 0 to 2), whose entry wins the mission.
+                GridTile target = GameManager.Instance.Grid.GetTilesInState("selection", "move").Find(t => t.GetId() > 2);
                 CameraManager.Instance.PanTo(target.GetObjectPosition(), true);
                 camera.transform.localPosition = new Vector3(0, 16, -10);
                 camera.transform.localRotation = Quaternion.Euler(58, 0, 0);
