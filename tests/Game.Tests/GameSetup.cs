@@ -107,12 +107,10 @@ namespace Game.Tests
         public static SHModel StartMission(string level, GameType gameType = GameType.Single, GameDifficulty difficulty = GameDifficulty.Normal)
         {
             InitGlobal();
+            // The last mission is left as the in-game menu's Quit leaves it, back to the main menu.
             if (GameManager.Instance != null)
-            {
-                // The last mission is left as the in-game menu's Quit leaves it.
                 GameManager.Exit(false);
-                Host.RunUntil(() => Host.CurrentScene == Scenes.MainMenu, 600);
-            }
+            Host.RunUntil(() => Host.CurrentScene == Scenes.MainMenu, 600);
             ClearSightData();
             SHModel model = new SHModel();
             Combat.Model = model;
