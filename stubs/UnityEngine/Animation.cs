@@ -11,7 +11,6 @@ namespace UnityEngine
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
     public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
     public sealed class AnimationEvent
     {
@@ -31,26 +30,12 @@ namespace UnityEngine
         public AnimationClip() { }
         public AnimationClip(string name, float length) { this.name = name; this.length = length; }
         public float length { get; set; }
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
         public AnimationEvent[] events { get { return evts.ToArray(); } set { evts.Clear(); if (value != null) evts.AddRange(value); } }
         public void AddEvent(AnimationEvent evt) { if (evt != null) evts.Add(evt); }
-        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { }
-        public void ClearCurves() { }
-        public void EnsureQuaternionContinuity() { }
     }
 
-    public class TrackedReference
-    {
-        public static bool operator ==(TrackedReference a, TrackedReference b) { return ReferenceEquals(a, b); }
-        public static bool operator !=(TrackedReference a, TrackedReference b) { return !ReferenceEquals(a, b); }
-        public static implicit operator bool(TrackedReference r) { return !ReferenceEquals(r, null); }
-        public override bool Equals(object o) { return ReferenceEquals(this, o); }
-        public override int GetHashCode() { return base.GetHashCode(); }
-    }
-
-    public sealed class AnimationState : TrackedReference
+    public sealed class AnimationState
     {
         internal Animation owner;
         internal bool fresh;
@@ -62,17 +47,14 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public float time { get; set; }
         public float normalizedTime { get { return length > 0 ? time / length : 0f; } set { time = value * length; } }
-        public float normalizedSpeed { get { return length > 0 ? speed / length : 0f; } set { speed = value * length; } }
         public bool enabled { get; set; }
         public float weight { get; set; }
         public int layer { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
         public WrapMode wrapMode
         {
             get { return wrap != WrapMode.Default ? wrap : clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner != null ? owner.wrapMode : WrapMode.Once; }
             set { wrap = value; }
         }
-        public void AddMixingTransform(Transform mix) { }
         internal AnimationState Copy(Animation newOwner) { return new AnimationState(name, clip) { owner = newOwner, speed = speed, wrap = wrap, layer = layer, weight = weight, time = time, enabled = enabled }; }
     }
 
@@ -83,9 +65,7 @@ namespace UnityEngine
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
         public AnimationCullingType cullingType { get; set; }
-        public Bounds localBounds { get; set; }
 
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
         public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
@@ -130,10 +110,6 @@ namespace UnityEngine
         public void CrossFade(string name) { Play(name); }
         public void CrossFade(string name, float fadeLength) { Play(name); }
         public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
-        public void Blend(string name, float targetWeight = 1f, float fadeLength = 0.3f) { var s = Resolve(name); if (s != null && !s.enabled) { s.enabled = true; s.fresh = true; s.weight = targetWeight; } }
-        public AnimationState PlayQueued(string name) { return PlayQueued(name, QueueMode.CompleteOthers); }
-        public AnimationState PlayQueued(string name, QueueMode queueMode) { return CrossFadeQueued(name, 0f, queueMode); }
-        public AnimationState PlayQueued(string name, QueueMode queueMode, PlayMode mode) { return CrossFadeQueued(name, 0f, queueMode, mode); }
         public AnimationState CrossFadeQueued(string name) { return CrossFadeQueued(name, 0.3f, QueueMode.CompleteOthers); }
         public AnimationState CrossFadeQueued(string name, float fadeLength) { return CrossFadeQueued(name, fadeLength, QueueMode.CompleteOthers); }
         public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode queueMode) { return CrossFadeQueued(name, fadeLength, queueMode, PlayMode.StopSameLayer); }
@@ -154,7 +130,6 @@ namespace UnityEngine
         public void Sample() { }
         // Poses the named state at the given time (the game calls this form to show a single frame).
         public void Sample(string name, float time) { var s = Resolve(name); if (s != null) s.time = time; }
-        public void SyncLayer(int layer) { }
 
         internal override void EngineEnable() { if (playAutomatically && clip != null && !isPlaying) Play(); }
 

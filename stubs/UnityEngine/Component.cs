@@ -95,6 +95,5 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled { get { return enabled_ && go != null && go.activeInHierarchy; } }
     }
 }

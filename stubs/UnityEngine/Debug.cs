@@ -8,17 +8,13 @@ namespace UnityEngine
     public static class Debug
     {
         public static bool isDebugBuild { get; set; }
-        public static bool developerConsoleVisible { get; set; }
         static void Emit(LogType t, object message) { EngineLoop.LogSink?.Invoke(t, message == null ? "Null" : message.ToString()); }
         public static void Log(object message) { Emit(LogType.Log, message); }
         public static void Log(object message, Object context) { Emit(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Emit(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Emit(LogType.Warning, message); }
         public static void LogWarning(object message, Object context) { Emit(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Emit(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Emit(LogType.Error, message); }
         public static void LogError(object message, Object context) { Emit(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Emit(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Emit(LogType.Exception, exception); }
         public static void LogException(Exception exception, Object context) { Emit(LogType.Exception, exception); }
         public static void Assert(bool condition) { if (!condition) Emit(LogType.Assert, "Assertion failed"); }
@@ -27,15 +23,12 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void Break() { }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 }

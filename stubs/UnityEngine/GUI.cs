@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's immediate-mode GUI (UnityEngine): GUI, GUILayout, GUIStyle, GUIContent, GUISkin, Event. What OnGUI draws is recorded per frame for the host; buttons answer host clicks.
+// Stand-in for the Unity engine's immediate-mode GUI (UnityEngine): GUI, GUILayout, GUIStyle, GUISkin, Event. What OnGUI draws is recorded per frame for the host; buttons answer host clicks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +16,6 @@ namespace UnityEngine
         public static Event current { get; set; }
         public EventType type { get; set; } = EventType.Repaint;
         public KeyCode keyCode { get; set; }
-        public char character { get; set; }
         public Vector2 mousePosition { get; set; }
         public int button { get; set; }
         public bool shift { get; set; }
@@ -36,28 +35,14 @@ namespace UnityEngine
         public TextAnchor alignment { get; set; }
         public bool wordWrap { get; set; }
         public bool richText { get; set; }
-        public FontStyle fontStyle { get; set; }
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public static GUIStyle none { get { return new GUIStyle(); } }
     }
     public class GUIStyleState
     {
-        public Color textColor { get; set; } = Color.white;
         public Texture2D background { get; set; }
     }
     public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-
-    public class GUIContent
-    {
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
-        public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-        public string text { get; set; } = "";
-        public Texture image { get; set; }
-        public string tooltip { get; set; } = "";
-        public static GUIContent none { get { return new GUIContent(); } }
-    }
 
     public sealed class GUISkin : Object
     {
@@ -93,7 +78,6 @@ namespace UnityEngine
         public static GUISkin skin { get; set; } = new GUISkin();
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
         public static bool changed { get; set; }
         public static int depth { get; set; }
@@ -134,13 +118,11 @@ namespace UnityEngine
 
         public static void Label(Rect r, string text) { Record("Label", text, r); }
         public static void Label(Rect r, string text, GUIStyle style) { Record("Label", text, r); }
-        public static void Label(Rect r, GUIContent content) { Record("Label", content?.text, r); }
         public static void Label(Rect r, Texture image) { Record("Texture", image?.name, r); }
         public static void Box(Rect r, string text) { Record("Box", text, r); }
         public static void Box(Rect r, string text, GUIStyle style) { Record("Box", text, r); }
         public static bool Button(Rect r, string text) { Record("Button", text, r); return Clicked(text); }
         public static bool Button(Rect r, string text, GUIStyle style) { return Button(r, text); }
-        public static bool Button(Rect r, GUIContent content) { return Button(r, content?.text); }
         public static bool Button(Rect r, Texture image) { Record("Button", image?.name, r); return Clicked(image?.name); }
         public static void DrawTexture(Rect r, Texture image) { Record("Texture", image?.name, r); }
         public static void DrawTexture(Rect r, Texture image, ScaleMode mode) { Record("Texture", image?.name, r); }
@@ -159,14 +141,8 @@ namespace UnityEngine
         public static void BeginArea(Rect r) { areas.Push(r); }
         public static void BeginArea(Rect r, GUIStyle style) { areas.Push(r); }
         public static void EndArea() { if (areas.Count > 0) areas.Pop(); }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
         public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
         public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-        public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
 
         public static void Label(string text, params GUILayoutOption[] options) { GUI.Record("Label", text, Area); }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Record("Label", text, Area); }
@@ -174,7 +150,6 @@ namespace UnityEngine
         public static void Box(string text, params GUILayoutOption[] options) { GUI.Record("Box", text, Area); }
         public static bool Button(string text, params GUILayoutOption[] options) { GUI.Record("Button", text, Area); return GUI.Clicked(text); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Button(text, options); }
-        public static bool Button(GUIContent content, params GUILayoutOption[] options) { return Button(content?.text, options); }
         public static string TextField(string text, params GUILayoutOption[] options) { GUI.Record("TextField", text, Area); return text; }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { GUI.Record("Toggle", (value ? "[x] " : "[ ] ") + text, Area); return GUI.Clicked(text) ? !value : value; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)

@@ -35,7 +35,6 @@ namespace UnityEngine
         public bool activeSelf { get { return activeSelf_; } }
         public bool activeInHierarchy { get { return !isDestroyed && activeSelf_ && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-        public bool isStatic { get; set; }
         public bool CompareTag(string t) { return tag_ == t; }
 
         public void SetActive(bool value)
@@ -134,8 +133,5 @@ namespace UnityEngine
             }
             return EngineLoop.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineLoop.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
     }
 }

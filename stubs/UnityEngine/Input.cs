@@ -29,7 +29,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -45,8 +44,6 @@ namespace UnityEngine
         // Host API (call between frames).
         public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
         public static void PressKey(KeyCode key) { taps.Add(key); }
-        public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
-        public static void ClickMouse(int button) { PressKey(KeyCode.Mouse0 + button); }
         public static void SetMousePosition(Vector3 position) { mousePosition = position; }
         public static void SetAxis(string name, float value) { axes[name] = value; }
         public static void SetButton(string name, bool down) { if (down) buttons.Add(name); else buttons.Remove(name); }
@@ -81,7 +78,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int b) { return GetKeyUp(KeyCode.Mouse0 + b); }
         public static bool GetButton(string name) { return buttons.Contains(name); }
         public static bool GetButtonDown(string name) { return buttons.Contains(name) && !prevButtons.Contains(name); }
-        public static bool GetButtonUp(string name) { return !buttons.Contains(name) && prevButtons.Contains(name); }
         public static float GetAxis(string name)
         {
             if (axes.TryGetValue(name, out var v)) return v;
@@ -89,22 +85,13 @@ namespace UnityEngine
             if (name == "Vertical") return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
             return 0f;
         }
-        public static float GetAxisRaw(string name) { return GetAxis(name); }
-        public static bool anyKey { get { return held.Count > 0 || buttons.Count > 0; } }
         public static bool anyKeyDown { get { return held.Any(k => !prev.Contains(k)) || buttons.Any(b => !prevButtons.Contains(b)); } }
-        public static string inputString { get { return typed; } }
         internal static KeyCode FirstDown() { return held.Where(k => !prev.Contains(k)).OrderBy(k => k).FirstOrDefault(); }
         internal static KeyCode FirstUp() { return prev.Where(k => !held.Contains(k)).OrderBy(k => k).FirstOrDefault(); }
 
         public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported { get { return false; } }
-        public static bool mousePresent { get { return true; } }
-        public static Vector3 acceleration { get; set; }
-        public static string compositionString { get { return ""; } }
         public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
-        public static void ResetInputAxes() { axes.Clear(); held.Clear(); buttons.Clear(); }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, started, enabledState;
         [NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
 
         public static void print(object message) { Debug.Log(message); }
 
@@ -25,7 +24,6 @@ namespace UnityEngine
             var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
             return StartCoroutine(e, methodName);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         Coroutine StartCoroutine(IEnumerator routine, string methodName)
         {
             if (routine == null) throw new ArgumentNullException(nameof(routine));
@@ -46,7 +44,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (var c in coroutines.ToList()) c.Stop(); }
 
         public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
         public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
@@ -60,7 +57,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -81,7 +77,6 @@ namespace UnityEngine
 
         internal void Stop() { done = true; owner.coroutines.Remove(this); }
 
-        internal bool AtEndOfFrame { get { return waitFor is WaitForEndOfFrame; } }
 
         internal bool Ready(bool endOfFrame)
         {

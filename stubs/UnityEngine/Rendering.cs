@@ -5,7 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
@@ -15,9 +14,7 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public Rect pixelRect
@@ -25,18 +22,12 @@ namespace UnityEngine
             get { var r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); }
             set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
         }
-        public float pixelWidth { get { return pixelRect.width; } }
-        public float pixelHeight { get { return pixelRect.height; } }
         float? aspectOverride;
         public float aspect { get { return aspectOverride ?? (pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f); } set { aspectOverride = value; } }
-        public void ResetAspect() { aspectOverride = null; }
 
         static IEnumerable<Camera> Enabled() { return EngineLoop.FindAll(typeof(Camera), false).Cast<Camera>().Where(c => c.enabled); }
         public static Camera main { get { return Enabled().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
         public static Camera current { get { return main ?? Enabled().FirstOrDefault(); } }
-        public static Camera[] allCameras { get { return Enabled().ToArray(); } }
-        public static int allCamerasCount { get { return Enabled().Count(); } }
-        public void Render() { }
 
         Vector3 ToView(Vector3 world) { return Quaternion.Inverse(transform.rotation) * (world - transform.position); }
         Vector3 FromView(Vector3 view) { return transform.position + transform.rotation * view; }
@@ -55,7 +46,6 @@ namespace UnityEngine
             return FromView(new Vector3((vp.x - 0.5f) * 2f * hw, (vp.y - 0.5f) * 2f * hh, vp.z));
         }
         public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
-        public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
         public Vector3 ScreenToViewportPoint(Vector3 s) { var r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
         public Vector3 ViewportToScreenPoint(Vector3 v) { var r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
         public Ray ViewportPointToRay(Vector3 vp)
@@ -71,10 +61,8 @@ namespace UnityEngine
     {
         public virtual int width { get; set; } = 4;
         public virtual int height { get; set; } = 4;
-        public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
     }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
@@ -83,8 +71,6 @@ namespace UnityEngine
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-        public void SetPixel(int x, int y, Color c) { }
-        public Color GetPixel(int x, int y) { return Color.clear; }
         public void Apply() { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
     }
@@ -101,7 +87,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        public int maximumLOD { get; set; }
         public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
@@ -116,17 +101,12 @@ namespace UnityEngine
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Vector2 mainTextureOffset { get { return Get("_MainTex_ST_Offset", Vector2.zero); } set { props["_MainTex_ST_Offset"] = value; } }
-        public Vector2 mainTextureScale { get { return Get("_MainTex_ST_Scale", Vector2.one); } set { props["_MainTex_ST_Scale"] = value; } }
         public void SetColor(string n, Color c) { props[n] = c; }
         public Color GetColor(string n) { return Get(n, Color.white); }
         public void SetFloat(string n, float f) { props[n] = f; }
-        public float GetFloat(string n) { return Get(n, 0f); }
         public void SetInt(string n, int i) { props[n] = (float)i; }
         public void SetTexture(string n, Texture t) { props[n] = t; }
         public Texture GetTexture(string n) { return Get<Texture>(n, null); }
-        public void SetVector(string n, Vector4 v) { props[n] = v; }
-        public void SetTextureOffset(string n, Vector2 o) { props[n + "_ST_Offset"] = o; }
-        public bool HasProperty(string n) { return true; }
     }
 
     public class Renderer : Component
@@ -134,13 +114,8 @@ namespace UnityEngine
         Material[] mats = new Material[0];
         bool instanced;
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public bool castShadows { get; set; } = true;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
         public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
-        public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = value ?? new Material[0]; } }
         public Material material
         {
             get { Instance(); if (mats.Length == 0) mats = new[] { new Material((Shader)null) }; return mats[0]; }
@@ -164,13 +139,10 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] points = new Vector3[0];
-        public bool useWorldSpace { get; set; } = true;
         public int positionCount { get { return points.Length; } set { Array.Resize(ref points, Math.Max(0, value)); } }
         public void SetVertexCount(int count) { positionCount = count; }
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) { return points[index]; }
         public void SetWidth(float start, float end) { }
-        public void SetColors(Color start, Color end) { }
     }
 
     public class Mesh : Object
@@ -212,7 +184,6 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public bool isStopped { get { return !isPlaying; } }
         public bool loop { get; set; }
         public float duration { get; set; } = 5f;
         public void Play() { isPlaying = true; }

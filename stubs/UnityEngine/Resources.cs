@@ -43,8 +43,6 @@ namespace UnityEngine
         static readonly string[] ImageExt = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".bmp", ".tif", ".tiff", ".exr", ".gif" };
         static readonly string[] AudioExt = { ".wav", ".ogg", ".mp3", ".aif", ".aiff" };
 
-        // Host API: the folder that stands for the game's Resources folders.
-        public static string HostRoot { get { return root; } set { root = value; index = null; } }
         static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
         static Dictionary<string, List<string>> index;
         static int indexFrame = -1;
@@ -148,6 +146,5 @@ namespace UnityEngine
         public static T[] FindObjectsOfTypeAll<T>() where T : Object { return FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray(); }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
-        public static void UnloadAsset(Object asset) { }
     }
 }

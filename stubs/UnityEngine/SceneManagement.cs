@@ -9,17 +9,13 @@ namespace UnityEngine.SceneManagement
     {
         internal string sceneName;
         public string name { get { return sceneName ?? ""; } }
-        public bool isLoaded { get { return sceneName != null; } }
         public bool IsValid() { return sceneName != null; }
-        public int buildIndex { get { return -1; } }
     }
 
     public static class SceneManager
     {
         internal static string activeName = "";
         internal static int loadedCount;
-        public static int sceneCount { get { return loadedCount == 0 ? 1 : loadedCount; } }
-        public static Scene GetActiveScene() { return new Scene { sceneName = activeName }; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.RequestSceneLoad(sceneName, mode, null); }

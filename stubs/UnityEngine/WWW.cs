@@ -13,7 +13,6 @@ namespace UnityEngine
         public byte[] bytes { get { return new byte[0]; } }
         public string text { get { return ""; } }
         public Texture2D texture { get { return null; } }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
         public void Dispose() { }
     }
 }

@@ -44,10 +44,6 @@ public class UICamera : MonoBehaviour
         }
     }
 
-    public static GameObject hoveredObject
-    {
-        get { return mHover; }
-    }
 
     public static GameObject selectedObject
     {
@@ -89,20 +85,6 @@ public class UICamera : MonoBehaviour
 
     // ---- Host API ----
 
-    // Moves the mouse over go (null: over nothing): OnHover(false) to the old object, OnHover(true) to go.
-    public static bool SimulateHover(GameObject go)
-    {
-        UICamera cam;
-        if (!Pick(-1, false, out cam)) return false;
-        Run(cam, -1, () => SetHover(go));
-        return true;
-    }
-
-    public static bool SimulateHover(string name)
-    {
-        return SimulateHover(GameObject.Find(name));
-    }
-
     // Presses (true) or releases (false) go. A press selects go.
     public static bool SimulatePress(GameObject go, bool pressed, int touchID = -1)
     {
@@ -136,19 +118,6 @@ public class UICamera : MonoBehaviour
         return SimulateClick(GameObject.Find(name), touchID);
     }
 
-    // Two clicks on go; the second is followed by OnDoubleClick.
-    public static bool SimulateDoubleClick(GameObject go, int touchID = -1)
-    {
-        if (go == null) return false;
-        UICamera cam;
-        if (!Pick(touchID, false, out cam)) return false;
-        Run(cam, touchID, () =>
-        {
-            Click(go, touchID, false);
-            Click(go, touchID, true);
-        });
-        return true;
-    }
 
     // OnDrag(delta) to go, which the host has pressed with SimulatePress.
     public static bool SimulateDrag(GameObject go, Vector2 delta, int touchID = -1)
@@ -159,14 +128,6 @@ public class UICamera : MonoBehaviour
         return true;
     }
 
-    // OnScroll(delta) to go, or to the hovered object when go is null.
-    public static bool SimulateScroll(GameObject go, float delta)
-    {
-        UICamera cam;
-        if (!Pick(-1, false, out cam)) return false;
-        Run(cam, -1, () => Notify(go != null ? go : mHover, "OnScroll", delta));
-        return true;
-    }
 
     // A key press for the selected object. In a focused text input, Backspace and Return edit or
     // submit the text; otherwise Return (or the pad's submit, joystick button 0) clicks the selected object and other keys arrive as OnKey(key).

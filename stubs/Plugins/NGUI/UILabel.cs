@@ -38,11 +38,6 @@ public class UILabel : UIWidget
         }
     }
 
-    // The text as it would be shown: colour codes removed, wrapped at lineWidth.
-    public string processedText
-    {
-        get { return string.Join("\n", Lines()); }
-    }
 
     public override Vector2 relativeSize
     {

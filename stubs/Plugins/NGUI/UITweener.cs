@@ -8,10 +8,6 @@ public class UITweener : MonoBehaviour
     float mFactor;
     float mDirection = 1f;
 
-    public float tweenFactor
-    {
-        get { return mFactor; }
-    }
 
     public void Play(bool forward)
     {
