@@ -35,7 +35,6 @@ namespace UnityEngine
         public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
-
     public static class Screen
     {
         public static int width { get; set; } = 1280;
@@ -67,8 +66,6 @@ namespace UnityEngine
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { SetQualityLevel(index); }
         public static int vSyncCount { get; set; }
     }
-
-
 
     public static class Profiler
     {

@@ -6,7 +6,6 @@ namespace UnityEngine
         public float length { get; set; }
     }
 
-
     public class AudioSource : Behaviour
     {
         bool playing; float startedAt;

@@ -12,7 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, started, enabledState;
         [NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-
         public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
@@ -76,7 +75,6 @@ namespace UnityEngine
         }
 
         internal void Stop() { done = true; owner.coroutines.Remove(this); }
-
 
         internal bool Ready(bool endOfFrame)
         {

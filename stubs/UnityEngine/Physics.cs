@@ -30,7 +30,6 @@ namespace UnityEngine
         }
     }
 
-
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;

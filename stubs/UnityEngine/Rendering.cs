@@ -5,7 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;

@@ -64,7 +64,6 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
-
         public Transform Find(string path)
         {
             if (path == null) return null;

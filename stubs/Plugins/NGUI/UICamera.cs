@@ -44,7 +44,6 @@ public class UICamera : MonoBehaviour
         }
     }
 
-
     public static GameObject selectedObject
     {
         get { return mSel; }
@@ -118,7 +117,6 @@ public class UICamera : MonoBehaviour
         return SimulateClick(GameObject.Find(name), touchID);
     }
 
-
     // OnDrag(delta) to go, which the host has pressed with SimulatePress.
     public static bool SimulateDrag(GameObject go, Vector2 delta, int touchID = -1)
     {
@@ -127,7 +125,6 @@ public class UICamera : MonoBehaviour
         Run(cam, touchID, () => Notify(go, "OnDrag", delta));
         return true;
     }
-
 
     // A key press for the selected object. In a focused text input, Backspace and Return edit or
     // submit the text; otherwise Return (or the pad's submit, joystick button 0) clicks the selected object and other keys arrive as OnKey(key).

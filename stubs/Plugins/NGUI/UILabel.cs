@@ -38,7 +38,6 @@ public class UILabel : UIWidget
         }
     }
 
-
     public override Vector2 relativeSize
     {
         get

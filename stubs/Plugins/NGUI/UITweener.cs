@@ -8,7 +8,6 @@ public class UITweener : MonoBehaviour
     float mFactor;
     float mDirection = 1f;
 
-
     public void Play(bool forward)
     {
         mDirection = forward ? 1f : -1f;
