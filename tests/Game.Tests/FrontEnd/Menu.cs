@@ -22,6 +22,8 @@ namespace Game.Tests.FrontEnd
 
         public static void Start(string dataFolder = null)
         {
+            // The last start ends first, so errors logged while its scenes go are not counted here.
+            GameSetup.EndProgram();
             Errors.Clear();
             EngineLoop.LogSink = (type, message) => { if (type == LogType.Error || type == LogType.Exception) Errors.Add(message); };
             GameSetup.StartProgram(dataFolder);
