@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Editor checkbox: a click flips Checked unless the box is disabled. DefaultChecked holds the
-/// value the edited data had when the panel was filled.
+/// Editor checkbox: a click only sends the box's button message; its editor stores the new value and
+/// the commit's Init sets Checked from the edited data. DefaultChecked holds the value the edited
+/// data had when the panel was filled.
 /// </summary>
 public class CheckboxButton : MonoBehaviour
 {
@@ -38,13 +39,5 @@ public class CheckboxButton : MonoBehaviour
 	void Start()
 	{
 		Checked = isChecked;
-	}
-
-	void OnClick()
-	{
-		if (isEnabled)
-		{
-			Checked = !isChecked;
-		}
 	}
 }

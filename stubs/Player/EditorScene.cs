@@ -228,7 +228,7 @@ namespace Player
             Button(content, "EditCondition", prefab, "OnEditConditionClick");
             Child(Child(content, "Effect"), "EffectExpr").AddComponent<UILabel>();
             Button(content, "EditEffect", prefab, "OnEditEffectClick");
-            Checkbox(content, "Enabled", prefab, "OnToggleEnabled", true);
+            Checkbox(content, "Enabled", prefab, "OnToggleEnabled");
             return prefab;
         }
 
@@ -319,18 +319,13 @@ namespace Player
 
         // ---- Widgets ----
 
-        static CheckboxButton Checkbox(GameObject parent, string name, GameObject target, string handler, bool messageFirst = false)
+        static CheckboxButton Checkbox(GameObject parent, string name, GameObject target, string handler)
         {
-            // The zone handlers refill the boxes from the changed state, so the box flips
-            // first; the trigger's Enabled handler reads the box before it flips.
             GameObject box = Child(parent, name);
             box.AddComponent<BoxCollider>();
-            if (messageFirst)
-                Message(box, target, handler);
+            Message(box, target, handler);
             var checkbox = box.AddComponent<CheckboxButton>();
             checkbox.Checkmark = Child(box, "Checkmark").AddComponent<UISprite>();
-            if (!messageFirst)
-                Message(box, target, handler);
             return checkbox;
         }
 

@@ -64,6 +64,34 @@ namespace Game.Tests.Editor
         }
 
         [Fact]
+        public void TriggerEnabledBoxShowsTheSavedFlagAfterClicksUndoAndLoad()
+        {
+            EditorDriver.Start();
+            EditorDriver.Place("Trigger", B);
+            Func<bool> box = () => EditorDriver.Inspector().GetComponentInChildren<CheckboxButton>().Checked;
+            foreach (string line in new[] { "Enabled", "Enabled", "Undo" })
+            {
+                Host.Click(line);
+                Assert.Equal(TriggersEnabled().Single(), box());
+            }
+            string name = "editor-test-" + Guid.NewGuid().ToString("N");
+            try
+            {
+                FileDialog("SaveAs", name);
+                FileDialog("Load", name);
+                EditorDriver.Click(B);
+                Host.RunFrames(1);
+                Assert.False(box());
+                Host.Click("Enabled");
+                Assert.True(TriggersEnabled().Single() && box());
+            }
+            finally
+            {
+                File.Delete(Application.dataPath + "/" + SceneManager.Instance.SceneSavesPath + "/" + name + ".xml");
+            }
+        }
+
+        [Fact]
         public void LevelSavedUnderTheGameLevelsGetsItsDistancesAndStartsAMission()
         {
             EditorDriver.Start();
