@@ -31,7 +31,7 @@ namespace Player
                 { "ActionZoneMarker", ZoneEditorPrefab(tileMarker) },
                 { "TriggerMarker", TriggerEditorPrefab() },
             };
-            var assetPrefabs = new List<GameObject> { AssetPrefab<TileComp>("FloorTile"), AssetPrefab<ObjectComp>("Wall"), DoorPrefab() };
+            var assetPrefabs = new List<GameObject> { AssetPrefab<TileComp>("FloorTile"), DoorPrefab() };
             foreach (string name in MarkerPrefabs)
             {
                 assetPrefabs.Add(MarkerPrefab(name, editors.ContainsKey(name) ? editors[name] : null));
