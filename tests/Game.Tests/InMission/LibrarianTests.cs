@@ -67,5 +67,20 @@ namespace Game.Tests.InMission
             Assert.NotNull(tile.GetLevelObject<ForceBarrier>());
             Assert.Equal(psi - ForceBarrierAction.PsiCost, librarian.PsiPoints);
         }
+
+        [Fact]
+        public void PsychicStormOnATargetIsOfferedOnlyOnTilesWithAnAlien()
+        {
+            SHUnit librarian = Librarian(m => true);
+            SHTileModel tile = librarian.GetLoSTiles().Cast<SHTileModel>().First(t => t.IsGame && t.IsEmpty() && t.GetBoxDistance(librarian.SafeTile) <= PsychicStormAction.AttackRange);
+            Mission.Alien(tile.Id, "west");
+
+            Mission.Click("Unit 5");
+            Mission.Click("librarianPsiStormTarget");
+
+            System.Collections.Generic.List<int> offered = Mission.TilesInState("selection", "battle").ConvertAll(t => t.GetId());
+            Assert.Contains(tile.Id, offered);
+            Assert.DoesNotContain(offered, id => SHModel.Instance.GetTile(id).IsEmpty());
+        }
     }
 }

@@ -1,12 +1,13 @@
 namespace GarroTix.NetworkedCombatSystem.GameActions
 {
 	/// <summary>
-	/// How a psychic attack picks its victims: one target, an area, or a concentrated strike.
+	/// How a psychic attack picks its victims: one target or an area. Concentrated is the one-target
+	/// attack under the name the psychic storm's view gives it.
 	/// </summary>
 	public enum PsychicAttackType
 	{
 		Target,
 		Area,
-		Concentrated
+		Concentrated = Target
 	}
 }
