@@ -341,8 +341,9 @@ namespace GarroTix.NetworkedCombatSystem
 	        if (current.Id == tile.Id)
 		        return UnitDirections.None;
 	
-	        int di = tile.IPos - current.IPos;
-	        int dj = tile.JPos - current.JPos;
+	        // The board's I grows East and its J North (SHTileModel.GetTileInDirection): di is the step South, dj the step East.
+	        int di = current.JPos - tile.JPos;
+	        int dj = tile.IPos - current.IPos;
 	
 	
             if (di == 0)

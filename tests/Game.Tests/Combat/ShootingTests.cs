@@ -124,5 +124,22 @@ namespace Game.Tests.Battle
             Assert.Equal(fight.Targets.Single().Killed, alien.IsDead());
             Assert.NotEqual(alien.IsDead(), marine.IsDead());
         }
+
+        [Fact]
+        public void MarineSurvivingACloseAssaultFromItsSideTurnsToTheAttacker()
+        {
+            SHModel model = Board.Start(("u4", 40));
+            SHUnit marine = Board.Unit("u4");
+            Assert.Equal(UnitDirections.North, marine.Direction);
+            Board.EndTurn();
+            // The dice are taken out with the game's own cheat: the aliens roll 1, the marines 6.
+            model.ExecuteCommand("alwayshit_enable");
+            SHUnit alien = Board.Alien(32, UnitDirections.East);
+
+            Assert.NotNull(Board.Event<AttackEvent>(Board.Do(new ActivateItemAction(alien, model.GetTile(40), alien.GetCloseWeapon()))));
+
+            Assert.False(marine.IsDead());
+            Assert.Equal(UnitDirections.West, marine.Direction);
+        }
     }
 }
