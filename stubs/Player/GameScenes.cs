@@ -226,7 +226,7 @@ namespace Player
         /// <summary>
         /// Named clips of one second on the animation.
         /// </summary>
-        static void Clips(Animation animation, params string[] names)
+        internal static void Clips(Animation animation, params string[] names)
         {
             foreach (string name in names)
                 animation.AddClip(new AnimationClip(name, 1f), name);

@@ -1,5 +1,7 @@
 // Stand-in for the engine's scene files: the scenes on the way into the game and between its
 // parts (intro video, splash, the empty pass-through, loading, the level's art, unloading).
+using GarroTix.NetworkedCombatSystem;
+using GarroTix.NetworkedCombatSystem.Model;
 using UnityEngine;
 
 namespace Player
@@ -103,12 +105,26 @@ namespace Player
 
         /// <summary>
         /// A level's art scene ("&lt;prefab&gt; mobile"): the art is not shipped, so it is a blank
-        /// placeholder holding the level's setup data.
+        /// placeholder holding the level's setup data and a door view (as the editor's placeholder
+        /// door) under the id of each door of the level.
         /// </summary>
         [Scene("* mobile")]
         static void LevelArt()
         {
-            Host.Root("LevelArt").AddComponent<LevelSetupData>();
+            GameObject root = Host.Root("LevelArt");
+            root.AddComponent<LevelSetupData>();
+            foreach (LevelObject levelObject in SHModel.Instance.LevelObjects.Values)
+            {
+                SHDoor door = levelObject as SHDoor;
+                if (door == null)
+                    continue;
+                GameObject view = Host.Child(root, door.ClientID);
+                Host.Child<MeshRenderer>(view, "Door01_PS3");
+                DoorComp doorComp = view.AddComponent<DoorComp>();
+                doorComp.ID = door.ClientID;
+                doorComp.doorAnimation = view.AddComponent<Animation>();
+                GameScenes.Clips(doorComp.doorAnimation, "DoorOpen", "DoorJammed", "DoorDestroy");
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
+using Player;
 using Xunit;
 
 namespace Game.Tests.InMission
@@ -31,6 +32,35 @@ namespace Game.Tests.InMission
 
             Mission.Click("interact");
             Assert.False(door.Opened);
+        }
+
+        /// <summary>
+        /// "MessengerOfPurgatory/Mission 1": the assault cannon shoots the door on tile 27 down (the
+        /// marines always hit), then a marine moves and End Turn hands back after the aliens' turn.
+        /// </summary>
+        [Fact]
+        public void AShotDoorGoesDownAndPlayGoesOn()
+        {
+            SHModel model = Mission.Play("MessengerOfPurgatory/Mission 1");
+            Mission.Deploy();
+            model.ExecuteCommand("alwayshit_enable");
+            SHDoor door = model.GetTile(27).GetDoor();
+            Mission.Click("Unit 4");
+            Mission.Click("tile_27");
+            Mission.Click("tile_27");
+            Assert.True(door.Crashed);
+
+            SHUnit marine = model.Squads[0].Units[0];
+            Mission.Click("Unit 1");
+            Mission.Click("tile_50");
+            Mission.Click("tile_50");
+            Assert.Equal(50, marine.SafeTile.Id);
+            int turn = SHTurnController.Instance.TurnsCount;
+            Mission.Click("EndTurnButton");
+            Mission.Click("YesButton");
+            Host.RunUntil(() => StateManager.State == GameStates.UserInput, 3000);
+            Assert.True(SHTurnController.Instance.TurnsCount > turn);
+            Assert.Equal(UnitFaction.Faction1, SHTurnController.Instance.GetCurrentPlayer().Faction);
         }
     }
 }
