@@ -77,6 +77,7 @@ namespace Game.Tests
             GameStartData.SetSingleMode();
             GameStartData.LevelName = string.Empty;
             Combat.Model = null;
+            Game.AI.AIDecisionHandler.Instance = null;
             SelectHotseatSlotScreen.SlotNum = -1;
         }
 

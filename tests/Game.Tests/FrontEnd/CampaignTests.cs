@@ -194,5 +194,35 @@ namespace Game.Tests.FrontEnd
             Assert.Equal(51, unit.SafeTile.Id);
             Assert.Equal(GameManager.Instance.Grid.GetTile(51).GetObjectPosition(), UnitManager.GetInstance(unit).transform.position);
         }
+
+        /// <summary>
+        /// A game saved from the in-game menu, the program ended, and the slot loaded in the next
+        /// run: End Turn plays the aliens' turn and hands back to the marines.
+        /// </summary>
+        [Fact]
+        public void AGameSavedInOneRunAndLoadedInTheNextPlaysTheAliensTurn()
+        {
+            string folder = Menu.NewDataFolder();
+            Menu.StartAtHub(folder);
+            StartMission("999_MessengerOfPurgatory/Mission 1");
+            InMission.Mission.Deploy();
+            foreach (string button in new[] { "OptionsButton", "SaveButton", "SaveSlot(Clone)#1" })
+                InMission.Mission.Click(button);
+
+            Menu.StartAtHub(folder);
+            Host.Click("CampaignButton");
+            Menu.Settled(Menu.Screen<CampaignScreen>());
+            Host.Click("LoadButton");
+            Menu.Settled(Menu.Screen<LoadCampaign>());
+            Host.Click("SlotButton(Clone)");
+            Host.Click("StartSlotButton");
+            Assert.True(Host.RunUntil(() => StateManager.State == GameStates.UserInput && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600));
+            int turn = SHTurnController.Instance.TurnsCount;
+            InMission.Mission.Click("EndTurnButton");
+            InMission.Mission.Click("YesButton");
+            Assert.True(Host.RunUntil(() => StateManager.State == GameStates.UserInput, 3000));
+            Assert.True(SHTurnController.Instance.TurnsCount > turn);
+            Assert.Equal(UnitFaction.Faction1, SHTurnController.Instance.GetCurrentPlayer().Faction);
+        }
     }
 }

@@ -638,6 +638,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
 		{
 			CreateNonSerializedInstances();
 			LoadLevel(levelName);
+			InitAI();
 		}
 
 		public void SoftLoadAfterDeserialization(SHModel currentModel)
