@@ -44,8 +44,17 @@ namespace Player
                 Console.WriteLine("> " + line);
                 if (command == "quit")
                     break;
-                if (!Run(command, argument))
-                    Console.WriteLine("?? " + line);
+                // An exception the game throws while the line is delivered is logged and play goes
+                // on, as the engine does with one thrown in a script's callback.
+                try
+                {
+                    if (!Run(command, argument))
+                        Console.WriteLine("?? " + line);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
                 Console.WriteLine(ScreenPrinter.Describe());
                 if (Application.QuitRequested)
                     break;
