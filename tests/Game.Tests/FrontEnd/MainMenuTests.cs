@@ -50,6 +50,24 @@ namespace Game.Tests.FrontEnd
             Assert.False(screen.gameObject.activeSelf);
             Assert.Empty(Menu.Errors);
         }
+
+        /// <summary>
+        /// The hotseat screen opens beside the hub; after its Back the hub's HotseatButton opens it again.
+        /// </summary>
+        [Fact]
+        public void TheHotseatScreenOpensAgainAfterItsBack()
+        {
+            Menu.StartAtHub();
+            SelectHotseatSlotScreen hotseat = Menu.Screen<SelectHotseatSlotScreen>();
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(Host.Click("HotseatButton"));
+                Assert.True(Menu.Settled(hotseat));
+                Host.Click("BackButton");
+                Assert.True(Menu.Settled(Menu.Screen<MainMenuScreen>()));
+                Assert.False(hotseat.gameObject.activeSelf);
+            }
+        }
     
         [Fact]
         public void TheShopOpensFromTheLibrariumAndItsBuyButtonAsksTheStoreWithoutErrors()

@@ -67,10 +67,8 @@ namespace EvteLio.SpaceHulk.GUI
 		{
 			base.Hide();
 
-			// The hotseat menu button is reset to Active only on PSP2; elsewhere it stays Selected
-			// after Hide.
-			if (Application.platform == RuntimePlatform.PSP2)
-				ScreenReferences.Instance.MainMenuScreen.hotseatButton.State = MenuButton.ButtonState.Active;
+			// The hotseat menu button, Selected while the screen is shown, is reset to Active.
+			ScreenReferences.Instance.MainMenuScreen.hotseatButton.State = MenuButton.ButtonState.Active;
 		}
 
 		public bool InputState { get { return inputState; } }
