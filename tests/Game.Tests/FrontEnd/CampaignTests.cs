@@ -25,12 +25,12 @@ namespace Game.Tests.FrontEnd
         }
 
         /// <summary>
-        /// Chooses a mission of the first campaign and starts it from its briefing.
+        /// Chooses a mission of a campaign (the first by default) and starts it from its briefing.
         /// </summary>
-        static void StartMission(string button)
+        static void StartMission(string button, string campaign = "999_MessengerOfPurgatory")
         {
             OpenCampaignList(false);
-            Host.Click("999_MessengerOfPurgatory");
+            Host.Click(campaign);
             Menu.Settled(Menu.Screen<SelectMission>());
             Host.Click(button);
             Assert.True(Menu.Settled(Menu.Screen<BriefingScreen>()));
@@ -45,27 +45,52 @@ namespace Game.Tests.FrontEnd
         }
 
         /// <summary>
-        /// The first mission won by play: the sergeant walks from its deploy tile into the exit zone
+        /// A first mission won by play: the sergeant walks from its deploy tile into the exit zone
         /// in the first turn, its command points raised with the game's own cheat.
         /// </summary>
-        static void WalkOut()
+        static void WalkOut(string exit = "tile_2", bool hub = true)
         {
             SHModel.Instance.ExecuteCommand("devilcommander");
             InMission.Mission.Deploy();
-            foreach (string button in new[] { "Unit 1", "tile_2", "tile_2" })
+            foreach (string button in new[] { "Unit 1", exit, exit })
                 InMission.Mission.Click(button);
+            Won(hub);
+        }
+
+        /// <summary>
+        /// A last mission won by holding out six turns on overwatch (the dice taken out with the
+        /// game's own cheat).
+        /// </summary>
+        static void HoldOut()
+        {
+            SHModel.Instance.ExecuteCommand("alwayshit_enable");
+            InMission.Mission.Deploy();
+            for (int turn = 0; turn < 6 && Combat.State != CombatState.Finished; turn++)
+            {
+                // A dead marine's button, or the overwatch of a marine without a gun, is hidden.
+                foreach (string button in new[] { "Unit 1", "overwatch", "Unit 2", "overwatch", "Unit 3", "overwatch", "Unit 4", "overwatch", "EndTurnButton", "YesButton" })
+                {
+                    Host.Click(button);
+                    InMission.Mission.Settle();
+                }
+                Host.RunUntil(() => Combat.State == CombatState.Finished || StateManager.State == GameStates.UserInput && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1, 3000);
+            }
             Won();
         }
 
         /// <summary>
-        /// The debriefing shows the marines' win; its MainMenuButton leads back to the menu.
+        /// The debriefing shows the marines' win; its MainMenuButton leads back to the menu (the hub,
+        /// unless the menu opens on another screen).
         /// </summary>
-        static void Won()
+        static void Won(bool hub = true)
         {
             Assert.True(Host.RunUntil(() => Host.Find("MainMenuButton").activeInHierarchy, 300));
             Assert.Equal(UnitFaction.Faction1, Combat.PlayerManager.GetWinner().Faction);
             Host.Click("MainMenuButton");
-            BackAtTheMenu();
+            if (hub)
+                BackAtTheMenu();
+            else
+                Host.RunUntil(() => Host.CurrentScene == Scenes.MainMenu, 600);
         }
 
         [Fact]
@@ -117,34 +142,40 @@ namespace Game.Tests.FrontEnd
         }
 
         /// <summary>
-        /// A new profile plays the first campaign: its first mission, won by walking into the exit
-        /// zone, opens the next; the last, won by holding out six turns on overwatch (the dice
-        /// taken out with the game's own cheat), opens the next campaign, not the store one.
+        /// A new profile plays the campaigns in turn: a first mission, won by walking into the exit
+        /// zone, opens the next; the last, won by holding out six turns, opens the next campaign, not
+        /// the store one, until the third campaign's win opens the chapter campaign: the menu then
+        /// comes up on the chapter dialog, and the hub's ChapterButton opens it again.
         /// </summary>
         [Fact]
-        public void WinningTheCampaignsMissionsOpensTheNextMissionThenTheNextCampaign()
+        public void WinningTheCampaignsMissionsOpensTheNextMissionThenTheNextCampaignsUpToTheChapterDialog()
         {
             Menu.StartAtHub();
             StartMission("999_MessengerOfPurgatory/Mission 1");
             WalkOut();
             StartMission("998_MessengerOfPurgatory/Mission 2");
-            SHModel.Instance.ExecuteCommand("alwayshit_enable");
-            InMission.Mission.Deploy();
-            for (int turn = 0; turn < 6 && Combat.State != CombatState.Finished; turn++)
-            {
-                // A dead marine's button, or the overwatch of a marine without a gun, is hidden.
-                foreach (string button in new[] { "Unit 1", "overwatch", "Unit 2", "overwatch", "Unit 3", "overwatch", "Unit 4", "overwatch", "EndTurnButton", "YesButton" })
-                {
-                    Host.Click(button);
-                    InMission.Mission.Settle();
-                }
-                Host.RunUntil(() => Combat.State == CombatState.Finished || StateManager.State == GameStates.UserInput && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1, 3000);
-            }
-            Won();
+            HoldOut();
 
             OpenCampaignList(false);
             Assert.False(Host.Find("998_SwordOfHalcyon").GetComponent<MenuButton>().ShowButtonImage);
-            Assert.True(Host.Find("997_FangsOfFenris").GetComponent<MenuButton>().ShowButtonImage);
+            Assert.True(Host.Find("997_DefilementOfHonour").GetComponent<MenuButton>().ShowButtonImage);
+            Assert.True(Host.Find("996_FangsOfFenris").GetComponent<MenuButton>().ShowButtonImage);
+
+            StartMission("999_SwordOfHalcyon/Mission 1", "998_SwordOfHalcyon");
+            WalkOut("tile_16");
+            StartMission("998_SwordOfHalcyon/Mission 2", "998_SwordOfHalcyon");
+            HoldOut();
+            StartMission("997_SwordOfHalcyon/Mission 3", "998_SwordOfHalcyon");
+            HoldOut();
+            StartMission("999_DefilementOfHonour/Mission 1", "997_DefilementOfHonour");
+            WalkOut("tile_2", false);
+
+            Assert.True(MissionController.Instance.IsCampaignUnlocked("FangsOfFenris"));
+            Assert.True(Menu.Settled(Menu.Screen<ChapterScreen>()));
+            Host.Click("BackButton");
+            Assert.True(Menu.Settled(Menu.Screen<MainMenuScreen>()));
+            Host.Click("ChapterButton");
+            Assert.True(Menu.Settled(Menu.Screen<ChapterScreen>()));
         }
 
         /// <summary>

@@ -34,8 +34,8 @@ namespace Game.Tests.FrontEnd
             Host.Click("SelectMissionButton");
             SelectCampaign campaigns = Menu.Screen<SelectCampaign>();
             Assert.True(Menu.Settled(campaigns));
-            Assert.True(Host.Find("997_FangsOfFenris").GetComponent<MenuButton>().ShowButtonImage);
-            Host.Click("997_FangsOfFenris");
+            Assert.True(Host.Find("996_FangsOfFenris").GetComponent<MenuButton>().ShowButtonImage);
+            Host.Click("996_FangsOfFenris");
             Host.RunFrames(5);
             Assert.Equal(ScreenStates.In, campaigns.State);
             Assert.False(MissionController.Instance.IsCampaignUnlocked("FangsOfFenris"));
@@ -66,7 +66,7 @@ namespace Game.Tests.FrontEnd
             Menu.Settled(Menu.Screen<CampaignScreen>());
             Host.Click("SelectMissionButton");
             Menu.Settled(Menu.Screen<SelectCampaign>());
-            Host.Click("997_FangsOfFenris");
+            Host.Click("996_FangsOfFenris");
             Assert.True(Menu.Settled(Menu.Screen<SelectMission>()));
             Host.Click("999_FangsOfFenris/Mission 1");
             Assert.True(Menu.Settled(Menu.Screen<BriefingScreen>()));
