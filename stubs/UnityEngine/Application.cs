@@ -46,8 +46,20 @@ namespace UnityEngine
         {
             get { return new[] { (800, 600), (1024, 768), (1280, 720), (1920, 1080) }.Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60 }).ToArray(); }
         }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        // As the engine's player does, the last resolution set is kept for the next run, in the user's data folder.
+        public static void SetResolution(int w, int h, bool full)
+        {
+            width = w; height = h; fullScreen = full;
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "resolution"), w + " " + h + " " + full);
+        }
         public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
+        // Host API: a run starts at the resolution kept in the user's data folder (none kept: 1280x720 in a window).
+        public static void Restore(string persistentDataPath)
+        {
+            string kept = Path.Combine(persistentDataPath ?? "", "resolution");
+            string[] last = (persistentDataPath != null && File.Exists(kept) ? File.ReadAllText(kept) : "1280 720 False").Split(' ');
+            width = int.Parse(last[0]); height = int.Parse(last[1]); fullScreen = bool.Parse(last[2]);
+        }
     }
 
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }

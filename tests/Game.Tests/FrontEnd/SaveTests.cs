@@ -133,5 +133,25 @@ namespace Game.Tests.FrontEnd
             Assert.Equal(1, SystemSettings.Instance.AnimationSpeedIndex);
             Assert.Equal("US", SystemSettings.Instance.PreferredLanguage);
         }
+
+        [Fact]
+        public void TheResolutionAppliedInOptionsIsTheOneTheNextRunStartsAt()
+        {
+            string folder = Menu.NewDataFolder();
+            Menu.StartAtHub(folder);
+            Host.Click("OptionsButton");
+            Assert.True(Menu.Settled(Menu.Screen<OptionsMenuScreen>()));
+            Host.Click("VideoButton");
+            Host.Click("ResolutionBarNext");
+            Host.Click("ApplyButton");
+            Host.Click("BackButton");
+
+            Menu.Start(folder);
+            Assert.True(Menu.Settled(Menu.Screen<MainMenuScreen>()));
+            Host.Click("OptionsButton");
+            Assert.True(Menu.Settled(Menu.Screen<OptionsMenuScreen>()));
+            Host.Click("VideoButton");
+            Assert.Equal("1920x1080", Host.Find("ResolutionBar").GetComponent<SwitchBar>().GetText());
+        }
     }
 }
