@@ -15,9 +15,11 @@ public class UIButtonKeys : MonoBehaviour
         SelectIfFirst();
     }
 
+    // As it starts, a button that starts selected takes the selection even from a button still on
+    // screen (the one pressed to show it, while its screen slides out); enabled again, only when none live is.
     void Start()
     {
-        SelectIfFirst();
+        if (startsSelected) UICamera.selectedObject = gameObject;
     }
 
     void SelectIfFirst()

@@ -37,6 +37,20 @@ namespace Game.Tests.Platform
             Assert.Equal(1, ControllerDirector.Instance.CurrentController);
         }
 
+        [Fact]
+        public void APadAloneGoesFromTheHubThroughTheListsAndTheBriefingIntoTheFirstMission()
+        {
+            Menu.StartAtHub();
+            foreach (GUIScreen screen in new GUIScreen[] { Menu.Screen<CampaignScreen>(), Menu.Screen<SelectCampaign>(), Menu.Screen<SelectMission>(), Menu.Screen<BriefingScreen>() })
+            {
+                Host.Pad("Cross");
+                Assert.True(Menu.Settled(screen), screen.name);
+            }
+            Host.Pad("Start");
+            Assert.True(Host.RunUntil(() => IngameGUIManager.Instance != null && StateManager.State == GameStates.UserInput, 2000));
+            Assert.Equal("MessengerOfPurgatory/Mission 1", GameStartData.LevelName);
+        }
+
         /// <summary>Holds the button once the prompt shows, until the game has taken it.</summary>
         static void Press(string button, Func<bool> taken)
         {
