@@ -269,6 +269,11 @@ public class GameManager : MonoBehaviour
 			StateManager.State = GameStates.UserInput;
 			InputManager.Instance.EnableControls();
 			ActionManager.Instance.TurnStarted();
+			// The marines' turn timer runs from here; ending the turn, or the time running out, stops it.
+			if (player.Faction == UnitFaction.Faction1 && SHModel.Instance.IsPhase<GarroTix.NetworkedCombatSystem.Model.Phases.GamePhase>())
+			{
+				IngameGUIManager.Instance.StartTmer();
+			}
 		}
 		IngameGUIManager.Instance.UpdateGUI();
 	}

@@ -22,5 +22,28 @@ namespace Game.Tests.InMission
             Assert.True(SHTurnController.Instance.TurnsCount > turn);
             Assert.True(Host.Find("EndTurnButton").activeInHierarchy);
         }
+
+        [Fact]
+        public void TurnTimerCountsDownAndAtZeroTheAliensTurnBegins()
+        {
+            // The game's own turn-time setting, shortened for the test and given back after it.
+            float turnTime = SystemSettings.Instance.TerminatorTurnTime;
+            SystemSettings.Instance.TerminatorTurnTime = 10f;
+            try
+            {
+                Mission.Play("MessengerOfPurgatory/Mission 1");
+                Mission.Deploy();
+                UILabel timer = Host.Find("Timer").GetComponent<UILabel>();
+                Host.RunFrames(45);
+                Assert.EndsWith("0:09", timer.text);
+
+                Assert.True(Host.RunUntil(() => SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction2, 600));
+                Assert.EndsWith("0:00", timer.text);
+            }
+            finally
+            {
+                SystemSettings.Instance.TerminatorTurnTime = turnTime;
+            }
+        }
     }
 }
