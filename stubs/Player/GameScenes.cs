@@ -352,7 +352,10 @@ namespace Player
             go.AddComponent<UIPanel>();
             BattleLogPanel log = go.AddComponent<BattleLogPanel>();
             ScrollView scroll = Host.Child<ScrollView>(go, "ScrollView");
-            Host.Set(scroll, "uiLabel", Host.Child<UILabel>(scroll.gameObject, "Log"));
+            UILabel text = Host.Child<UILabel>(scroll.gameObject, "Log");
+            // A label's scale is its text size, as the widget library sets it (18-pixel text).
+            text.transform.localScale = new Vector3(18f, 18f, 1f);
+            Host.Set(scroll, "uiLabel", text);
             Host.Set(scroll, "upButton", Btn<Button>(scroll.gameObject, "UpButton", scroll.gameObject, "OnButtonClicked"));
             Host.Set(scroll, "downButton", Btn<Button>(scroll.gameObject, "DownButton", scroll.gameObject, "OnButtonClicked"));
             Host.Set(log, "scrollView", scroll);

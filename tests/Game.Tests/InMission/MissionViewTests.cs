@@ -24,5 +24,26 @@ namespace Game.Tests.InMission
             }
             Assert.True(IngameGUIManager.Instance.faction1Elements.Root.activeSelf);
         }
+
+        [Fact]
+        public void BattleLogLongerThanItsWindowScrollsUp()
+        {
+            SHModel model = Mission.Play("MessengerOfPurgatory/Mission 1");
+            Mission.Deploy();
+            Mission.Click("ToogleBattleLog");
+            // Turns are played until the log holds more lines than its window of nine.
+            for (int turn = 0; turn < 4 && model.GameLog.Count <= 9; turn++)
+            {
+                Mission.Click("EndTurnButton");
+                Mission.Click("YesButton");
+                Host.RunUntil(() => StateManager.State == GameStates.UserInput, 3000);
+            }
+            UILabel log = Host.Find("Log").GetComponent<UILabel>();
+            string shown = log.text;
+
+            Assert.False(Host.Find("UpButton").GetComponent<Button>().Inactive);
+            Mission.Click("UpButton");
+            Assert.NotEqual(shown, log.text);
+        }
     }
 }
