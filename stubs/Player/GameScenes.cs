@@ -193,8 +193,9 @@ namespace Player
             GameObject overview = Host.Child(overviewContainer, "OverviewCamera");
             overview.AddComponent<Camera>();
             Clips(overview.AddComponent<Animation>(), "OverviewZoom");
-            // Above and behind the rig, where the zoom's art (not shipped) holds the camera.
+            // Above and behind the rig, aimed at it, where the zoom's art (not shipped) holds the camera.
             overview.transform.localPosition = new Vector3(0f, 16f, -10f);
+            overview.transform.localRotation = Quaternion.Euler(58f, 0f, 0f);
             manager.OverviewCamera = overview.AddComponent<OverviewCamera>();
             manager.OverviewCamera.Container = overviewContainer.transform;
 

@@ -48,7 +48,13 @@ namespace UnityEngine
         public static void SetAxis(string name, float value) { axes[name] = value; }
         public static void SetButton(string name, bool down) { if (down) buttons.Add(name); else buttons.Remove(name); }
         public static void PressButton(string name) { buttonTaps.Add(name); }
-        public static void SetTouches(params Touch[] touches) { touchList = touches ?? new Touch[0]; }
+        public static void SetTouches(params Touch[] touches)
+        {
+            touchList = touches ?? new Touch[0];
+            // The first finger is also the mouse's left button, as the engine's simulateMouseWithTouches (on by default) makes it.
+            if (touchList.Length > 0) mousePosition = touchList[0].position;
+            SetKey(KeyCode.Mouse0, touchList.Length > 0);
+        }
         public static void TypeText(string text) { pendingTyped += text; }
         public static void SetJoystickNames(params string[] names) { joysticks = names ?? new string[0]; }
 
@@ -76,7 +82,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int b) { return GetKey(KeyCode.Mouse0 + b); }
         public static bool GetMouseButtonDown(int b) { return GetKeyDown(KeyCode.Mouse0 + b); }
         public static bool GetMouseButtonUp(int b) { return GetKeyUp(KeyCode.Mouse0 + b); }
-        public static bool GetButton(string name) { return buttons.Contains(name); }
+        // The input settings' "PanButton" is the left mouse button, the one the game's pans are made with (one finger, the handheld's touch screen).
+        public static bool GetButton(string name) { return buttons.Contains(name) || name == "PanButton" && GetMouseButton(0); }
         public static bool GetButtonDown(string name) { return buttons.Contains(name) && !prevButtons.Contains(name); }
         public static float GetAxis(string name)
         {
