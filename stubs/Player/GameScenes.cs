@@ -193,8 +193,9 @@ namespace Player
             GameObject overview = Host.Child(overviewContainer, "OverviewCamera");
             overview.AddComponent<Camera>();
             Clips(overview.AddComponent<Animation>(), "OverviewZoom");
-            // Above and behind the rig, where the zoom's art (not shipped) holds the camera.
+            // Above and behind the rig, aimed at it, where the zoom's art (not shipped) holds the camera.
             overview.transform.localPosition = new Vector3(0f, 16f, -10f);
+            overview.transform.localRotation = Quaternion.Euler(58f, 0f, 0f);
             manager.OverviewCamera = overview.AddComponent<OverviewCamera>();
             manager.OverviewCamera.Container = overviewContainer.transform;
 
@@ -352,7 +353,10 @@ namespace Player
             go.AddComponent<UIPanel>();
             BattleLogPanel log = go.AddComponent<BattleLogPanel>();
             ScrollView scroll = Host.Child<ScrollView>(go, "ScrollView");
-            Host.Set(scroll, "uiLabel", Host.Child<UILabel>(scroll.gameObject, "Log"));
+            UILabel text = Host.Child<UILabel>(scroll.gameObject, "Log");
+            // A label's scale is its text size, as the widget library sets it (18-pixel text).
+            text.transform.localScale = new Vector3(18f, 18f, 1f);
+            Host.Set(scroll, "uiLabel", text);
             Host.Set(scroll, "upButton", Btn<Button>(scroll.gameObject, "UpButton", scroll.gameObject, "OnButtonClicked"));
             Host.Set(scroll, "downButton", Btn<Button>(scroll.gameObject, "DownButton", scroll.gameObject, "OnButtonClicked"));
             Host.Set(log, "scrollView", scroll);
