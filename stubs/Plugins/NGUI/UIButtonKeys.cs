@@ -48,7 +48,8 @@ public class UIButtonKeys : MonoBehaviour
 
     void OnClick()
     {
-        if (enabled && gameObject.activeInHierarchy) Select(selectOnClick);
+        // The button to select next may be on a screen that is still to show.
+        if (enabled && selectOnClick != null) UICamera.selectedObject = selectOnClick.gameObject;
     }
 
     static void Select(UIButtonKeys target)

@@ -46,6 +46,11 @@ namespace Game.Tests.Platform
                 Host.Pad("Cross");
                 Assert.True(Menu.Settled(screen), screen.name);
             }
+            // Circle backs out to the list, whose row keeps the selection.
+            Host.Pad("Circle");
+            Assert.True(Menu.Settled(Menu.Screen<SelectMission>()));
+            Host.Pad("Cross");
+            Assert.True(Menu.Settled(Menu.Screen<BriefingScreen>()));
             Host.Pad("Start");
             Assert.True(Host.RunUntil(() => IngameGUIManager.Instance != null && StateManager.State == GameStates.UserInput, 2000));
             Assert.Equal("MessengerOfPurgatory/Mission 1", GameStartData.LevelName);
