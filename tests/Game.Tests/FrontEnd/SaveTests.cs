@@ -120,6 +120,7 @@ namespace Game.Tests.FrontEnd
             Host.Click("ApplyButton");
             Host.Click("VideoButton");
             Host.Click("VFXCheckBox");
+            Host.Click("ResolutionBarNext");
             Host.Click("ApplyButton");
             Host.Click("BackButton");
             Assert.True(Menu.Settled(Menu.Screen<MainMenuScreen>()));
@@ -132,22 +133,7 @@ namespace Game.Tests.FrontEnd
             Assert.False(SystemSettings.Instance.ShowVFX);
             Assert.Equal(1, SystemSettings.Instance.AnimationSpeedIndex);
             Assert.Equal("US", SystemSettings.Instance.PreferredLanguage);
-        }
-
-        [Fact]
-        public void TheResolutionAppliedInOptionsIsTheOneTheNextRunStartsAt()
-        {
-            string folder = Menu.NewDataFolder();
-            Menu.StartAtHub(folder);
-            Host.Click("OptionsButton");
-            Assert.True(Menu.Settled(Menu.Screen<OptionsMenuScreen>()));
-            Host.Click("VideoButton");
-            Host.Click("ResolutionBarNext");
-            Host.Click("ApplyButton");
-            Host.Click("BackButton");
-
-            Menu.Start(folder);
-            Assert.True(Menu.Settled(Menu.Screen<MainMenuScreen>()));
+            // The resolution is the engine's to keep: the next run starts at it.
             Host.Click("OptionsButton");
             Assert.True(Menu.Settled(Menu.Screen<OptionsMenuScreen>()));
             Host.Click("VideoButton");
