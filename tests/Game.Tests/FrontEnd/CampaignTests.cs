@@ -214,6 +214,17 @@ namespace Game.Tests.FrontEnd
                 InMission.Mission.Click(button);
             BackAtTheMenu();
 
+            LoadTheSlot();
+            SHUnit unit = SHModel.Instance.Squads[0].Units[1];
+            Assert.Equal(51, unit.SafeTile.Id);
+            Assert.Equal(GameManager.Instance.Grid.GetTile(51).GetObjectPosition(), UnitManager.GetInstance(unit).transform.position);
+        }
+
+        /// <summary>
+        /// From the hub: the campaign's Load list, its saved slot started until the player may act.
+        /// </summary>
+        static void LoadTheSlot()
+        {
             Host.Click("CampaignButton");
             Menu.Settled(Menu.Screen<CampaignScreen>());
             Host.Click("LoadButton");
@@ -221,9 +232,6 @@ namespace Game.Tests.FrontEnd
             Host.Click("SlotButton(Clone)");
             Host.Click("StartSlotButton");
             Assert.True(Host.RunUntil(() => StateManager.State == GameStates.UserInput && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600));
-            SHUnit unit = SHModel.Instance.Squads[0].Units[1];
-            Assert.Equal(51, unit.SafeTile.Id);
-            Assert.Equal(GameManager.Instance.Grid.GetTile(51).GetObjectPosition(), UnitManager.GetInstance(unit).transform.position);
         }
 
         /// <summary>
@@ -241,17 +249,9 @@ namespace Game.Tests.FrontEnd
                 InMission.Mission.Click(button);
 
             Menu.StartAtHub(folder);
-            Host.Click("CampaignButton");
-            Menu.Settled(Menu.Screen<CampaignScreen>());
-            Host.Click("LoadButton");
-            Menu.Settled(Menu.Screen<LoadCampaign>());
-            Host.Click("SlotButton(Clone)");
-            Host.Click("StartSlotButton");
-            Assert.True(Host.RunUntil(() => StateManager.State == GameStates.UserInput && IngameGUIManager.Instance != null && IngameGUIManager.Instance.IsVisible, 600));
+            LoadTheSlot();
             int turn = SHTurnController.Instance.TurnsCount;
-            InMission.Mission.Click("EndTurnButton");
-            InMission.Mission.Click("YesButton");
-            Assert.True(Host.RunUntil(() => StateManager.State == GameStates.UserInput, 3000));
+            Assert.True(InMission.Mission.EndTurn());
             Assert.True(SHTurnController.Instance.TurnsCount > turn);
             Assert.Equal(UnitFaction.Faction1, SHTurnController.Instance.GetCurrentPlayer().Faction);
         }

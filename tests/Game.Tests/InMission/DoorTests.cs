@@ -56,9 +56,7 @@ namespace Game.Tests.InMission
             Mission.Click("tile_50");
             Assert.Equal(50, marine.SafeTile.Id);
             int turn = SHTurnController.Instance.TurnsCount;
-            Mission.Click("EndTurnButton");
-            Mission.Click("YesButton");
-            Host.RunUntil(() => StateManager.State == GameStates.UserInput, 3000);
+            Mission.EndTurn();
             Assert.True(SHTurnController.Instance.TurnsCount > turn);
             Assert.Equal(UnitFaction.Faction1, SHTurnController.Instance.GetCurrentPlayer().Faction);
         }

@@ -80,6 +80,17 @@ namespace Game.Tests.InMission
             return lit;
         }
 
+        /// <summary>
+        /// End Turn and its Yes: the aliens' turn is played until the marines may act again (false if
+        /// they may not within 3000 frames).
+        /// </summary>
+        public static bool EndTurn()
+        {
+            Click("EndTurnButton");
+            Click("YesButton");
+            return Host.RunUntil(() => StateManager.State == GameStates.UserInput && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1, 3000);
+        }
+
         public static void Click(string name)
         {
             Xunit.Assert.True(Host.Click(name), "nothing to click named " + name);

@@ -33,11 +33,7 @@ namespace Game.Tests.InMission
             Mission.Click("ToogleBattleLog");
             // Turns are played until the log holds more lines than its window of nine.
             for (int turn = 0; turn < 4 && model.GameLog.Count <= 9; turn++)
-            {
-                Mission.Click("EndTurnButton");
-                Mission.Click("YesButton");
-                Host.RunUntil(() => StateManager.State == GameStates.UserInput, 3000);
-            }
+                Mission.EndTurn();
             UILabel log = Host.Find("Log").GetComponent<UILabel>();
             string shown = log.text;
 

@@ -32,9 +32,7 @@ namespace Game.Tests.InMission
                 Assert.True(marine.AP < ap);
                 Assert.Equal(marine.PersonalAP, Mission.Lit(IngameGUIManager.Instance.faction1Elements.UnitPanel, "ap"));
 
-                Mission.Click("EndTurnButton");
-                Mission.Click("YesButton");
-                Host.RunUntil(() => StateManager.State == GameStates.UserInput && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1, 3000);
+                Mission.EndTurn();
             }
 
             Assert.True(alien.IsDead());
@@ -61,9 +59,7 @@ namespace Game.Tests.InMission
                 Mission.Click("overwatch");
             }
 
-            Mission.Click("EndTurnButton");
-            Mission.Click("YesButton");
-            Host.RunUntil(() => StateManager.State == GameStates.UserInput && SHTurnController.Instance.GetCurrentPlayer().Faction == UnitFaction.Faction1, 3000);
+            Mission.EndTurn();
 
             Assert.True(alien.IsDead());
             Assert.Equal(ammo, cannon.LoadedAmmo);

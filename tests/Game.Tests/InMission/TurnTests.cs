@@ -14,9 +14,7 @@ namespace Game.Tests.InMission
             Mission.Deploy();
             int turn = SHTurnController.Instance.TurnsCount;
 
-            Mission.Click("EndTurnButton");
-            Mission.Click("YesButton");
-            Host.RunUntil(() => StateManager.State == GameStates.UserInput, 3000);
+            Mission.EndTurn();
 
             Assert.Equal(UnitFaction.Faction1, SHTurnController.Instance.GetCurrentPlayer().Faction);
             Assert.True(SHTurnController.Instance.TurnsCount > turn);
