@@ -27,8 +27,10 @@ namespace Player
                 text.AppendLine("screen  " + screen.name);
             foreach (UILabel label in Object.FindObjectsOfType<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)
                 && l.GetComponentInParent<CursorHint>() == null && l.GetComponentInParent<GUIFromWorldspaceCost>() == null))
-                text.AppendLine("label   " + label.text + (label.name == "Name" && label.GetComponentInParent<AchievementHolder>() != null
-                    && label.GetComponentInParent<AchievementHolder>().State == AchievementHolder.HolderState.Unlocked ? " (unlocked)" : ""));
+            {
+                AchievementHolder achievement = label.name == "Name" ? label.GetComponentInParent<AchievementHolder>() : null;
+                text.AppendLine("label   " + label.text + (achievement != null && achievement.State == AchievementHolder.HolderState.Unlocked ? " (unlocked)" : ""));
+            }
             foreach (Collider button in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.GetComponentInParent<UIRoot>() != null))
                 text.AppendLine("button  " + button.name + (button.GetComponent<Button>() != null && button.GetComponent<Button>().Inactive ? " (greyed)" : ""));
             foreach (EvteLio.SpaceHulk.GUI.Slider slider in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.Slider>())
