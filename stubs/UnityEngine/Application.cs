@@ -56,8 +56,8 @@ namespace UnityEngine
         // Host API: a run starts at the resolution kept in the user's data folder (none kept: 1280x720 in a window).
         public static void Restore(string persistentDataPath)
         {
-            string kept = Path.Combine(persistentDataPath ?? "", "resolution");
-            string[] last = (persistentDataPath != null && File.Exists(kept) ? File.ReadAllText(kept) : "1280 720 False").Split(' ');
+            string kept = persistentDataPath == null ? null : Path.Combine(persistentDataPath, "resolution");
+            string[] last = (File.Exists(kept) ? File.ReadAllText(kept) : "1280 720 False").Split(' ');
             width = int.Parse(last[0]); height = int.Parse(last[1]); fullScreen = bool.Parse(last[2]);
         }
     }
