@@ -353,6 +353,8 @@ namespace Player
             go.AddComponent<UIPanel>();
             BattleLogPanel log = go.AddComponent<BattleLogPanel>();
             ScrollView scroll = Host.Child<ScrollView>(go, "ScrollView");
+            // The newest line at the bottom, Up for older ones.
+            scroll.ReverseList = true;
             UILabel text = Host.Child<UILabel>(scroll.gameObject, "Log");
             // A label's scale is its text size, as the widget library sets it (18-pixel text).
             text.transform.localScale = new Vector3(18f, 18f, 1f);

@@ -1,5 +1,6 @@
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
+using Game.Model;
 using Player;
 using Xunit;
 
@@ -49,6 +50,8 @@ namespace Game.Tests.InMission
             Mission.Click("tile_27");
             Mission.Click("tile_27");
             Assert.True(door.Crashed);
+            Mission.Click("ToogleBattleLog");
+            Assert.EndsWith(Localizer.GetText("GAME_TEXT_SHWEAPON_RANGEDATTACK_DOORDESTROYED"), Host.Find("Log").GetComponent<UILabel>().text);
 
             SHUnit marine = model.Squads[0].Units[0];
             Mission.Click("Unit 1");

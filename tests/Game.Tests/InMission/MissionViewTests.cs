@@ -26,7 +26,7 @@ namespace Game.Tests.InMission
         }
 
         [Fact]
-        public void BattleLogLongerThanItsWindowScrollsUp()
+        public void BattleLogShowsItsNewestLineAndScrollsUpToItsOldestAndBack()
         {
             SHModel model = Mission.Play("MessengerOfPurgatory/Mission 1");
             Mission.Deploy();
@@ -35,11 +35,17 @@ namespace Game.Tests.InMission
             for (int turn = 0; turn < 4 && model.GameLog.Count <= 9; turn++)
                 Mission.EndTurn();
             UILabel log = Host.Find("Log").GetComponent<UILabel>();
-            string shown = log.text;
+            Button up = Host.Find("UpButton").GetComponent<Button>();
+            Button down = Host.Find("DownButton").GetComponent<Button>();
+            string newest = log.text;
+            Assert.EndsWith(model.GameLog[model.GameLog.Count - 1], newest);
 
-            Assert.False(Host.Find("UpButton").GetComponent<Button>().Inactive);
-            Mission.Click("UpButton");
-            Assert.NotEqual(shown, log.text);
+            for (int i = 0; i < model.GameLog.Count && !up.Inactive; i++)
+                Mission.Click("UpButton");
+            Assert.StartsWith(model.GameLog[0], log.text);
+            for (int i = 0; i < model.GameLog.Count && !down.Inactive; i++)
+                Mission.Click("DownButton");
+            Assert.Equal(newest, log.text);
         }
     }
 }
