@@ -36,6 +36,23 @@ namespace Game.Tests.InMission
         }
 
         /// <summary>
+        /// "MessengerOfPurgatory/Mission 1": a first click on the closed door of tile 27 with the
+        /// assault cannon's marine hints the chance to shoot the door down, not an empty tile's 100.
+        /// </summary>
+        [Fact]
+        public void ADoorTileHintsTheChanceToShootItDown()
+        {
+            SHModel model = Mission.Play("MessengerOfPurgatory/Mission 1");
+            Mission.Deploy();
+            Mission.Click("Unit 4");
+            Mission.Click("tile_27");
+
+            int chance = model.Squads[0].Units[3].GetWeapon(0).GetPercentHit(model.GetTile(27), true);
+            Assert.InRange(chance, 1, 99);
+            Assert.Equal(string.Format(Localizer.GetText("GAME_TEXT_TILEINFO_PROTOHIT"), chance), Host.Find("CursorHint").transform.Find("Label").GetComponent<UILabel>().text);
+        }
+
+        /// <summary>
         /// "MessengerOfPurgatory/Mission 1": the assault cannon shoots the door on tile 27 down (the
         /// marines always hit), then a marine moves and End Turn hands back after the aliens' turn.
         /// </summary>
