@@ -600,7 +600,10 @@ namespace Player
             MenuButton saveButton = Menu(left, "SaveButton", go);
             MenuButton optionsButton = Menu(left, "OptionsButton", go);
             Host.Set(menu, "saveButton", saveButton);
-            Host.Set(menu, "loadButton", Menu(left, "LoadButton", go));
+            // The in-game Load button is never seen (IngameMenu): built hidden.
+            MenuButton loadButton = Menu(left, "LoadButton", go);
+            loadButton.gameObject.SetActive(false);
+            Host.Set(menu, "loadButton", loadButton);
             Host.Set(menu, "optionsButton", optionsButton);
             Host.Set(menu, "restartButton", Menu(left, "RestartButton", go));
             Host.Set(menu, "quitButton", Menu(left, "QuitButton", go));

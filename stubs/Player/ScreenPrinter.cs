@@ -14,8 +14,8 @@ namespace Player
     public static class ScreenPrinter
     {
         /// <summary>
-        /// The active screens, each visible label's text, each enabled button's name, each slider's
-        /// value, what OnGUI drew in the last frame and, in a mission, the units on the board and the
+        /// The active screens, each visible label's text, each enabled button's name (the chosen
+        /// language or chapter marked), each slider's value, what OnGUI drew in the last frame and, in a mission, the units on the board and the
         /// aliens' lurk zones.
         /// </summary>
         public static string Describe()
@@ -32,7 +32,11 @@ namespace Player
                 text.AppendLine("label   " + label.text + (achievement != null && achievement.State == AchievementHolder.HolderState.Unlocked ? " (unlocked)" : ""));
             }
             foreach (Collider button in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.GetComponentInParent<UIRoot>() != null))
-                text.AppendLine("button  " + button.name + (button.GetComponent<Button>() != null && button.GetComponent<Button>().Inactive ? " (greyed)" : ""));
+            {
+                // A language or chapter button marks the one chosen.
+                LanguageButton choice = button.GetComponent<LanguageButton>();
+                text.AppendLine("button  " + button.name + (button.GetComponent<Button>() != null && button.GetComponent<Button>().Inactive ? " (greyed)" : "") + (choice != null && choice.IsActiveLanguage ? " (chosen)" : ""));
+            }
             foreach (EvteLio.SpaceHulk.GUI.Slider slider in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.Slider>())
                 text.AppendLine("slider  " + slider.name + " " + slider.Result.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
             foreach (GUIItem item in GUI.Drawn)
@@ -58,6 +62,9 @@ namespace Player
                     text.AppendLine("cost    tile_" + ActionManager.Instance.LastConfirmationTile.Id + " AP " + cost.apLabel.text + (cost.cpLabel.enabled ? " CP " + cost.cpLabel.text : ""));
                 if (CursorHint.Instance != null && CursorHint.Instance.enabled)
                     text.AppendLine("hint    " + CursorHint.Instance.GetComponentInChildren<UILabel>().text);
+                // The shoulder camera's big view is its window's HUD texture hidden (POVCameraFullscreen).
+                foreach (POVCameraFullscreen pov in Object.FindObjectsOfType<POVCameraFullscreen>().Where(p => !p.hudElement.activeSelf))
+                    text.AppendLine("view    POV big");
                 foreach (LurkPlace place in SHModel.Instance.GenestealerData.LurkPlaces.Values)
                     text.AppendLine("lurk    lurk_" + place.EntryPoint.Id);
                 // The active camera: the ground point its rig heads for (an action shot's rig where
