@@ -29,20 +29,38 @@ public class UIButtonKeys : MonoBehaviour
         if (sel == null || !sel.activeInHierarchy) UICamera.selectedObject = gameObject;
     }
 
+    // A button that can't take the selection (hidden, or its collider off, as a locked one's) is
+    // passed over, on in the same direction.
     void OnKey(KeyCode key)
     {
         if (!enabled || !gameObject.activeInHierarchy) return;
+        UIButtonKeys target = Next(key);
+        while (target != null && !target.Live) target = target.Next(key);
+        if (target != null) UICamera.selectedObject = target.gameObject;
+    }
+
+    UIButtonKeys Next(KeyCode key)
+    {
         switch (key)
         {
-            case KeyCode.UpArrow: Select(selectOnUp); break;
-            case KeyCode.DownArrow: Select(selectOnDown); break;
-            case KeyCode.LeftArrow: Select(selectOnLeft); break;
-            case KeyCode.RightArrow: Select(selectOnRight); break;
+            case KeyCode.UpArrow: return selectOnUp;
+            case KeyCode.DownArrow: return selectOnDown;
+            case KeyCode.LeftArrow: return selectOnLeft;
+            case KeyCode.RightArrow: return selectOnRight;
             case KeyCode.Tab:
                 bool back = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
-                if (back) Select(selectOnLeft != null ? selectOnLeft : selectOnUp);
-                else Select(selectOnRight != null ? selectOnRight : selectOnDown);
-                break;
+                if (back) return selectOnLeft != null ? selectOnLeft : selectOnUp;
+                return selectOnRight != null ? selectOnRight : selectOnDown;
+        }
+        return null;
+    }
+
+    internal bool Live
+    {
+        get
+        {
+            Collider c = GetComponent<Collider>();
+            return enabled && gameObject.activeInHierarchy && (c == null || c.enabled);
         }
     }
 
@@ -50,11 +68,5 @@ public class UIButtonKeys : MonoBehaviour
     {
         // The button to select next may be on a screen that is still to show.
         if (enabled && selectOnClick != null) UICamera.selectedObject = selectOnClick.gameObject;
-    }
-
-    static void Select(UIButtonKeys target)
-    {
-        if (target != null && target.enabled && target.gameObject.activeInHierarchy)
-            UICamera.selectedObject = target.gameObject;
     }
 }

@@ -135,6 +135,13 @@ public class UICamera : MonoBehaviour
         Run(cam, -1, () =>
         {
             GameObject sel = mSel;
+            // With the selection on a hidden object, a live button that starts selected takes it
+            // and the key, as the library's controller navigation picks one up again.
+            if (sel != null && !sel.activeInHierarchy)
+            {
+                UIButtonKeys first = System.Array.Find(FindObjectsOfType<UIButtonKeys>(), k => k.startsSelected && k.Live);
+                if (first != null) selectedObject = sel = first.gameObject;
+            }
             if (sel == null) return;
             bool submit = key == KeyCode.Return || key == KeyCode.KeypadEnter || key == KeyCode.JoystickButton0;
             if (inputHasFocus)

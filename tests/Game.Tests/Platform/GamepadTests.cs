@@ -56,6 +56,46 @@ namespace Game.Tests.Platform
             Assert.Equal("MessengerOfPurgatory/Mission 1", GameStartData.LevelName);
         }
 
+        [Fact]
+        public void AfterCircleFromAnEmptyLoadListThePadStillDrivesTheHub()
+        {
+            Menu.StartAtHub();
+            Assert.True(Pads(Menu.Screen<MainMenuScreen>(), "Cross", "Down", "Cross", "Circle"));
+            // The selection was left on the hidden Load button: the hub's first button takes it and the key.
+            Assert.True(Pads(Menu.Screen<SelectHotseatSlotScreen>(), "Down", "Cross"));
+        }
+
+        [Fact]
+        public void APadAloneMovesAnOptionsSliderOpensAManualPageChoosesAHotseatSlotAndAnswersQuit()
+        {
+            Menu.StartAtHub();
+            MainMenuScreen hub = Menu.Screen<MainMenuScreen>();
+            Assert.True(Pads(Menu.Screen<OptionsMenuScreen>(), "Down", "Down", "Down", "Cross", "Cross", "Left"));
+            Assert.True(Host.Find("MusicSlider").GetComponent<EvteLio.SpaceHulk.GUI.Slider>().Result < 1f);
+            Assert.True(Pads(hub, "Circle"));
+            Assert.True(Pads(Menu.Screen<ManualScreen>(), "Down", "Down", "Cross", "Down", "Cross"));
+            Assert.True(Pads(Host.Find("RulesScreen").GetComponent<GUIScreen>(), "Cross"));
+            Assert.True(Pads(hub, "Circle", "Circle", "Circle"));
+            Assert.True(Pads(Menu.Screen<SelectHotseatSlotScreen>(), "Down", "Cross", "Down", "Cross"));
+            Assert.Equal(2, SelectHotseatSlotScreen.SlotNum);
+            // Circle gives the hub back its selection; the locked chapter button is passed over on the way to Quit.
+            Pads(hub, "Circle", "Down", "Down", "Down", "Down", "Cross", "Down", "Cross");
+            Assert.False(Application.QuitRequested);
+            Pads(hub, "Down", "Down", "Down", "Down", "Down", "Cross", "Cross");
+            Assert.True(Application.QuitRequested);
+        }
+
+        /// <summary>Pad buttons as the program's lines give them, each with its frames; then the screen settles.</summary>
+        static bool Pads(GUIScreen screen, params string[] buttons)
+        {
+            foreach (string button in buttons)
+            {
+                Host.Pad(button);
+                Host.RunFrames(10);
+            }
+            return Menu.Settled(screen);
+        }
+
         /// <summary>Holds the button once the prompt shows, until the game has taken it.</summary>
         static void Press(string button, Func<bool> taken)
         {
