@@ -15,7 +15,7 @@ namespace Player
     {
         /// <summary>
         /// The active screens, each visible label's text, each enabled button's name (the chosen
-        /// language or chapter marked), each slider's value, what OnGUI drew in the last frame and, in a mission, the units on the board and the
+        /// language or chapter and the pad's selection marked), each slider's value, what OnGUI drew in the last frame and, in a mission, the units on the board and the
         /// aliens' lurk zones.
         /// </summary>
         public static string Describe()
@@ -35,7 +35,8 @@ namespace Player
             {
                 // A language or chapter button marks the one chosen.
                 LanguageButton choice = button.GetComponent<LanguageButton>();
-                text.AppendLine("button  " + button.name + (button.GetComponent<Button>() != null && button.GetComponent<Button>().Inactive ? " (greyed)" : "") + (choice != null && choice.IsActiveLanguage ? " (chosen)" : ""));
+                text.AppendLine("button  " + button.name + (button.GetComponent<Button>() != null && button.GetComponent<Button>().Inactive ? " (greyed)" : "") + (choice != null && choice.IsActiveLanguage ? " (chosen)" : "")
+                    + (button.gameObject == UICamera.selectedObject ? " (selected)" : ""));
             }
             foreach (EvteLio.SpaceHulk.GUI.Slider slider in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.Slider>())
                 text.AppendLine("slider  " + slider.name + " " + slider.Result.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
