@@ -110,5 +110,11 @@ public class StrategicCamera : BaseCamera {
 	
 	#endregion
 	
+	#region getters and setters
+	public Vector3 GetTargetPosition()
+	{
+		return targetPanPosition;
+	}
+	#endregion
 	
 }

@@ -41,5 +41,26 @@ namespace Game.Tests.InMission
             Mission.Click("UpButton");
             Assert.NotEqual(shown, log.text);
         }
+
+        [Fact]
+        public void TheStickPansTheStrategicViewAlongItsOwnTurn()
+        {
+            Mission.Play("MessengerOfPurgatory/Mission 1");
+            Mission.Deploy();
+            Host.Key(UnityEngine.KeyCode.M);
+            Mission.Click("TurnLeft");
+            StrategicCamera camera = CameraManager.Instance.StrategicCamera;
+            Assert.True(Host.RunUntil(() => camera.Container.eulerAngles.y == camera.RotationTargetY, 300));
+            UnityEngine.Vector3 start = camera.GetTargetPosition();
+
+            // Up on the stick, held for 20 frames, moves the target along the view's own forward.
+            Host.Pad("LeftStick 0 1");
+            Host.RunFrames(20);
+            Host.Pad("LeftStick 0 0");
+            UnityEngine.Vector3 moved = camera.GetTargetPosition() - start;
+            Assert.Equal(CameraType.STRATEGIC, CameraManager.Instance.GetActiveCameraType());
+            Assert.True(moved.magnitude > 5f, "moved " + moved);
+            Assert.True(UnityEngine.Vector3.Angle(moved, camera.Container.forward) < 1f, moved + " against " + camera.Container.forward);
+        }
     }
 }
