@@ -50,6 +50,8 @@ namespace Game.Tests.InMission
             SHModel model = Mission.Play("SwordOfHalcyon/Mission 3");
             Mission.Deploy();
             model.ExecuteCommand("alwayshit_enable");
+            // No blips come in this aliens' turn, so the placed alien is the only one to shoot.
+            EvteLio.MissionControlSystem.Expression.Parse("Tyranids.BlipStack.DrawPerTurn=0").Execute();
             SHUnit alien = Mission.Alien(40, "west");
             SHWeapon cannon = model.Squads[0].Units[1].GetOverwatchWeapon();
             int ammo = cannon.LoadedAmmo;

@@ -43,5 +43,30 @@ namespace Game.Tests.InMission
                 SystemSettings.Instance.TerminatorTurnTime = turnTime;
             }
         }
+
+        /// <summary>
+        /// The chapter mission, played by the SpaceWolves: the aliens come on the board within
+        /// the first turns, from the level's entry point.
+        /// </summary>
+        [Fact]
+        public void InTheChapterMissionTheAliensComeWithinTheFirstTurns()
+        {
+            UnitChapter chapter = SystemSettings.Instance.Chapter;
+            SystemSettings.Instance.Chapter = UnitChapter.SpaceWolves;
+            try
+            {
+                SHModel model = Mission.Play("FangsOfFenris/Mission 1");
+                Mission.Deploy();
+                System.Func<bool> aliens = () => model.Units.Exists(u => u.Faction == UnitFaction.Faction2 && ((SHUnit)u).SafeTile != null);
+                for (int turn = 0; turn < 4 && !aliens(); turn++)
+                    Assert.True(Mission.EndTurn());
+
+                Assert.True(aliens(), "no alien on the board by turn " + SHTurnController.Instance.TurnsCount);
+            }
+            finally
+            {
+                SystemSettings.Instance.Chapter = chapter;
+            }
+        }
     }
 }
