@@ -72,7 +72,7 @@ namespace Player
                 // it stands), the rig's turn, the overview's zoom and the field of view.
                 CameraType kind = CameraManager.Instance.GetActiveCameraType();
                 BaseCamera rig = kind == CameraType.OVERVIEW ? CameraManager.Instance.OverviewCamera : kind == CameraType.STRATEGIC ? (BaseCamera)CameraManager.Instance.StrategicCamera : null;
-                Vector3 target = rig != null ? (Vector3)typeof(BaseCamera).GetField("targetPanPosition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(rig) : CameraManager.Instance.ActionCamera.Container.position;
+                Vector3 target = kind == CameraType.OVERVIEW ? CameraManager.Instance.OverviewCamera.GetTargetPosition() : kind == CameraType.STRATEGIC ? CameraManager.Instance.StrategicCamera.GetTargetPosition() : CameraManager.Instance.ActionCamera.Container.position;
                 text.AppendLine(string.Format(CultureInfo.InvariantCulture, "camera  {0} target {1:0.##;-0.##;0},{2:0.##;-0.##;0},{3:0.##;-0.##;0} turned {6:0}{4} fov {5:0.#}", kind, target.x, target.y, target.z,
                     kind == CameraType.OVERVIEW ? string.Format(CultureInfo.InvariantCulture, " zoom {0:0.##}", CameraManager.Instance.OverviewCamera.CurrentZoomDist) : "", CameraManager.Instance.GetActiveCamera().fieldOfView,
                     (rig != null ? rig.Container : CameraManager.Instance.ActionCamera.Container).eulerAngles.y));
