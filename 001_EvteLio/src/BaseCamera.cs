@@ -206,4 +206,11 @@ public abstract class BaseCamera : MonoBehaviour
         }
         return position;
     }
+
+    #region getters and setters
+    public Vector3 GetTargetPosition()
+    {
+        return targetPanPosition;
+    }
+    #endregion
 }

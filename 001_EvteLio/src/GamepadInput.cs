@@ -25,9 +25,8 @@ public class GamepadInput : IInput
             // within the bounds, and the rig follows it there. The step starts from the target
             // and turn of the camera that is active, the overview or the strategic view.
             CameraManager cameras = CameraManager.Instance;
-            bool strategic = cameras.GetActiveCameraType() == CameraType.STRATEGIC;
-            BaseCamera camera = strategic ? (BaseCamera)cameras.StrategicCamera : cameras.OverviewCamera;
-            Vector3 target = (strategic ? cameras.StrategicCamera.GetTargetPosition() : cameras.OverviewCamera.GetTargetPosition()) + camera.Container.rotation * new Vector3(pan.x, 0f, pan.y) * PanSpeed * Time.deltaTime;
+            BaseCamera camera = cameras.GetActiveCameraType() == CameraType.STRATEGIC ? (BaseCamera)cameras.StrategicCamera : cameras.OverviewCamera;
+            Vector3 target = camera.GetTargetPosition() + camera.Container.rotation * new Vector3(pan.x, 0f, pan.y) * PanSpeed * Time.deltaTime;
             MessageBroker.Instance.SendMessage(InputManagerQueues.Default, this, InputManagerMessages.PanTo, target);
         }
 

@@ -182,10 +182,4 @@ public class OverviewCamera : BaseCamera {
 	}
 	#endregion
 	
-	#region getters and setters
-	public Vector3 GetTargetPosition()
-	{
-		return targetPanPosition;
-	}	
-	#endregion
 }

@@ -110,11 +110,5 @@ public class StrategicCamera : BaseCamera {
 	
 	#endregion
 	
-	#region getters and setters
-	public Vector3 GetTargetPosition()
-	{
-		return targetPanPosition;
-	}
-	#endregion
 	
 }

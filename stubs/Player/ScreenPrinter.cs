@@ -15,8 +15,8 @@ namespace Player
     {
         /// <summary>
         /// The active screens, each visible label's text, each enabled button's name (the chosen
-        /// language or chapter and the pad's selection marked), each slider's value, what OnGUI drew in the last frame and, in a mission, the units on the board and the
-        /// aliens' lurk zones.
+        /// language or chapter and the pad's selection marked), each slider's value, what OnGUI
+        /// drew in the last frame and, in a mission, the units on the board and the aliens' lurk zones.
         /// </summary>
         public static string Describe()
         {
@@ -64,7 +64,7 @@ namespace Player
                 if (CursorHint.Instance != null && CursorHint.Instance.enabled)
                     text.AppendLine("hint    " + CursorHint.Instance.GetComponentInChildren<UILabel>().text);
                 // The shoulder camera's big view is its window's HUD texture hidden (POVCameraFullscreen).
-                foreach (POVCameraFullscreen pov in Object.FindObjectsOfType<POVCameraFullscreen>().Where(p => !p.hudElement.activeSelf))
+                if (Object.FindObjectsOfType<POVCameraFullscreen>().Any(p => !p.hudElement.activeSelf))
                     text.AppendLine("view    POV big");
                 foreach (LurkPlace place in SHModel.Instance.GenestealerData.LurkPlaces.Values)
                     text.AppendLine("lurk    lurk_" + place.EntryPoint.Id);
@@ -72,7 +72,7 @@ namespace Player
                 // it stands), the rig's turn, the overview's zoom and the field of view.
                 CameraType kind = CameraManager.Instance.GetActiveCameraType();
                 BaseCamera rig = kind == CameraType.OVERVIEW ? CameraManager.Instance.OverviewCamera : kind == CameraType.STRATEGIC ? (BaseCamera)CameraManager.Instance.StrategicCamera : null;
-                Vector3 target = kind == CameraType.OVERVIEW ? CameraManager.Instance.OverviewCamera.GetTargetPosition() : kind == CameraType.STRATEGIC ? CameraManager.Instance.StrategicCamera.GetTargetPosition() : CameraManager.Instance.ActionCamera.Container.position;
+                Vector3 target = rig != null ? rig.GetTargetPosition() : CameraManager.Instance.ActionCamera.Container.position;
                 text.AppendLine(string.Format(CultureInfo.InvariantCulture, "camera  {0} target {1:0.##;-0.##;0},{2:0.##;-0.##;0},{3:0.##;-0.##;0} turned {6:0}{4} fov {5:0.#}", kind, target.x, target.y, target.z,
                     kind == CameraType.OVERVIEW ? string.Format(CultureInfo.InvariantCulture, " zoom {0:0.##}", CameraManager.Instance.OverviewCamera.CurrentZoomDist) : "", CameraManager.Instance.GetActiveCamera().fieldOfView,
                     (rig != null ? rig.Container : CameraManager.Instance.ActionCamera.Container).eulerAngles.y));
