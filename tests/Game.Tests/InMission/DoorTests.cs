@@ -37,7 +37,8 @@ namespace Game.Tests.InMission
 
         /// <summary>
         /// "MessengerOfPurgatory/Mission 1": a first click on the closed door of tile 27 with the
-        /// assault cannon's marine hints the chance to shoot the door down, not an empty tile's 100.
+        /// assault cannon's marine hints the chance to shoot the door down, not an empty tile's 100,
+        /// and so does the tile picked through the weapon button.
         /// </summary>
         [Fact]
         public void ADoorTileHintsTheChanceToShootItDown()
@@ -49,7 +50,12 @@ namespace Game.Tests.InMission
 
             int chance = model.Squads[0].Units[3].GetWeapon(0).GetPercentHit(model.GetTile(27), true);
             Assert.InRange(chance, 1, 99);
-            Assert.Equal(string.Format(Localizer.GetText("GAME_TEXT_TILEINFO_PROTOHIT"), chance), Host.Find("CursorHint").transform.Find("Label").GetComponent<UILabel>().text);
+            string hint = string.Format(Localizer.GetText("GAME_TEXT_TILEINFO_PROTOHIT"), chance);
+            Assert.Equal(hint, Host.Find("CursorHint").transform.Find("Label").GetComponent<UILabel>().text);
+
+            Mission.Click("primaryWeapon");
+            Mission.Click("tile_27");
+            Assert.Equal(hint, Host.Find("CursorHint").transform.Find("Label").GetComponent<UILabel>().text);
         }
 
         /// <summary>
