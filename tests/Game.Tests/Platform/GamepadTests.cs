@@ -74,8 +74,12 @@ namespace Game.Tests.Platform
             Assert.True(Host.Find("MusicSlider").GetComponent<EvteLio.SpaceHulk.GUI.Slider>().Result < 1f);
             Assert.True(Pads(hub, "Circle"));
             Assert.True(Pads(Menu.Screen<ManualScreen>(), "Down", "Down", "Cross", "Down", "Cross"));
-            Assert.True(Pads(Host.Find("RulesScreen").GetComponent<GUIScreen>(), "Cross"));
-            Assert.True(Pads(hub, "Circle", "Circle", "Circle"));
+            // The rules page takes the selection: Cross turns it; Circle comes back to its button.
+            Assert.True(Pads(Host.Find("RulesScreen").GetComponent<GUIScreen>(), "Cross", "Cross"));
+            Assert.True(Host.Find("Page2").activeInHierarchy);
+            Assert.True(Pads(Menu.Screen<ManualScreen>(), "Circle"));
+            Assert.Equal("RulesButton", UICamera.selectedObject.name);
+            Assert.True(Pads(hub, "Circle", "Circle"));
             Assert.True(Pads(Menu.Screen<SelectHotseatSlotScreen>(), "Down", "Cross", "Down", "Cross"));
             Assert.Equal(2, SelectHotseatSlotScreen.SlotNum);
             // Circle gives the hub back its selection; the locked chapter button is passed over on the way to Quit.
