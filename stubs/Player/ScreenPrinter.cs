@@ -14,7 +14,7 @@ namespace Player
     public static class ScreenPrinter
     {
         /// <summary>
-        /// The active screens, each visible label's text, each enabled button's name (the chosen
+        /// The active screens, each visible label's text, each enabled or greyed button's name (the chosen
         /// language or chapter and the pad's selection marked), each slider's value, what OnGUI
         /// drew in the last frame and, in a mission, the units on the board and the aliens' lurk zones.
         /// </summary>
@@ -25,20 +25,20 @@ namespace Player
             text.AppendLine("== scene " + (GameManager.Instance != null ? Scenes.Game : Host.CurrentScene));
             foreach (EvteLio.SpaceHulk.GUI.GUIScreen screen in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.GUIScreen>())
                 text.AppendLine("screen  " + screen.name);
-            foreach (UILabel label in Object.FindObjectsOfType<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)
+            foreach (UILabel label in Object.FindObjectsOfType<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text) && Drawn(l)
                 && l.GetComponentInParent<CursorHint>() == null && l.GetComponentInParent<GUIFromWorldspaceCost>() == null))
             {
                 AchievementHolder achievement = label.name == "Name" ? label.GetComponentInParent<AchievementHolder>() : null;
                 text.AppendLine("label   " + label.text + (achievement != null && achievement.State == AchievementHolder.HolderState.Unlocked ? " (unlocked)" : ""));
             }
-            foreach (Collider button in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.GetComponentInParent<UIRoot>() != null))
+            foreach (Collider button in Object.FindObjectsOfType<Collider>().Where(c => (c.enabled || Greyed(c)) && c.GetComponentInParent<UIRoot>() != null && Drawn(c)))
             {
-                // A language or chapter button marks the one chosen.
+                // A language or chapter button marks the one chosen; the pad's selection is a button with key navigation.
                 LanguageButton choice = button.GetComponent<LanguageButton>();
-                text.AppendLine("button  " + button.name + (button.GetComponent<Button>() != null && button.GetComponent<Button>().Inactive ? " (greyed)" : "") + (choice != null && choice.IsActiveLanguage ? " (chosen)" : "")
-                    + (button.gameObject == UICamera.selectedObject ? " (selected)" : ""));
+                text.AppendLine("button  " + button.name + (Greyed(button) ? " (greyed)" : "") + (choice != null && choice.IsActiveLanguage ? " (chosen)" : "")
+                    + (button.gameObject == UICamera.selectedObject && button.GetComponent<UIButtonKeys>() != null ? " (selected)" : ""));
             }
-            foreach (EvteLio.SpaceHulk.GUI.Slider slider in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.Slider>())
+            foreach (EvteLio.SpaceHulk.GUI.Slider slider in Object.FindObjectsOfType<EvteLio.SpaceHulk.GUI.Slider>().Where(Drawn))
                 text.AppendLine("slider  " + slider.name + " " + slider.Result.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
             foreach (GUIItem item in GUI.Drawn)
                 text.AppendLine("gui     " + item.Kind + " " + item.Text);
@@ -78,6 +78,28 @@ namespace Player
                     (rig != null ? rig.Container : CameraManager.Instance.ActionCamera.Container).eulerAngles.y));
             }
             return text.ToString();
+        }
+
+        /// <summary>
+        /// Whether a widget shows: under a UI root, only while that root's GUI camera is live, the
+        /// camera that clicks are picked through (UICamera).
+        /// </summary>
+        static bool Drawn(Component widget)
+        {
+            UIRoot root = widget.GetComponentInParent<UIRoot>();
+            UICamera camera = root != null ? root.GetComponentInChildren<UICamera>(true) : null;
+            return camera == null || camera.enabled && camera.gameObject.activeInHierarchy;
+        }
+
+        /// <summary>
+        /// A greyed button: the game's Button inactive, or a menu button in its Inactive state, which
+        /// switches its collider off.
+        /// </summary>
+        static bool Greyed(Component button)
+        {
+            Button plain = button.GetComponent<Button>();
+            MenuButton menu = button.GetComponent<MenuButton>();
+            return plain != null && plain.Inactive || menu != null && menu.State == MenuButton.ButtonState.Inactive;
         }
 
         /// <summary>
