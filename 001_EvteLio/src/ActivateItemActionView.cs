@@ -130,10 +130,6 @@ public class ActivateItemActionView : ActionView
 			EventManager.Instance.GetSubview<HFWeaponEventSubview>().ConfirmationTileChanged(SelectedUnitItem, usableTiles, tile);
 			ViewManager.Instance.ShowTileInfo(unit, tile, SelectedUnitItem, TileInfoView.TileInfoMode.Flame, weapon.ApCost);
 		}
-		else if (weapon != null && tile.HasDoor())
-		{
-			ViewManager.Instance.ShowTileInfo(unit, tile, SelectedUnitItem, TileInfoView.TileInfoMode.DestroyDoor, weapon.ApCost);
-		}
 		else
 		{
 			ViewManager.Instance.ShowTileInfo(unit, tile, SelectedUnitItem, TileInfoView.TileInfoMode.Enemy, 0);

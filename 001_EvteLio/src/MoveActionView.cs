@@ -329,10 +329,7 @@ public class MoveActionView : ActionView
         if (battleTiles.Contains(tile))
         {
             ViewManager.Instance.SelectConfirmationTile(tile, ViewManager.Instance.fireTileSelectorMat);
-            if (tile.HasDoor())
-                ViewManager.Instance.ShowTileInfo(currentUnit, tile, currentUnit.GetWeapon(0), TileInfoView.TileInfoMode.DestroyDoor, currentUnit.GetWeapon(0).ApCost);
-            else
-                ViewManager.Instance.ShowTileInfo(currentUnit, tile, currentUnit.GetWeapon(0), TileInfoView.TileInfoMode.Enemy, 0);
+            ViewManager.Instance.ShowTileInfo(currentUnit, tile, currentUnit.GetWeapon(0), TileInfoView.TileInfoMode.Enemy, 0);
         }
         else if (tile.IsEmpty())
         {

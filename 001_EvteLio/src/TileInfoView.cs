@@ -28,6 +28,13 @@ public class TileInfoView : MonoBehaviour
         int ap, cp;
         Clear();
 
+        // A shot at a tile with no unit on it goes at its door (SHWeapon): the chance shown is the door's.
+        if (mode == TileInfoMode.Enemy && tileModel.IsEmpty() && tileModel.HasDoor() && item is SHWeapon)
+        {
+            mode = TileInfoMode.DestroyDoor;
+            cost = ((SHWeapon)item).ApCost;
+        }
+
         if (mode == TileInfoMode.Move)
         {
             // Splits the total cost into action points and command points for this unit.

@@ -38,7 +38,8 @@ namespace Game.Tests.InMission
         /// <summary>
         /// "MessengerOfPurgatory/Mission 1": a first click on the closed door of tile 27 with the
         /// assault cannon's marine hints the chance to shoot the door down, not an empty tile's 100,
-        /// and so does the tile picked through the weapon button.
+        /// and so does the tile picked through the weapon button; with an alien in the open doorway,
+        /// the alien's chance.
         /// </summary>
         [Fact]
         public void ADoorTileHintsTheChanceToShootItDown()
@@ -56,6 +57,14 @@ namespace Game.Tests.InMission
             Mission.Click("primaryWeapon");
             Mission.Click("tile_27");
             Assert.Equal(hint, Host.Find("CursorHint").transform.Find("Label").GetComponent<UILabel>().text);
+
+            // An alien in the open doorway is what the shot takes: its chance is hinted, not the door's.
+            model.GetTile(27).GetDoor().Opened = true;
+            Assert.NotNull(Mission.Alien(27, "west"));
+            Mission.Click("Unit 4");
+            Mission.Click("tile_27");
+            int alienChance = model.Squads[0].Units[3].GetWeapon(0).GetPercentHit(model.GetTile(27));
+            Assert.Equal(string.Format(Localizer.GetText("GAME_TEXT_TILEINFO_PROTOHITENEMY"), alienChance), Host.Find("CursorHint").transform.Find("Label").GetComponent<UILabel>().text);
         }
 
         /// <summary>
