@@ -254,7 +254,7 @@ public class CameraManager : MonoBehaviour, IMessageSubscriber
 	/// <summary>
 	/// Returns null for ACTION and any other type, so callers must rule those out first.
 	/// </summary>
-	private BaseCamera GetCurrentCamera()
+	public BaseCamera GetCurrentCamera()
 	{
 		switch(currentCameraType) {
 			case CameraType.OVERVIEW: return OverviewCamera;

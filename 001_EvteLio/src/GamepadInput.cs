@@ -23,9 +23,9 @@ public class GamepadInput : IInput
         {
             // The camera's Pan moves the rig before its bounds check; PanTo clamps the target
             // within the bounds, and the rig follows it there. The step starts from the target
-            // and turn of the camera that is active, the overview or the strategic view.
-            CameraManager cameras = CameraManager.Instance;
-            BaseCamera camera = cameras.GetActiveCameraType() == CameraType.STRATEGIC ? (BaseCamera)cameras.StrategicCamera : cameras.OverviewCamera;
+            // and turn of the camera that is active, the overview or the strategic view (the
+            // overview's under the action camera, which takes no pan).
+            BaseCamera camera = CameraManager.Instance.GetCurrentCamera() ?? CameraManager.Instance.OverviewCamera;
             Vector3 target = camera.GetTargetPosition() + camera.Container.rotation * new Vector3(pan.x, 0f, pan.y) * PanSpeed * Time.deltaTime;
             MessageBroker.Instance.SendMessage(InputManagerQueues.Default, this, InputManagerMessages.PanTo, target);
         }

@@ -71,7 +71,7 @@ namespace Player
                 // The active camera: the ground point its rig heads for (an action shot's rig where
                 // it stands), the rig's turn, the overview's zoom and the field of view.
                 CameraType kind = CameraManager.Instance.GetActiveCameraType();
-                BaseCamera rig = kind == CameraType.OVERVIEW ? CameraManager.Instance.OverviewCamera : kind == CameraType.STRATEGIC ? (BaseCamera)CameraManager.Instance.StrategicCamera : null;
+                BaseCamera rig = CameraManager.Instance.GetCurrentCamera();
                 Vector3 target = rig != null ? rig.GetTargetPosition() : CameraManager.Instance.ActionCamera.Container.position;
                 text.AppendLine(string.Format(CultureInfo.InvariantCulture, "camera  {0} target {1:0.##;-0.##;0},{2:0.##;-0.##;0},{3:0.##;-0.##;0} turned {6:0}{4} fov {5:0.#}", kind, target.x, target.y, target.z,
                     kind == CameraType.OVERVIEW ? string.Format(CultureInfo.InvariantCulture, " zoom {0:0.##}", CameraManager.Instance.OverviewCamera.CurrentZoomDist) : "", CameraManager.Instance.GetActiveCamera().fieldOfView,
