@@ -52,6 +52,30 @@ namespace Game.Tests.FrontEnd
         }
 
         /// <summary>
+        /// The Librarium's Back takes its screen state off the history, so the campaign's Load, which
+        /// cuts the history back to the campaign's state, leaves a Back that hides the campaign.
+        /// </summary>
+        [Fact]
+        public void BackFromTheLoadListAfterTheLibrariumLeavesOnlyTheHub()
+        {
+            Menu.StartAtHub();
+            MainMenuScreen hub = Menu.Screen<MainMenuScreen>();
+            Host.Click("LibrariumButton");
+            Menu.Settled(Menu.Screen<LibrariumScreen>());
+            Host.Click("BackButton");
+            Menu.Settled(hub);
+            Host.Click("CampaignButton");
+            CampaignScreen campaign = Menu.Screen<CampaignScreen>();
+            Menu.Settled(campaign);
+            Host.Click("LoadButton");
+            Host.RunFrames(30);
+            Host.Click("BackButton");
+            Assert.True(Menu.Settled(hub));
+            Host.RunFrames(30);
+            Assert.False(campaign.gameObject.activeSelf);
+        }
+
+        /// <summary>
         /// The hotseat screen opens beside the hub; after its Back the hub's HotseatButton opens it again.
         /// </summary>
         [Fact]

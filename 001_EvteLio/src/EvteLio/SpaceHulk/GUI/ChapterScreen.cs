@@ -114,18 +114,17 @@ namespace EvteLio.SpaceHulk.GUI
 
         private void OnBackButtonClicked(MonoBehaviour sender)
         {
+            GUIScreenManager.Instance.GotoPreviousState();
             // When no main menu screen instance exists, the main menu is opened through the
             // controller instead.
             if (MainMenuScreen.Instance == null)
             {
                 MainMenuController.Instance.GoToMainMenu();
-                this.Hide();
             }
             else
             {
                 if (!MainMenuScreen.Instance.gameObject.activeSelf)
                     MainMenuScreen.Instance.Show();
-                this.Hide();
             }
         }
 

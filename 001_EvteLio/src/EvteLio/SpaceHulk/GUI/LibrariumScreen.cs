@@ -104,8 +104,7 @@ namespace EvteLio.SpaceHulk.GUI
 			// its branch.
 			if (sender.name == "BackButton")
 			{
-				GUIScreenManager.Instance.ClearAllScreens(false);
-				mainMenuScreen.Show();
+				GUIScreenManager.Instance.GotoPreviousState();
 			}
 
 			else if (sender.name == "ShopButton")

@@ -112,7 +112,7 @@ namespace EvteLio.SpaceHulk.GUI
 			if (sender.name == "BackButton")
 			{
 				SlotNum = -1;
-				Hide();
+				GUIScreenManager.Instance.GotoPreviousState();
 			}
 			else if (sender.name == "CreateHotseatButton")
 			{
