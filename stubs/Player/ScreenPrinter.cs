@@ -59,9 +59,9 @@ namespace Player
                 }
                 text.AppendLine("CP      " + SHModel.Instance.CP);
                 // The tile info over the confirmed tile: its cost badge and the hint (the hit chance).
-                foreach (GUIFromWorldspaceCost cost in Object.FindObjectsOfType<GUIFromWorldspaceCost>())
+                foreach (GUIFromWorldspaceCost cost in Object.FindObjectsOfType<GUIFromWorldspaceCost>().Where(Drawn))
                     text.AppendLine("cost    tile_" + ActionManager.Instance.LastConfirmationTile.Id + " AP " + cost.apLabel.text + (cost.cpLabel.enabled ? " CP " + cost.cpLabel.text : ""));
-                if (CursorHint.Instance != null && CursorHint.Instance.enabled)
+                if (CursorHint.Instance != null && CursorHint.Instance.enabled && Drawn(CursorHint.Instance))
                     text.AppendLine("hint    " + CursorHint.Instance.GetComponentInChildren<UILabel>().text);
                 // The shoulder camera's big view is its window's HUD texture hidden (POVCameraFullscreen).
                 if (Object.FindObjectsOfType<POVCameraFullscreen>().Any(p => !p.hudElement.activeSelf))
