@@ -10,8 +10,20 @@ public class UIButtonKeys : MonoBehaviour
     public UIButtonKeys selectOnLeft;
     public UIButtonKeys selectOnRight;
 
+    // Whether to look again on the next frame: the button that showed this one may hide in the
+    // same frame (a list hidden as the page it opened shows).
+    bool lookAgain;
+
     void OnEnable()
     {
+        SelectIfFirst();
+        lookAgain = startsSelected;
+    }
+
+    void Update()
+    {
+        if (!lookAgain) return;
+        lookAgain = false;
         SelectIfFirst();
     }
 

@@ -75,10 +75,15 @@ namespace Game.Tests.Platform
             Assert.True(Pads(hub, "Circle"));
             Assert.True(Pads(Menu.Screen<ManualScreen>(), "Down", "Down", "Cross", "Down", "Cross"));
             // The rules page takes the selection: Cross turns it; Circle comes back to its button.
-            Assert.True(Pads(Host.Find("RulesScreen").GetComponent<GUIScreen>(), "Cross", "Cross"));
+            GUIScreen rules = Host.Find("RulesScreen").GetComponent<GUIScreen>();
+            Assert.True(Pads(rules, "Cross", "Cross"));
             Assert.True(Host.Find("Page2").activeInHierarchy);
             Assert.True(Pads(Menu.Screen<ManualScreen>(), "Circle"));
             Assert.Equal("RulesButton", UICamera.selectedObject.name);
+            // Opened again, the page's first button takes the selection again.
+            Assert.True(Pads(rules, "Cross"));
+            Assert.Equal("NextPageButton", UICamera.selectedObject.name);
+            Assert.True(Pads(Menu.Screen<ManualScreen>(), "Circle"));
             Assert.True(Pads(hub, "Circle", "Circle"));
             Assert.True(Pads(Menu.Screen<SelectHotseatSlotScreen>(), "Down", "Cross", "Down", "Cross"));
             Assert.Equal(2, SelectHotseatSlotScreen.SlotNum);
