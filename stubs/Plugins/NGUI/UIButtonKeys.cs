@@ -78,7 +78,10 @@ public class UIButtonKeys : MonoBehaviour
 
     void OnClick()
     {
-        // The button to select next may be on a screen that is still to show.
-        if (enabled && selectOnClick != null) UICamera.selectedObject = selectOnClick.gameObject;
+        // The button to select next may be on a screen that is still to show; of its column, the
+        // one that starts selected now takes it (the chapter dialog's chapter in force).
+        if (!enabled || selectOnClick == null) return;
+        UIButtonKeys next = System.Array.Find(selectOnClick.transform.parent.GetComponentsInChildren<UIButtonKeys>(true), k => k.startsSelected);
+        UICamera.selectedObject = (next ?? selectOnClick).gameObject;
     }
 }
