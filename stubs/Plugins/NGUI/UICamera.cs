@@ -105,9 +105,10 @@ public class UICamera : MonoBehaviour
     // A full click on go: OnHover(true) (mouse only), OnPress(true), selection (OnSelect), OnPress(false), OnClick.
     public static bool SimulateClick(GameObject go, int touchID = -1)
     {
+        if (go == null) return false;
         // Click picking hits no object whose collider is switched off.
-        Collider hit = go != null ? go.GetComponent<Collider>() : null;
-        if (go == null || hit != null && !hit.enabled) return false;
+        Collider hit = go.GetComponent<Collider>();
+        if (hit != null && !hit.enabled) return false;
         UICamera cam;
         if (!Pick(touchID, false, out cam)) return false;
         Run(cam, touchID, () => Click(go, touchID, false));

@@ -56,16 +56,16 @@ namespace Game.Tests.FrontEnd
             Assert.True(Menu.Settled(chapter));
             Assert.False(SystemSettings.Instance.SpaceWolvesFirstTry);
             // With a pad alone: Blood Angels is selected first, Down and Cross choose Space Wolves.
-            Pads("Down", "Cross");
+            Assert.True(Menu.Pads(chapter, "Down", "Cross"));
             Assert.Equal(UnitChapter.SpaceWolves, SystemSettings.Instance.Chapter);
             Assert.True(Host.Find("SpaceWolvesPole").GetComponent<Renderer>().enabled);
             Host.Click("BackButton");
             Assert.True(Menu.Settled(Menu.Screen<MainMenuScreen>()));
             Assert.False(Host.Find("ChapterButton").GetComponent<MenuButton>().ShowButtonImage);
             // Opened from the hub, the dialog selects the chapter in force.
-            Pads("Down", "Down", "Down", "Down", "Down", "Cross");
+            Assert.True(Menu.Pads(chapter, "Down", "Down", "Down", "Down", "Down", "Cross"));
             Assert.Equal("SpaceWolvesButton", UICamera.selectedObject.name);
-            Pads("Circle");
+            Assert.True(Menu.Pads(Menu.Screen<MainMenuScreen>(), "Circle"));
 
             Host.Click("CampaignButton");
             Menu.Settled(Menu.Screen<CampaignScreen>());
@@ -80,15 +80,6 @@ namespace Game.Tests.FrontEnd
             Assert.True(Host.RunUntil(() => SHModel.Instance != null, 200));
             Assert.Equal(UnitChapter.SpaceWolves, SHModel.Instance.Chapter);
             Assert.Equal(2, SHModel.Instance.GetUnitsByPlayer(Combat.PlayerManager.Players[0]).Count);
-        }
-
-        static void Pads(params string[] buttons)
-        {
-            foreach (string button in buttons)
-            {
-                Host.Pad(button);
-                Host.RunFrames(20);
-            }
         }
     }
 }

@@ -53,6 +53,17 @@ namespace Game.Tests.FrontEnd
             return Host.RunUntil(() => screen.State == ScreenStates.In && GUIScreenManager.Instance.InTransition == 0, 300);
         }
 
+        /// <summary>Pad buttons as the program's lines give them, each with its frames; then the screen settles.</summary>
+        public static bool Pads(GUIScreen screen, params string[] buttons)
+        {
+            foreach (string button in buttons)
+            {
+                Host.Pad(button);
+                Host.RunFrames(10);
+            }
+            return Settled(screen);
+        }
+
         /// <summary>
         /// Ends the run, so the next test starts the program anew.
         /// </summary>

@@ -60,9 +60,9 @@ namespace Game.Tests.Platform
         public void AfterCircleFromAnEmptyLoadListThePadStillDrivesTheHub()
         {
             Menu.StartAtHub();
-            Assert.True(Pads(Menu.Screen<MainMenuScreen>(), "Cross", "Down", "Cross", "Circle"));
+            Assert.True(Menu.Pads(Menu.Screen<MainMenuScreen>(), "Cross", "Down", "Cross", "Circle"));
             // The selection was left on the hidden Load button: the hub's first button takes it and the key.
-            Assert.True(Pads(Menu.Screen<SelectHotseatSlotScreen>(), "Down", "Cross"));
+            Assert.True(Menu.Pads(Menu.Screen<SelectHotseatSlotScreen>(), "Down", "Cross"));
         }
 
         [Fact]
@@ -70,39 +70,28 @@ namespace Game.Tests.Platform
         {
             Menu.StartAtHub();
             MainMenuScreen hub = Menu.Screen<MainMenuScreen>();
-            Assert.True(Pads(Menu.Screen<OptionsMenuScreen>(), "Down", "Down", "Down", "Cross", "Cross", "Left"));
+            Assert.True(Menu.Pads(Menu.Screen<OptionsMenuScreen>(), "Down", "Down", "Down", "Cross", "Cross", "Left"));
             Assert.True(Host.Find("MusicSlider").GetComponent<EvteLio.SpaceHulk.GUI.Slider>().Result < 1f);
-            Assert.True(Pads(hub, "Circle"));
-            Assert.True(Pads(Menu.Screen<ManualScreen>(), "Down", "Down", "Cross", "Down", "Cross"));
+            Assert.True(Menu.Pads(hub, "Circle"));
+            Assert.True(Menu.Pads(Menu.Screen<ManualScreen>(), "Down", "Down", "Cross", "Down", "Cross"));
             // The rules page takes the selection: Cross turns it; Circle comes back to its button.
             GUIScreen rules = Host.Find("RulesScreen").GetComponent<GUIScreen>();
-            Assert.True(Pads(rules, "Cross", "Cross"));
+            Assert.True(Menu.Pads(rules, "Cross", "Cross"));
             Assert.True(Host.Find("Page2").activeInHierarchy);
-            Assert.True(Pads(Menu.Screen<ManualScreen>(), "Circle"));
+            Assert.True(Menu.Pads(Menu.Screen<ManualScreen>(), "Circle"));
             Assert.Equal("RulesButton", UICamera.selectedObject.name);
             // Opened again, the page's first button takes the selection again.
-            Assert.True(Pads(rules, "Cross"));
+            Assert.True(Menu.Pads(rules, "Cross"));
             Assert.Equal("NextPageButton", UICamera.selectedObject.name);
-            Assert.True(Pads(Menu.Screen<ManualScreen>(), "Circle"));
-            Assert.True(Pads(hub, "Circle", "Circle"));
-            Assert.True(Pads(Menu.Screen<SelectHotseatSlotScreen>(), "Down", "Cross", "Down", "Cross"));
+            Assert.True(Menu.Pads(Menu.Screen<ManualScreen>(), "Circle"));
+            Assert.True(Menu.Pads(hub, "Circle", "Circle"));
+            Assert.True(Menu.Pads(Menu.Screen<SelectHotseatSlotScreen>(), "Down", "Cross", "Down", "Cross"));
             Assert.Equal(2, SelectHotseatSlotScreen.SlotNum);
             // Circle gives the hub back its selection; the locked chapter button is passed over on the way to Quit.
-            Pads(hub, "Circle", "Down", "Down", "Down", "Down", "Cross", "Down", "Cross");
+            Menu.Pads(hub, "Circle", "Down", "Down", "Down", "Down", "Cross", "Down", "Cross");
             Assert.False(Application.QuitRequested);
-            Pads(hub, "Down", "Down", "Down", "Down", "Down", "Cross", "Cross");
+            Menu.Pads(hub, "Down", "Down", "Down", "Down", "Down", "Cross", "Cross");
             Assert.True(Application.QuitRequested);
-        }
-
-        /// <summary>Pad buttons as the program's lines give them, each with its frames; then the screen settles.</summary>
-        static bool Pads(GUIScreen screen, params string[] buttons)
-        {
-            foreach (string button in buttons)
-            {
-                Host.Pad(button);
-                Host.RunFrames(10);
-            }
-            return Menu.Settled(screen);
         }
 
         /// <summary>Holds the button once the prompt shows, until the game has taken it.</summary>
