@@ -67,5 +67,22 @@ namespace Game.Tests.Editor
             Host.Click("Undo");
             Assert.Equal("False;", trigger.GetComponentState()["Condition"]);
         }
+
+        [Fact]
+        public void TheOpenVariableSelectorKeepsClicksFromTheExpressionEditorBehindIt()
+        {
+            EditorDriver.Start();
+            EditorDriver.Place("Trigger", A);
+            var trigger = (IEditableComponent)EditorDriver.Inspector().SceneComponent;
+            Host.Click("EditCondition");
+            Host.Click("SelectVar");
+
+            Assert.False(Host.Click("Ok"));
+            UICamera.SimulateClick(Object.FindObjectsOfType<TreeElement>().First(e => e.Entity.Path == "TurnCount").gameObject);
+            Host.Click("OK");
+            Assert.Null(Object.FindObjectOfType<VariableSelectorDlg>());
+            Host.Click("Ok");
+            Assert.Equal("TurnCount;", trigger.GetComponentState()["Condition"]);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System.IO;
 using EvteLio.SpaceHulk.GUI;
 using Game.Model;
+using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using Player;
 using UnityEngine;
@@ -42,6 +43,26 @@ namespace Game.Tests.InMission
             SaveSlot saved = SaveSlot.LoadFromFile(new MemoryStream(File.ReadAllBytes(file)));
             Assert.Equal(id, saved.SlotId);
             Assert.Equal(model.LevelName, saved.MissionKey);
+        }
+
+        [Fact]
+        public void TheOpenMenuKeepsBoardClicksFromTheBoardUntilBack()
+        {
+            Mission.Play("MessengerOfPurgatory/Mission 1");
+            Mission.Deploy();
+            Mission.Click("Unit 1");
+            SHUnit unit = SHTurnController.Instance.GetCurrentUnit();
+            int ap = unit.AP;
+            string tile = "tile_" + Mission.TilesInState("selection", "move").Find(t => t.GetId() > 2).GetId();
+            Open();
+
+            Assert.False(Host.Click(tile));
+            Assert.False(Host.Click(tile));
+            Assert.Equal(ap, unit.AP);
+            Mission.Click("BackButton");
+            Mission.Click(tile);
+            Mission.Click(tile);
+            Assert.Equal(tile, "tile_" + unit.SafeTile.Id);
         }
 
         [Fact]
