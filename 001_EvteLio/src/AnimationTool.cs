@@ -42,12 +42,12 @@ public class AnimationTool
 
 	public static void SetCulling(Animation body, Animation detail, AnimationCullingType culltype)
 	{
-		PlayAll(body, detail, null,AnimationType.SetCulling, false, 0f, string.Empty, 0f, QueueMode.PlayNow, AnimationCullingType.AlwaysAnimate);
+		PlayAll(body, detail, null,AnimationType.SetCulling, false, 0f, string.Empty, 0f, QueueMode.PlayNow, culltype);
 	}
 	
 	public static void SetCulling(Animation body, Animation detail, Animation parent, AnimationCullingType culltype)
 	{
-		PlayAll(body, detail, parent,AnimationType.SetCulling, false, 0f, string.Empty, 0f, QueueMode.PlayNow, AnimationCullingType.AlwaysAnimate);
+		PlayAll(body, detail, parent,AnimationType.SetCulling, false, 0f, string.Empty, 0f, QueueMode.PlayNow, culltype);
 	}
 	
 	/// <summary>
@@ -114,11 +114,11 @@ public class AnimationTool
 
 		    case AnimationType.SetCulling:
 		    {
-			    body.cullingType = AnimationCullingType.BasedOnRenderers;
+			    body.cullingType = cullType;
 			    if (detail != null)
-				    detail.cullingType = AnimationCullingType.BasedOnRenderers;
+				    detail.cullingType = cullType;
 			    if (parent != null)
-				    parent.cullingType = AnimationCullingType.BasedOnRenderers;
+				    parent.cullingType = cullType;
 			    break;
 		    }
 
