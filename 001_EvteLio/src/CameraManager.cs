@@ -292,8 +292,8 @@ public class CameraManager : MonoBehaviour, IMessageSubscriber
 	
 	private void PanCamera(Vector2 aValue, CameraInputSender aSender, bool doImmediately)
 	{
-		// don't pan in actioncam for gamepad input
-		if (currentCameraType == CameraType.ACTION && aSender == CameraInputSender.GAMEPAD) {
+		// don't pan in actioncam
+		if (currentCameraType == CameraType.ACTION) {
 			return;
 		}
 		GetCurrentCamera().Pan(aValue, doImmediately);
