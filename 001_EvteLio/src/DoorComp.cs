@@ -313,7 +313,7 @@ public class DoorComp : SceneComponent, IIDObject, EvteLio.TXEditor.IEditableCom
 		// instant sample.
 		destroyed = true;
 		//start the animation
-		doorAnimation[destroyedAnim].time = doorAnimation[destroyedAnim].length;
+		doorAnimation[destroyedAnim].time = 0f;
 		doorAnimation[destroyedAnim].speed = 1f;
 		doorAnimation.Play(destroyedAnim, PlayMode.StopAll);
 
