@@ -15,6 +15,9 @@ public class DoorCompEditor : ComponentEditorBase
 		OpenedCheckBox.Checked = OpenedCheckBox.DefaultChecked = (bool)currentState["Open"];
 		JammedCheckBox.Checked = JammedCheckBox.DefaultChecked = (bool)currentState["Jammed"];
 		DestroyedCheckBox.Checked = DestroyedCheckBox.DefaultChecked = (bool)currentState["Destroyed"];
+		OpenedCheckBox.IsEnabled = !JammedCheckBox.Checked && !DestroyedCheckBox.Checked;
+		JammedCheckBox.IsEnabled = !OpenedCheckBox.Checked && !DestroyedCheckBox.Checked;
+		DestroyedCheckBox.IsEnabled = !OpenedCheckBox.Checked && !JammedCheckBox.Checked;
 	}
 
 	public void OnToggleOpened()
