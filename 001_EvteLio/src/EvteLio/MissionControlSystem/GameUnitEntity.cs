@@ -51,6 +51,7 @@ namespace EvteLio.MissionControlSystem
         /// </summary>
         public float setIsAlive(EntityValue sender, float value)
         {
+            if (Unit == null) return value;
             if (Mathf.Abs(value) <= Mathf.Epsilon)
             {
                 Unit.KillUnit();
@@ -64,6 +65,7 @@ namespace EvteLio.MissionControlSystem
         /// </summary>
         public float SetConscious(EntityValue sender, float value)
         {
+            if (Unit == null) return value;
             if (Mathf.Abs(value) <= Mathf.Epsilon)
             {
                 if (Unit.Conscious)
@@ -84,6 +86,7 @@ namespace EvteLio.MissionControlSystem
         /// </summary>
         public float SetDormant(EntityValue sender, float value)
         {
+            if (Unit == null) return value;
             if (Mathf.Abs(value) <= Mathf.Epsilon)
             {
                 if( Unit.Dormant )
@@ -146,6 +149,7 @@ namespace EvteLio.MissionControlSystem
 
             HasExited.CustomValueSet = delegate(EntityValue sender, float value)
             {
+                if (Unit == null) return value;
                 // Writing zero does nothing, since a unit that has exited is not brought back; any
                 // non-zero value makes it exit.
                 if (Mathf.Abs(value) <= Mathf.Epsilon)
