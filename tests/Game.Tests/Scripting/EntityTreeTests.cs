@@ -1,3 +1,4 @@
+using System.Linq;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using Xunit;
@@ -28,6 +29,10 @@ namespace Game.Tests.Scripting
             Assert.True(model.GetUnitByUniqueId("u1").IsDead());
             Assert.Equal(4, ScriptedMission.Value("SpaceMarines.InPlayCount"));
             Assert.Equal(1, ScriptedMission.Value("SpaceMarines.KilledCount"));
+
+            float[] rolls = Enumerable.Range(0, 200).Select(i => ScriptedMission.Value("Random.D6")).ToArray();
+            Assert.All(rolls, roll => Assert.InRange(roll, 1, 6));
+            Assert.Contains(6, rolls);
         }
     }
 }

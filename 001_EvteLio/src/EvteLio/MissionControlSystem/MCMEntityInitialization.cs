@@ -529,26 +529,26 @@ namespace EvteLio.MissionControlSystem {
 			tempEv = (EntityValue)rng.AddChild(new EntityValue("D6"));
 			tempEv.CustomValueGet = delegate(EntityValue sender) {
 					// range is exclusive so the max will never appear
-					return UnityEngine.Random.Range(1, 6);
+					return UnityEngine.Random.Range(1, 7);
 				};
 			tempEv.IsSerializable = false;
 			tempEv = (EntityValue)rng.AddChild(new EntityValue("D6x2"));
 			tempEv.CustomValueGet = delegate(EntityValue sender) {
 					// range is exclusive so the max will never appear
-					return UnityEngine.Random.Range(1, 6) + UnityEngine.Random.Range(1, 6);
+					return UnityEngine.Random.Range(1, 7) + UnityEngine.Random.Range(1, 7);
 				};
 			tempEv.IsSerializable = false;
 			tempEv = (EntityValue)rng.AddChild(new EntityValue("D6x3"));
 			tempEv.CustomValueGet = delegate(EntityValue sender) {
 					// range is exclusive so the max will never appear
-					return UnityEngine.Random.Range(1, 6) + 
-						UnityEngine.Random.Range(1, 6) + UnityEngine.Random.Range(1, 6);
+					return UnityEngine.Random.Range(1, 7) + 
+						UnityEngine.Random.Range(1, 7) + UnityEngine.Random.Range(1, 7);
 				};
 			tempEv.IsSerializable = false;
 			tempEv = (EntityValue)rng.AddChild(new EntityValue("D6x2_10"));
 			tempEv.CustomValueGet = delegate(EntityValue sender) {
 					// range is exclusive so the max will never appear
-					return Mathf.Min((UnityEngine.Random.Range(1, 6) + UnityEngine.Random.Range(1, 6)), 10);
+					return Mathf.Min((UnityEngine.Random.Range(1, 7) + UnityEngine.Random.Range(1, 7)), 10);
 				};
 			tempEv.IsSerializable = false;
 			
