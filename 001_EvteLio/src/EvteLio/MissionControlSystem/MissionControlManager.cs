@@ -410,9 +410,13 @@ namespace EvteLio.MissionControlSystem
 						continue;
 					}
 
-					// A key with no matching entity gives null here. The exception is caught below
-					// and stops the load of all the entries after it.
-					GetEntity(message.Key).Deserialize(message.Value);
+					// A key with no matching entity gives null here and is skipped.
+					IEntity entity = GetEntity(message.Key);
+					if (entity == null)
+					{
+						continue;
+					}
+					entity.Deserialize(message.Value);
 				}
 			}
 			catch (Exception ex)
