@@ -97,7 +97,7 @@ namespace EvteLio.MissionControlSystem
             }
             else
             {
-                this.Unit.KillUnit();
+                this.Unit?.KillUnit();
             }
             return value;
         }
@@ -110,12 +110,12 @@ namespace EvteLio.MissionControlSystem
         {
             if (Math.Abs(value) > Mathf.Epsilon)
             {
-                if (Unit.Unconscious)
+                if (Unit != null && Unit.Unconscious)
                     Unit.Revive(false);
             }
             else
             {
-                if (Unit.Conscious)
+                if (Unit != null && Unit.Conscious)
                     Unit.Hibernate();
             }
             return value;
@@ -129,12 +129,12 @@ namespace EvteLio.MissionControlSystem
         {
             if (Math.Abs(value) > Mathf.Epsilon)
             {
-                if (!Unit.Dormant)
+                if (Unit != null && !Unit.Dormant)
                     Unit.SetDormant();
             }
             else
             {
-                if (Unit.Dormant)
+                if (Unit != null && Unit.Dormant)
                     Unit.SetWake();
             }
             return value;
@@ -200,7 +200,7 @@ namespace EvteLio.MissionControlSystem
             {
                 if (Math.Abs(value) > Mathf.Epsilon)
                 {
-                    Unit.Exit();
+                    Unit?.Exit();
                 }
                 return value;
             };
