@@ -297,8 +297,8 @@ namespace EvteLio.MissionControlSystem
         
         private float onGetIsAtLeastOneBurningHandler(EntityValue sender)
         {
-            // This handler does not guard against a null scene manager, unlike the constructor.
-            if (!Manager.SceneManager.IsInGame)
+            // A missing scene manager is treated as in game, as in the constructor.
+            if (Manager.SceneManager != null && !Manager.SceneManager.IsInGame)
             {
                 return 0f;
             }
@@ -411,7 +411,6 @@ namespace EvteLio.MissionControlSystem
             {
                 GarroTix.NetworkedCombatSystem.Combat.ActionResolver.RegisterResultEvent(ar);
             }
-            GarroTix.NetworkedCombatSystem.Combat.ActionResolver.RegisterResultEvent(ar);
 
             return 1f;
         }
