@@ -58,6 +58,8 @@ namespace EvteLio.SpaceHulk.GUI
 
         private bool isGameSetToStart = false;
 
+        private Coroutine briefingRoutine;
+
         protected override void OnAwake()
         {
 			GameController.InitGlobal();
@@ -78,12 +80,10 @@ namespace EvteLio.SpaceHulk.GUI
             mainbrief.text = string.Empty;
             objective.text = string.Empty;
             maptext.text = string.Empty;
-            if (goCache != null && goCache.Count > 0)
+            if (goCache == null)
             {
-                foreach (GameObject go in goCache.Values)
-                    GameObject.Destroy(go);
+                goCache = new Dictionary<string, GameObject>();
             }
-            goCache = new Dictionary<string, GameObject>();
             if (missionMap != null)
             {
                 GameObject.Destroy(missionMap);
@@ -97,7 +97,7 @@ namespace EvteLio.SpaceHulk.GUI
         /// </summary>
         private IEnumerator DoRunBriefing() 
         {
-            // Clears texts, cached objects and the map left by any earlier run before this one
+            // Clears texts and the map left by any earlier run before this one
             // starts.
             Reset();
 
@@ -231,7 +231,7 @@ namespace EvteLio.SpaceHulk.GUI
 
         /// <summary>
         /// The first lookup for a name is cached, even when nothing is found, so GameObject.Find
-        /// runs once per name per run. Reset destroys every cached object, not just hides it.
+        /// runs once per name. Reset keeps cached objects, so ones hidden earlier can be shown again.
         /// </summary>
         private void ActivateObjects(string target, bool isActive)
         {
@@ -313,7 +313,7 @@ namespace EvteLio.SpaceHulk.GUI
 
         public void RunBriefing()
         {
-            this.StartCoroutine(this.DoRunBriefing());
+            briefingRoutine = this.StartCoroutine(this.DoRunBriefing());
         }
 
         private void OnButtonClicked(MonoBehaviour sender)
@@ -323,7 +323,8 @@ namespace EvteLio.SpaceHulk.GUI
                 // The flag is cleared first, so the screen change below cannot start the mission.
                 isGameSetToStart = false;
                 AudioHandler.Instance.StopAll();
-                this.StopCoroutine("DoRunBriefing");
+                if (briefingRoutine != null)
+                    this.StopCoroutine(briefingRoutine);
                 Reset();
                 this.StartCoroutine(this.StartMusic());
                 GUIScreenManager.Instance.GotoPreviousState();
@@ -331,7 +332,8 @@ namespace EvteLio.SpaceHulk.GUI
             else if (sender.name == "ContinueButton")
             {
                 AudioHandler.Instance.StopAll();
-                this.StopCoroutine("DoRunBriefing");
+                if (briefingRoutine != null)
+                    this.StopCoroutine(briefingRoutine);
                 Reset();
                 // The flag must be set before Hide, because Hide reads it to decide whether to
                 // start the game.
