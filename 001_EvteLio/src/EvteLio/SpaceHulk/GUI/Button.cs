@@ -512,7 +512,7 @@ namespace EvteLio.SpaceHulk.GUI
 
         /// <summary>
         /// Matches an IMGUI key event when one is current, else polls Input.GetKeyUp; modifier
-        /// checks then read Event.current in both cases.
+        /// checks read Event.current when one is current, else poll the modifier keys.
         /// </summary>
         public bool Check()
         {
@@ -524,11 +524,14 @@ namespace EvteLio.SpaceHulk.GUI
             else if (!Input.GetKeyUp(Key))
                 return false;
 
-            if (Event.current.alt != AltDown)
+            bool alt = Event.current != null ? Event.current.alt : (Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt));
+            bool control = Event.current != null ? Event.current.control : (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl));
+            bool shift = Event.current != null ? Event.current.shift : (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift));
+            if (alt != AltDown)
                 return false;
-            if (Event.current.control != CtrlDown)
+            if (control != CtrlDown)
                 return false;
-            if (Event.current.shift != ShiftDown)
+            if (shift != ShiftDown)
                 return false;
 
             if (!Manager.GUIManager.RecievesKeyboardInput)
