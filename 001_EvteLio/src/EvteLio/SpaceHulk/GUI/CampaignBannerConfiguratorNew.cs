@@ -91,11 +91,11 @@ namespace EvteLio.SpaceHulk.GUI
 			y = lowerNumColumns - localIdx / lowerNumColumns;
 			lowerRightRenderer.materials[0].mainTextureOffset = new Vector2(x * 1f / lowerNumColumns + lowerOffset.x, y * 1f / lowerNumRows + lowerOffset.y);
 
-			// The main grid is 3x2. Index 4 gives x = 1 and y = 3 - 1 = 2, so the offset is (1/3,
-			// 2/2 + 0.5), about (0.333, 1.5).
+			// The main grid is 3x2. Index 4 gives x = 1 and y = 2 - 1 = 1, so the offset is (1/3,
+			// 1/2 + 0.5), about (0.333, 1.0).
 			localIdx = mainShapeIdx;
 			x = localIdx % mainNumColumns;
-			y = mainNumColumns - localIdx / mainNumColumns;
+			y = mainNumRows - localIdx / mainNumColumns;
 			mainRenderer.materials[0].mainTextureOffset = new Vector2(x * 1f / mainNumColumns + mainOffset.x, y * 1f / mainNumRows + mainOffset.y);
 
 			// 0 hides both heads, 1 shows the genestealer and 2 the broodlord. Any other value
