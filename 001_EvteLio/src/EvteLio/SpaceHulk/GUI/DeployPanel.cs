@@ -88,6 +88,7 @@ namespace EvteLio.SpaceHulk.GUI
         void SetSelectedSquad(int id)
         {
             selectedSquad = SHModel.Instance.ActiveSquads[id];
+            unitIndex = -1;
             squadNameLabel.text = selectedSquad.LocalizedName.ToUpper();
             var scale = squadNameLabelBack.transform.localScale;
             // The backing sprite is the label's drawn width plus 50. For example, a label 100 wide
@@ -155,12 +156,13 @@ namespace EvteLio.SpaceHulk.GUI
 
         /// <summary>
         /// Searches backward with wraparound from the unit before unitIndex. The loop stops after
-        /// checking unitIndex itself. When unitIndex is -1, the first step goes to the last index
-        /// and then stops at -1, after checking only that last unit.
+        /// checking unitIndex itself. When unitIndex is -1, the search starts at the last index
+        /// and stops after checking every unit once.
         /// </summary>
         SHUnit GetBackUnitToPlace()
         {
-            int i = unitIndex - 1;
+            int start = unitIndex < 0 ? selectedSquad.Units.Count - 1 : unitIndex;
+            int i = start - 1;
             while (true)
             {
                 if(i == -1)
@@ -174,7 +176,7 @@ namespace EvteLio.SpaceHulk.GUI
 
                 // Stop condition once the search has come all the way round to the starting unit,
                 // so the loop ends when nothing matches.
-                if (i == unitIndex)
+                if (i == start)
                     break;
 
                 --i;
