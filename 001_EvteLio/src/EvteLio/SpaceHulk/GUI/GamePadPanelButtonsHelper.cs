@@ -83,20 +83,20 @@ namespace EvteLio.SpaceHulk.GUI
         /// </summary>
         public bool DownButton()
         {
-            this.selectedDownButton = false;
             if (downButton != null)
             {
                 if (ButtonDownHover(this.downButton))
                 {
-                    return this.selectedDownButton;
+                    return false;
                 }
                 else if (!ButtonDownActive(this.downButton))
                 {
-                    return this.selectedDownButton;
+                    return false;
                 }
 
             }
 
+            this.selectedDownButton = false;
             if (SelectButton(this.downButton, true))
             {
                 // The row selection is kept, so UpButton can return to it later.
