@@ -98,7 +98,7 @@ namespace EvteLio.SpaceHulk.GUI
 				this.iconTexture.spriteName = iconName;
                 this.iconTexture.enabled = true;
             }
-            else
+            else if (this.iconTexture != null)
             {
                 this.iconTexture.enabled = false;
             }
