@@ -131,8 +131,8 @@ namespace EvteLio.SpaceHulk.GUI {
         }
 
         /// <summary>
-        /// Rebuilds the save and load slot lists. Up to three rows are shown: occupied slots first,
-        /// then free slots 8 to 10 that are marked as "create new".
+        /// Rebuilds the save and load slot lists. Rows are shown for occupied slots first,
+        /// then for free slots 8 to 10 that are marked as "create new".
         /// </summary>
         void InitGameSlots()
         {
@@ -147,9 +147,8 @@ namespace EvteLio.SpaceHulk.GUI {
             saveGameSlotContainer.transform.DestroyAllChildren();
             loadGameSlotContainer.transform.DestroyAllChildren();
             HashSet<int> freeSlots = new HashSet<int>();
-            // Fixed size of 3: one row for each shown slot. If more than three rows are produced,
-            // the index overflows.
-            UIButtonKeys[] buttons = new UIButtonKeys[3];
+            // Sized for every occupied slot plus the three free slots, so each shown row fits.
+            UIButtonKeys[] buttons = new UIButtonKeys[slots.Count + 3];
             freeSlots.Add(8);
             freeSlots.Add(9);
             freeSlots.Add(10);
@@ -206,13 +205,18 @@ namespace EvteLio.SpaceHulk.GUI {
                 i++;
             }
 
-            // Links the three save rows for up and down navigation. This assumes exactly three
-            // rows were built.
+            // Links the save rows for up and down navigation. At least three rows are always
+            // built, one for each free or occupied slot from 8 to 10.
             buttons[0].startsSelected = true;
             buttons[0].selectOnDown = buttons[1];
             buttons[1].selectOnUp = buttons[0];
             buttons[1].selectOnDown = buttons[2];
             buttons[2].selectOnUp = buttons[1];
+            for (int row = 3; row < i; row++)
+            {
+                buttons[row - 1].selectOnDown = buttons[row];
+                buttons[row].selectOnUp = buttons[row - 1];
+            }
 
         }
 
