@@ -125,5 +125,17 @@ namespace Game.Tests.FrontEnd
             Assert.Equal(MenuButton.ButtonState.Active, next.State);
             Assert.Empty(Menu.Errors);
         }
+
+        [Fact]
+        public void TheStoryPageShowsEveryLineThatFitsItsWindow()
+        {
+            OpenLibrarium();
+            Host.Click("ManualButton");
+            Assert.True(Menu.Settled(Menu.Screen<ManualScreen>()));
+            Host.Click("StoryButton");
+            Host.RunFrames(30);
+            UILabel text = Host.Find("StoryScreen").transform.Find("Text").GetComponent<UILabel>();
+            Assert.Equal("MANUAL_STORY_LINE1\nMANUAL_STORY_LINE2\nMANUAL_STORY_LINE3", text.text);
+        }
     }
 }

@@ -110,10 +110,14 @@ namespace EvteLio.SpaceHulk.GUI
                 }
             }
 
-            // Removes the text after the last newline. In forward mode the leading newline remains
-            // and the last line is cut; reversed mode drops the trailing newline.
+            // Removes the separator newline: forward mode drops the leading newline; reversed mode
+            // drops the trailing newline.
             var removeIndex = show.LastIndexOf("\n");
-            if (removeIndex > 0)
+            if (!ReverseList && show.StartsWith("\n"))
+            {
+                show = show.Substring(1);
+            }
+            else if (removeIndex > 0)
             {
                 show = show.Substring(0, removeIndex);
             }
