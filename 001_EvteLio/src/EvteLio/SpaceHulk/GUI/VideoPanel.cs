@@ -79,6 +79,8 @@ namespace EvteLio.SpaceHulk.GUI {
 
             // Adjust some of the settings
             this.gammaSlider.Result = 1.0f / (SystemSettings.Instance.Gamma);
+            vfxCheckBox.Checked = SystemSettings.Instance.ShowVFX;
+            lightmapsCheckBox.Checked = SystemSettings.Instance.UseDynamicLights;
         }
 
         /// <summary>
