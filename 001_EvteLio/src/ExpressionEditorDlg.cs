@@ -130,6 +130,7 @@ public class ExpressionEditorDlg : MonoBehaviour
             else
             {
                 // update from beigin
+                expOperators[0] = string.Empty;
                 expLabelButtons[0].Label.text = expParts[0];
                 expLabelButtons[0].SetPosition(0, 0);
             }

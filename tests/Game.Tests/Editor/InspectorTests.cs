@@ -64,6 +64,13 @@ namespace Game.Tests.Editor
             Host.Click("Ok");
 
             Assert.Equal("TurnCount>5;", trigger.GetComponentState()["Condition"]);
+            // Removing the first part leaves the next one first, without its operator.
+            Host.Click("EditCondition");
+            UICamera.SimulateClick(Object.FindObjectOfType<ExpressionEditorDlg>().expLabelButtons[0].gameObject);
+            Host.Click("Remove");
+            Host.Click("Ok");
+            Assert.Equal("5;", trigger.GetComponentState()["Condition"]);
+            Host.Click("Undo");
             Host.Click("Undo");
             Assert.Equal("False;", trigger.GetComponentState()["Condition"]);
         }
