@@ -743,6 +743,7 @@ public class GSMoveHandler : MonoBehaviour
     {
         InterruptMovement();
         StopAllCoroutines();
+        syncOverwatch = false;
         // Stopping the coroutines can skip the line that clears this flag, so it is cleared here
         // or later unjams would stay silent.
         processingUnjam = false;
