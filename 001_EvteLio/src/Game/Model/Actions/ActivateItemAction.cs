@@ -89,7 +89,7 @@ namespace Game.Model.Actions
 
             // Returns only the first saved event.
             if (sendEvents == false)
-                return action.SavedEvents[0];
+                return (action.SavedEvents != null && action.SavedEvents.Count > 0) ? action.SavedEvents[0] : null;
 
             return null;
         }
