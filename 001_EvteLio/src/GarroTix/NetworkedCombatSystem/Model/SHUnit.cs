@@ -1591,7 +1591,7 @@ namespace GarroTix.NetworkedCombatSystem.Model
                 SafeTile.RemoveObjectUnit(this);
             }
 
-            if (OnUnitKilled != null)
+            if (ObjectUnit && OnUnitKilled != null)
             {
                 OnUnitKilled(this);
             }
