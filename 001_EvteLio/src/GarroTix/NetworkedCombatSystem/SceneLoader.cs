@@ -54,8 +54,8 @@ namespace GarroTix.NetworkedCombatSystem
 			bounds.xMin = gridPos.x - MARGIN_H - 10.0f;
 			// Rect y is used as world z. With m=10, n=12, offsets 0: gridPos=(1,0,19), giving
 			// xMin=-29, yMin=-40, xMax=44, yMax=49.
-			bounds.yMin = -m*scale - MARGIN_H;
-			bounds.xMax = n*scale + MARGIN_H;
+			bounds.yMin = offset.z - m*scale - MARGIN_H;
+			bounds.xMax = offset.x + n*scale + MARGIN_H;
 			bounds.yMax = gridPos.z + MARGIN_H + 10.0f;
 			CameraManager.Instance.CameraBounds = bounds;
 		}
