@@ -55,6 +55,7 @@ public class InputManager : MonoBehaviour, IMessageSubscriber
 			else
 			{
 				blockSelector = value;
+				discardFrameInput = -1;
 			}
 		}
 	}
