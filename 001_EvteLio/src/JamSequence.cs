@@ -25,7 +25,7 @@ public class JamSequence : ActionSequence
         RightSequences[0] = new SequenceClip(
             new[] {true},
             new[] { "Right_00_JamSource" },
-            SequenceClip.LineOfActionDirection.LEFT);
+            SequenceClip.LineOfActionDirection.RIGHT);
     }
 
     private void CreateLeft()
