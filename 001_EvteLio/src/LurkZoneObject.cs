@@ -110,9 +110,8 @@ public class LurkZoneObject : MonoBehaviour
             myBlip.SetActive(true);
             myBlip.transform.position = pos;
             myBlip.transform.rotation = rot;
-            // localScale returns a copy of the vector, so Set changes only that copy and the blip
-            // scale stays as it was.
-            myBlip.transform.localScale.Set(unitsCount, unitsCount, unitsCount);
+            // The blip grows with the number of units waiting in the zone.
+            myBlip.transform.localScale = new Vector3(unitsCount, unitsCount, unitsCount);
 
             Player playerext = SHTurnController.Instance.GetCurrentPlayer();
             // The count icons appear only on a computer-controlled blue forces turn, and only for
