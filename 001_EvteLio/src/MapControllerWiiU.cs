@@ -32,7 +32,6 @@ public class MapControllerWiiU : MonoBehaviour
     EvteLio.SpaceHulk.GUI.Button currentButton;
 
     void Start(){   
-        Destroy(this);
         this.strategicCamera = CameraManager.Instance.StrategicCamera;
         MakeZoom();
     }
