@@ -48,9 +48,8 @@ public class MoveActionView : ActionView
     public override bool IsAvaliable(params object[] args)
     {
         SHUnit unit = TurnController.GetCurrentUnit() as SHUnit;
-        // A null current unit throws here; the check assumes a unit is always selected when this
-        // is asked.
-        return unit.AP > 0;
+        // With no current unit, or one that is not an SHUnit, the action is not available.
+        return unit != null && unit.AP > 0;
     }
 
     public override bool BeforeSelectAction(ActionView previousActionView, params object[] args)
