@@ -50,7 +50,7 @@ public class MovieDirector : MonoBehaviour
 		yield return new WaitForSeconds(Action01FlamerFire);
 		
 		ZaelActor.GetComponent<Animation>().CrossFadeQueued("HeavyFlamerShoot", 0.2f, QueueMode.CompleteOthers);
-		ZaelActor.GetComponent<Animation>().CrossFadeQueued("Idle01", 0.2f, QueueMode.PlayNow);
+		ZaelActor.GetComponent<Animation>().CrossFadeQueued("Idle01", 0.2f, QueueMode.CompleteOthers);
 		
 		yield return new WaitForSeconds(1f);
 
