@@ -193,6 +193,9 @@ public class OverwatchHandler : MonoBehaviour {
 	public void Interrupt() {
 		StopOverwatchAnimation();
 		StopAllCoroutines();
+		playingKill = false;
+		playingJam = false;
+		playingExplosion = false;
 	}
 
 	private IEnumerator ProcessJam() {
