@@ -128,8 +128,8 @@ public class SaveGameController : MonoBehaviour
     {
         UnityEngine.Debug.LogWarning("Is neccesary real load here ??");
         SaveSlot autoSaveSlot;
-        // The autosave is looked up under slot id 0.
-        if (slots.TryGetValue(0, out autoSaveSlot))
+        // The autosave is looked up under slot id 6.
+        if (slots.TryGetValue(6, out autoSaveSlot))
             return autoSaveSlot;
         return null;
     }
@@ -319,7 +319,7 @@ public class SaveGameController : MonoBehaviour
         if (autosave == null)
             return;
 
-        LoadGame(0);
+        LoadGame(autosave.SlotId);
     }
 
     public bool CanContinue()
