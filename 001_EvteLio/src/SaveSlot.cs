@@ -36,12 +36,14 @@ public class SaveSlot
 
         // Convert.ToDateTime uses the current culture, as DateTime.Now's formatting does when
         // saving.
-        timestamp = Convert.ToDateTime(split[6]);
+        int dateParts = DateTime.Now.ToString().Split('-').Length;
+        int dateStart = split.Length - dateParts;
+        timestamp = Convert.ToDateTime(string.Join("-", split, dateStart, dateParts));
 
-        gameType = (GameType)Enum.Parse(typeof(GameType), split[3]);
-        nextMission = bool.Parse(split[4]);
+        gameType = (GameType)Enum.Parse(typeof(GameType), split[dateStart - 3]);
+        nextMission = bool.Parse(split[dateStart - 2]);
 
-        gameDifficulty = (GameDifficulty)Enum.Parse(typeof(GameDifficulty), split[5]);
+        gameDifficulty = (GameDifficulty)Enum.Parse(typeof(GameDifficulty), split[dateStart - 1]);
     }
 
     public SaveSlot(int slotId, MissionData mission, GameType gameType, GameDifficulty gameDifficulty)
