@@ -65,13 +65,12 @@ public class SelectUnitActionView : ActionView
     public static void AddTeammatesTiles(SHUnit unit, List<SHTileModel> resTiles, ArrayList usableTiles)
     {
         // A unit already active this turn cannot switch, so no tiles are added.
-        if (unit.ActiveForTurn)
+        if ((unit != null) && unit.ActiveForTurn)
             return;
 
         foreach (SHUnit other in SHModel.Instance.GetGameAliveUnitsByPlayer(Combat.TurnController.GetCurrentPlayer()))
         {
-            // The current unit is skipped; a null unit skips nothing here, although the
-            // ActiveForTurn check above already needs a non-null one.
+            // The current unit is skipped; a null unit skips nothing here.
             if ((unit != null) && (other == unit))
                 continue;
 
