@@ -35,7 +35,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     private void Awake()
     {
         // A later copy destroys its own GameObject, so the first instance is the one kept.
-        if (m_instance != null)
+        if (m_instance != null && m_instance != this)
         {
             Debug.LogWarning("Previos instance of singleton class " + typeof(T) + " already exists. This one will be destroyed.");
             Destroy(gameObject);
