@@ -498,10 +498,10 @@ public class SoldierMoveHandler : MonoBehaviour
                 // A backward step always gets a single reverse clip, whatever its position in the
                 // run, and never joins the start, cycle or finish pattern.
                 if (isBack) {
-                    if (isFront && isLeft) {
+                    if (isLeft) {
                         moveAnimations.Add("ReverseWalk1TileLeft");
                         animationNodes.Add(next);
-                    } else if (isFront && isRight) {
+                    } else if (isRight) {
                         moveAnimations.Add("ReverseWalk1TileRight");
                         animationNodes.Add(next);
                     } else {
