@@ -86,6 +86,7 @@ public class UIFrameworkManager : MonoBehaviour
             pos.z = -(i) * 20 - 100;
             trans.localPosition = pos;
         }
+        setModalPreventer();
     }
 
     /// <summary>
@@ -117,6 +118,7 @@ public class UIFrameworkManager : MonoBehaviour
             if (ScreenSize != screenSize)
             {
                 ScreenSize = screenSize;
+                setModalPreventer();
                 Rearrange();
             }
             yield return new WaitForSeconds(1);
