@@ -46,7 +46,7 @@ public class ViewportManager : MonoBehaviour {
 		// The starting zoom is taken from the camera height, which the Zoom setter then clamps to
 		// the range from MinZoomDistance to MaxZoomDistance.
 		Zoom = cam.transform.localPosition.y;
-		Rotation = Container.localRotation.eulerAngles;
+		_rotation = Container.localRotation.eulerAngles;
 		SetViewMode (true);
 	}
 
