@@ -56,12 +56,12 @@ public class YoutubeVideoPlayerForAndroid : VideoPlayer
     }
 
     /// <summary>
-    /// Polls the Java flag each frame; Stop fires its event again on every frame while the flag
-    /// stays true.
+    /// Polls the Java flag each frame while playing; Stop fires its event once when the flag
+    /// becomes true.
     /// </summary>
     private void Update()
     {
-        if (youtubePlayer != null && youtubePlayer.GetStatic<bool>("VideoFinish"))
+        if (playing && youtubePlayer != null && youtubePlayer.GetStatic<bool>("VideoFinish"))
         {
             Stop();
         }
