@@ -105,7 +105,7 @@ namespace GarroTix.Core
 			{
 				try
 				{
-					using (MemoryStream memory = new MemoryStream ()) 
+					using (FileStream memory = new FileStream (fileName, FileMode.Create)) 
 					{
 						using (CryptoStream encStream = new CryptoStream (memory, crypter.CreateEncryptor (), CryptoStreamMode.Write)) 
 						{
@@ -133,7 +133,7 @@ namespace GarroTix.Core
 			{
 				try
 				{
-					using (MemoryStream memory = new MemoryStream ()) 
+					using (FileStream memory = new FileStream (fileName, FileMode.Create)) 
 					{
 						using (BinaryWriter binaryWriter = new BinaryWriter (memory)) 
 						{
@@ -162,7 +162,7 @@ namespace GarroTix.Core
 			{
 				try
 				{
-					using (MemoryStream memory = new MemoryStream ()) 
+					using (FileStream memory = new FileStream (fileName, FileMode.Open, FileAccess.Read)) 
 					{
 						using (CryptoStream encStream = new CryptoStream(memory, crypter.CreateDecryptor(), CryptoStreamMode.Read))
 						{
@@ -190,7 +190,7 @@ namespace GarroTix.Core
 			{
 				try
 				{
-					using (MemoryStream memory = new MemoryStream ()) 
+					using (FileStream memory = new FileStream (fileName, FileMode.Open, FileAccess.Read)) 
 					{
 						using (BinaryReader reader = new BinaryReader(memory))
 						{
