@@ -154,8 +154,9 @@ namespace GarroTix.NetworkedCombatSystem
 
     #region UnitRemoved
     /// <summary>
-    /// Unlike the other events this one is not marked Serializable.
+    /// Like the other events this one is marked Serializable.
     /// </summary>
+    [Serializable]
     public class UnitRemovedEvent : BaseEvent, IResultEvent
     {
 	#region Members
