@@ -470,6 +470,10 @@ namespace GarroTix.NetworkedCombatSystem.Model
 	/// </summary>
 	public void AddUnit(GameUnit unit)
 	{
+	    if (unitsHash.Count == 0 && (units.Count > 0 || objectUnits.Count > 0))
+	    {
+		PrecacheUnits();
+	    }
 	    if (unitsHash.ContainsKey(unit.Id))
 	    {
 		Debug.LogError("Model already has unit with this id: " + unit.Id);
