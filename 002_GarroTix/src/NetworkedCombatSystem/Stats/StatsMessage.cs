@@ -87,6 +87,11 @@ namespace GarroTix.NetworkedCombatSystem.Stats
         {
             int hitVal;
 
+            if (message.Keys.Count != keys.Count)
+            {
+                return false;
+            }
+
             foreach (string key in message.Keys.Keys)
             {
                 if (!keys.TryGetValue(key, out hitVal))
