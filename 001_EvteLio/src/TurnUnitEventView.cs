@@ -63,11 +63,11 @@ public class TurnUnitEventView : EventView {
 
         int turnsCount = 1;
         TurnType finalTurnType = turnType;
-        // A controllable unit shows a 180 degree turn as two 45 degree steps in one randomly
+        // A controllable unit shows a 180 degree turn as two quarter turns in one randomly
         // picked direction; every other unit or turn type takes a single step.
         if (um.Unit.Faction == UnitFaction.Faction1 && turnType == TurnType.Turn180) {
             int turnRnd = GarroTix.NetworkedCombatSystem.Combat.Random.Next(2);
-            finalTurnType = turnRnd == 0 ? TurnType.Turn45Left : TurnType.Turn45Right;
+            finalTurnType = turnRnd == 0 ? TurnType.Left : TurnType.Right;
             turnsCount = 2;
         }
 
