@@ -40,7 +40,7 @@ public class PassObjectActionView : ActionView
     public override bool IsAvaliable(params object[] args)
     {
         SHUnit unit = TurnController.GetCurrentUnit() as SHUnit;
-        if (unit.AP < 1)
+        if (unit == null || unit.AP < 1)
             return false;
 
         if (unit.Faction != UnitFaction.Faction1)
