@@ -532,19 +532,18 @@ public class IOSInput : IInput
 
 	private Vector3 GetTouchPosition(Touch touch)
 	{
-		Vector3 result = touch.position;
-		return result;
+		return touch.position;
 	}
 
 	private void HandleSwipe()
 	{
-		float num = Vector2.Distance(Input.touches[0].position, Input.touches[1].position) / dpi;
+		float fingerDistance = Vector2.Distance(Input.touches[0].position, Input.touches[1].position) / dpi;
 		// Skips frames where both fingers share a position.
-		if (num == 0f)
+		if (fingerDistance == 0f)
 		{
 			return;
 		}
-		if (num > maxSwipeDistance)
+		if (fingerDistance > maxSwipeDistance)
 		{
 			stateMachine.ApplyTransition(InputTransitions.SwipeZoom);
 			return;
@@ -555,8 +554,8 @@ public class IOSInput : IInput
 			initialSwipePosition = Input.touches[0].position;
 			swipePositionSet = true;
 		}
-		float num2 = Vector2.Distance(Input.touches[0].position, initialSwipePosition) / dpi;
-		if (num2 >= swipeRotationTriggerDistance)
+		float swipeDistance = Vector2.Distance(Input.touches[0].position, initialSwipePosition) / dpi;
+		if (swipeDistance >= swipeRotationTriggerDistance)
 		{
 			bool left = Input.touches[0].position.x - initialSwipePosition.x < 0f;
 			CameraManager.Instance.RotateCamera(left);
@@ -567,19 +566,19 @@ public class IOSInput : IInput
 
 	private void HandleZoom()
 	{
-		float num = Vector2.Distance(Input.touches[0].position, Input.touches[1].position) / dpi;
-		if (!(num == 0f))
+		float fingerDistance = Vector2.Distance(Input.touches[0].position, Input.touches[1].position) / dpi;
+		if (!(fingerDistance == 0f))
 		{
 			// A value of 0 marks a fresh zoom, reset on entering Zoom.
 			if (initialZoomDistance == 0f)
 			{
-				initialZoomDistance = num;
+				initialZoomDistance = fingerDistance;
 				initialFOV = CameraManager.Instance.GetActiveCamera().fieldOfView;
 			}
 			// Example: 2 in apart at FOV 60 spread to 3 in gives ratio 1.5 and FOV 40. Pinched to
 			// 1 in gives 120, clamped to 90.
-			float num2 = num / initialZoomDistance;
-			wantedZoom = Mathf.Clamp(initialFOV / num2, maxZoom, minZoom);
+			float zoomRatio = fingerDistance / initialZoomDistance;
+			wantedZoom = Mathf.Clamp(initialFOV / zoomRatio, maxZoom, minZoom);
 		}
 	}
 
