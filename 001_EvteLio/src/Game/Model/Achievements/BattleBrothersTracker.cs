@@ -25,8 +25,8 @@ namespace Game.Model.Achievements
 
 		public override string GetCurrentScore()
 		{
-			int num = Math.Abs(GetNextLevel());
-			return string.Format(Localizer.GetText(""), Math.Min(this.currentValue, num), num);
+			int nextLevel = Math.Abs(GetNextLevel());
+			return string.Format(Localizer.GetText(""), Math.Min(this.currentValue, nextLevel), nextLevel);
 		}
 
 		public override AchievementLevel ProcessMessage(Message msg)

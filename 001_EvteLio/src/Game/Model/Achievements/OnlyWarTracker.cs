@@ -29,8 +29,8 @@ namespace Game.Model.Achievements
 		{
 			// The cap keeps the shown count from passing the target: with 9 kills toward a target
 			// of 5 the text reads 5 of 5.
-			int num = Math.Abs(GetNextLevel());
-			return string.Format(Localizer.GetText(""), Math.Min(this.currentValue, num), num);
+			int nextLevel = Math.Abs(GetNextLevel());
+			return string.Format(Localizer.GetText(""), Math.Min(this.currentValue, nextLevel), nextLevel);
 		}
 
 		public override AchievementLevel ProcessMessage(Message msg)

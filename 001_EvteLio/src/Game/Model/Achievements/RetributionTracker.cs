@@ -26,8 +26,8 @@ namespace Game.Model.Achievements
 
 		public override string GetCurrentScore()
 		{
-			int num = Math.Abs(GetNextLevel());
-			return string.Format(Localizer.GetText(""), Math.Min(this.currentValue, num), num);
+			int nextLevel = Math.Abs(GetNextLevel());
+			return string.Format(Localizer.GetText(""), Math.Min(this.currentValue, nextLevel), nextLevel);
 		}
 
 		public override AchievementLevel ProcessMessage(Message msg)
@@ -38,17 +38,17 @@ namespace Game.Model.Achievements
 			{
 				return AchievementLevel.NotReached;
 			}
-			int num;
-			// num receives the size of the win from the check; a win by 0 adds nothing and nothing
+			int winBy;
+			// winBy receives the size of the win from the check; a win by 0 adds nothing and nothing
 			// is saved.
-			if (attackEvent.CheckCloseUnitAttackWinBy(WeaponKitID.PowerSword.ToString(), out num))
+			if (attackEvent.CheckCloseUnitAttackWinBy(WeaponKitID.PowerSword.ToString(), out winBy))
 			{
-				if (num == 0)
+				if (winBy == 0)
 				{
 					return AchievementLevel.NotReached;
 				}
 				// Adds up the margins of close-combat wins with a power sword across all attacks.
-				this.currentValue += num;
+				this.currentValue += winBy;
 				AchievementsHelper.SetAchievementValue(this);
 				PersistTrackerData();
 			}
