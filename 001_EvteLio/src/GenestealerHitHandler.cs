@@ -192,15 +192,15 @@ public class GenestealerHitHandler : MonoBehaviour, UnitHitHandler {
 			yield return new WaitForSeconds(0.5f);
 			PowerMeleeImpact();
 
-			GameObject obj = Instantiate(genestealerBloodImpactFXPrefab) as GameObject;
+			GameObject bloodImpact = Instantiate(genestealerBloodImpactFXPrefab) as GameObject;
 
-			obj.transform.position = unitManager.transform.position;
-			Destroy(obj, 3f);
+			bloodImpact.transform.position = unitManager.transform.position;
+			Destroy(bloodImpact, 3f);
 
-			GameObject obj2 = Instantiate(genestealerHeadExplodeFXPrefab) as GameObject;
+			GameObject headExplosion = Instantiate(genestealerHeadExplodeFXPrefab) as GameObject;
 
-			obj2.transform.position = unitManager.transform.position;
-			Destroy(obj2, 2.5f);
+			headExplosion.transform.position = unitManager.transform.position;
+			Destroy(headExplosion, 2.5f);
 		}
 	}
 
