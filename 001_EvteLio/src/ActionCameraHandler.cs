@@ -125,16 +125,16 @@ public class ActionCameraHandler : IMessageSubscriber
         // Nine ids, matching the nine branches in OnMessage. A new branch never fires unless its
         // id is added here.
         List<int> lstOfActionEvents = new List<int>();
-        lstOfActionEvents.Add(3);
-        lstOfActionEvents.Add(2);
-        lstOfActionEvents.Add(9); 
-        lstOfActionEvents.Add(8);
-        lstOfActionEvents.Add(10);
-        lstOfActionEvents.Add(11);
-        lstOfActionEvents.Add(12);
-        lstOfActionEvents.Add(13);
+        lstOfActionEvents.Add((int)CameraEventMessages.Jam);
+        lstOfActionEvents.Add((int)CameraEventMessages.Kill);
+        lstOfActionEvents.Add((int)CameraEventMessages.KillClose); 
+        lstOfActionEvents.Add((int)CameraEventMessages.Flamer);
+        lstOfActionEvents.Add((int)CameraEventMessages.AssaultCannon);
+        lstOfActionEvents.Add((int)CameraEventMessages.AssaultCannonOverwatch);
+        lstOfActionEvents.Add((int)CameraEventMessages.VeryCloseKill);
+        lstOfActionEvents.Add((int)CameraEventMessages.DiagonalKill);
 
-        lstOfActionEvents.Add(4);
+        lstOfActionEvents.Add((int)CameraEventMessages.ExitActionCam);
 
         GarroTix.Core.MessageBroker.Instance.AddSubscriber(CameraEventQueues.Default, this, lstOfActionEvents);
     }

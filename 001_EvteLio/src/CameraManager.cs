@@ -272,9 +272,9 @@ public class CameraManager : MonoBehaviour, IMessageSubscriber
 	private void InitSubsciptions()
 	{
 		List<int> messages = new List<int>();
-		messages.Add(0);
-		messages.Add(4);
-		messages.Add(1);
+		messages.Add((int)InputManagerMessages.Pan);
+		messages.Add((int)InputManagerMessages.PanTo);
+		messages.Add((int)InputManagerMessages.Zoom);
 		MessageBroker.Instance.AddSubscriber(InputManagerQueues.Default, this, messages);
 	}
 	

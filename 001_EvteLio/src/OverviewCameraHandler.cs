@@ -64,13 +64,13 @@ public class OverviewCameraHandler : IMessageSubscriber {
 	private void InitSubscriptions()
 	{
 		List<int> messages = new List<int>();
-		messages.Add(3);
-		messages.Add(2);
-		messages.Add(0);
-		messages.Add(1);
-		messages.Add(5);
-		messages.Add(6);
-		messages.Add(7);
+		messages.Add((int)CameraEventMessages.Jam);
+		messages.Add((int)CameraEventMessages.Kill);
+		messages.Add((int)CameraEventMessages.Move);
+		messages.Add((int)CameraEventMessages.Reveal);
+		messages.Add((int)CameraEventMessages.PlaceUnit);
+		messages.Add((int)CameraEventMessages.AutoPanStart);
+		messages.Add((int)CameraEventMessages.AutoPanStop);
 		MessageBroker.Instance.AddSubscriber(CameraEventQueues.Default, this, messages);
 	}
 }
