@@ -105,9 +105,9 @@ namespace GarroTix.Core
 			{
 				try
 				{
-					using (FileStream memory = new FileStream (fileName, FileMode.Create)) 
+					using (FileStream file = new FileStream (fileName, FileMode.Create)) 
 					{
-						using (CryptoStream encStream = new CryptoStream (memory, crypter.CreateEncryptor (), CryptoStreamMode.Write)) 
+						using (CryptoStream encStream = new CryptoStream (file, crypter.CreateEncryptor (), CryptoStreamMode.Write)) 
 						{
 							using (BinaryWriter binaryWriter = new BinaryWriter(encStream)) 
 							{
@@ -133,9 +133,9 @@ namespace GarroTix.Core
 			{
 				try
 				{
-					using (FileStream memory = new FileStream (fileName, FileMode.Create)) 
+					using (FileStream file = new FileStream (fileName, FileMode.Create)) 
 					{
-						using (BinaryWriter binaryWriter = new BinaryWriter (memory)) 
+						using (BinaryWriter binaryWriter = new BinaryWriter (file)) 
 						{
 							binaryWriter.Write(plist.Count);
 							
@@ -162,9 +162,9 @@ namespace GarroTix.Core
 			{
 				try
 				{
-					using (FileStream memory = new FileStream (fileName, FileMode.Open, FileAccess.Read)) 
+					using (FileStream file = new FileStream (fileName, FileMode.Open, FileAccess.Read)) 
 					{
-						using (CryptoStream encStream = new CryptoStream(memory, crypter.CreateDecryptor(), CryptoStreamMode.Read))
+						using (CryptoStream encStream = new CryptoStream(file, crypter.CreateDecryptor(), CryptoStreamMode.Read))
 						{
 							using (BinaryReader reader = new BinaryReader(encStream))
 							{
@@ -190,9 +190,9 @@ namespace GarroTix.Core
 			{
 				try
 				{
-					using (FileStream memory = new FileStream (fileName, FileMode.Open, FileAccess.Read)) 
+					using (FileStream file = new FileStream (fileName, FileMode.Open, FileAccess.Read)) 
 					{
-						using (BinaryReader reader = new BinaryReader(memory))
+						using (BinaryReader reader = new BinaryReader(file))
 						{
 							int count = reader.ReadInt32();
 							
