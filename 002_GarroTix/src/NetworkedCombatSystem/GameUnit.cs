@@ -336,7 +336,7 @@ namespace GarroTix.NetworkedCombatSystem
 			get
 			{
 				// Upper bound is exclusive, so values 0 to 3.
-				return (UnitDirections)Combat.Random.Next(0, (int)4);
+				return (UnitDirections)Combat.Random.Next(0, 4);
 			}
 		}
 
