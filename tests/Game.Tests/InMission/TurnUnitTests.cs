@@ -61,6 +61,14 @@ namespace Game.Tests.InMission
             Host.RunUntil(() => view.AsyncEvent == null, 300);
             Vector3 side = GameManager.Instance.Grid.GetTile(start.GetTileInDirection(facing).Id).GetObjectPosition() - GameManager.Instance.Grid.GetTile(start.Id).GetObjectPosition();
             Assert.True(Vector3.Angle(side, view.transform.forward) < 1f, "the view faces " + view.transform.forward);
+
+            // An about-turn is shown as two quarter turns and leaves the view facing the other way.
+            Mission.Click("tile_" + start.Id);
+            Mission.Click("tile_" + start.GetTileInDirection(TileModel.Turn180(facing)).Id);
+            Assert.Equal(TileModel.Turn180(facing), unit.Direction);
+            Assert.Equal(ap - 3, unit.AP);
+            Host.RunUntil(() => view.AsyncEvent == null, 300);
+            Assert.True(Vector3.Angle(-side, view.transform.forward) < 1f, "the view faces " + view.transform.forward);
         }
 
         [Fact]
