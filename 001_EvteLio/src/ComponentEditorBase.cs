@@ -92,6 +92,9 @@ public abstract class ComponentEditorBase : MonoBehaviour
 		// Update current state
 		currentState = SceneComponent.GetComponentState();
 		Name = SceneComponent.ID;
+		// What the last Init made in the scene (a zone's tile markers) goes before Init makes it
+		// again.
+		AfterDestroy();
 		Init();
 	}
 

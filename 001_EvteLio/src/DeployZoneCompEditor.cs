@@ -20,13 +20,6 @@ public class DeployZoneCompEditor : ComponentEditorBase
 		// Init runs again after every change, so the tile markers created here are recreated each
 		// time.
 		var offsets = (ZoneTile[])currentState["TileOffsets"];
-		if (tiles != null)
-		{
-			foreach (var tile in tiles)
-			{
-				Destroy(tile);
-			}
-		}
 		tiles = new GameObject[offsets.Length];
 
 		// Snaps the component to an even grid in x and z and takes the offset back to that corner
