@@ -26,14 +26,12 @@ namespace Game.Model.Actions
 
         public override void Execute()
         {
-            Expression expr = Expression.Parse(this.ExpressionText);
-
             try
             {
                 Debugger.L("Executing: " + this.ExpressionText + "\n");
-                // The expression runs inside the try, so an unknown command is logged instead of
-                // thrown.
-                Debugger.L("Executed with result: " + expr.Execute());
+                // The expression is parsed and run inside the try, so an unknown or malformed
+                // command is logged instead of thrown.
+                Debugger.L("Executed with result: " + Expression.Parse(this.ExpressionText).Execute());
             }
             catch (Exception ex)
             {
