@@ -145,11 +145,11 @@ namespace EvteLio.SpaceHulk.GUI
                 CreateNewState();
             }
              
-            // Relies on Hide removing the screen from this list; a screen that is not In leaves
-            // the list unchanged and this loop never ends.
-            while (history[history.Count - 1].Count > 0)
+            // Hide removes each screen that is In from this list; a screen still in a transition
+            // ignores Hide and stays listed.
+            foreach (GUIScreen screen in new List<GUIScreen>(history[history.Count - 1]))
             {
-                history[history.Count - 1][0].Hide();
+                screen.Hide();
             }
         }
 
