@@ -1,3 +1,4 @@
+using Game.Model.Actions;
 using GarroTix.NetworkedCombatSystem;
 using GarroTix.NetworkedCombatSystem.Model;
 using GarroTix.NetworkedCombatSystem.Model.Phases;
@@ -28,7 +29,13 @@ namespace Game.Tests.InMission
             Assert.Equal(UnitFaction.Faction2, SHTurnController.Instance.GetCurrentPlayer().Faction);
             Assert.True(model.IsPhase<PlaceBlipsFromStackPhase>());
             Mission.Click("lurk_6");
+            int reveals = 0;
+            BlipRevealAction.BlipEvent count = blip => reveals++;
+            BlipRevealAction.OnBlipRevealed += count;
             Mission.Click("reveal");
+            BlipRevealAction.OnBlipRevealed -= count;
+            // The sight lines' listener hears of the revealed blip once.
+            Assert.Equal(1, reveals);
             Mission.Click("exitLurk");
             Mission.Click("ConfirmButton");
             SHUnit alien = model.GetTile(6).Unit;

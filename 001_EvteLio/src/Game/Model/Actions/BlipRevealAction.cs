@@ -94,8 +94,6 @@ namespace Game.Model.Actions
             { // reveal eruptive
                 ExecuteInvoluntary();
             }
-
-            if (OnBlipRevealed != null) OnBlipRevealed(unit);
         }
 
         public override GameUnit Unit
@@ -278,6 +276,7 @@ namespace Game.Model.Actions
             Combat.ActionResolver.RegisterResultEvent(new PoseUnitEvent(unit));
             Combat.ActionResolver.RegisterResultEvent(new BlipRevealedEvent(unit, unit.SafeTile, broodlord));
             unit.SafeTile.RemoveUnit(unit);
+            if (OnBlipRevealed != null) OnBlipRevealed(unit);
 
             foreach (int toPlaceId in tileIds)
             {
@@ -305,6 +304,7 @@ namespace Game.Model.Actions
             bool isHuman = Combat.TurnController.GetCurrentPlayer().Faction == UnitFaction.Faction2;
 
             blipTile.RemoveUnit(unit);
+            if (OnBlipRevealed != null) OnBlipRevealed(unit);
             Combat.ActionResolver.RegisterResultEvent(new PoseUnitEvent(unit));
             Combat.ActionResolver.RegisterResultEvent(new BlipRevealedEvent(unit, blipTile));
 
