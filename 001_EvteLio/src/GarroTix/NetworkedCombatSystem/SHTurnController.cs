@@ -303,7 +303,9 @@ namespace GarroTix.NetworkedCombatSystem
 					return null;
 				}
 			
-				if (currentUnitNum == -1)
+				// -1, or the list count that SelectUnitForTurn leaves when no unit qualifies, means
+				// no current unit.
+				if (currentUnitNum == -1 || currentUnitNum >= playerUnits.Count)
 				{
 					return null;
 				}
@@ -359,7 +361,7 @@ namespace GarroTix.NetworkedCombatSystem
 			else
 			{
 				//Genestealer side. Select nearest Lurk or next blip
-				if (currentUnit.LurkPlace != null)
+				if (currentUnit != null && currentUnit.LurkPlace != null)
 				{
 					nextUnit = currentUnit.LurkPlace.GetNextUnit(forward, currentUnit);
 
@@ -378,7 +380,7 @@ namespace GarroTix.NetworkedCombatSystem
 					return null;
 				}
 				
-				if (currentUnitNum == -1)
+				if (currentUnitNum == -1 || currentUnitNum >= playerUnits.Count)
 				{
 					return null;
 				}
@@ -427,7 +429,6 @@ namespace GarroTix.NetworkedCombatSystem
 					
 					if (nextUnit.Faction == UnitFaction.Faction2 && nextUnit.ClassID != UnitClassID.Blip && nextUnit.IsOutOfPlay())
 					{
-						currentUnitNum++;
 						continue;
 					}
 					
