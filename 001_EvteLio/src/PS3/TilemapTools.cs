@@ -763,7 +763,7 @@ namespace PS3
         {
             SHTileModel tile = grid.GetTile(position) as SHTileModel;
             Neighbours neighbours = GetNeighboursStruct(grid, position, onlySquareNeighbours: false);
-            for (int i = 0; i < neighbours.Count; i++)
+            for (int i = 0; i < neighbours.StaticCount; i++)
             {
                 SHTileModel currentNeighbour = neighbours.Get(i);
                 if (CanPlaceUnit(currentNeighbour) && currentNeighbour.IsAccessible(tile,
