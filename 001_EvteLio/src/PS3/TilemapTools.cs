@@ -168,9 +168,9 @@ namespace PS3
                 return m_result.GetEnumerator();
             }
 
-            public void MarkAsExplored(SHTileModel tile)
+            public void MarkAsExplored(SHTileModel tile, int range)
             {
-                TilemapTools.s_setBuffer.Add(tile);
+                TilemapTools.s_setBuffer[tile] = range;
             }
 
             public void AddToResult(SHTileModel tile)
@@ -178,9 +178,10 @@ namespace PS3
                 m_result.Add(tile);
             }
 
-            public bool IsTileExplored(SHTileModel tile)
+            public bool IsTileExplored(SHTileModel tile, int range)
             {
-                return TilemapTools.s_setBuffer.Contains(tile);
+                int explored;
+                return TilemapTools.s_setBuffer.TryGetValue(tile, out explored) && explored >= range;
             }
 
             public bool IsTileInResult(SHTileModel tile)
@@ -196,14 +197,14 @@ namespace PS3
 
         private static SHTileModel[] s_initializerBuffer;
 
-        private static HashSet<SHTileModel> s_setBuffer;
+        private static Dictionary<SHTileModel, int> s_setBuffer;
 
         private static double s_additionalTurnCost = 0.1;
 
         public static void CreateBuffer(int size)
         {
             s_initializerBuffer = new SHTileModel[size];
-            s_setBuffer = new HashSet<SHTileModel>(s_initializerBuffer);
+            s_setBuffer = new Dictionary<SHTileModel, int>(size);
             s_setBuffer.Clear();
         }
 
@@ -454,17 +455,12 @@ namespace PS3
             SHTileModel currentTile, double initialAngle, double finalAngle, int range, double turnAngle,
             ref TileSearch currentSearch)
         {
-            if (range < 0 || currentTile == null || currentSearch.IsTileExplored(currentTile))
+            if (range < 0 || currentTile == null || currentSearch.IsTileExplored(currentTile, range))
             {
                 return;
             }
 
-            currentSearch.MarkAsExplored(currentTile);
-            if (currentSearch.IsTileInResult(currentTile))
-            {
-                return;
-            }
-
+            currentSearch.MarkAsExplored(currentTile, range);
             if (!IsInLineOfSight(startingTile, currentTile, initialAngle, finalAngle, turnAngle) &&
                 currentTile != startingTile)
             {
@@ -739,10 +735,10 @@ namespace PS3
         private static void SearchTilesInRange(GridModel grid, SHTileModel currentTile,
             int range, ref TileSearch currentSearch)
         {
-            if (range >= 0 && !(currentTile == null) && !currentSearch.IsTileExplored(currentTile))
+            if (range >= 0 && !(currentTile == null) && !currentSearch.IsTileExplored(currentTile, range))
             {
-                currentSearch.MarkAsExplored(currentTile);
-                if (currentTile.IsGame && !currentSearch.IsTileInResult(currentTile))
+                currentSearch.MarkAsExplored(currentTile, range);
+                if (currentTile.IsGame)
                 {
                     currentSearch.AddToResult(currentTile);
                     Neighbours neighbours =
