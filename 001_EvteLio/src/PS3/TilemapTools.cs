@@ -254,10 +254,12 @@ namespace PS3
             }
             else
             {
+                // Top is North (J + 1) and left is West (I - 1) here, so the diagonals step along I,
+                // which the grid calls top and bottom.
                 if (result.top != null)
                 {
-                    result.topLeft = grid.GetLeft(result.top) as SHTileModel;
-                    result.topRight = grid.GetRight(result.top) as SHTileModel;
+                    result.topLeft = grid.GetTop(result.top) as SHTileModel;
+                    result.topRight = grid.GetBottom(result.top) as SHTileModel;
                 }
                 else
                 {
@@ -267,8 +269,8 @@ namespace PS3
 
                 if (result.bottom != null)
                 {
-                    result.bottomLeft = grid.GetLeft(result.bottom) as SHTileModel;
-                    result.bottomRight = grid.GetRight(result.bottom) as SHTileModel;
+                    result.bottomLeft = grid.GetTop(result.bottom) as SHTileModel;
+                    result.bottomRight = grid.GetBottom(result.bottom) as SHTileModel;
                 }
                 else
                 {
