@@ -43,6 +43,10 @@ namespace Game.Tests.Rules
             List<int> tiles = Board.Marines(model).Select(u => u.SafeTile.Id).ToList();
             Assert.Equal(new[] { 56, 57, 58, 59 }, tiles.OrderBy(t => t));
             Assert.False(model.IsPhase<PlaceUnitsPhase>());
+
+            // With every pooled tile taken, each listed unit is skipped and stays where it is.
+            PlaceUnitAction.PerformStaticDeploy();
+            Assert.Equal(tiles, Board.Marines(model).Select(u => u.SafeTile.Id));
         }
     }
 }

@@ -384,9 +384,14 @@ namespace Game.Model.Actions {
                     continue;
                 }
 
-                // If no pooled tile is free, the random pick gets an empty list.
+                // If no pooled tile is free, the random pick gets an empty list and yields no tile;
+                // that unit is logged and skipped like a missing one.
                 SHTileModel chosedTile = ExtensionMethods.RandomFromList(Combat.Random, staticDeployDictionary[unittUniqueId]
                     .Where(tile => tile.IsEmpty() && !tile.GetZone<DeployZoneEntity>().IsOneUnitOnlyOccupied()).ToList());
+                if (chosedTile == null) {
+                    Debugger.LogError("No free tile to deploy unit with id: " + unittUniqueId + "!");
+                    continue;
+                }
 
                 UnitDirections direction = chosedTile.ZoneTile.Direction;
                 if (direction == UnitDirections.None) {
