@@ -8,8 +8,8 @@ public class ChangePSVitaWiiUAndroidLabel : MonoBehaviour
 	// Use this for initialization
 	void Start () 
     {
-        // Only L, R and L + R map to shoulder-button labels. Any other value, including the
-        // default, leaves the label as it is and logs a warning.
+        // L and R map to LB and RB; both shoulders, written L + R or R + L (the default), show
+        // AndroidText. Any other value leaves the label as it is and logs a warning.
         switch (PSVitaText)
 	    {
                 case "L" :
@@ -19,7 +19,8 @@ public class ChangePSVitaWiiUAndroidLabel : MonoBehaviour
                     GetComponent<UILabel>().text = "RB";
                     break;
                 case "L + R" :
-                    GetComponent<UILabel>().text = "LB + RB";
+                case "R + L" :
+                    GetComponent<UILabel>().text = AndroidText;
                     break;
                 default :
                     Debug.LogWarning("Unrecognizable text");
