@@ -114,6 +114,8 @@ public class SaveGameController : MonoBehaviour
             // Keyed by the id stored in the header, not by the loop index. The two must match for
             // LoadGame to find the right buffer.
             slots[newSlot.SlotId] = newSlot;
+            // New saves go on from the highest Single slot read, so a restart does not reuse one.
+            maxId = Math.Max(maxId, newSlot.SlotId - 6);
         }
 
         if (loadingPanel != null)
@@ -151,7 +153,7 @@ public class SaveGameController : MonoBehaviour
         if (slotId == -1)
         {
             // A request of -1 takes the next counter id. In Single mode it is shifted by 6, so
-            // with maxId 1 the result is 2 + 6 = 8.
+            // with maxId 1 (no Single save read) the result is 2 + 6 = 8.
             slotId = GetNewSlotId();
             if (GarroTix.NetworkedCombatSystem.Model.SHModel.Instance.CurrentGameType == GameType.Single)
             {
@@ -169,8 +171,8 @@ public class SaveGameController : MonoBehaviour
             }
         }
 
-        // Single mode needs an id of 6 or more.
-        if (GarroTix.NetworkedCombatSystem.Model.SHModel.Instance.CurrentGameType == GameType.Single && slotId < 6)
+        // Single mode needs an id from 6 to 10, the file slots that are read back.
+        if (GarroTix.NetworkedCombatSystem.Model.SHModel.Instance.CurrentGameType == GameType.Single && (slotId < 6 || slotId > 10))
         {
             UnityEngine.Debug.LogError("Wrong slot id for Single mode: " + slotId);
             return;
