@@ -103,9 +103,47 @@ namespace GarroTix.NetworkedCombatSystem
             MemoryStream stream = new MemoryStream(data);
             stream.Position = 0;
             BinaryFormatter formatter = new BinaryFormatter();
+            // The bytes come from a peer: only the game's own types, plain values and the
+            // collections that hold them are read.
+            formatter.Binder = new ActionTypesBinder();
             IAction action = formatter.Deserialize(stream) as IAction;
             stream.Close();
             return action;
+        }
+
+        private sealed class ActionTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!IsActionType(type))
+                {
+                    throw new SerializationException("Type " + type + " is not read from an action.");
+                }
+                return type;
+            }
+
+            private static bool IsActionType(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsActionType(type.GetElementType());
+                }
+                foreach (Type argument in type.GetGenericArguments())
+                {
+                    if (!IsActionType(argument))
+                    {
+                        return false;
+                    }
+                }
+                string assembly = type.Assembly.GetName().Name;
+                if (type.Assembly != typeof(object).Assembly && !assembly.StartsWith("System") && !assembly.StartsWith("Microsoft"))
+                {
+                    return true;
+                }
+                return type.IsPrimitive || type.IsEnum || type == typeof(string)
+                    || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic";
+            }
         }
     }
 }
