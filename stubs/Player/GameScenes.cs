@@ -257,7 +257,7 @@ namespace Player
             return button;
         }
 
-        static LargeButton Large(GameObject parent, string name, GameObject target, string handler)
+        static LargeButton Large(GameObject parent, string name, GameObject target, string handler, string parameter = null)
         {
             GameObject go = Host.Child(parent, name);
             go.AddComponent<BoxCollider>();
@@ -268,6 +268,8 @@ namespace Player
             ForwardEvent released = new ForwardEvent();
             released.Target = target;
             released.FunctionName = handler;
+            released.IncludeParameter = parameter != null;
+            released.Parameter = parameter ?? string.Empty;
             Host.Set(button, "onReleased", released);
             return button;
         }
@@ -496,7 +498,7 @@ namespace Player
             Host.Set(panel, "revealBroodlordButton", Btn<ActionButton>(container, "revealBroodlord", go, "ActionButtonClicked"));
             Host.Set(panel, "exitLurkButton", Btn<ActionButton>(container, "exitLurk", go, "ActionButtonClicked"));
             Host.Set(panel, "useLadderButton", Btn<ActionButton>(container, "useLadder", go, "ActionButtonClicked"));
-            Host.Set(panel, "endUnitTurnButton", Large(go, "EndUnitTurn", go, "ActionButtonClicked"));
+            Host.Set(panel, "endUnitTurnButton", Large(go, "EndUnitTurn", go, "OnButtonClicked", "EndUnitTurn"));
             Host.Set(panel, "nameLabel", Host.Child<UILabel>(go, "Name"));
             Host.Set(panel, "nameLabelBack", Host.Child<UISprite>(go, "NameBack"));
             Host.Set(panel, "actionPointsSprites", Sprites(go, "ap", 6));

@@ -12,8 +12,10 @@ namespace Game.Tests.InMission
     /// </summary>
     public class HotseatTests
     {
-        [Fact]
-        public void AlienPlayerPlacesMovesRevealsAttacksAndEndsItsTurn()
+        /// <summary>
+        /// Deploys both sides and plays the marines' turn, up to the alien player's.
+        /// </summary>
+        static SHModel AlienPlayersTurn()
         {
             SHModel model = Mission.Play("MessengerOfPurgatory/Mission 1", GameType.P2P);
             Mission.Deploy();
@@ -25,7 +27,13 @@ namespace Game.Tests.InMission
                 Mission.Click(tile);
             Mission.Click("EndTurnButton");
             Mission.Click("YesButton");
+            return model;
+        }
 
+        [Fact]
+        public void AlienPlayerPlacesMovesRevealsAttacksAndEndsItsTurn()
+        {
+            SHModel model = AlienPlayersTurn();
             Assert.Equal(UnitFaction.Faction2, SHTurnController.Instance.GetCurrentPlayer().Faction);
             Assert.True(model.IsPhase<PlaceBlipsFromStackPhase>());
             Mission.Click("lurk_6");
@@ -52,6 +60,20 @@ namespace Game.Tests.InMission
             Mission.Click("YesButton");
 
             Assert.Equal(UnitFaction.Faction1, SHTurnController.Instance.GetCurrentPlayer().Faction);
+        }
+
+        [Fact]
+        public void TheAlienPanelEndsTheActingAliensTurn()
+        {
+            SHModel model = AlienPlayersTurn();
+            Mission.Click("lurk_6");
+            Mission.Click("reveal");
+            Mission.Click("exitLurk");
+            Mission.Click("ConfirmButton");
+            SHUnit alien = model.GetTile(6).Unit;
+            Assert.True(alien.AP > 0);
+            Mission.Click("EndUnitTurn");
+            Assert.Equal(0, alien.AP);
         }
     }
 }
