@@ -52,47 +52,6 @@ namespace PS3
                 }
             }
 
-            public int Count
-            {
-                get
-                {
-                    int count = 0;
-                    if (top != null)
-                    {
-                        count++;
-                    }
-                    if (topRight != null)
-                    {
-                        count++;
-                    }
-                    if (right != null)
-                    {
-                        count++;
-                    }
-                    if (bottomRight != null)
-                    {
-                        count++;
-                    }
-                    if (bottom != null)
-                    {
-                        count++;
-                    }
-                    if (bottomLeft != null)
-                    {
-                        count++;
-                    }
-                    if (left != null)
-                    {
-                        count++;
-                    }
-                    if (topLeft != null)
-                    {
-                        count++;
-                    }
-                    return count;
-                }
-            }
-
             public int StaticCount => 8;
         }
 
@@ -184,18 +143,11 @@ namespace PS3
                 return TilemapTools.s_setBuffer.TryGetValue(tile, out explored) && explored >= range;
             }
 
-            public bool IsTileInResult(SHTileModel tile)
-            {
-                return m_result.Contains(tile);
-            }
-
             public List<SHTileModel> GetResult()
             {
                 return m_result.ToList();
             }
         }
-
-        private static SHTileModel[] s_initializerBuffer;
 
         private static Dictionary<SHTileModel, int> s_setBuffer;
 
@@ -203,9 +155,7 @@ namespace PS3
 
         public static void CreateBuffer(int size)
         {
-            s_initializerBuffer = new SHTileModel[size];
             s_setBuffer = new Dictionary<SHTileModel, int>(size);
-            s_setBuffer.Clear();
         }
 
         private static List<SHTileModel> GetNeighbours(SHTileModel tile, GridModel grid)
@@ -724,7 +674,7 @@ namespace PS3
         public static IEnumerable<SHTileModel> SearchTilesInRange(GridModel grid,
             SHTileModel initialTile, int range)
         {
-            if (s_initializerBuffer == null)
+            if (s_setBuffer == null)
             {
                 CreateBuffer(grid.Count);
             }
